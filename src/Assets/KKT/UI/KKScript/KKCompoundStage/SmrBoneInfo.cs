@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SmrBoneInfo : MonoBehaviour {
+
+    public string[] BoneInfo;
+    public string MountBone;
+}

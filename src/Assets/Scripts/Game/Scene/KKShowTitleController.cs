@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// 显示称号.
+/// </summary>
+public class KKShowTitleController : KKShowControllerBase {
+
+    private UISprite titleSprite;
+
+    protected override void OnAwake()
+    {
+        titleSprite =  transform.Find("TitleSprite").GetComponent<UISprite>();
+        titleSprite.enabled = false;
+    }
+
+    public void Init(Transform target, string titleRes)
+    {
+        titleSprite.spriteName = titleRes;
+        gameObject.SetActive(true);
+        m_FollowTarget = target;
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class KKModifyFrame : MonoBehaviour 
+{
+
+	void Start () 
+	{
+	
+	}
+
+	void Update () 
+	{
+	
+	}
+	
+	void OnClick() 
+	{
+		
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 基础itemSlot
+/// </summary>
+public abstract class KKUIBaseSlot : MonoBehaviour
+{
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class Delay : MonoBehaviour {
+
+    public float delayTime = 1f;
+
+	void Start () 
+    {
+        gameObject.SetActiveRecursively(false);
+        Invoke("DelayFunc", delayTime);
+	}
+
+    private void DelayFunc()
+    {
+        gameObject.SetActiveRecursively(true);
+    }
+
+    
+}

@@ -1,0 +1,8 @@
+using KKSG;
+using KKNetworkProtocol;
+using UnityEngine;
+
+public class KKPerferKeys
+{
+    static public string SocalKeyRedPoint = "scoalkey";
+}

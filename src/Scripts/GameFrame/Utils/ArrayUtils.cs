@@ -1,0 +1,6 @@
+namespace TorvoNia
+{
+    public class ArrayUtils
+    {
+    }
+}

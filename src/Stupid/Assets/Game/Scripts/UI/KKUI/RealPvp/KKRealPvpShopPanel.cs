@@ -1,0 +1,370 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using KKNetworkProtocol;
+
+public class KKRealPvpShopPanel : MonoBehaviour {
+
+    public GameObject m_closeBtn;
+    public static KKRealPvpShopPanel m_self;
+
+    public GameObject m_refreshTimes;
+    public GameObject m_remainRefreshTime;
+
+    public UILabel m_refreshTimesLabel;
+    public UILabel m_remainRefreshTimeLabel;
+
+    public UIGrid m_itemNode;
+
+    public GameObject m_refreshBtn;
+
+    [HideInInspector]
+    public int m_buyItemId;
+    [HideInInspector]
+    public int m_buyItemHonorNum;
+    [HideInInspector]
+    public int m_buyItemLevel;
+
+    public GameObject m_whiteBackground;
+    public UIGrid m_whitePointNode;
+    public GameObject m_whitePage;
+
+
+    private int m_remainNum;
+    private int m_vipUseNum;
+    private int m_remainTime;
+    private int count;
+    private float m_lastTime;
+    private float m_leftTime;
+
+
+    [HideInInspector]
+    public List<GameObject> m_honorItemList = new List<GameObject>();
+    [HideInInspector]
+    public List<GameObject> m_pagesNodeList = new List<GameObject>();
+    [HideInInspector]
+    public List<GameObject> m_whiteList = new List<GameObject>();
+
+    public static KKRealPvpShopPanel GetInstance()
+    {
+        return m_self;
+    }
+
+    void Start()
+    {
+        m_self = this;
+
+        UIEventListener.Get(m_closeBtn).onClick = CloseBtnListen;
+        UIEventListener.Get(m_refreshBtn).onClick = RefreshListen;
+
+        InitItemInfo();
+        WhiteMaker();
+    }
+
+    void OnDestroy()
+    {
+        m_self = null;
+    }
+
+    private void OnEnable()
+    {
+        if (m_leftTime > 0)
+        {
+            StartCoroutine("StartRefreshCountDown");
+
+            m_remainNum = KKVipLocalDataMgr.GetInstance().RefreshNum(KKVipLocalDataMgr.GetInstance().VipPrivilegeId(KKPlayer.sharedInstance().GetVipLv()), 16) - m_vipUseNum;
+            m_refreshTimesLabel.text = string.Format(Localization.Get("REFRESH_NUM"), m_remainNum);
+        }
+
+        Messenger.AddListener<KKProtocol.RspMsgCntx>(KKMacro.CST_NETWORK_CMD, NetworkProc);
+
+        Messenger.Broadcast<bool>(KKMacro.CAST_SHOW_REAL_PVP_SHOP, true);
+    }
+
+    private void OnDisable()
+    {
+        Messenger.RemoveListener<KKProtocol.RspMsgCntx>(KKMacro.CST_NETWORK_CMD, NetworkProc);
+
+        Messenger.Broadcast<bool>(KKMacro.CAST_SHOW_REAL_PVP_SHOP, false);
+    }
+
+    void CloseBtnListen(GameObject go)
+    {
+        KKUIWindowMgr.CloseWindow(KKWindowID.E_WINDOW_ID_HONORSHOP);
+        KKUISystem.Instance.m_KKArenaMgr.CloseHonorShop();
+    }
+
+    private void InitItemInfo()
+    {
+        protocol.GetPvpShopCS sendMsg = new protocol.GetPvpShopCS();
+
+        HttpMgr.HttpCmdRequest(ProtocolId.E_GET_REAL_PVP_SHOP_1612, sendMsg, true);
+    }
+
+    private void ReceiveItem(protocol.PvpShopSC instance)
+    {
+        m_lastTime = Time.realtimeSinceStartup;
+
+        m_remainNum = KKVipLocalDataMgr.GetInstance().RefreshNum(KKVipLocalDataMgr.GetInstance().VipPrivilegeId(KKPlayer.sharedInstance().GetVipLv()), 16) - instance.refreshTimes;
+        
+        m_vipUseNum = instance.refreshTimes;
+
+        m_remainTime = instance.remainingRefreshTime;
+
+        m_refreshTimesLabel.text = string.Format(Localization.Get("REFRESH_NUM"), m_remainNum);
+
+        if (instance.itmes.Count % 8 == 0)
+        {
+            count = instance.itmes.Count / 8;
+        }
+
+        // 创建页数节点
+        for (int i = 0; i < count; ++i)
+        {
+            GameObject pagePrefab = (GameObject)Instantiate(Resources.Load("ArenaShop/Pages"));
+            pagePrefab.transform.parent = m_itemNode.transform;
+            pagePrefab.transform.localPosition = Vector3.zero;
+            pagePrefab.transform.localScale = Vector3.one;
+
+            pagePrefab.name = i.ToString();
+            m_itemNode.repositionNow = true;
+            pagePrefab.GetComponent<UIGrid>().cellWidth = 220;
+            pagePrefab.GetComponent<UIGrid>().cellHeight = 230;
+
+            m_pagesNodeList.Add(pagePrefab);
+        }
+
+        if (instance.itmes.Count % 8 == 0)
+        {
+            for (int j = 0; j < count; ++j)
+            {
+                for (int i = 8 * j; i < 8 + (8 * j); ++i)
+                {
+                    GameObject itemPrefab = (GameObject)Instantiate(Resources.Load("ArenaShop/RealPvpItem"));
+                    KKRealPvpShopItem honorShopItem = itemPrefab.GetComponent<KKRealPvpShopItem>();
+
+                    itemPrefab.transform.parent = m_pagesNodeList[j].transform;
+                    itemPrefab.transform.localPosition = Vector3.zero;
+                    itemPrefab.transform.localScale = Vector3.one;
+
+                    m_honorItemList.Add(itemPrefab);
+                    m_pagesNodeList[j].GetComponent<UIGrid>().repositionNow = true;
+
+                    itemPrefab.GetComponent<UIButtonScale>().enabled = true;
+
+                    honorShopItem.SetInfo(instance.itmes[i]);
+                }
+            }
+        }
+
+        // 创建白色节点
+        if (count > 1)
+        {
+            for (int i = 0; i < count; ++i)
+            {
+                GameObject whitePrefab = (GameObject)Instantiate(m_whitePage);
+                whitePrefab.transform.parent = m_whitePointNode.transform;
+                whitePrefab.transform.localPosition = Vector3.zero;
+                whitePrefab.transform.localScale = Vector3.one;
+
+                m_whitePointNode.repositionNow = true;
+
+                m_whiteList.Add(whitePrefab);
+
+                whitePrefab.SetActive(true);
+            }
+
+            for (int i = 0; i < m_whiteList.Count; ++i)
+            {
+                if (i == 0)
+                {
+                    m_whiteList[i].GetComponentInChildren<UISprite>().spriteName = "risker_white_bg1";
+                }
+                else
+                {
+                    m_whiteList[i].GetComponentInChildren<UISprite>().spriteName = "risker_white_bg2";
+                }
+            }
+        }
+
+        StartCoroutine("StartRefreshCountDown");
+    }
+
+    private void WhiteMaker()
+    {
+        m_itemNode.GetComponent<UICenterOnChild>().onCenter = Maker;
+    }
+
+    void Maker(GameObject go)
+    {
+        for (int i = 0; i < m_whiteList.Count; ++i)
+        {
+            if (go.name == i.ToString())
+            {
+                m_whiteList[i].GetComponentInChildren<UISprite>().spriteName = "risker_white_bg1";
+            }
+            else
+            {
+                m_whiteList[i].GetComponentInChildren<UISprite>().spriteName = "risker_white_bg2";
+            }
+        }
+    }
+
+    private void CleanData()
+    {
+        for (int i = 0; i < m_honorItemList.Count; ++i)
+        {
+            Destroy(m_honorItemList[i]);
+        }
+        m_honorItemList.Clear();
+
+        for (int i = 0; i < m_whiteList.Count; ++i)
+        {
+            Destroy(m_whiteList[i]);
+        }
+        m_whiteList.Clear();
+
+        for (int i = 0; i < m_pagesNodeList.Count; ++i)
+        {
+            Destroy(m_pagesNodeList[i]);
+        }
+        m_pagesNodeList.Clear();
+
+        m_itemNode.transform.parent.localPosition = new Vector3(-25, -43, 0);
+        m_itemNode.transform.parent.GetComponent<UIPanel>().clipOffset = new Vector2(0, 0);
+    }
+
+    private void RefreshListen(GameObject go)
+    {
+        if (m_remainNum > 0)
+        {
+            int expendHonor = KKVipLocalDataMgr.GetInstance().VipExpendPrice(m_vipUseNum + 1, 7);
+            KKQueryWindow.ShowQueryWindow(Localization.Get("REAL_PVP_SHOP"), string.Format((Localization.Get("REFRESH_EXPEND_REAL_PVP_MEDAL")), expendHonor), Localization.Get("YES"), Localization.Get("NO"), RefreshShop);
+
+        }
+        else if (m_remainNum == 0 && KKPlayer.sharedInstance().GetVipLv() < 15)
+        {
+            KKQueryWindow.ShowQueryWindow(Localization.Get("REAL_PVP_SHOP"), string.Format(Localization.Get("PLEASE_PAY_VIP"), KKPlayer.sharedInstance().GetVipLv() + 1), Localization.Get("YES"), Localization.Get("NO"), BuyVipJumpShop);
+        }
+    }
+
+    private void RefreshShop()
+    {
+        protocol.RefreshPvpShopCS sendMsg = new protocol.RefreshPvpShopCS();
+
+        HttpMgr.HttpCmdRequest(ProtocolId.E_REFRESH_SHOP_MSG_1613, sendMsg, true);
+    }
+
+    private void BuyVipJumpShop()
+    {
+        KKUISystem.Instance.m_isTopDiamond = true;
+        // 打开KKShopPanel
+        KKUISystem.Instance.ShowUI("KKShop");
+    }
+
+    public void ConfirmBuyListen()
+    {
+        protocol.PvpShopBuyItemCS sendMsg = new protocol.PvpShopBuyItemCS();
+
+        sendMsg.itemId = m_buyItemId;
+
+        HttpMgr.HttpCmdRequest(ProtocolId.E_BUY_ITEM_MSG_1614, sendMsg, true);
+    }
+
+    IEnumerator StartRefreshCountDown()
+    {
+        float elapsedTime = 0;
+        m_leftTime = 0;
+        while (true)
+        {
+            elapsedTime = Time.realtimeSinceStartup - m_lastTime;
+            if (elapsedTime < m_remainTime)
+            {
+                m_leftTime = m_remainTime - elapsedTime;
+            }
+            else
+            {
+                m_lastTime = Time.realtimeSinceStartup;
+                CleanData();
+                InitItemInfo();
+                StopCoroutine("StartRefreshCountDown");
+            }
+            yield return null;
+        }
+    }
+
+    string TimeLabel(float remainTime)
+    {
+        return string.Format("{0:D1}:{1:D2}:{2:D2}", (int)(remainTime / 3600),
+                                                    (int)((remainTime / 60) % 60),
+                                                    (int)(remainTime % 60));
+    }
+
+    private void NetworkProc(KKProtocol.RspMsgCntx msgCntx)
+    {
+        switch (msgCntx.msgType)
+        {
+            case ProtocolId.E_GET_REAL_PVP_SHOP_1612:
+                {
+                    if (msgCntx.code == 0)
+                    {
+                        protocol.PvpShopSC pvpShopSC = new protocol.PvpShopSC();
+
+                        KKProtocol.PBDeserialize(pvpShopSC, msgCntx.cmd);
+
+                        CleanData();
+
+                        ReceiveItem(pvpShopSC);
+                    }
+                    else
+                    {
+                        protocol.ErrSC errMsg = KKProtocol.GetErrorMsg(msgCntx.cmd);
+
+                        KKPopupWindow.ShowPopupWindow(errMsg.msg);
+                    }
+                }
+                break;
+            case ProtocolId.E_REFRESH_SHOP_MSG_1613:
+                {
+                    if (msgCntx.code == 0)
+                    {
+                        protocol.RefreshPvpShopSC refreshPvpShopSC = new protocol.RefreshPvpShopSC();
+
+                        KKProtocol.PBDeserialize(refreshPvpShopSC, msgCntx.cmd);
+
+                        CleanData();
+                    }
+                    else
+                    {
+                        protocol.ErrSC errMsg = KKProtocol.GetErrorMsg(msgCntx.cmd);
+
+                        KKPopupWindow.ShowPopupWindow(errMsg.msg);
+                    }
+                }
+                break;
+            case ProtocolId.E_BUY_ITEM_MSG_1614:
+                {
+                    if (msgCntx.code == 0)
+                    {
+                        protocol.PvpShopBuyItemSC pvpShopBuyItemSC = new protocol.PvpShopBuyItemSC();
+
+                        KKProtocol.PBDeserialize(pvpShopBuyItemSC, msgCntx.cmd);
+
+                        KKRealPvpShopItem.m_selectItem.m_sellNull.SetActive(true);
+                        KKRealPvpShopItem.m_selectItem.isBuyItem = true;
+                        KKRealPvpShopItem.m_selectItem.m_itemAmountLabel.text = 0 + string.Empty + "";
+                        KKRealPvpShopItem.m_selectItem.m_itemSlot.UpdateSlotItemAmount(0);
+                    }
+                    else
+                    {
+                        protocol.ErrSC errMsg = KKProtocol.GetErrorMsg(msgCntx.cmd);
+
+                        KKPopupWindow.ShowPopupWindow(errMsg.msg);
+                    }
+                }
+                break;
+            default:
+                break;
+        }
+    }
+}

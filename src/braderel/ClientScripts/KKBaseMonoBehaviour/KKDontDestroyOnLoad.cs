@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class KKDontDestroyOnLoad : MonoBehaviour
+{
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+}
