@@ -1,0 +1,859 @@
+// Stand-in for the Unity engine: EngineHost, the stand-in-only class the host and tests drive (frame loop, messages, Invoke, coroutines, Destroy, scenes, Instantiate, placeholders).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        private sealed class Invocation
+        {
+            public MonoBehaviour m_owner;
+            public string m_method;
+            public float m_time;
+            public float m_rate;
+        }
+
+        private const BindingFlags CST_MEMBERS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private const int CST_MAX_WIRE_DEPTH = 4;
+
+        private static string m_staDataPath = Path.Combine(Directory.GetCurrentDirectory(), "data");
+        private static string m_staPrefsFile = Path.Combine(Path.GetTempPath(), "kk-playerprefs.json");
+
+        private static readonly List<GameObject> m_staRoots = new List<GameObject>();
+        private static readonly List<MonoBehaviour> m_staBehaviours = new List<MonoBehaviour>();
+        private static readonly List<NavMeshAgent> m_staAgents = new List<NavMeshAgent>();
+        private static readonly List<Invocation> m_staInvokes = new List<Invocation>();
+        private static readonly List<Coroutine> m_staCoroutines = new List<Coroutine>();
+        private static readonly List<KeyValuePair<Object, float>> m_staDestroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly Dictionary<string, Type[]> m_staScenes = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
+        private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
+        private static readonly List<Type> m_staWiring = new List<Type>();
+
+        private static string m_staPendingScene;
+        private static AsyncOperation m_staPendingOp;
+        internal static string m_staActiveScene = string.Empty;
+
+        // ================= 宿主接口 =================
+
+        // 游戏数据目录（仓库的 data/）
+        public static string DataPath
+        {
+            get { return m_staDataPath; }
+            set { m_staDataPath = value; }
+        }
+
+        // PlayerPrefs 保存在这个文件里
+        public static string PrefsFile
+        {
+            get { return m_staPrefsFile; }
+            set
+            {
+                m_staPrefsFile = value;
+                PlayerPrefs.m_staValues = null;
+            }
+        }
+
+        // 一个场景里有哪些根对象：每个类型一个同名根对象，挂着该组件
+        public static void RegisterScene(string name, params Type[] rootComponents)
+        {
+            m_staScenes[name] = rootComponents;
+        }
+
+        // 一个 Resources 路径的预制体挂着哪些脚本（预制体不存在，代替它的占位对象带上这些组件）
+        public static void RegisterPrefab(string path, params Type[] components)
+        {
+            m_staPrefabs[path] = components;
+        }
+
+        public static List<GameObject> RootObjects()
+        {
+            return m_staRoots.FindAll(go => !go.m_destroyed);
+        }
+
+        public static void Run(float seconds)
+        {
+            for (float t = 0f; t < seconds - 0.0001f; t += 1f / 30f)
+            {
+                Frame(1f / 30f);
+            }
+        }
+
+        // 一帧：Start、FixedUpdate、Update、Invoke、协程、寻路移动、LateUpdate、延迟销毁、场景切换
+        public static void Frame(float deltaTime)
+        {
+            Time.m_staFrameCount++;
+            Time.m_staDeltaTime = deltaTime * Time.m_staTimeScale;
+            Time.m_staTime += Time.m_staDeltaTime;
+            Time.m_staRealtime += deltaTime;
+
+            MonoBehaviour[] behaviours = m_staBehaviours.ToArray();
+            foreach (MonoBehaviour mb in behaviours)
+            {
+                if (!mb.m_started && mb.m_awoken && mb.isActiveAndEnabled)
+                {
+                    mb.m_started = true;
+                    Message(mb, "Start");
+                }
+            }
+            SendToStarted(behaviours, "FixedUpdate");
+            SendToStarted(behaviours, "Update");
+            RunInvokes();
+            RunCoroutines();
+            foreach (NavMeshAgent agent in m_staAgents.ToArray())
+            {
+                agent.Step(Time.m_staDeltaTime);
+            }
+            SendToStarted(behaviours, "LateUpdate");
+
+            foreach (KeyValuePair<Object, float> item in m_staDestroyQueue.ToArray())
+            {
+                if (item.Value <= Time.m_staTime)
+                {
+                    m_staDestroyQueue.Remove(item);
+                    DestroyNow(item.Key);
+                }
+            }
+            if (m_staPendingScene != null)
+            {
+                LoadPendingScene();
+            }
+            m_staBehaviours.RemoveAll(mb => mb.m_destroyed);
+            m_staAgents.RemoveAll(a => a.m_destroyed);
+        }
+
+        // 销毁所有对象，清空计时器、协程与待切换的场景，时间归零（测试用）
+        public static void Reset()
+        {
+            foreach (GameObject go in m_staRoots.ToArray())
+            {
+                DestroyNow(go);
+            }
+            m_staRoots.Clear();
+            m_staBehaviours.Clear();
+            m_staAgents.Clear();
+            m_staInvokes.Clear();
+            m_staCoroutines.Clear();
+            m_staDestroyQueue.Clear();
+            m_staPendingScene = null;
+            m_staPendingOp = null;
+            m_staActiveScene = string.Empty;
+            Resources.m_staCache.Clear();
+            Time.m_staTime = Time.m_staDeltaTime = Time.m_staRealtime = 0f;
+            Time.m_staTimeScale = 1f;
+            Time.m_staFrameCount = 0;
+            Screen.SetResolution(1280, 720, false);
+        }
+
+        // ================= 场景 =================
+
+        internal static void AddRoot(GameObject go)
+        {
+            if (!m_staRoots.Contains(go))
+            {
+                m_staRoots.Add(go);
+            }
+        }
+
+        internal static void RemoveRoot(GameObject go)
+        {
+            m_staRoots.Remove(go);
+        }
+
+        internal static void RequestScene(string name, AsyncOperation op)
+        {
+            m_staPendingScene = name;
+            m_staPendingOp = op;
+        }
+
+        // 在帧末切换场景：销毁非 DontDestroyOnLoad 的根对象，再按登记的类型建出新场景的根对象
+        private static void LoadPendingScene()
+        {
+            string name = m_staPendingScene;
+            AsyncOperation op = m_staPendingOp;
+            m_staPendingScene = null;
+            m_staPendingOp = null;
+            foreach (GameObject go in m_staRoots.ToArray())
+            {
+                if (!go.m_dontDestroy)
+                {
+                    DestroyNow(go);
+                }
+            }
+            m_staActiveScene = name;
+            Type[] types;
+            if (!m_staScenes.TryGetValue(name, out types))
+            {
+                Debug.LogWarning("Scene '" + name + "' is not registered with EngineHost; it loads empty");
+                types = new Type[0];
+            }
+            // 先建出全部根对象，再逐个激活（Awake、OnEnable），像 Unity 载入场景那样
+            List<GameObject> created = new List<GameObject>();
+            foreach (Type t in types)
+            {
+                GameObject go = new GameObject(t.Name, true, false);
+                go.m_activeSelf = false;
+                go.m_activeInHierarchy = false;
+                go.AddComponent(t);
+                created.Add(go);
+            }
+            foreach (GameObject go in created)
+            {
+                go.SetActive(true);
+            }
+            if (op != null)
+            {
+                op.m_progress = 1f;
+            }
+        }
+
+        // ================= 组件与消息 =================
+
+        internal static void ComponentAdded(Component c)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                m_staBehaviours.Add(mb);
+            }
+            else if (c is NavMeshAgent agent)
+            {
+                m_staAgents.Add(agent);
+            }
+            if (c is Behaviour b && c.gameObject.m_activeInHierarchy)
+            {
+                Activate(b);
+            }
+        }
+
+        internal static void Activate(Behaviour b)
+        {
+            if (!(b is MonoBehaviour mb))
+            {
+                return;
+            }
+            if (!mb.m_awoken)
+            {
+                mb.m_awoken = true;
+                Message(mb, "Awake");
+            }
+            if (mb.isActiveAndEnabled && !mb.m_enableSent)
+            {
+                mb.m_enableSent = true;
+                Message(mb, "OnEnable");
+            }
+        }
+
+        internal static void Deactivate(Behaviour b)
+        {
+            if (b is MonoBehaviour mb)
+            {
+                StopCoroutines(mb, c => true);
+                if (mb.m_enableSent)
+                {
+                    mb.m_enableSent = false;
+                    Message(mb, "OnDisable");
+                }
+            }
+        }
+
+        internal static void EnabledChanged(Behaviour b)
+        {
+            if (!(b is MonoBehaviour mb) || !mb.m_awoken || mb.m_destroyed || !mb.gameObject.m_activeInHierarchy)
+            {
+                return;
+            }
+            if (mb.m_enabled && !mb.m_enableSent)
+            {
+                mb.m_enableSent = true;
+                Message(mb, "OnEnable");
+            }
+            else if (!mb.m_enabled && mb.m_enableSent)
+            {
+                mb.m_enableSent = false;
+                Message(mb, "OnDisable");
+            }
+        }
+
+        private static void SendToStarted(MonoBehaviour[] behaviours, string message)
+        {
+            foreach (MonoBehaviour mb in behaviours)
+            {
+                if (mb.m_started && mb.isActiveAndEnabled)
+                {
+                    Message(mb, message);
+                }
+            }
+        }
+
+        // 生命周期消息；返回 IEnumerator 的（如 Start）作为协程运行
+        private static void Message(MonoBehaviour mb, string name)
+        {
+            object result;
+            if (TryCall(mb, name, null, false, out result) && result is IEnumerator routine)
+            {
+                StartCoroutine(mb, routine, null);
+            }
+        }
+
+        internal static bool SendMsg(MonoBehaviour mb, string name, object value)
+        {
+            object result;
+            return TryCall(mb, name, value, value != null, out result);
+        }
+
+        internal static object CallMethod(MonoBehaviour target, string name)
+        {
+            object result;
+            TryCall(target, name, null, false, out result);
+            return result;
+        }
+
+        // 按名字调用方法（任何可见性，含基类的私有方法）；异常像 Unity 那样记下后继续
+        private static bool TryCall(MonoBehaviour target, string name, object value, bool hasArg, out object result)
+        {
+            result = null;
+            MethodInfo method = FindMethod(target.GetType(), name, hasArg);
+            if (method == null)
+            {
+                return false;
+            }
+            try
+            {
+                result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value });
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogError(e.InnerException != null ? e.InnerException.ToString() : e.ToString());
+            }
+            catch (ArgumentException e)
+            {
+                Debug.LogError(name + ": " + e.Message);
+            }
+            return true;
+        }
+
+        private static MethodInfo FindMethod(Type type, string name, bool hasArg)
+        {
+            var key = (type, name, hasArg);
+            MethodInfo found;
+            if (m_staMethods.TryGetValue(key, out found))
+            {
+                return found;
+            }
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(CST_MEMBERS))
+                {
+                    if (m.Name != name || m.IsGenericMethodDefinition)
+                    {
+                        continue;
+                    }
+                    int count = m.GetParameters().Length;
+                    if (count == 1 && hasArg)
+                    {
+                        found = m;
+                        break;
+                    }
+                    if (count == 0 && found == null)
+                    {
+                        found = m;
+                    }
+                }
+            }
+            m_staMethods[key] = found;
+            return found;
+        }
+
+        // ================= Invoke =================
+
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        {
+            m_staInvokes.Add(new Invocation { m_owner = owner, m_method = method, m_time = Time.m_staTime + time, m_rate = rate });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            m_staInvokes.RemoveAll(i => i.m_owner == (object)owner && (method == null || i.m_method == method));
+        }
+
+        private static void RunInvokes()
+        {
+            foreach (Invocation inv in m_staInvokes.ToArray())
+            {
+                if (inv.m_owner.m_destroyed)
+                {
+                    m_staInvokes.Remove(inv);
+                    continue;
+                }
+                if (inv.m_time > Time.m_staTime || !m_staInvokes.Contains(inv))
+                {
+                    continue;
+                }
+                if (inv.m_rate > 0f)
+                {
+                    inv.m_time += inv.m_rate;
+                }
+                else
+                {
+                    m_staInvokes.Remove(inv);
+                }
+                object result;
+                if (!TryCall(inv.m_owner, inv.m_method, null, false, out result))
+                {
+                    Debug.LogError("Trying to Invoke method: " + inv.m_owner.GetType().Name + "." + inv.m_method + " couldn't be called.");
+                }
+            }
+        }
+
+        // ================= 协程 =================
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            if (routine == null)
+            {
+                return null;
+            }
+            if (!owner.gameObject.m_activeInHierarchy)
+            {
+                Debug.LogWarning("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
+            Coroutine co = new Coroutine { m_owner = owner, m_methodName = methodName };
+            co.m_stack.Push(routine);
+            m_staCoroutines.Add(co);
+            Step(co);
+            return co;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+        {
+            foreach (Coroutine co in m_staCoroutines)
+            {
+                if (co.m_owner == (object)owner && match(co))
+                {
+                    co.m_done = true;
+                }
+            }
+        }
+
+        // 运行到下一个 yield；yield 出的 IEnumerator 作为嵌套协程压栈
+        private static void Step(Coroutine co)
+        {
+            while (co.m_stack.Count > 0 && !co.m_done)
+            {
+                IEnumerator top = co.m_stack.Peek();
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e.ToString());
+                    co.m_done = true;
+                    return;
+                }
+                if (!more)
+                {
+                    co.m_stack.Pop();
+                    continue;
+                }
+                object wait = top.Current;
+                if (wait is IEnumerator nested)
+                {
+                    co.m_stack.Push(nested);
+                    continue;
+                }
+                co.m_wait = wait;
+                co.m_waitFrame = Time.m_staFrameCount;
+                if (wait is WaitForSeconds seconds)
+                {
+                    co.m_waitUntil = Time.m_staTime + seconds.m_seconds;
+                }
+                return;
+            }
+            co.m_done = true;
+        }
+
+        private static bool IsReady(Coroutine co)
+        {
+            switch (co.m_wait)
+            {
+                case WaitForSeconds _:
+                    return Time.m_staTime >= co.m_waitUntil && Time.m_staFrameCount > co.m_waitFrame;
+                case Coroutine other:
+                    return other.m_done;
+                case WWW www:
+                    return www.isDone;
+                case AsyncOperation op:
+                    return op.isDone;
+                default:
+                    return Time.m_staFrameCount > co.m_waitFrame;
+            }
+        }
+
+        private static void RunCoroutines()
+        {
+            foreach (Coroutine co in m_staCoroutines.ToArray())
+            {
+                if (co.m_owner.m_destroyed)
+                {
+                    co.m_done = true;
+                }
+                if (!co.m_done && IsReady(co))
+                {
+                    Step(co);
+                }
+            }
+            m_staCoroutines.RemoveAll(c => c.m_done);
+        }
+
+        // ================= 销毁 =================
+
+        internal static void QueueDestroy(Object obj, float time)
+        {
+            m_staDestroyQueue.Add(new KeyValuePair<Object, float>(obj, time));
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj.m_destroyed)
+            {
+                return;
+            }
+            if (obj is GameObject go)
+            {
+                DestroyGameObject(go);
+            }
+            else if (obj is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            }
+            else if (obj is Component c)
+            {
+                if (c is MonoBehaviour mb)
+                {
+                    SendDestroyMessages(mb);
+                }
+                c.m_destroyed = true;
+                c.gameObject.m_components.Remove(c);
+            }
+            else
+            {
+                obj.m_destroyed = true;
+            }
+        }
+
+        private static void DestroyGameObject(GameObject go)
+        {
+            if (go.m_dying)
+            {
+                return;
+            }
+            List<GameObject> tree = new List<GameObject>();
+            Collect(go, tree);
+            foreach (GameObject g in tree)
+            {
+                g.m_dying = true;
+            }
+            foreach (GameObject g in tree)
+            {
+                foreach (Component c in g.m_components.ToArray())
+                {
+                    if (c is MonoBehaviour mb && !mb.m_destroyed)
+                    {
+                        SendDestroyMessages(mb);
+                    }
+                }
+            }
+            Transform parent = go.m_transform.m_parent;
+            if (parent != null)
+            {
+                parent.m_children.Remove(go.m_transform);
+            }
+            else
+            {
+                RemoveRoot(go);
+            }
+            foreach (GameObject g in tree)
+            {
+                g.m_destroyed = true;
+                g.m_activeInHierarchy = false;
+                foreach (Component c in g.m_components)
+                {
+                    c.m_destroyed = true;
+                }
+            }
+        }
+
+        private static void SendDestroyMessages(MonoBehaviour mb)
+        {
+            if (mb.m_enableSent)
+            {
+                mb.m_enableSent = false;
+                Message(mb, "OnDisable");
+            }
+            if (mb.m_awoken)
+            {
+                Message(mb, "OnDestroy");
+            }
+            mb.m_destroyed = true;
+        }
+
+        private static void Collect(GameObject go, List<GameObject> tree)
+        {
+            tree.Add(go);
+            foreach (Transform child in go.m_transform.m_children)
+            {
+                Collect(child.gameObject, tree);
+            }
+        }
+
+        // ================= Instantiate：深拷贝对象树 =================
+
+        // 拷贝对象树与组件（MemberwiseClone），再把指向树内对象/组件的字段改指向拷贝；拷贝随后像 Unity 那样 Awake、OnEnable
+        internal static Object CloneObject(Object original, Action<Transform> place)
+        {
+            if (original == null)
+            {
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            }
+            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
+            if (source == null)
+            {
+                return original.CloneMembers();
+            }
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            GameObject copy = CopyTree(source, null, map);
+            copy.name = source.name + "(Clone)";
+            foreach (Object o in map.Values)
+            {
+                if (o is Component c && !(c is Transform))
+                {
+                    RemapFields(c, map);
+                    ComponentAdded(c);
+                }
+            }
+            if (place != null)
+            {
+                place(copy.m_transform);
+            }
+            AddRoot(copy);
+            copy.RefreshActive();
+            return map[original];
+        }
+
+        private static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
+        {
+            GameObject dst = new GameObject(src.name, src.m_placeholder, true);
+            dst.m_asset = false;
+            dst.m_activeInHierarchy = false;
+            dst.m_activeSelf = src.m_activeSelf;
+            dst.layer = src.layer;
+            dst.tag = src.tag;
+            map[src] = dst;
+            map[src.m_transform] = dst.m_transform;
+            dst.m_transform.localPosition = src.m_transform.localPosition;
+            dst.m_transform.localRotation = src.m_transform.localRotation;
+            dst.m_transform.localScale = src.m_transform.localScale;
+            if (parent != null)
+            {
+                dst.m_transform.m_parent = parent;
+                parent.m_children.Add(dst.m_transform);
+            }
+            foreach (Component c in src.m_components)
+            {
+                if (c is Transform || c.m_destroyed)
+                {
+                    continue;
+                }
+                Component cc = (Component)c.CloneMembers();
+                cc.m_gameObject = dst;
+                if (cc is MonoBehaviour mb)
+                {
+                    mb.m_awoken = mb.m_started = mb.m_enableSent = false;
+                }
+                dst.m_components.Add(cc);
+                map[c] = cc;
+            }
+            foreach (Transform child in src.m_transform.m_children)
+            {
+                CopyTree(child.gameObject, dst.m_transform, map);
+            }
+            return dst;
+        }
+
+        // 委托不随拷贝（Unity 不序列化委托）；数组、List、Dictionary 拷一份，不与原对象共用
+        private static void RemapFields(Component c, Dictionary<Object, Object> map)
+        {
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(CST_MEMBERS))
+                {
+                    object value = f.GetValue(c);
+                    if (value == null || f.IsInitOnly)
+                    {
+                        continue;
+                    }
+                    if (value is Delegate)
+                    {
+                        f.SetValue(c, null);
+                    }
+                    else if (value is Object o)
+                    {
+                        Object mapped;
+                        if (map.TryGetValue(o, out mapped))
+                        {
+                            f.SetValue(c, mapped);
+                        }
+                    }
+                    else if (value is Array array)
+                    {
+                        Array copy = (Array)array.Clone();
+                        RemapList(copy, map);
+                        f.SetValue(c, copy);
+                    }
+                    else if (value.GetType().IsGenericType)
+                    {
+                        Type g = value.GetType().GetGenericTypeDefinition();
+                        Type[] args = value.GetType().GetGenericArguments();
+                        Type source = g == typeof(List<>) ? typeof(IEnumerable<>).MakeGenericType(args)
+                            : g == typeof(Dictionary<,>) ? typeof(IDictionary<,>).MakeGenericType(args) : null;
+                        if (source != null)
+                        {
+                            object copy = value.GetType().GetConstructor(new[] { source }).Invoke(new[] { value });
+                            if (copy is IList list)
+                            {
+                                RemapList(list, map);
+                            }
+                            f.SetValue(c, copy);
+                        }
+                    }
+                }
+            }
+        }
+
+        private static void RemapList(IList list, Dictionary<Object, Object> map)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                Object mapped;
+                if (list[i] is Object o && map.TryGetValue(o, out mapped))
+                {
+                    list[i] = mapped;
+                }
+            }
+        }
+
+        // ================= 占位对象 =================
+
+        internal static GameObject CreatePlaceholder(string name)
+        {
+            return new GameObject(name, true, true);
+        }
+
+        // Resources 路径的占位预制体：以末段命名，带上 RegisterPrefab 登记的组件
+        internal static GameObject CreatePrefab(string path)
+        {
+            GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
+            Type[] types;
+            if (m_staPrefabs.TryGetValue(path, out types))
+            {
+                foreach (Type t in types)
+                {
+                    go.AddComponent(t);
+                }
+            }
+            return go;
+        }
+
+        internal static Transform CreatePlaceholderChild(Transform parent, string name)
+        {
+            GameObject go = new GameObject(name, true, true);
+            go.m_asset = parent.gameObject.m_asset;
+            go.m_activeInHierarchy = false;
+            go.m_transform.m_parent = parent;
+            parent.m_children.Add(go.m_transform);
+            go.RefreshActive();
+            return go.m_transform;
+        }
+
+        internal static bool CanAddToPlaceholder(Type type)
+        {
+            return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
+                && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour) && type != typeof(Transform);
+        }
+
+        internal static Type FindType(string name)
+        {
+            Type found;
+            if (!m_staTypes.TryGetValue(name, out found))
+            {
+                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    found = a.GetType(name);
+                    if (found != null)
+                    {
+                        break;
+                    }
+                }
+                m_staTypes[name] = found;
+            }
+            return found;
+        }
+
+        // 代替缺失的预制体与场景的连线：组件加到占位对象上时，空着的序列化引用字段
+        // （GameObject、Transform、具体组件类型）各得一个以字段命名的空白子对象，数组与 List 变为空的，字符串变为 ""
+        internal static void WirePlaceholderFields(Component c)
+        {
+            Type type = c.GetType();
+            if (!(c is MonoBehaviour) || m_staWiring.Contains(type) || m_staWiring.Count >= CST_MAX_WIRE_DEPTH)
+            {
+                return;
+            }
+            m_staWiring.Add(type);
+            try
+            {
+                for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(CST_MEMBERS))
+                    {
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(c) != null
+                            || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(HideInInspector), false))
+                        {
+                            continue;
+                        }
+                        Type ft = f.FieldType;
+                        if (ft == typeof(string))
+                        {
+                            f.SetValue(c, string.Empty);
+                        }
+                        else if (ft.IsArray)
+                        {
+                            f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                        }
+                        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                        {
+                            f.SetValue(c, Activator.CreateInstance(ft));
+                        }
+                        else if (ft == typeof(GameObject) || ft == typeof(Transform) || (CanAddToPlaceholder(ft) && !m_staWiring.Contains(ft)))
+                        {
+                            Transform child = c.transform.Find(f.Name);
+                            f.SetValue(c, ft == typeof(GameObject) ? child.gameObject : ft == typeof(Transform) ? child : (object)child.gameObject.GetComponent(ft));
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                m_staWiring.Remove(type);
+            }
+        }
+    }
+}
