@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using MyStateMachine;
-using Config;
 
 public class KKCommonMeeleeEntity : KKCharacterEntity 
 {
@@ -770,7 +769,7 @@ public class KKCommonMeeleeEntity : KKCharacterEntity
 			yield return null;
 		}
 		
-		PlayAnimation("idle");
+		PlayAnimation("idle", 0.2f, true);
 	}
 	
 	IEnumerator DoNormalSkillRunToMiddle()

@@ -33,7 +33,7 @@ public class TitleTypeBtn : TypeBaseBtn
 		this.uiLable.text = Localization.Get(Type.ToString());
 
 		//选择默认的类型
-		if (type == TitleTypeBtns.TITLESTATE_TYPE_ALL)
+		if (type == TitleTypeBtns.TITLE_TYPE_ALL)
 		{
 			TypeList = KKPersonalityDataMgr.SharedInstance().Data.m_TitleList;
 			this.m_toggle.value = true;

@@ -1,12 +1,9 @@
-using Cmd;
 using UnityEngine;
-using UI;
 using protocol;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using LocalDataProto;
-using Cmd.Fight;
 
 public class KKNavMeshTipPanel : MonoBehaviour
 {

@@ -3,12 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using protocol;
 using KKNetworkProtocol;
-using DataLibrary.PetData;
-using DataLibrary.ExchangeData;
-using DataLibrary.ActiveData;
 using LocalDataProto;
-using DataLibrary.QuestData;
-using KKNetwork;
 
 
 /// <summary>

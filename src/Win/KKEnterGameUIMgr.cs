@@ -2,7 +2,6 @@ using protocol;
 using Protocal;
 using KKNetworkProtocol;
 using LocalDataProto;
-using kk;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

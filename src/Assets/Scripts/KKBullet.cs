@@ -1,4 +1,3 @@
-using Cmd;
 using LocalDataProto;
 using MyStateMachine;
 using System;
@@ -279,6 +278,11 @@ public class KKBullet : BaseGameEntity
         /// 打击要害
         /// </summary>
         public bool m_isHitVitalpart = false;
+
+        /// <summary>
+        /// 子弹id
+        /// </summary>
+        public int m_id;
 
         public float HitEffDelayDestroy
         {

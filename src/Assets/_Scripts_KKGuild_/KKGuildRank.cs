@@ -1,5 +1,4 @@
 using UnityEngine;
-using DBDataTable;
 public class KKGuildRank
 {
     public  static  string  UIName

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using DBDataTable;
 
 public class KKGuildRankMgr : KKBaseUIMgr
 {

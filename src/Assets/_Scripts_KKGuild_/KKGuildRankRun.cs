@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameProtocol;
-using DBDataTable;
 
 public class KKGuildRankRun : MonoBehaviour
 {

@@ -1,8 +1,4 @@
 using UnityEngine;
-using GameProtocol;
-using DBDataTable;
-using Cross;
-using Module.Log;
 
 public class KKLightTemple
 {

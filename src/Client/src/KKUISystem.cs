@@ -1,7 +1,6 @@
 using KKNetworkProtocol;
 using LitJson;
 using LocalDataProto;
-using LocalDataProtoSerializer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

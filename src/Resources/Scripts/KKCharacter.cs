@@ -1,5 +1,4 @@
 using UnityEngine;
-using XmlProto;
 using protocol;
 using LocalDataProto;
 

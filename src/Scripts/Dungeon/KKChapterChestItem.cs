@@ -1,6 +1,4 @@
 using UnityEngine;
-using KKSpeedUI;
-using KKSpeed;
 using LocalDataProto;
 
 public class KKChapterChestItem : MonoBehaviour

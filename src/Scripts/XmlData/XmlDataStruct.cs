@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using KKProto;
 using LocalDataProto;
-using proto.cs.player;
 using protocol;
 
 

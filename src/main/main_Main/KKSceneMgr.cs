@@ -2,13 +2,9 @@ using UnityEngine;
 using System.Collections;
 using protocol;
 using System.Collections.Generic;
-using Game.Battle;
 using LocalDataProto;
 using KKNetworkProtocol;
 using System;
-using CmdSerializer;
-using KKConstants;
-using KKFishDataProto;
 
 public class KKSceneMgr : MonoBehaviour
 {

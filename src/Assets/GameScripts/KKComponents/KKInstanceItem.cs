@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using LocalDataProto;
 using protocol;
-using KKSGame;
 
 public class KKInstanceItem : MonoBehaviour 
 {

@@ -80,7 +80,7 @@ public class KKAddTiredBtn : MonoBehaviour
         switch (protocolId)
         {
             case ProtocolId.E_GET_TIRED_INFO_9103:
-                if (msgCntx.code == (int)ReturnCode.OK)
+                if (msgCntx.code == (int)ErrorType.SUCCESS)
                 {
                     GetBuyFatigueInfoSC getTiredInfoSC = new GetBuyFatigueInfoSC();
                     KKProtocol.PBDeserialize<GetBuyFatigueInfoSC>(getTiredInfoSC, msgCntx.cmd);
@@ -96,7 +96,7 @@ public class KKAddTiredBtn : MonoBehaviour
                 }
                 break;
             case ProtocolId.E_BUY_TIRED_INFO_9104:
-                if (msgCntx.code == (int)ReturnCode.OK)
+                if (msgCntx.code == (int)ErrorType.SUCCESS)
                 {
                     BugFatigueSC bugFatigueSC = new BugFatigueSC();
                     KKProtocol.PBDeserialize<BugFatigueSC>(bugFatigueSC, msgCntx.cmd);

@@ -51,7 +51,7 @@ public class KKMoveTowards : MonoBehaviour {
     }
 
 
-    public static void Create(GameObject go, float speed, float aSpeed, Vector3 targetPos, Finished onFinished, bool isUI)
+    public static void Create(GameObject go, float speed, float aSpeed, Vector3 targetPos, Finished onFinished = null, bool isUI = false)
     {
         KKMoveTowards kkMT = go.GetComponent<KKMoveTowards>();
         if (kkMT == null) {

@@ -36,7 +36,7 @@ public class KKInteractionBase : KKShowControllerBase
 		UIEventListener.Get(this.IntercationBtn3.gameObject).onClick = new UIEventListener.VoidDelegate(this.ClickIntercationBtn);
 	}
 
-	public void ShowInteractionBtn(Transform showPoint, KKInteractionBase.InteractionType interactionType2, Callback interaction2, KKInteractionBase.InteractionType interactionType1 = KKInteractionBase.InteractionType.None, Callback interaction1 = null, KKInteractionBase.InteractionType interactionType3 = KKInteractionBase.InteractionType.None, Callback interaction3 = null, bool isHide = true)
+	public void ShowInteractionBtn(Transform showPoint, KKInteractionBase.InteractionType interactionType2, Callback interaction2 = null, KKInteractionBase.InteractionType interactionType1 = KKInteractionBase.InteractionType.None, Callback interaction1 = null, KKInteractionBase.InteractionType interactionType3 = KKInteractionBase.InteractionType.None, Callback interaction3 = null, bool isHide = true)
 	{
 		if (interactionType2 != KKInteractionBase.InteractionType.PickUpItem)
 		{

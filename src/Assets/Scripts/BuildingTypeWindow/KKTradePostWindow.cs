@@ -73,7 +73,7 @@ public class KKTradePostWindow : KKUIWindow
 
     void ClosePanelSound(GameObject go)
     {
-        KKSoundMgr.PlayUiSeByAb(LocalDataProto.UISoundEffectType.E_BUILDING_MENU_CLOSE);
+        KKSoundMgr.PlayUiSeByAb(UISoundEffectType.E_BUILDING_MENU_CLOSE);
     }
 
     void ReceiveTradMsg()

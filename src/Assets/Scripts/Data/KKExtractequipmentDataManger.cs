@@ -1,7 +1,6 @@
 using System;
 using protocol;
 using UnityEngine;
-using ZenvaNor;
 
 public class KKExtractequipmentDataManager
 {

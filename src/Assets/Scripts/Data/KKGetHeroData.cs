@@ -1,6 +1,5 @@
 using protocol;
 using UnityEngine;
-using ZenvaNor;
 
 public class KKGetHeroData
 {

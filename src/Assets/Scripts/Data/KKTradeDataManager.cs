@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using protocol;
 using UnityEngine;
-using ZenvaNor;
 using LocalDataProto;
 
 public class KKTradeDataManager

@@ -4,7 +4,6 @@ using TorvoNia;
 using UnityEngine;
 using LocalDataProto;
 using System;
-using protocolCmd;
 
 public class KKTutorialMgr : MonoBehaviour {
 

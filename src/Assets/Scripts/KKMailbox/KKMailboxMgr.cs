@@ -166,7 +166,7 @@ public class KKMailboxMgr:KKBaseUIMgr
                     int Ids = 0;
                     if (m_MailboxDate[Key].mailType == 0x0009)
                     {
-                        GameObject card = KKUICharacterReviewSlot.CreateByCardInfo(m_MailboxDate[Key].m_Card);
+                        GameObject card = KKUICharacterReviewSlot.CreateByCardInfo(m_MailboxDate[Key].m_Card, false);
                         card.transform.parent = PrefabObj.transform.Find("Scroll View/Grid").transform;
                         card.transform.localPosition = new Vector3(-95f, -19f, 0f);
                         card.transform.localScale = new Vector3(0.85f, 0.85f, 0.85f);

@@ -21,7 +21,7 @@ public class KKUICharacterExchangeSlot : KKUICharacterBaseSlot
 
     public override void ClickHandler()
     {
-		if (m_exchangeWindow.m_exchangeType == KKCharacterExchangeData.KKCharacterExchangeType.E_EXCHANGE) {
+		if (m_exchangeWindow.m_exchangeType == KKCharacterExchangeWindow.ExchangeType.E_EXCHANGE) {
 			if (! m_exchangePanel.IsAddSameSerdId (this.GetItemSerId ())) {
 				m_exchangePanel.AddExchangePet (this);
 			} else {

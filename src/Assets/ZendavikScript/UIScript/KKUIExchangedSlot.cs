@@ -19,7 +19,7 @@ public class KKUIExchangedSlot : KKUICharacterBaseSlot
 
     public override void ClickHandler()
     {
-		if (m_exchangeWindow.m_exchangeType == KKCharacterExchangeData.KKCharacterExchangeType.E_EXCHANGE) {
+		if (m_exchangeWindow.m_exchangeType == KKCharacterExchangeWindow.ExchangeType.E_EXCHANGE) {
 			m_exchangePanel.RemoveLeftExchangePet (this);
 		}
 		else {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using KKNetworkProtocol;
 using LocalDataProto;
-using Cmd;
 using protocol;
 public class KKUICharacterSkillPanel : MonoBehaviour
 {
@@ -75,7 +74,7 @@ public class KKUICharacterSkillPanel : MonoBehaviour
     {
 
         Messenger.AddListener(KKMacro.CST_CHARACTER_STAR_LV_UP, UpdateStarLv);
-        if (KKCityBuildingDataMgr.m_staBuildingType == KKCityBuildingDataMgr.KKCityBuildingType.CITY_BUILDING_TYPE_FITMENT)
+        if (KKCityBuildingDataMgr.m_staBuildingType == KKCityBuildingDataMgr.BuildingType.E_PLAYER_SELF)
         {
             m_skillReviewBtn.SetActive(true);
             UIEventListener.Get(m_skillReviewBtn).onClick = GoReviewAction;

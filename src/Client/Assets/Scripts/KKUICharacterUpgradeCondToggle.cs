@@ -1,6 +1,5 @@
 using UnityEngine;
 using protocol;
-using KKSingleton;
 
 public class KKUICharacterUpgradeCondToggle : MonoBehaviour {
 

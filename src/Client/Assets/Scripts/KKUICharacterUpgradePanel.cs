@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using protocol;
 using KKNetworkProtocol;
-using KKSingleton;
 using LocalDataProto;
 
 public class KKUICharacterUpgradePanel : MonoBehaviour

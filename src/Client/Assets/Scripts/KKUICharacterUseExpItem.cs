@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using protocol;
-using KKSingleton;
 
 public class KKUICharacterUseExpItem : MonoBehaviour {
 

@@ -111,7 +111,7 @@ public class KKFlickerBtn : MonoBehaviour
         switch (msgCntx.msgType)
         {
             case ProtocolId.E_FLICKER_ACTIVITY_MSG_7110:
-                if (msgCntx.code != (int)E_ERROR_CODE.ERROR_SUCC)
+                if (msgCntx.code != (int)ErrorType.SUCCESS)
                 {
                     ErrSC mErrSC = KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(mErrSC.msg);

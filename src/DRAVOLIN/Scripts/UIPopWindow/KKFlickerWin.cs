@@ -221,7 +221,7 @@ public class KKFlickerWin : KKUIWindow
         switch (msgCntx.msgType)
         {
             case ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111:
-                if (msgCntx.code != (int)E_ERROR_CODE.ERROR_SUCC)
+                if (msgCntx.code != (int)ErrorType.SUCCESS)
                 {
                     ErrSC mErrSC = KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(mErrSC.msg);
@@ -244,7 +244,7 @@ public class KKFlickerWin : KKUIWindow
                     if (mGetCardsSC.cards[i] != null)
                     {
                         string name = KKCharacterDataMgr.SharedInstance().GetLocalCharacter(mGetCardsSC.cards[i].id).m_name;
-                        KKGetCharacterWindow.Create(mGetCardsSC.cards[i], name);
+                        KKGetCharacterWindow.Create(mGetCardsSC.cards[i], name, null, null);
                     }
                 }
                 break;

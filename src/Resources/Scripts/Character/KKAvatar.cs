@@ -1,8 +1,6 @@
 using UnityEngine;
 using protocol;
 using LocalDataProto;
-using XmlProto;
-using Cmd;
 
 //角色头像
 public class KKAvatar : MonoBehaviour {
@@ -47,7 +45,7 @@ public class KKAvatar : MonoBehaviour {
         }
 
         //判断是不是在新手引导中
-        if( KKCityBuildingDataMgr.m_staBuildingType == BuildingType.BTYPE_BASECAMP ) {
+        if( KKCityBuildingDataMgr.m_staBuildingType == KKCityBuildingDataMgr.BuildingType.E_PLAYER_SELF ) {
             KKCharacterWindow.Create(m_characterSlot.m_itemData, characterSlots, true, true);
         }else {
             KKCharacterWindow.Create(m_characterSlot.m_itemData, characterSlots, false, false);

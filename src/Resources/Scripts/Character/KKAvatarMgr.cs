@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using protocol;
-using XmlProto;
 using LocalDataProto;
 
 public class KKAvatarMgr {

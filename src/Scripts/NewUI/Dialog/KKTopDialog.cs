@@ -362,7 +362,7 @@ public class KKTopDialog: MonoBehaviour
     {
         if (KKSceneMgr.Instance.AreaInfo.m_areaType == 6)
         {
-            int state = (int)KKSceneDataMgr.PlayerState.ExitArea;
+            int state = (int)KKSceneDataMgr.PlayerState.FishingReady;
             KKSceneDataMgr.playerState = (KKSceneDataMgr.PlayerState)state;
         }
         else

@@ -95,7 +95,7 @@ public class KKRealPvpWindow : KKUIWindow {
 	}
 
     void OpenChangeFormationWindow(GameObject go) {
-        KKSingleton<KKUIDataMgr>.Instance.OpenGoGameUI(GoGameStyle.GOGAME_DEFEND, GoGameOpenStyle.GOGAMEOPEN_YES, Formationtype.FORMATION_PVP2);
+        KKSingleton<KKUIDataMgr>.Instance.OpenGoGameUI(GoGameStyle.GOGAME_DEFEND, GoGameOpenStyle.GOGAMEOPEN_YES, Formationtype.FORMATION_PVP2, null);
     }
 
     void RuleListen(GameObject go) {

@@ -237,7 +237,7 @@ public class KKQueryWindow : MonoBehaviour
         m_self.SetInfo(title, content, confirmBtnText, cancelBtnText, string.Empty, confirmCallback, cancelCallback, null, isOneBtn);
     }
 
-    public static void ShowQueryWindow(string title, string content, string confirmBtnText, string cancelBtnText, Callback confirmCallback, Callback cancelCallback)
+    public static void ShowQueryWindow(string title, string content, string confirmBtnText, string cancelBtnText, Callback confirmCallback = null, Callback cancelCallback = null)
     {
         ShowQueryWindow(title, content, confirmBtnText, cancelBtnText, confirmCallback, cancelCallback, false);
     }

@@ -16,7 +16,7 @@ public class KKQuestTipsWindow : MonoBehaviour
         UIEventListener.Get(m_oneBtnGo).onClick = BtnOnClickHandler;
 
         UICamera uiCamera = transform.GetComponentInChildren<UICamera>();
-        KKUIPopupAnimation.Create(uiCamera.gameObject);
+        KKUIPopupAnimation.Create(uiCamera.gameObject, null);
 
         DontDestroyOnLoad(gameObject);
     }

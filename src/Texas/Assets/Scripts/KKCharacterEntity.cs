@@ -3,7 +3,7 @@ using UnityEngine;
 using MyStateMachine;
 using LocalDataProto;
 using protocol;
-using KKItem;
+using static KKItem;
 
 public partial class KKCharacterEntity : BaseGameEntity
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using KKSpeedUI3D;
 using protocol;
 using LitJson;
-using Assets.Scripts.Common;
 
 //快速回复
 public class KKQuickRecoveryWindow : KKUIWindow
@@ -62,7 +60,7 @@ public class KKQuickRecoveryWindow : KKUIWindow
     {
         privilegeId = KKVipLocalDataMgr.GetInstance().VipPrivilegeId(KKPlayer.sharedInstance().GetVipLv());//玩家特权ID
         m_pmRecoverTimes = KKVipLocalDataMgr.GetInstance().GetPmRecoveryTimes(KKPlayer.sharedInstance().GetVipLv());//精灵回复次数
-        m_pmExtraReciverTimes = KKVipLocalDataMgr.GetInstance().RefreshNum(privilegeId, KKVipPrivilegeType.E_PM_RESET_BATTLE_TIME);//精灵免费回复次数
+        m_pmExtraReciverTimes = KKVipLocalDataMgr.GetInstance().RefreshNum(privilegeId, (int)KKVipLocalDataMgr.VipTypePermission.E_PM_RECOVER);//精灵免费回复次数
         m_remainRecoverTimes = m_pmRecoverTimes - KKCharacterRecoverData.GetInstance().m_useRecoverTimes;//剩余回复次数
         if (m_remainRecoverTimes < 0)
         {
@@ -92,7 +90,7 @@ public class KKQuickRecoveryWindow : KKUIWindow
         }
         else if (m_remainRecoverTimes <= 0 && KKCharacterRecoverData.GetInstance().m_useRecoverTimes >= m_pmRecoverTimes && m_pmExtraReciverTimes > 0)
         {
-            int goldNum = KKVipLocalDataMgr.GetInstance().VipExpendPrice(KKCharacterRecoverData.GetInstance().m_useRecoverTimes - m_pmRecoverTimes + 1, KKVipPrivilegeType.E_PM_RESET_BATTLE_TIME);
+            int goldNum = KKVipLocalDataMgr.GetInstance().VipExpendPrice(KKCharacterRecoverData.GetInstance().m_useRecoverTimes - m_pmRecoverTimes + 1, (int)KKVipLocalDataMgr.VipTypePermission.E_PM_RECOVER);
             KKQueryWindow.ShowQueryWindow(Localization.Get("SPRITE_RECOVER"), string.Format(Localization.Get("EXPEND_RECOVER"), goldNum), Localization.Get("YES"), Localization.Get("NO"), SendRecoverPet, null, false);
         }
 
@@ -103,7 +101,7 @@ public class KKQuickRecoveryWindow : KKUIWindow
     /// </summary>
     void SendRecoverPet()
     {
-        int goldNum = KKVipLocalDataMgr.GetInstance().VipExpendPrice(KKCharacterRecoverData.GetInstance().m_useRecoverTimes - m_pmRecoverTimes + 1, KKVipPrivilegeType.E_PM_RESET_BATTLE_TIME);
+        int goldNum = KKVipLocalDataMgr.GetInstance().VipExpendPrice(KKCharacterRecoverData.GetInstance().m_useRecoverTimes - m_pmRecoverTimes + 1, (int)KKVipLocalDataMgr.VipTypePermission.E_PM_RECOVER);
         if (KKPlayer.sharedInstance().GetCrystal() >= goldNum)
         {
             KKTeamsData.TeamInfo teamInfo = KKTeamsData.SharedInstance().GetPveTeamInfo();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using protocol;
 using KKNetworkProtocol;
-using KKNetworkProtocol.Cmd;
 
 /**
  * @brief 神秘商店道具数据

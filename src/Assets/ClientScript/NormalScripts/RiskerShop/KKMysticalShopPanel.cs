@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using protocol;
 using KKNetworkProtocol;
-using KKNetworkProtocol.Cmd;
 
 /**
  * @brief 神秘商店

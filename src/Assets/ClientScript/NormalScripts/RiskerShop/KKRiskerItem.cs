@@ -2,7 +2,6 @@ using UnityEngine;
 
 using protocol;
 using KKNetworkProtocol;
-using KKNetworkProtocol.Cmd;
 
 public class KKRiskerItem : MonoBehaviour 
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 //冒险者商店根节点相关信息
-public struct KKLocalRiskerShopInfo
+public struct KKLocalRiskerShopRootInfo
 {
     public int m_expendCrystalCount;//扩展最大刷新次数需要的水晶
     public int m_extendRefreshNum;//最大刷新次数扩展值

@@ -1,7 +1,6 @@
 using UnityEngine;
 using protocol;
 using KKNetworkProtocol;
-using KKNetworkProtocol.Cmd;
 
 public class KKRiskerShopItem : MonoBehaviour 
 {

@@ -1,12 +1,14 @@
 using LocalDataProto;
 using UnityEngine;
-using KKItem;
 
 public class KKHealing : KKCharacterProfHealingInfo
 {
     public KKCharacterEntity m_owner;
 
     public KKSkillInfo.SkillType m_belongSkillType;
+
+    //本次治疗量
+    public float m_healingHp;
 
     public float DelayToDestroy
     {

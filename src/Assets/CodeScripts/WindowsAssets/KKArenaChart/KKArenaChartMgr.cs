@@ -1,10 +1,8 @@
 using UnityEngine;
-using DataTable;
 using LocalDataProto;
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
-using HttpProtocol;
 
 /// <summary>
 /// 竞技场排行榜管理类

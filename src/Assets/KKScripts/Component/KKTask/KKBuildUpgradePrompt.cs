@@ -78,7 +78,7 @@ public class KKBuildUpgradePrompt
         {
             switch (buildId)
             {
-                case (int)BuildingNameId.RISK:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_ADVENTURE_SHOP:
                 GameObject riskShopItem = GameObject.Find("BuildingSet/RiskShopItem");
                 KKBuildingRiskerShopItem riskItem = riskShopItem.GetComponent<KKBuildingRiskerShopItem>();
                 if(riskItem.m_buildUpgradeSign != null)
@@ -87,7 +87,7 @@ public class KKBuildUpgradePrompt
                 }
                 break;
 
-                case (int)BuildingNameId.ARENA:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_ARENA:
                 GameObject arenaItem = GameObject.Find("BuildingSet/ArenaItem");
                 KKBuildingArenaItem arItem = arenaItem.GetComponent<KKBuildingArenaItem>();
                 if(arItem.m_buildUpgradeSign != null)
@@ -95,7 +95,7 @@ public class KKBuildUpgradePrompt
                     GameObject.Destroy(arItem.m_buildUpgradeSign);
                 }
                 break;
-                case (int)BuildingNameId.BASE:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_BASTION:
                 GameObject bastionItem = GameObject.Find("BuildingSet/BastionItem");
                 KKBuildingBastionItem basItem = bastionItem.GetComponent<KKBuildingBastionItem>();
                 if (basItem.m_buildUpgradeSign != null)
@@ -104,7 +104,7 @@ public class KKBuildUpgradePrompt
                 }
                 
                 break;
-                case (int)BuildingNameId.SMITHY:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_BLACK_SMITH:
                 GameObject blackSmithItem = GameObject.Find("BuildingSet/BlackSmithItem");
                 KKBuildingBlackSmithItem smithItem = blackSmithItem.GetComponent<KKBuildingBlackSmithItem>();
                 if(smithItem.m_buildUpgradeSign != null)
@@ -112,7 +112,7 @@ public class KKBuildUpgradePrompt
                     GameObject.Destroy(smithItem.m_buildUpgradeSign);
                 }
                 break;
-                case (int)BuildingNameId.CHURCH:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_LIGHT_TEMPLE:
                 GameObject lightTempleItem = GameObject.Find("BuildingSet/LightTempleItem");
                 KKBuildingLightTempleItem ligItem = lightTempleItem.GetComponent<KKBuildingLightTempleItem>();
                 if(ligItem.m_buildUpgradeSign != null)
@@ -120,7 +120,7 @@ public class KKBuildUpgradePrompt
                     GameObject.Destroy(ligItem.m_buildUpgradeSign);
                 }
                 break;
-                case (int)BuildingNameId.LIGHTHOUSE:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_LIGHT_TOWER:
                 GameObject lightTowerItem = GameObject.Find("BuildingSet/LightTowerItem");
                 KKBuildingLightTowerItem towerItem = lightTowerItem.GetComponent<KKBuildingLightTowerItem>();
                 if(towerItem.m_buildUpgradeSign != null)
@@ -128,7 +128,7 @@ public class KKBuildUpgradePrompt
                     GameObject.Destroy(towerItem.m_buildUpgradeSign);
                 }
                 break;
-                case (int)BuildingNameId.MINE:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_MINE:
                 GameObject mineItem = GameObject.Find("BuildingSet/MineItem");
                 KKBuildingMineItem mItem = mineItem.GetComponent<KKBuildingMineItem>();
                 if(mItem.m_buildUpgradeSign != null)
@@ -136,7 +136,7 @@ public class KKBuildUpgradePrompt
                     GameObject.Destroy(mItem.m_buildUpgradeSign);
                 }
                 break;
-                case (int)BuildingNameId.NOUVEL:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_TRADE_STATION:
                 GameObject tradePostItem = GameObject.Find("BuildingSet/TradePostItem");
                 KKBuildingTradePostItem postItem = tradePostItem.GetComponent<KKBuildingTradePostItem>();
                 if(postItem.m_buildUpgradeSign != null)
@@ -144,7 +144,7 @@ public class KKBuildUpgradePrompt
                     GameObject.Destroy(postItem.m_buildUpgradeSign);
                 }
                 break;
-                case (int)BuildingNameId.TRAINING:
+                case (int)KKCityBuildingDataMgr.BuildingId.E_TRANING_SCHOOL:
                 GameObject  trainingSchoolItem= GameObject.Find("BuildingSet/TrainingSchoolItem");
                 KKBuildingTrainingSchoolItem schoolItem = trainingSchoolItem.GetComponent<KKBuildingTrainingSchoolItem>();
                 if(schoolItem.m_buildUpgradeSign != null)

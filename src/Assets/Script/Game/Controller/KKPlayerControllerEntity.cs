@@ -1234,7 +1234,7 @@ public class KKPlayerControllerEntity : KKControllerBase
 			//每日挑战场景将状态锁定为完成状态
 			if (KKSceneDataMgr.currentInteraction != null && KKSceneDataMgr.currentInteraction.LocalNpcData.m_type == 4)
 				(KKSceneDataMgr.currentInteraction as KKPlayerNpc).isCarnet = true;
-			if (KKSceneDataMgr.currentInteraction.CurrentCruiseMode != KKFunctionOpen.CruiseMode.STILL) return;
+			if (KKSceneDataMgr.currentInteraction.CurrentCruiseMode != KKNpc.CruiseMode.Normal) return;
             KKSceneDataMgr.playerState = KKSceneDataMgr.PlayerState.Normal;
             KKSceneDataMgr.currentInteraction.BackBasePos();
 			
@@ -1418,6 +1418,21 @@ public class KKPlayerControllerEntity : KKControllerBase
 	{
 		return false;
 	}
+	// 待机一段时间后播放一次特殊待机动作
+	IEnumerator playerSpeact()
+	{
+		while(true)
+		{
+			yield return new WaitForSeconds(8f);
+			KKGameEntityUtils.PlayAnimation(PlayerAnimation, "speact", 0.3f);
+			do
+			{
+				yield return null;
+			} while(KKGameEntityUtils.AnimationIsPlaying(PlayerAnimation, "speact"));
+			KKGameEntityUtils.PlayAnimation(PlayerAnimation, "idle", 0.3f, true);
+		}
+	}
+
 	#endregion IDLE相关 ---------------------------------------------------------
 
 	

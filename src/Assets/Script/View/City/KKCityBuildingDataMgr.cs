@@ -849,6 +849,9 @@ public class KKCityBuildingDataMgr
         E_PLAYER_SELF = 0,
         E_OTHER_PLAYER,
         E_MAX,
+        E_SELF = E_PLAYER_SELF,
+        E_NORMAL = E_PLAYER_SELF,
+        E_NORMAL_BUILDING = E_PLAYER_SELF,
     };
 	
     public KKLocalCityBuildingInfo GetLocalCityBuilding(KKCityBuildingDataMgr.BuildingId eId)

@@ -243,6 +243,8 @@ public class KKCharacterBuffer : MonoBehaviour
 		ContinuousSkill = 10000,          // 连续技
 		Stiff = 10001,                    // 僵直状态，不可攻击也不可僵直
 		Endure = 10002,                   // 持续性生命损耗。每回合之后持续减少一定的生命值
+		NegativeField = Spikes,           // 布置在对方场地的负面场地效果
+		KND_VIRTUAL_SILNECE = E_IN_SILENCE,
 
 		E_MAX
 	}

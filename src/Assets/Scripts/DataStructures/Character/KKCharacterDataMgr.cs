@@ -25,6 +25,23 @@ public class KKCharacterDataMgr {
 		E_MAX						= 6,
 	}
 
+	// 属性面板上的十二项属性（按显示顺序）
+	public enum AttrName
+	{
+		E_HP,
+		E_PHYSICAL_DMG,
+		E_MAGICAL_DMG,
+		E_PHYSICAL_DEF,
+		E_MAGICAL_DEF,
+		E_SPEED,
+		E_CRITICAL_RATE,
+		E_CRITICAL_DMG,
+		E_PENETRATION,
+		E_BLOCK,
+		E_WEAKNESS_ATK,
+		E_DODGE,
+	}
+
 	public enum RareType
 	{
 		E_TYPE_SS			= 1,

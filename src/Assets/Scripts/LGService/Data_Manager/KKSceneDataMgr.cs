@@ -90,6 +90,7 @@ public class KKSceneDataMgr
     {
         Scene,          //在场景
         PmCenter,       //精灵中心
+        City = Scene,   //在主城（同 Scene）
     }
 
     //任务操作类型

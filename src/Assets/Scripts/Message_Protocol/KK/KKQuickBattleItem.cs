@@ -87,6 +87,8 @@ public class KKItem {
 		E_STATUS,
 		E_BATTLE,
 		E_POKEBALL,
+		E_RECOVER_PP_HP = E_HP_PP,
+		E_SPECIAL = E_BATTLE,
 	}
 	
 	public enum EquipmentPart
@@ -183,9 +185,27 @@ public class KKItem {
 		LuxuryBall = 100200022, //奢华球
 		LoveBall = 100200023,
 		Max = 100200024,
+		NONE = 0,
+		Ball = 100200005, //精灵球
+		ScoreBall = 100200025, //积分球
 
 	}
 	
+	public enum PrefabFlipType
+	{
+		E_PF_FLIP_ON_OWNER = 1, //随所有者朝向整体翻转
+	}
+
+	public enum SkillType
+	{
+		E_PHYSICS = 1, //物理
+	}
+
+	public enum ProperyItem
+	{
+		E_GOLD = 100000001, //金币
+	}
+
 	public enum StatusCoverType
 	{
 		NONE = 0,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using protocol;
-using ZenvaNor;
 
 public class KKAddFriends : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using protocol;
 using LitJson;
-using ZenvaNor;
 
 public class KKCheckOtherWindow : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using protocol;
 using System.Collections;
 using System.Collections.Generic;
-using KKSGame;
 using KKNetworkProtocol;
 
 public class KKPlunderWindow : KKUIWindow

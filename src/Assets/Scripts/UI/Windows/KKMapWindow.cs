@@ -387,7 +387,7 @@ public class KKMapWindow : MonoBehaviour
         HttpMgr.HttpCmdWaitingRequest(KKNetworkProtocol.ProtocolId.E_ELF_CENTER_1660, getPetIllustrationsCs);
     }
 
-    public void CloseWindow(GameObject go)
+    public void CloseWindow(GameObject go = null)
     {
         KKUIWindowMgr.CloseWindow(KKWindowID.E_WINDOW_ID_MAP);
     }

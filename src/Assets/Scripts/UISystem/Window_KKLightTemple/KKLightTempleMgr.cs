@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using LocalModel;
-using KKSDK;
 using KKNetworkProtocol;
 using UnityEngine;
 using protocol;
-using Mogo.Util;
-using Mogo.Game;
 
 
 public class KKLightTempleMgr : KKBaseUIMgr

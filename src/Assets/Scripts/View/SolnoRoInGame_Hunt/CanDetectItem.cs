@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using KKSpeedStat;
 using KKNetworkProtocol;
 using LocalDataProto;
 using protocol;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using protocol;
-using KKSpeedStat;
 using KKNetworkProtocol;
 
 public class CanDetectWin : MonoBehaviour {

@@ -1,4 +1,3 @@
-using KKSpeedStat;
 using protocol;
 using UnityEngine;
 using KKNetworkProtocol;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KKSG;
 
 public class KKPlayerTouchScreen : MonoBehaviour
 {

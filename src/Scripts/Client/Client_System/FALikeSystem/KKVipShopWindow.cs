@@ -52,7 +52,7 @@ public class KKVipShopWindow : KKUIWindow
 		if (leftTime > 0)
 		{
 			StartCoroutine("RefreshRemainTime");
-			m_remainNum = KKVipLocalDataMgr.GetInstance().RefreshNum(KKVipLocalDataMgr.GetInstance().VipPrivilegeId( KKPlayer.sharedInstance().GetVipLv() ), (int)VipPrivilegeType_t.RefreshNum) - m_vipUseNum;
+			m_remainNum = KKVipLocalDataMgr.GetInstance().RefreshNum(KKVipLocalDataMgr.GetInstance().VipPrivilegeId( KKPlayer.sharedInstance().GetVipLv() ), (int)KKVipLocalDataMgr.VipTypePermission.E_VIPSHOP) - m_vipUseNum;
 			m_refreshTimesLabel.text = string.Format( Localization.Get("REFRESH_NUM"), m_remainNum );
 		}
 
@@ -85,7 +85,7 @@ public class KKVipShopWindow : KKUIWindow
 	{
 		if (m_remainNum != 0)
 		{
-			int expendCrystals = KKVipLocalDataMgr.GetInstance().VipExpendPrice(m_vipUseNum + 1, (int)VipPrivilegeType_t.RefreshNum);
+			int expendCrystals = KKVipLocalDataMgr.GetInstance().VipExpendPrice(m_vipUseNum + 1, (int)KKVipLocalDataMgr.VipTypePermission.E_VIPSHOP);
 
 			KKQueryWindow.ShowQueryWindow( Localization.Get("VIP_SHOP"), 
 		                              string.Format( Localization.Get("REFRESH_EXPEND_CRYSTAL"), expendCrystals ),
@@ -129,7 +129,7 @@ public class KKVipShopWindow : KKUIWindow
 
 	void SetShopInfo( VipShopSC instance )
 	{
-		m_remainNum = KKVipLocalDataMgr.GetInstance().RefreshNum(KKVipLocalDataMgr.GetInstance().VipPrivilegeId( KKPlayer.sharedInstance().GetVipLv() ), (int)VipPrivilegeType_t.RefreshNum) - instance.refreshTimes;
+		m_remainNum = KKVipLocalDataMgr.GetInstance().RefreshNum(KKVipLocalDataMgr.GetInstance().VipPrivilegeId( KKPlayer.sharedInstance().GetVipLv() ), (int)KKVipLocalDataMgr.VipTypePermission.E_VIPSHOP) - instance.refreshTimes;
 		m_vipUseNum = instance.refreshTimes;
 		m_remainTime = instance.remainingTime;
 		m_refreshTimesLabel.text = string.Format( Localization.Get("REFRESH_NUM"), m_remainNum );

@@ -22,6 +22,15 @@ public class KKTaskItem : MonoBehaviour
     public const int taskType_main = 1;
     public const int taskType_reward = 4;       // 宝箱在此
 
+    // 任务类型（与 TaskData.type 一致）
+    public static class KKTaskType
+    {
+        public const int MainTask = taskType_main;
+        public const int EverydayTask = taskType_task;
+        public const int AchievementsTask = taskType_ach;
+        public const int RewardTask = taskType_reward;
+    }
+
     //------------------------------------------
 
     protected protocol.TaskData m_data;

@@ -1,5 +1,4 @@
 using System;
-using LuaFramework;
 using LocalDataProto;
 using UnityEngine;
 
@@ -16,6 +15,9 @@ class KKTaskBtn
     public const int btnState_canGet = 3;
     // 按钮状态 - 已完成
     public const int btnState_ok = 2;
+    // 档案面板按钮：未达成 / 可领取
+    public const int ACCEPT = btnState_normat;
+    public const int COMPLETE = btnState_canGet;
 
     /// <summary>
     /// 按钮状态值

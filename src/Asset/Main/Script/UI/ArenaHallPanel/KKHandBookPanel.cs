@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using LocalDataProto;
 using protocol;
 using KKNetworkProtocol;
-using KKNetworkProtocol.protocol;
 
 public class KKHandBookPanel : MonoBehaviour {
 

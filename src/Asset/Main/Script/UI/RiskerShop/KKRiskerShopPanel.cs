@@ -1,6 +1,5 @@
 using UnityEngine;
 using KKNetworkProtocol;
-using KKNetworkProtocol.protocol;
 using protocol;
 
 public class KKRiskerShopPanel : MonoBehaviour {

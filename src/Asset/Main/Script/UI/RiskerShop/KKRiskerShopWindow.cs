@@ -1,14 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
-using KKSingleton;
 using System;
-using KKNetworkProtocol.protocol;
+using protocol;
 using KKNetworkProtocol;
-using LevelProto;
 using LocalDataProto;
-using KK;
-using Skill;
-using item;
 
 
 

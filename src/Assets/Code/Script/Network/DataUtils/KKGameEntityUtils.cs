@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using KKItem;
+using static KKItem;
 using KKNetworkProtocol;
 using protocol;
 
@@ -46,7 +46,7 @@ public class KKGameEntityUtils
     }
 
     //animation
-    public static void PlayAnimation(Animation animation, string name, float crossFadeTime, bool loop)
+    public static void PlayAnimation(Animation animation, string name, float crossFadeTime, bool loop = false)
     {
         if (animation != null)
         {

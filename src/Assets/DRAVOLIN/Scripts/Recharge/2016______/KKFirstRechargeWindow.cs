@@ -347,7 +347,7 @@ public class KKFirstRechargeWindow : MonoBehaviour
         {
 
             case ProtocolId.E_RECHARGE_DIAMOND_MSG_7101://移动购买
-                if (msgCntx.code != (int)E_ERROR_CODE.ERROR_SUCC)
+                if (msgCntx.code != (int)ErrorType.SUCCESS)
                 {
                     ErrSC mErrSC = KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(mErrSC.msg);
@@ -360,7 +360,7 @@ public class KKFirstRechargeWindow : MonoBehaviour
                 }
                 break;
             case ProtocolId.E_GET_RECHARGE_MSG_7109://获取物品
-                if (msgCntx.code != (int)E_ERROR_CODE.ERROR_SUCC)
+                if (msgCntx.code != (int)ErrorType.SUCCESS)
                 {
                     ErrSC mErrSC = KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(mErrSC.msg);
@@ -374,7 +374,7 @@ public class KKFirstRechargeWindow : MonoBehaviour
                 }
                 break;
             case ProtocolId.E_GET_CHARACTER_LIST_1401:
-                if (msgCntx.code != (int)E_ERROR_CODE.ERROR_SUCC)
+                if (msgCntx.code != (int)ErrorType.SUCCESS)
                 {
                     ErrSC mErrSC = KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(mErrSC.msg);

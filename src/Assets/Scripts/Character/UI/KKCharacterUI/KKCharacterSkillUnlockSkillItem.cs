@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using protocol;
 
-using KKSimpleJson;
 using LocalDataProto;
 
 public class KKCharacterSkillUnlockSkillItem : MonoBehaviour {

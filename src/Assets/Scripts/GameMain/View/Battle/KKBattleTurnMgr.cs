@@ -13,6 +13,22 @@ public class KKBattleTurnMgr : MonoBehaviour {
 	private float		m_elapsedTime	= 0.0f;
 
 	public static float m_staCurrTurnPercent = 0.0f;
+
+	// 行动条id（KKBattleActiveTime.m_actionId）
+	public enum AttackType
+	{
+		IDLE = 1,				// 普通攻击行动条
+		NORMAL_SKILL = 2,
+		SUPER_SKILL = 4,
+		COMBINATION_SKILL = 5,
+	}
+
+	// 受到伤害的类型（Injury.Type，同技能m_classType）
+	public enum InTurnType
+	{
+		INTYPE_ATK = 1,			// 物理
+		INTYPE_SKILL = 2,		// 特殊
+	}
 	// Use this for initialization
 	void Awake () {
 		Messenger.AddListener<bool, int>( KKMacro.CST_ATB_PAUSE, PauseEvent );

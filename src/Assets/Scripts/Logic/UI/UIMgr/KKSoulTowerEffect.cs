@@ -1,4 +1,3 @@
-using KKSG;
 using System;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using libx;
 using UnityEngine;
 
 public class KKUICharacterResetPanel : MonoBehaviour
@@ -256,7 +255,7 @@ public class KKUICharacterResetPanel : MonoBehaviour
             InvalidOtherUnlockAttrs(false);
         }
         UpdateResetNeedMatsItems();
-        if (m_characterWindow.m_resetType == KKPMConst.RESET_TYPE.ABILITY)
+        if (m_characterWindow.m_resetType == KKCharacterWindow.ResetType.E_RESET)
         {
             SetAbilityList();
             m_meshNode.GetComponent<KKUICharacterDrawAblityLine>().m_abilityList.Clear();

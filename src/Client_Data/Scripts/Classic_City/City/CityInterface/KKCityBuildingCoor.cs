@@ -1,6 +1,4 @@
 using UnityEngine;
-using evletia.framework;
-using CSProto;
 
 public class KKCityBuildingCoor
 {

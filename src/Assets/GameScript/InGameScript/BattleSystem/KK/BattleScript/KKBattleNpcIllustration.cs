@@ -2,7 +2,6 @@ using UnityEngine;
 using LocalDataProto;
 using System.Collections;
 using System.Collections.Generic;
-using Cmd;
 
 public class KKBattleNpcIllustration : MonoBehaviour 
 {

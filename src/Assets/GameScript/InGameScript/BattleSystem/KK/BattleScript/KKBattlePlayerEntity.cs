@@ -20,6 +20,12 @@ public class KKBattlePlayerEntity : MonoBehaviour
         return entity;
     }
 
+    // 不换精灵的行动
+    public void SetBattleCmdInfo(KKBattleActionType actionType, int skillId, KKCharacterEntity actionEnity)
+    {
+        SetBattleCmdInfo(actionType, skillId, actionEnity, null);
+    }
+
     public void SetBattleCmdInfo(KKBattleActionType actionType, int skillId, KKCharacterEntity actionEnity, KKCharacterEntity changeEntity)
 	{
 		m_currCharacterEntity = actionEnity;

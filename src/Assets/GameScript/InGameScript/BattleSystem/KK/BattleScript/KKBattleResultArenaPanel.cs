@@ -1,5 +1,4 @@
 using UnityEngine;
-using KKPlayerDef;
 
 public class KKBattleResultArenaPanel : MonoBehaviour 
 {

@@ -49,6 +49,9 @@ public class KKSkillInfo: KKCharacterProfSkillInfo {
         E_SPECIAL = 2,//特殊攻击
         E_STATUS = 3,//辅助
         E_MAX = 4,
+        Physic = E_PHYSICAL,
+        Magic = E_SPECIAL,
+        Effect = E_STATUS,
     }
     //皮肤属性
     public enum AttackType
@@ -90,7 +93,22 @@ public class KKSkillInfo: KKCharacterProfSkillInfo {
         E_COMBINATION_SKILL = 5,//组合技能
         E_PASSIVE_SKILL = 6,
         E_FOR_DEFAULT_EFFECT_ONLY = 999,//for effect only
+        E_NONE_SKILL = -1,
+        ACTIVE_SKILL = E_ACTIVE_SKILL,
+        Passive = E_PASSIVE_SKILL,
         E_MAX = 1000
+    }
+
+    //技能特效翻转方式
+    public enum BoxTrailFlipType
+    {
+        FLIP_ALL = 1,//整体翻转，否则只翻转刀光
+    }
+
+    //技能机制（m_modeList）
+    public enum SkillMode
+    {
+        FRIEND_MODE = 20,//以同伴为目标
     }
 
     //技能目标
@@ -935,6 +953,44 @@ public class KKSkillInfo: KKCharacterProfSkillInfo {
         Whirlpool = 400100243,
         BeatUp = 400100244,
 
+        //战斗逻辑中使用的技能（已有技能取其id，表中新增技能接在BeatUp之后）
+        E_StandardBegin = 400100000,//技能id起点
+        E_Hit = NoPropertySkill,//混乱时攻击自己
+        E_Struggle = Struggle,
+        E_Copycat = 400100245,
+        E_MirrorMove = MirrorMove,
+        E_Roar = Roar,
+        E_Whirlwind = Whirlwind,
+        E_Payback = 400100246,
+        E_Nightmare = Nightmare,
+        E_PartingGrudge = PerishSong,
+        E_Metronome = Metronome,
+        E_SwordsDance = SwordsDance,
+        E_BatonPass = BatonPass,
+        E_Mimic = Mimic,
+        E_Recover = Recover,
+        E_DreamEater = DreamEater,
+        E_HealOrder = 400100247,
+        E_Heal = 400100248,
+        E_Rest = Rest,
+        E_Aquals = 400100249,
+        E_DrumBeat = 400100250,
+        E_Conbustion = 400100251,
+        E_ProtectDedicated = Protect,
+        E_Shavelings = Detect,
+        E_LastDefend = Endure,
+        E_WishMiragle = 400100252,
+        E_Surprise = Conversion2,
+        E_Imprison = 400100253,
+        E_TackleRoller = Rollout,
+        E_Retribution = BellyDrum,
+        E_RuleDetectContinue = Foresight,
+        E_SunshineSynthetic = MorningSun,
+        E_MoonlightSynthetic = Moonlight,
+        E_SleepTalk = SleepTalk,
+        E_Stoloa = 400100254,
+        E_YawningYawn = Encore,
+        E_Confusion = Snore,
 
     }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using protocol;
 using KKNetworkProtocol;
-using KKSG;
 
 public class KKStatueControllerEntity : KKOtherControllerEntity
 {

@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
-using evletia.framework;
-using CSProto;
-using KK.Logic;
 using Object = UnityEngine.Object;
 public class KKBuildingBaseItem : MonoBehaviour
 {
@@ -254,31 +251,31 @@ public class KKBuildingBaseItem : MonoBehaviour
 		switch(buildingId)
 		{
 		case KKCityBuildingDataMgr.BuildingId.E_ARENA:
-			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)FunctionOpenId.EN_FUNCTION_ARENA));
+			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)KKFunctionOpen.SystemType.E_ARENA));
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_ADVENTURE_SHOP:
-			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)FunctionOpenId.EN_FUNCTION_SHOP));
+			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)KKFunctionOpen.SystemType.E_MSHOP));
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_BLACK_SMITH:
-			content = string.Format(Localization.Get("FUNCTION_OPEN_BATTLE"), KKInstanceDataMgr.SharedInstance().GetLocalLevelInfo(KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionBattleLvId((int)FunctionOpenId.EN_FUNCTION_SMITHY)).m_name);
+			content = string.Format(Localization.Get("FUNCTION_OPEN_BATTLE"), KKInstanceDataMgr.SharedInstance().GetLocalLevelInfo(KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionBattleLvId((int)KKFunctionOpen.SystemType.E_SMITHY)).m_name);
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_LIGHT_TOWER:
-			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)FunctionOpenId.EN_FUNCTION_TOWER));
+			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)KKFunctionOpen.SystemType.E_TOWER));
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_BASTION:
-			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)FunctionOpenId.EN_FUNCTION_BATION));
+			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)KKFunctionOpen.SystemType.E_BASTION));
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_LIGHT_TEMPLE:
-			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)FunctionOpenId.EN_FUNCTION_TEMPLE));
+			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)KKFunctionOpen.SystemType.E_TEMPLE));
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_TRADE_STATION:
-			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)FunctionOpenId.EN_FUNCTION_TRADE));
+			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)KKFunctionOpen.SystemType.E_TRADE));
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_TRANING_SCHOOL:
-			content = string.Format(Localization.Get("FUNCTION_OPEN_BATTLE"), KKInstanceDataMgr.SharedInstance().GetLocalLevelInfo(KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionBattleLvId((int)FunctionOpenId.EN_FUNCTION_SCHOOL)).m_name);
+			content = string.Format(Localization.Get("FUNCTION_OPEN_BATTLE"), KKInstanceDataMgr.SharedInstance().GetLocalLevelInfo(KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionBattleLvId((int)KKFunctionOpen.SystemType.E_SCHOOL)).m_name);
 			break;
 		case KKCityBuildingDataMgr.BuildingId.E_MINE:
-			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)FunctionOpenId.EN_FUNCTION_MINE));
+			content = string.Format(Localization.Get("FUNCTION_NOTOPEN"), KKFunctionOpenDataMgr.GetInstance().GetOpenFunctionLv((int)KKFunctionOpen.SystemType.E_MINE));
 			break;
 		default:
 			break;

@@ -1608,6 +1608,14 @@ public class KKLoginWindow : MonoBehaviour
                     break;
                 }
 
+            case ProtocolId.E_READ_PLAYER_ALL_DATA_1005:
+                //玩家数据读完，取场景数据进入主城
+                if (msgCntx.code == 0)
+                {
+                    HttpMgr.HttpCmdWaitingRequest<int>(ProtocolId.E_GetSceneCS_2001, 0);
+                }
+                break;
+
             case ProtocolId.E_REGISTER_ACCOUNT_10007:
                 {
                     if (msgCntx.code != 0)

@@ -28,7 +28,7 @@ public class KKDroppingItemPickUpWindow : MonoBehaviour
         float aspectratio =1280.0f/Screen.width;
         float posX = screenPos.x * aspectratio - 640f;
         float posY = (screenPos.y * aspectratio - 360f) * KKUtils.GetScreenAspect();
-        KKUIItemReviewSlot item = KKUIItemReviewSlot.Create(m_itemRootTrans, new Vector3(posX, posY + 100f, 0f));
+        KKUIItemReviewSlot item = KKUIItemReviewSlot.Create(m_itemRootTrans, new Vector3(posX, posY + 100f, 0f), false);
         item.Create(itemInfo.itemId);
         if (itemInfo.itemId == 100000001)
         {

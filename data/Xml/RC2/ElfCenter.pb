@@ -1,0 +1,1 @@
+6nj,{dc8ÛËíÈîÝY?~F&]YH:I6Pj/{gc8ÚØÓÅáÔY<~F&]YH:Iqp$cdi¶hjp6=`v0¦©5&yj/{WdXZ]lmv.Èsz9Alq?,dz,K~5x`=u}{„g

@@ -1,0 +1,1 @@
+6yR[KHBR7qotnSL:-QKRylI^SFTA

@@ -1,0 +1,1 @@
+6rjIafqö=za%µgs=4Öf'hmÙ86sjácoz6–{h.cßw4?x<afqÎ)bh%£di$zBiws6ôqrsoY’>bh%£di~$zBiws6ôqrosoY’>bh%£diz$zBiws6ôqrksoY’>bh%£div$zBiws6ôqrgsoY’>bh%£dir$zBiws6ôqrcsoY’>jd%u|&9RbimK xc?dƒïØÊØÅÅÈ…¿•Ì›K‚~6@`hWf6>bmÊÙÛ‘µ˜Ì€ŒŞúÛ’ÆzÅlE¶1zR/SfK4sp"ãÙÛºëŠƒÆ‚Â½ÙŞÔ5»jY¡±vJ'[fA=}h&ZWC]SQUI1zi[_IBP[U

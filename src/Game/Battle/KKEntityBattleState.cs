@@ -1,0 +1,26 @@
+// 战斗实体状态
+public enum KKEntityBattleState
+{
+    E_IDLE,
+    E_APPEAR,
+    E_MOVE_AHEAD,
+    E_RUNNING_TO_TARGET,
+    E_RUNNING_BACK,
+    E_PREPARE_TO_ATTACK,
+    E_NORMAL_ATTACK,
+    E_CRITICAL_ATTACK,
+    E_NORMAL_SKILL_ATTACK,
+    E_SUPER_SKILL_PRE_QTE,
+    E_SUPER_SKILL_ATTACK,
+    E_COMBINATION_SKILL_ATTACK,
+    E_BE_HITTED,
+    E_BE_CATCHING,  // 被精灵球捕捉中
+    E_STUN,
+    E_SLEEP,
+    E_STONE,
+    E_FROZEN,
+    E_SILENCE,
+    E_NUMB,
+    E_DEAD,
+    E_VICTORY,
+}

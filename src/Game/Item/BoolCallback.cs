@@ -1,0 +1,2 @@
+// 返回是否成功的回调
+public delegate bool BoolCallback<T>(T arg);

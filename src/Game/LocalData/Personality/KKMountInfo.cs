@@ -1,0 +1,24 @@
+using ProtoBuf;
+
+namespace LocalDataProto
+{
+    // 坐骑
+    [ProtoContract]
+    public class KKMountInfo
+    {
+        [ProtoMember(1)]
+        public int m_mountId;
+        [ProtoMember(2)]
+        public string m_mountName;
+        [ProtoMember(3)]
+        public string m_mountIcon;
+        [ProtoMember(4)]
+        public int m_petId;
+        [ProtoMember(5)]
+        public int m_mountCondition;
+        [ProtoMember(6)]
+        public int m_moveArgs;
+        [ProtoMember(7)]
+        public int m_meetArgs;
+    }
+}

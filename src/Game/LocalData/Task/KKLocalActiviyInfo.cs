@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace LocalDataProto
+{
+    // 活动表(activity.pb)
+    [ProtoContract]
+    public class KKLocalActiviyInfo
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace LocalDataProto
+{
+    // 技能点
+    [ProtoContract]
+    public class KKLocalSpInfo
+    {
+    }
+}

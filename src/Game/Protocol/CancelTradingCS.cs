@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class CancelTradingCS
+    {
+        [ProtoMember(1)]
+        public int id;
+    }
+}

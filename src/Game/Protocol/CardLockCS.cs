@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class CardLockCS
+    {
+        [ProtoMember(1)]
+        public List<long> cardId = new List<long>();
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class GetSendFriendMsgSC
+    {
+        [ProtoMember(1)]
+        public List<FriendMsg> msgList = new List<FriendMsg>();
+    }
+}

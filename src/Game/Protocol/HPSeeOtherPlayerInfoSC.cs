@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class HPSeeOtherPlayerInfoSC
+    {
+        [ProtoMember(1)]
+        public ChallengeTarget playerInfo;
+    }
+}

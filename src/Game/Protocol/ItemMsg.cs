@@ -1,0 +1,13 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class ItemMsg
+    {
+        [ProtoMember(1)]
+        public int itemCount;
+        [ProtoMember(2)]
+        public int itemId;
+    }
+}

@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class NewMailSC
+    {
+        [ProtoMember(1)]
+        public MailMsg mail;
+    }
+}

@@ -1,0 +1,23 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class PvpInfo
+    {
+        [ProtoMember(1)]
+        public string modelName;
+        [ProtoMember(2)]
+        public string name;
+        [ProtoMember(3)]
+        public int pvpLevel;
+        [ProtoMember(4)]
+        public int pvpWinStreak;
+        [ProtoMember(5)]
+        public int ranking;
+        [ProtoMember(6)]
+        public int score;
+        [ProtoMember(7)]
+        public int serverId;
+    }
+}

@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class ResetIconCS
+    {
+        [ProtoMember(1)]
+        public string iconUrl;
+    }
+}

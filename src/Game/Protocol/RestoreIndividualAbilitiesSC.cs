@@ -1,0 +1,9 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class RestoreIndividualAbilitiesSC
+    {
+    }
+}

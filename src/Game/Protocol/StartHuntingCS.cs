@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class StartHuntingCS
+    {
+        [ProtoMember(1)]
+        public long enemyPId;
+    }
+}

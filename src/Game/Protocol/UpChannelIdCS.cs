@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class UpChannelIdCS
+    {
+        [ProtoMember(1)]
+        public string channelId;
+    }
+}

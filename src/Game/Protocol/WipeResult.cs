@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using ProtoBuf;
+
+namespace protocol
+{
+    [ProtoContract]
+    public class WipeResult
+    {
+        [ProtoMember(1)]
+        public List<ItemMsg> reward = new List<ItemMsg>();
+    }
+}

@@ -1,0 +1,7 @@
+namespace protocol
+{
+    public enum exchangeSysType
+    {
+        EXCHANGE_TYPE_BAOLUD = 0
+    }
+}

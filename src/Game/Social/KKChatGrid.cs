@@ -1,0 +1,4 @@
+// 世界聊天的消息列表
+public class KKChatGrid : UIGrid
+{
+}

@@ -1,0 +1,9 @@
+using ProtoBuf;
+
+// 好友配置（userData.pb）
+[ProtoContract]
+public class KKFriendInfo
+{
+    [ProtoMember(1)]
+    public int m_maxFriend;     //好友上限
+}
