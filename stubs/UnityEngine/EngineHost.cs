@@ -10,6 +10,13 @@ namespace UnityEngine
 {
     public static class EngineHost
     {
+        private sealed class SceneObject
+        {
+            public string m_path;
+            public bool m_active;
+            public Type[] m_components;
+        }
+
         private sealed class Invocation
         {
             public MonoBehaviour m_owner;
@@ -31,6 +38,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> m_staCoroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, float>> m_staDestroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, Type[]> m_staScenes = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
@@ -61,9 +69,24 @@ namespace UnityEngine
         }
 
         // 一个场景里有哪些根对象：每个类型一个同名根对象，挂着该组件
+        // （重新登记一个场景时，先前为它登记的场景对象一并清掉）
         public static void RegisterScene(string name, params Type[] rootComponents)
         {
             m_staScenes[name] = rootComponents;
+            m_staSceneObjects.Remove(name);
+        }
+
+        // 场景里按路径找的对象（如 "Main/DilogTouchScreenUIRoot/Camera"）：根对象是空白占位对象，
+        // 路径上缺的节点补上，挂上组件，设为激活或不激活（场景文件不存在，代替它记下的对象状态）
+        public static void RegisterSceneObject(string scene, string path, bool active, params Type[] components)
+        {
+            List<SceneObject> list;
+            if (!m_staSceneObjects.TryGetValue(scene, out list))
+            {
+                list = new List<SceneObject>();
+                m_staSceneObjects[scene] = list;
+            }
+            list.Add(new SceneObject { m_path = path, m_active = active, m_components = components });
         }
 
         // 一个 Resources 路径的预制体挂着哪些脚本（预制体不存在，代替它的占位对象带上这些组件）
@@ -203,9 +226,34 @@ namespace UnityEngine
                 go.AddComponent(t);
                 created.Add(go);
             }
+            List<SceneObject> objects;
+            if (m_staSceneObjects.TryGetValue(name, out objects))
+            {
+                foreach (SceneObject so in objects)
+                {
+                    string[] parts = so.m_path.Split(new[] { '/' }, 2);
+                    GameObject root = created.Find(go => go.name == parts[0]);
+                    if (root == null)
+                    {
+                        root = new GameObject(parts[0], true, false);
+                        root.m_activeSelf = false;
+                        root.m_activeInHierarchy = false;
+                        created.Add(root);
+                    }
+                    GameObject target = parts.Length > 1 ? root.m_transform.Find(parts[1]).gameObject : root;
+                    foreach (Type t in so.m_components)
+                    {
+                        target.AddComponent(t);
+                    }
+                    if (target != root)
+                    {
+                        target.SetActive(so.m_active);
+                    }
+                }
+            }
             foreach (GameObject go in created)
             {
-                go.SetActive(true);
+                go.SetActive(objects == null || !objects.Exists(so => so.m_path == go.name && !so.m_active));
             }
             if (op != null)
             {

@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 精灵个体值的一次备份 (Card.individualAbilitiesHistory)
     [ProtoContract]
     public class AbilitiesHistory
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 活动开关 (ActSwitchSC 里的一项)
     [ProtoContract]
     public class ActSwitchInfo
     {

@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 活动配置 (GetActivityListSC 里的一项)
     [ProtoContract]
     public class ActivityInfo
     {

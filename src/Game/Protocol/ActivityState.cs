@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 活动进度与领奖状态
     [ProtoContract]
     public class ActivityState
     {

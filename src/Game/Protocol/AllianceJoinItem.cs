@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 可申请加入的公会 (AllianceJoinListSC 里的一项)
     [ProtoContract]
     public class AllianceJoinItem
     {

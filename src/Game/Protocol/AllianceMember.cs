@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 公会成员 (AllianceInfoSC / AllianceMemberSC 里的一项)
     [ProtoContract]
     public class AllianceMember
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 申请入会的玩家 (ApplyForAllianceListSC 里的一项)
     [ProtoContract]
     public class ApplyForAllianceItem
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 掠夺/竞技战报 (BattleRecordsSC 里的一项)
     [ProtoContract]
     public class BattleRecord
     {

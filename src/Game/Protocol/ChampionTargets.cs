@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 冠军之路的对手列表 (GetChampionInfoSC.tartgets)
     [ProtoContract]
     public class ChampionTargets
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 龙之回廊的一场战斗 (GetDragonRaidInfoSC 里的一项)
     [ProtoContract]
     public class DragonRaidBattle
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace Protocal
 {
+    // 只带生命值的角色数值, 由 KKCharacterDataMgr.GetCharacterAbility 的结果转来
     [ProtoContract]
     public class KKCharacterAbility
     {

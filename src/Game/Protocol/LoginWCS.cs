@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 账号服务器登录请求
     [ProtoContract]
     public class LoginWCS
     {

@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 账号服务器登录回包: 账号与服务器列表
     [ProtoContract]
     public class LoginWSC
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 商城抽取的消耗与免费次数 (MallInfoSC.expendList)
     [ProtoContract]
     public class MallExpend
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 商城页签 (MallInfoSC.pageList)
     [ProtoContract]
     public class MallPage
     {

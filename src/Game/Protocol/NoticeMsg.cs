@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 跑马灯公告 (GetNoticeSC 里的一项)
     [ProtoContract]
     public class NoticeMsg
     {

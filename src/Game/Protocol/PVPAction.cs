@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 实时 PVP 一回合里的一个行动 (PVPRoundActionsSC 里的一项)
     [ProtoContract]
     public class PVPAction
     {

@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 掠夺宝箱 (PlunderTargetsSC.chests)
     [ProtoContract]
     public class PlunderChest
     {

@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 掠夺对手 (PlunderTargetsSC.targets)
     [ProtoContract]
     public class PlunderTarget
     {

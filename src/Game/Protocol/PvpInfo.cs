@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 好友切磋里对方的实时 PVP 信息
     [ProtoContract]
     public class PvpInfo
     {

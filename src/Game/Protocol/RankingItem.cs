@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 排行榜上的一名玩家
     [ProtoContract]
     public class RankingItem
     {

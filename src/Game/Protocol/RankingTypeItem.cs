@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 一种排行榜及其名次 (RankingsSC.typeItems)
     [ProtoContract]
     public class RankingTypeItem
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 向账号服务器登记设备
     [ProtoContract]
     public class RegisterDeviceWCS
     {

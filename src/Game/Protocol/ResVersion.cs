@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 资源包版本 (VersionWSC.res)
     [ProtoContract]
     public class ResVersion
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 向账号服务器取服务器列表
     [ProtoContract]
     public class ServerListWCS
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 转盘排名奖励 (TurntableInfoSC)
     [ProtoContract]
     public class TurntableRankAward
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 转盘排行里的一名玩家 (TurntableRankSC)
     [ProtoContract]
     public class TurntableRankItem
     {

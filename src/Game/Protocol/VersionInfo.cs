@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 客户端版本与更新公告 (VersionWSC.ver)
     [ProtoContract]
     public class VersionInfo
     {

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 向账号服务器查询客户端与资源版本
     [ProtoContract]
     public class VersionWCS
     {

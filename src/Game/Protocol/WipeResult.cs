@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace protocol
 {
+    // 扫荡一次的奖励 (StartWipeSC.wipeResults)
     [ProtoContract]
     public class WipeResult
     {
