@@ -19,6 +19,7 @@ public static class GameHost
         EngineHost.Reset();
         EngineHost.DataPath = dataPath;
         SceneTable.Register();
+        PrefabTable.Register();
         SceneManager.LoadScene(CST_FIRST_SCENE);
         EngineHost.Frame(0.0f);
     }

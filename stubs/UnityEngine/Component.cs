@@ -5,6 +5,12 @@ namespace UnityEngine
     {
         internal GameObject m_gameObject;
 
+        // 与 Unity 相同：用 new 建出的组件不在 GameObject 上，与 null 相等
+        internal override bool IsGone
+        {
+            get { return m_destroyed || m_gameObject == null; }
+        }
+
         public GameObject gameObject
         {
             get { return m_gameObject; }

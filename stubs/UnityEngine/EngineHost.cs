@@ -238,7 +238,8 @@ namespace UnityEngine
                         root = new GameObject(parts[0], true, false);
                         root.m_activeSelf = false;
                         root.m_activeInHierarchy = false;
-                        created.Add(root);
+                        // 只为路径而建的根对象先激活，别的根对象 Awake 时就能找到它们
+                        created.Insert(0, root);
                     }
                     GameObject target = parts.Length > 1 ? root.m_transform.Find(parts[1]).gameObject : root;
                     foreach (Type t in so.m_components)

@@ -97,8 +97,37 @@ namespace UnityEngine
             SetActive(state);
         }
 
-        // 根据自身与父节点的状态更新 activeInHierarchy，并发送 Awake/OnEnable/OnDisable
+        // 根据自身与父节点的状态更新 activeInHierarchy，并发送 Awake/OnEnable/OnDisable：
+        // 像 Unity 那样先改好整棵子树的状态，再逐个发消息（Awake 时别的子节点已可找到）
         internal void RefreshActive()
+        {
+            List<GameObject> changed = new List<GameObject>();
+            UpdateActive(changed);
+            foreach (GameObject go in changed)
+            {
+                bool now = go.m_activeInHierarchy;
+                foreach (Component c in go.m_components.ToArray())
+                {
+                    if (go.m_activeInHierarchy != now)
+                    {
+                        break;
+                    }
+                    if (c is Behaviour b && !b.m_destroyed)
+                    {
+                        if (now)
+                        {
+                            EngineHost.Activate(b);
+                        }
+                        else
+                        {
+                            EngineHost.Deactivate(b);
+                        }
+                    }
+                }
+            }
+        }
+
+        private void UpdateActive(List<GameObject> changed)
         {
             Transform parent = m_transform.m_parent;
             bool now = m_activeSelf && !m_asset && !m_destroyed && (parent == null || parent.gameObject.m_activeInHierarchy);
@@ -107,27 +136,10 @@ namespace UnityEngine
                 return;
             }
             m_activeInHierarchy = now;
-            foreach (Component c in m_components.ToArray())
+            changed.Add(this);
+            foreach (Transform child in m_transform.m_children)
             {
-                if (c is Behaviour b && !b.m_destroyed)
-                {
-                    if (now)
-                    {
-                        EngineHost.Activate(b);
-                    }
-                    else
-                    {
-                        EngineHost.Deactivate(b);
-                    }
-                }
-                if (m_activeInHierarchy != now)
-                {
-                    return;
-                }
-            }
-            foreach (Transform child in m_transform.m_children.ToArray())
-            {
-                child.gameObject.RefreshActive();
+                child.gameObject.UpdateActive(changed);
             }
         }
 

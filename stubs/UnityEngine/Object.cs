@@ -27,11 +27,17 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
+        // 已销毁（组件还有: 用 new 建出、不在任何 GameObject 上）
+        internal virtual bool IsGone
+        {
+            get { return m_destroyed; }
+        }
+
         // 与 Unity 相同：已销毁的对象与 null 相等
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = ReferenceEquals(a, null) || a.m_destroyed;
-            bool bNull = ReferenceEquals(b, null) || b.m_destroyed;
+            bool aNull = ReferenceEquals(a, null) || a.IsGone;
+            bool bNull = ReferenceEquals(b, null) || b.IsGone;
             if (aNull || bNull)
             {
                 return aNull && bNull;

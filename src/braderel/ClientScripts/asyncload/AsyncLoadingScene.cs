@@ -99,12 +99,6 @@ public class AsyncLoadingScene : MonoBehaviour
 		m_staSceneName = name;
 		GameObject loading = (GameObject.Instantiate(Resources.Load("Windows/LoadingSceneWindow")) as GameObject);
 
-		//载入界面负责切换场景
-		if (loading.GetComponent<AsyncLoadingScene>() == null)
-		{
-			loading.AddComponent<AsyncLoadingScene>();
-		}
-
 		loading.transform.position = new Vector3(0, 0, -999);
 
 		loading.transform.localPosition = new Vector3(-999, -999, -999);

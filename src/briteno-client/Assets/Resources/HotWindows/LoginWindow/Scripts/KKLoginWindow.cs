@@ -621,6 +621,14 @@ public class KKLoginWindow : MonoBehaviour
         KKPersonalityDataMgr.SharedInstance().LoadLocalPersonalityData();
 
         KKLocalActivityDataMgr.Instance().LoadLoaclActivityData();
+        KKCityBuildingDataMgr.SharedInstance().LoadLocalCityBuildingData();
+        KKInstanceDataMgr.SharedInstance().LoadLocalData();
+        KKMineDataMgr.GetInstance().LoadMineData();
+        KKPlunderGoldRewardData.GetInstance().LoadPlunderGoldRewardData();
+        KKTrainingSchoolBuildingDataMgr.ShareInstance().LoadLocalTrainingData();
+        KKStoryDataMgr.SharedInatance().LoadStorySetData();
+        KKTradePostBuildingDataMgr.ShareInstance().LoadLocalTradePostData();
+        KKTradeItemPriceMgr.GetInstance().LoadLocalTradePriceData();
     }
 
     void ClearDataEvent(GameObject go)
