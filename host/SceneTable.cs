@@ -8,7 +8,7 @@ using UnityEngine;
 public static class SceneTable
 {
     //主城与各地图区域 (场景名为区域id) 的根组件
-    private static readonly Type[] m_staCityRoots = { typeof(KKSceneMgr), typeof(KKCityManager), typeof(KKCityMainUICtrl), typeof(KKCityBuildingMgr) };
+    private static readonly Type[] m_staCityRoots = { typeof(KKSceneMgr), typeof(KKCityManager) };
 
     public static void Register()
     {
@@ -37,8 +37,24 @@ public static class SceneTable
         EngineHost.RegisterScene("BattleActionView", typeof(KKSkillActionReviewMgr));
     }
 
+    //主城: 场景管理, 主界面 (CityUIRoot), 货币栏 (CurrencyUIRoot), 跟随相机, 地图, 精灵中心, 以及场景里常驻的界面与交互
     private static void RegisterCity(string name)
     {
         EngineHost.RegisterScene(name, m_staCityRoots);
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/Camera", true);
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController", true, typeof(KKCityMainUICtrl));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel", true, typeof(KKCityBuildingMgr));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog", true, typeof(KKTopDialog));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/NavMeshTip", true, typeof(KKNavMeshTipPanel));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/PlayerInfo", true, typeof(KKShowPlayerInfo));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TitleBar", true, typeof(KKShowTitleBarController));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/Interaction", true, typeof(KKInteractionController));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/SelfInteraction", true, typeof(KKSelfInteractionContrtller));
+        EngineHost.RegisterSceneObject(name, "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel", true, typeof(KKCurrencyController));
+        EngineHost.RegisterSceneObject(name, "Camera/FollowCamera", true);
+        EngineHost.RegisterSceneObject(name, "Map", true);
+        EngineHost.RegisterSceneObject(name, "PmCenter/PokeBall", true);
+        EngineHost.RegisterSceneObject(name, "PmCenter/PM_Hero_Nurse", true);
     }
 }

@@ -142,7 +142,8 @@ namespace UnityEngine
 
         private readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
 
-        public Shader shader;
+        // 没有美术资源：每个材质都有一个空白 shader
+        public Shader shader = Shader.Find(string.Empty);
         public Color color = Color.white;
         public Texture mainTexture;
         public Vector2 mainTextureScale = Vector2.one;
