@@ -13,11 +13,13 @@ public static class SceneTable
     public static void Register()
     {
         //第一个场景: 整个游戏app的管理类, UI窗口管理, 音效, 多语言
-        EngineHost.RegisterScene(GameHost.CST_FIRST_SCENE, typeof(KKAppManager), typeof(KKUIWindowMgr), typeof(KKSoundMgr), typeof(KKLocalization));
+        EngineHost.RegisterScene(GameHost.CST_FIRST_SCENE, typeof(KKAppManager), typeof(KKSoundMgr), typeof(KKLocalization), typeof(KKUICursor), typeof(KKBattleManager));
         //窗口都挂在 UI 管理器的 Camera/ChildRoot 下
-        EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "KKUIWindowMgr/Camera/ChildRoot", true);
+        EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot", true, typeof(KKUIWindowMgr));
+        EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot/Camera/ChildRoot", true);
 
-        EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow));
+        EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow), typeof(KKPlayerTouchScreen));
+        EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot", true, typeof(KKTopDialogTouchScreen));
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot/Camera", true);
         //解压内置资源只在手机上打开
         EngineHost.RegisterSceneObject("LoginWindow", "KKLoginWindow/m_unzipInnerResCS", false);
@@ -37,6 +39,21 @@ public static class SceneTable
         EngineHost.RegisterScene("BattleActionView", typeof(KKSkillActionReviewMgr));
     }
 
+    //主城建筑图上的各建筑按钮 (BuildingSet 下)
+    public static void RegisterBuildingItems(Action<string, Type> register)
+    {
+        const string CST_SET = "BuidingPanel/Scroll View(Layer1)/Root/BuildingSet/";
+        register(CST_SET + "MineItem", typeof(KKBuildingMineItem));
+        register(CST_SET + "BlackSmithItem", typeof(KKBuildingBlackSmithItem));
+        register(CST_SET + "TrainingSchoolItem", typeof(KKBuildingTrainingSchoolItem));
+        register(CST_SET + "ArenaItem", typeof(KKBuildingArenaItem));
+        register(CST_SET + "BastionItem", typeof(KKBuildingBastionItem));
+        register(CST_SET + "LightTowerItem", typeof(KKBuildingLightTowerItem));
+        register(CST_SET + "LightTempleItem", typeof(KKBuildingLightTempleItem));
+        register(CST_SET + "RiskShopItem", typeof(KKBuildingRiskerShopItem));
+        register(CST_SET + "TradePostItem", typeof(KKBuildingTradePostItem));
+    }
+
     //主城: 场景管理, 主界面 (CityUIRoot), 货币栏 (CurrencyUIRoot), 跟随相机, 地图, 精灵中心, 以及场景里常驻的界面与交互
     private static void RegisterCity(string name)
     {
@@ -44,6 +61,16 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/Camera", true);
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController", true, typeof(KKCityMainUICtrl));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel", true, typeof(KKCityBuildingMgr));
+        RegisterBuildingItems((child, type) => EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/" + child, true, type));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/RewardBtn", true, typeof(KKCityRewardBtn));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FlickerBtn", true, typeof(KKFlickerBtn));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FoldBtn", true, typeof(KKUIButtonFold));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BuildRed", true, typeof(kkDetectBuildRed));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BgDrag", true, typeof(KKCityBgDragController));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/FieldState", true, typeof(KKFieldStatePanel));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TransmitTips", true, typeof(KKTransmitTips));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/HandBook", true, typeof(KKHandBookPanel));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/EntranceOrExit", true, typeof(KKEntranceOrExitMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog", true, typeof(KKTopDialog));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/NavMeshTip", true, typeof(KKNavMeshTipPanel));

@@ -40,6 +40,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Type[]> m_staScenes = new Dictionary<string, Type[]>();
         private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
@@ -93,6 +94,18 @@ namespace UnityEngine
         public static void RegisterPrefab(string path, params Type[] components)
         {
             m_staPrefabs[path] = components;
+        }
+
+        // 预制体里子对象挂的脚本（child 为预制体根下的路径）
+        public static void RegisterPrefabObject(string path, string child, params Type[] components)
+        {
+            List<SceneObject> list;
+            if (!m_staPrefabObjects.TryGetValue(path, out list))
+            {
+                list = new List<SceneObject>();
+                m_staPrefabObjects[path] = list;
+            }
+            list.Add(new SceneObject { m_path = child, m_active = true, m_components = components });
         }
 
         public static List<GameObject> RootObjects()
@@ -238,8 +251,7 @@ namespace UnityEngine
                         root = new GameObject(parts[0], true, false);
                         root.m_activeSelf = false;
                         root.m_activeInHierarchy = false;
-                        // 只为路径而建的根对象先激活，别的根对象 Awake 时就能找到它们
-                        created.Insert(0, root);
+                        created.Add(root);
                     }
                     GameObject target = parts.Length > 1 ? root.m_transform.Find(parts[1]).gameObject : root;
                     foreach (Type t in so.m_components)
@@ -252,10 +264,8 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (GameObject go in created)
-            {
-                go.SetActive(objects == null || !objects.Exists(so => so.m_path == go.name && !so.m_active));
-            }
+            // 像 Unity 载入场景那样：整个场景先激活，再发 Awake/OnEnable
+            GameObject.ActivateRoots(created.FindAll(go => objects == null || !objects.Exists(so => so.m_path == go.name && !so.m_active)));
             if (op != null)
             {
                 op.m_progress = 1f;
@@ -817,6 +827,18 @@ namespace UnityEngine
                 foreach (Type t in types)
                 {
                     go.AddComponent(t);
+                }
+            }
+            List<SceneObject> objects;
+            if (m_staPrefabObjects.TryGetValue(path, out objects))
+            {
+                foreach (SceneObject so in objects)
+                {
+                    GameObject child = go.m_transform.Find(so.m_path).gameObject;
+                    foreach (Type t in so.m_components)
+                    {
+                        child.AddComponent(t);
+                    }
                 }
             }
             return go;

@@ -103,6 +103,23 @@ namespace UnityEngine
         {
             List<GameObject> changed = new List<GameObject>();
             UpdateActive(changed);
+            SendActive(changed);
+        }
+
+        // 场景载入：所有根对象先一起激活，再发消息
+        internal static void ActivateRoots(List<GameObject> roots)
+        {
+            List<GameObject> changed = new List<GameObject>();
+            foreach (GameObject go in roots)
+            {
+                go.m_activeSelf = true;
+                go.UpdateActive(changed);
+            }
+            SendActive(changed);
+        }
+
+        private static void SendActive(List<GameObject> changed)
+        {
             foreach (GameObject go in changed)
             {
                 bool now = go.m_activeInHierarchy;
