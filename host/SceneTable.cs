@@ -17,6 +17,8 @@ public static class SceneTable
         //窗口都挂在 UI 管理器的 Camera/ChildRoot 下
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot", true, typeof(KKUIWindowMgr));
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot/Camera/ChildRoot", true);
+        //SDK 回调对象 (充值下单的回包由它处理; 桌面平台不拉起支付)
+        EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "KKAndroidSdkMgr", true, typeof(KKAndroidSdkMgr));
 
         EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow), typeof(KKPlayerTouchScreen));
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot", true, typeof(KKTopDialogTouchScreen));

@@ -50,6 +50,8 @@ public class KKGameService
         m_handlers[ProtocolId.E_UPDATE_FORMATION_1502] = UpdateFormation;
         m_handlers[ProtocolId.E_UPDATE_BUILDING_1102] = UpgradeBuilding;
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
+        m_handlers[ProtocolId.E_OPEN_DYNAMIC_CHEST_7004] = OpenChest;
+        m_handlers[ProtocolId.E_RECHARGE_GOLD_MSG_7102] = BuyGold;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5103] = DeleteMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5104] = ClaimMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5105] = ClaimAllMails;
@@ -70,10 +72,21 @@ public class KKGameService
         };
         m_handlers[ProtocolId.E_BUY_VIP_ITEM_1232] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(VipShopSC), Req<VipShopBuyCS>(cmd).id, 0, 0, ProtocolId.E_BUY_VIP_ITEM_1232, rsp);
+        // 黑市买下后客户端清空货架, 等服务器推送新的货架
         m_handlers[ProtocolId.E_MYSTICAL_SHOP_BUY_MSG_1223] = (a, p, cmd, rsp) =>
-            BuyFromShop(p, typeof(BlackShopSC), Req<BlackShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_MYSTICAL_SHOP_BUY_MSG_1223, rsp);
+        {
+            if (BuyFromShop(p, typeof(BlackShopSC), Req<BlackShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_MYSTICAL_SHOP_BUY_MSG_1223, rsp))
+            {
+                rsp.Add(ProtocolId.E_MYSTICAL_SHOP_ITEMS_MSG_1222, p.Get<BlackShopSC>());
+            }
+        };
         m_handlers[ProtocolId.E_CHAMPION_BLACK_BUY_ITEM_1226] = (a, p, cmd, rsp) =>
-            BuyFromShop(p, typeof(ChampionShopSC), Req<ChampionShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_CHAMPION_BLACK_BUY_ITEM_1226, rsp);
+        {
+            if (BuyFromShop(p, typeof(ChampionShopSC), Req<ChampionShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_CHAMPION_BLACK_BUY_ITEM_1226, rsp))
+            {
+                rsp.Add(ProtocolId.E_CHAMPION_BLACK_GET_INFO_1225, p.Get<ChampionShopSC>());
+            }
+        };
         m_handlers[ProtocolId.E_BUY_ITEM_MSG_1610] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(ArenaShopSC), 0, Req<ArenaShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_ITEM_MSG_1610, rsp);
         m_handlers[ProtocolId.E_BUY_ITEM_MSG_1614] = (a, p, cmd, rsp) =>
@@ -535,8 +548,8 @@ public class KKGameService
     }
 
     // 按行 id (rowId 不为 0) 或道具 id 买货架上的一行; num 为 0 时整行按折后价买下, 否则按单价买 num 个
-    // payType 1 付金币, 其余付钻石 (与客户端货架的图标一致)
-    private void BuyFromShop(KKServerPlayer player, Type shopType, int rowId, int itemId, int num, ProtocolId msgType, KKReplyList rsp)
+    // payType 1 付金币, 3 付竞技场荣誉, 其余付钻石 (与客户端货架的图标一致); 买成返回 true
+    private bool BuyFromShop(KKServerPlayer player, Type shopType, int rowId, int itemId, int num, ProtocolId msgType, KKReplyList rsp)
     {
         object shop = player.Get(shopType);
         List<ShopItem> rows = (List<ShopItem>)shopType.GetField("itmes").GetValue(shop);
@@ -544,16 +557,16 @@ public class KKGameService
         if (row == null || row.num <= 0)
         {
             rsp.Error(msgType, "商品已售完");
-            return;
+            return false;
         }
         bool wholeRow = num <= 0;
         int count = wholeRow ? row.num : Math.Min(num, row.num);
         int cost = wholeRow ? (row.discountPrice > 0 ? row.discountPrice : row.price) : row.price * count;
-        int payItem = row.payType == 1 ? KKServerPlayer.CST_GOLD : KKServerPlayer.CST_CRYSTAL;
+        int payItem = row.payType == 1 ? KKServerPlayer.CST_GOLD : row.payType == 3 ? KKServerPlayer.CST_PVP_BOOK : KKServerPlayer.CST_CRYSTAL;
         if (player.CountItem(payItem) < cost)
         {
-            rsp.Error(msgType, row.payType == 1 ? "金币不足" : "钻石不足");
-            return;
+            rsp.Error(msgType, row.payType == 1 ? "金币不足" : row.payType == 3 ? "荣誉不足" : "钻石不足");
+            return false;
         }
         row.num -= count;
         player.Put(shop);
@@ -562,6 +575,48 @@ public class KKGameService
         {
             KKServerPlayer.Item(row.itemId, count),
             KKServerPlayer.Item(payItem, -cost),
+        }));
+        return true;
+    }
+
+    // 开宝箱 (ChestListSC 里的宝箱): 可选宝箱给选中的几样, 其余给前 itemNum 样, 各乘开启个数
+    private void OpenChest(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        OpenChest2CS cs = Req<OpenChest2CS>(cmd);
+        Chest2 chest = player.Get<ChestListSC>().chest.Find(c => c.id == cs.chestId);
+        if (chest == null || cs.num <= 0 || player.CountItem(cs.chestId) < cs.num)
+        {
+            rsp.Error(ProtocolId.E_OPEN_DYNAMIC_CHEST_7004, "宝箱数量不足");
+            return;
+        }
+        List<ItemMsg> changes = new List<ItemMsg> { KKServerPlayer.Item(cs.chestId, -cs.num) };
+        List<ItemMsg> drops = chest.chestType == 2 ? cs.selectIndex.ConvertAll(i => chest.dropItem[i]) : chest.dropItem.GetRange(0, Math.Min(chest.itemNum, chest.dropItem.Count));
+        drops.ForEach(d => changes.Add(KKServerPlayer.Item(d.itemId, d.itemCount * cs.num)));
+        rsp.Add(ProtocolId.E_OPEN_DYNAMIC_CHEST_7004, null);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(changes));
+    }
+
+    // 商城用钻石买金币 (MallInfoSC 第 3 页的商品): 花 costCount 钻石, 得规则 mallGold 里的金币
+    private void BuyGold(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int goodsId = Req<BuyMoneyCS>(cmd).goodsId;
+        MallPage page = player.Get<MallInfoSC>().pageList.Find(g => g.mallGoodsId == goodsId && g.displayPage == 3);
+        int gold;
+        if (page == null || !m_state.Rule<Dictionary<string, int>>("mallGold").TryGetValue(goodsId.ToString(), out gold))
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GOLD_MSG_7102, "商品不存在");
+            return;
+        }
+        if (player.CountItem(KKServerPlayer.CST_CRYSTAL) < page.costCount)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GOLD_MSG_7102, "钻石不足");
+            return;
+        }
+        rsp.Add(ProtocolId.E_RECHARGE_GOLD_MSG_7102, new BuyMoneySC());
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg>
+        {
+            KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -page.costCount),
+            KKServerPlayer.Item(KKServerPlayer.CST_GOLD, gold),
         }));
     }
 

@@ -71,7 +71,7 @@ public class KKVipShopWindow : KKUIWindow
 
 	void CloseListen (GameObject go)
 	{
-		KKUIWindowMgr.CloseWindow(KKWindowID.E_WINDOW_ID_RISKERSHOP);
+		KKUIWindowMgr.CloseWindow(KKWindowID.E_WINDOW_ID_VIPSHOP);
 	}
 
 	public void ConfirmBuyListen()

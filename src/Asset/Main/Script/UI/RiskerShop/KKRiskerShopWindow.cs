@@ -69,6 +69,7 @@ public class KKRiskerShopWindow : KKUIWindow
     {
         UIEventListener.Get(m_closeRiskerShopPanelBtn).onClick = this.CloseRiskerShopListen;
         UIEventListener.Get(m_closeRiskerShopPanelBtn).onClickPlaySound = ClosePanelSound;
+        UIEventListener.Get(m_vipEnterBtn).onClick = go => KKVipShopWindow.Create();
 	}
 
 
