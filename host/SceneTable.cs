@@ -61,6 +61,8 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/Camera", true);
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController", true, typeof(KKCityMainUICtrl));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel", true, typeof(KKCityBuildingMgr));
+        //矿场的"收矿"提示 (矿场 Init 里按名字找到并显示)
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/CollectOre", true);
         RegisterBuildingItems((child, type) => EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/" + child, true, type));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/RewardBtn", true, typeof(KKCityRewardBtn));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FlickerBtn", true, typeof(KKFlickerBtn));

@@ -286,6 +286,7 @@ public class KKAppManager : MonoBehaviour
         BackpackDataProc(msgCntx);
         InstanceDataProc(msgCntx);
         CityDataProc(msgCntx);
+        BuildingsMessage(msgCntx);
         BattleDataProc(msgCntx);
         FriendDataProc(msgCntx);
     }
