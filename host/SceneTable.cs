@@ -23,6 +23,11 @@ public static class SceneTable
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot/Camera", true);
         //解压内置资源只在手机上打开
         EngineHost.RegisterSceneObject("LoginWindow", "KKLoginWindow/m_unzipInnerResCS", false);
+        //选初始精灵的三个精灵球: 点击时按对象名 (Pet1..Pet3) 区分
+        for (int i = 1; i <= 3; i++)
+        {
+            EngineHost.RegisterSceneReference("LoginWindow", "KKLoginWindow", "m_MakePlayerPet" + i, "KKLoginWindow/m_MakePlayer/SelectPet/Pet" + i);
+        }
 
         RegisterCity("City");
         //每个有地图数据的区域一个场景

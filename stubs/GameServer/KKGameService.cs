@@ -233,6 +233,14 @@ public class KKGameService
         sc.sectionList = servers.sectionList;
         rsp.Add(ProtocolId.E_LOGIN_LOGIN_SERVER_10002, sc);
 
+        // 一个账号只有一个会话: 别处再登录, 旧会话失效 (其后的请求回 101)
+        foreach (string old in new List<string>(m_sessions.Keys))
+        {
+            if (m_sessions[old] == account)
+            {
+                m_sessions.Remove(old);
+            }
+        }
         string session = Guid.NewGuid().ToString("N");
         m_sessions[session] = account;
         rsp.SetSession(session);

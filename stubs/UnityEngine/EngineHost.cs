@@ -17,6 +17,14 @@ namespace UnityEngine
             public Type[] m_components;
         }
 
+        // 场景里组件的一个引用字段指向的对象
+        private sealed class SceneReference
+        {
+            public string m_owner;
+            public string m_field;
+            public string m_path;
+        }
+
         private sealed class Invocation
         {
             public MonoBehaviour m_owner;
@@ -39,6 +47,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> m_staDestroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, Type[]> m_staScenes = new Dictionary<string, Type[]>();
         private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
+        private static readonly Dictionary<string, List<SceneReference>> m_staSceneReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
         private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
@@ -88,6 +97,19 @@ namespace UnityEngine
                 m_staSceneObjects[scene] = list;
             }
             list.Add(new SceneObject { m_path = path, m_active = active, m_components = components });
+        }
+
+        // 场景里 owner 路径对象上的组件, 其引用字段 field 指向 path 处的对象 (场景文件里的引用, 对象名与字段名不同时;
+        // 不登记的字段照旧得到以字段命名的空白子对象)
+        public static void RegisterSceneReference(string scene, string owner, string field, string path)
+        {
+            List<SceneReference> list;
+            if (!m_staSceneReferences.TryGetValue(scene, out list))
+            {
+                list = new List<SceneReference>();
+                m_staSceneReferences[scene] = list;
+            }
+            list.Add(new SceneReference { m_owner = owner, m_field = field, m_path = path });
         }
 
         // 一个 Resources 路径的预制体挂着哪些脚本（预制体不存在，代替它的占位对象带上这些组件）
@@ -264,11 +286,40 @@ namespace UnityEngine
                     }
                 }
             }
+            List<SceneReference> references;
+            if (m_staSceneReferences.TryGetValue(name, out references))
+            {
+                foreach (SceneReference r in references)
+                {
+                    SetReference(FindCreated(created, r.m_owner), r.m_field, FindCreated(created, r.m_path));
+                }
+            }
             // 像 Unity 载入场景那样：整个场景先激活，再发 Awake/OnEnable
             GameObject.ActivateRoots(created.FindAll(go => objects == null || !objects.Exists(so => so.m_path == go.name && !so.m_active)));
             if (op != null)
             {
                 op.m_progress = 1f;
+            }
+        }
+
+        private static GameObject FindCreated(List<GameObject> created, string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, 2);
+            GameObject root = created.Find(go => go.name == parts[0]);
+            return parts.Length > 1 ? root.m_transform.Find(parts[1]).gameObject : root;
+        }
+
+        private static void SetReference(GameObject owner, string field, GameObject target)
+        {
+            foreach (MonoBehaviour mb in owner.GetComponents<MonoBehaviour>())
+            {
+                FieldInfo f = mb.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null)
+                {
+                    Type ft = f.FieldType;
+                    f.SetValue(mb, ft == typeof(GameObject) ? target : ft == typeof(Transform) ? target.m_transform : (object)target.GetComponent(ft));
+                    return;
+                }
             }
         }
 
