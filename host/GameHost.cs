@@ -123,7 +123,7 @@ public static class GameHost
             }
             if (path.StartsWith(root.name + "/", StringComparison.Ordinal))
             {
-                Transform child = root.transform.Find(path.Substring(root.name.Length + 1));
+                Transform child = FindChild(root.transform, path.Substring(root.name.Length + 1));
                 if (child != null)
                 {
                     return child.gameObject;
@@ -131,6 +131,28 @@ public static class GameHost
             }
         }
         return null;
+    }
+
+    //按路径找已有的子对象 (不像占位对象的 Transform.Find 那样补出缺的节点, 查看不改变画面)
+    private static Transform FindChild(Transform t, string path)
+    {
+        foreach (string name in path.Split('/'))
+        {
+            Transform next = null;
+            for (int i = 0; i < t.childCount && next == null; i++)
+            {
+                if (t.GetChild(i).name == name)
+                {
+                    next = t.GetChild(i);
+                }
+            }
+            if (next == null)
+            {
+                return null;
+            }
+            t = next;
+        }
+        return t;
     }
 
     //列出路径下(或全部)激活的控件及其文字

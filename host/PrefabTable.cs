@@ -87,5 +87,28 @@ public static class PrefabTable
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+
+        RegisterSocial();
+    }
+
+    //社交 (邮件, 好友, 聊天, 公会) 预制体里的子对象: 作数据用的隐藏标签的初始文字, 初始不激活的页面
+    private static void RegisterSocial()
+    {
+        //获得资源的飘字 (领取邮件附件等): 模板上的脚本管着淡出, 图标格是锻造格
+        Transform tips = ((GameObject)Resources.Load("Story/ComeUpResourceWindow_UI Root")).transform.Find("m_comeUpTips");
+        tips.gameObject.AddComponent<KKComeReourceItem>().m_equipmentSlot = tips.Find("m_equipmentSlot").gameObject.AddComponent<KKStartForgingSlot>();
+        tips.gameObject.SetActive(false);
+
+        //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
+        SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");
+    }
+
+    private static void SetLabels(string prefab, string text, params string[] paths)
+    {
+        GameObject go = (GameObject)Resources.Load(prefab);
+        foreach (string path in paths)
+        {
+            go.transform.Find(path).GetComponent<UILabel>().text = text;
+        }
     }
 }

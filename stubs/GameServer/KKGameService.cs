@@ -578,14 +578,14 @@ public class KKGameService
         rsp.Add(ProtocolId.E_RECHARGE_MAILBOX_MSG_5103, null);
     }
 
-    // 领取附件: 邮件删除, 附件进背包; 邮件已不在时 code 1
+    // 领取附件: 邮件删除, 附件进背包; 邮件已不在或已过期 (liveTime 为剩余秒数) 时 code 1, 过期的邮件留着等删除
     private void ClaimMail(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int msgId = Req<GetMailExtCS>(cmd).msgId;
         GetMailSC mails = player.Get<GetMailSC>();
         MailMsg mail = mails.mailList.Find(m => m.msgId == msgId);
         GetMailExtSC sc = new GetMailExtSC();
-        if (mail == null)
+        if (mail == null || mail.liveTime <= 0)
         {
             sc.code = 1;
             sc.error = 1;
@@ -605,7 +605,7 @@ public class KKGameService
     {
         GetMailSC mails = player.Get<GetMailSC>();
         List<ItemMsg> awards = new List<ItemMsg>();
-        foreach (MailMsg mail in mails.mailList.FindAll(m => m.award_list.Count > 0))
+        foreach (MailMsg mail in mails.mailList.FindAll(m => m.award_list.Count > 0 && m.liveTime > 0))
         {
             awards.AddRange(mail.award_list);
             mails.mailList.Remove(mail);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -32,6 +34,7 @@ public sealed class GameSession : IDisposable
         File.WriteAllText(platform, Regex.Replace(File.ReadAllText(platform), @"domain = http://127\.0\.0\.1:\d+", "domain = http://127.0.0.1:" + ports[0]));
 
         EngineHost.PrefsFile = Path.Combine(m_dir, "prefs.json");
+        ResetGameStatics();
         GameHost.Boot(Path.Combine(m_dir, "data"));
         Step(1.0f);
     }
@@ -86,6 +89,99 @@ public sealed class GameSession : IDisposable
     {
         Login("tester", "123456");
         WaitFor(() => !string.IsNullOrEmpty(Text("CityUIRoot/ChildRoot/CityMainUIController/m_nameLabel")), "the city");
+    }
+
+    //一局新游戏像新进程那样开始: 游戏程序集里各类型 (含用到的泛型基类) 的静态字段回到第一局之前记下的初值,
+    //初值是对象的换一个新的 (集合带着原有的元素), 只读的集合清空后放回原有的元素
+    private static void ResetGameStatics()
+    {
+        if (m_staStatics == null)
+        {
+            m_staStatics = new List<KeyValuePair<FieldInfo, object[]>>();
+            Assembly game = typeof(KKAppManager).Assembly;
+            HashSet<Type> types = new HashSet<Type>();
+            foreach (Type type in game.GetTypes())
+            {
+                for (Type t = type; t != null && t.Assembly == game && !t.ContainsGenericParameters; t = t.BaseType)
+                {
+                    types.Add(t);
+                }
+            }
+            foreach (Type t in types)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsLiteral)
+                    {
+                        object value = f.GetValue(null);
+                        m_staStatics.Add(new KeyValuePair<FieldInfo, object[]>(f, new object[] { value, Items(value) }));
+                    }
+                }
+            }
+        }
+
+        foreach (KeyValuePair<FieldInfo, object[]> pair in m_staStatics)
+        {
+            object value = pair.Value[0];
+            System.Collections.IEnumerable items = (System.Collections.IEnumerable)pair.Value[1];
+            if (pair.Key.IsInitOnly)
+            {
+                value = Refill(value, items);
+            }
+            else if (value != null && !(value is ValueType || value is string || value is Type || value is Delegate)
+                && (value is Array || value.GetType().GetConstructor(Type.EmptyTypes) != null))
+            {
+                pair.Key.SetValue(null, Refill(value is Array ? ((Array)value).Clone() : Activator.CreateInstance(value.GetType()), items));
+            }
+            else
+            {
+                pair.Key.SetValue(null, value);
+            }
+        }
+    }
+
+    private static List<KeyValuePair<FieldInfo, object[]>> m_staStatics;
+
+    private static object Items(object value)
+    {
+        List<object> items = new List<object>();
+        if (value is System.Collections.IDictionary || value is System.Collections.IList)
+        {
+            foreach (object item in (System.Collections.IEnumerable)value)
+            {
+                items.Add(item);
+            }
+        }
+        return items;
+    }
+
+    private static object Refill(object value, System.Collections.IEnumerable items)
+    {
+        if (value is Array array)
+        {
+            int i = 0;
+            foreach (object item in items)
+            {
+                array.SetValue(item, i++);
+            }
+        }
+        else if (value is System.Collections.IDictionary dict)
+        {
+            dict.Clear();
+            foreach (System.Collections.DictionaryEntry item in items)
+            {
+                dict.Add(item.Key, item.Value);
+            }
+        }
+        else if (value is System.Collections.IList list)
+        {
+            list.Clear();
+            foreach (object item in items)
+            {
+                list.Add(item);
+            }
+        }
+        return value;
     }
 
     private static string RepoRoot()
