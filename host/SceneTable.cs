@@ -25,6 +25,11 @@ public static class SceneTable
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot/Camera", true);
         //解压内置资源只在手机上打开
         EngineHost.RegisterSceneObject("LoginWindow", "KKLoginWindow/m_unzipInnerResCS", false);
+        //选初始精灵的三个精灵球: 点击时按对象名 (Pet1..Pet3) 区分
+        for (int i = 1; i <= 3; i++)
+        {
+            EngineHost.RegisterSceneReference("LoginWindow", "KKLoginWindow", "m_MakePlayerPet" + i, "KKLoginWindow/m_MakePlayer/SelectPet/Pet" + i);
+        }
 
         RegisterCity("City");
         //每个有地图数据的区域一个场景
@@ -63,6 +68,8 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/Camera", true);
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController", true, typeof(KKCityMainUICtrl));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel", true, typeof(KKCityBuildingMgr));
+        //矿场的"收矿"提示 (矿场 Init 里按名字找到并显示)
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/CollectOre", true);
         RegisterBuildingItems((child, type) => EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/" + child, true, type));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/RewardBtn", true, typeof(KKCityRewardBtn));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FlickerBtn", true, typeof(KKFlickerBtn));
