@@ -89,6 +89,7 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
 
         RegisterSocial();
+        RegisterShops();
     }
 
     //社交 (邮件, 好友, 聊天, 公会) 预制体里的子对象: 作数据用的隐藏标签的初始文字, 初始不激活的页面
@@ -101,6 +102,58 @@ public static class PrefabTable
 
         //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
         SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");
+    }
+
+    //背包与商店预制体里的子对象: 属性栏的道具格与出售面板, 分页开关, 货架商品的道具格, 首充的档位面板与开关
+    private static void RegisterShops()
+    {
+        EngineHost.RegisterPrefab("Backpack/UIBackpackSlot", typeof(KKUIBackpackSlot));
+        EngineHost.RegisterPrefab("RiskerShop/MysticalItem", typeof(KKMysticalItem));
+        EngineHost.RegisterPrefab("RiskerShop/VipShopItem", typeof(KKVipShopItem));
+        EngineHost.RegisterPrefab("ArenaShop/HonorItem", typeof(KKHonorShopItem));
+        EngineHost.RegisterPrefab("FirstRecharge/FirstRechargeWindow_UI Root", typeof(KKFirstRechargeWindow));
+
+        //背包格子点选后在属性栏显示; 分页开关是一组, 打开时在消耗品页 (Start 先显示它)
+        Load<KKUIBackpackSlot>("Backpack/UIBackpackSlot").m_eSlotType = KKUIItemBaseSlot.SlotType.E_TYPE_BACKPACK;
+        KKBackpackWindow bag = Load<KKBackpackWindow>("Windows/BackpackWindow");
+        bag.m_showAttrPanel.m_currShowSlot = Slot<KKUIItemReviewSlot>(bag.m_showAttrPanel, "m_currShowSlot");
+        bag.m_showAttrPanel.m_sellPanel.AddComponent<KKItemSellPanel>();
+        foreach (UIToggle toggle in new[] { bag.m_allItemToggle, bag.m_equipmentToggle, bag.m_planToggle, bag.m_materialToggle, bag.m_otherToggle })
+        {
+            toggle.group = 2;
+        }
+        bag.m_planToggle.startsActive = true;
+
+        //货架上的商品: 道具格
+        KKMysticalItem mystical = Load<KKMysticalItem>("RiskerShop/MysticalItem");
+        mystical.m_twelveStartItemSlot = Slot<KKRiskerItemSlot>(mystical, "m_twelveStartItemSlot");
+        KKVipShopItem vip = Load<KKVipShopItem>("RiskerShop/VipShopItem");
+        vip.m_riskerItemSlot = Slot<KKRiskerItemSlot>(vip, "m_riskerItemSlot");
+        KKHonorShopItem honor = Load<KKHonorShopItem>("ArenaShop/HonorItem");
+        honor.m_itemSlot = honor.m_honorItemSlot = Slot<KKRiskerItemSlot>(honor, "m_honorItemSlot");
+
+        //首充: 三档面板各自指回窗口; 三个档位按钮是一组开关, 各管一个面板, 第一档开着
+        KKFirstRechargeWindow recharge = Load<KKFirstRechargeWindow>("FirstRecharge/FirstRechargeWindow_UI Root");
+        foreach (GameObject panel in new[] { recharge.m_firstPanel, recharge.m_secondPanel, recharge.m_thirdPanel })
+        {
+            panel.AddComponent<KKFirstRechargePanel>().m_rechargeWindow = recharge.gameObject;
+        }
+        foreach (GameObject btn in new[] { recharge.m_firstBtn, recharge.m_secondBtn, recharge.m_thirdBtn })
+        {
+            btn.AddComponent<UIToggle>().group = 1;
+            btn.AddComponent<UIToggledObjects>();
+        }
+        recharge.m_firstBtn.GetComponent<UIToggle>().startsActive = true;
+    }
+
+    private static T Load<T>(string prefab) where T : Component
+    {
+        return ((GameObject)Resources.Load(prefab)).GetComponent<T>();
+    }
+
+    private static T Slot<T>(Component owner, string child) where T : Component
+    {
+        return owner.transform.Find(child).gameObject.AddComponent<T>();
     }
 
     private static void SetLabels(string prefab, string text, params string[] paths)
