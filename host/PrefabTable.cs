@@ -99,6 +99,19 @@ public static class PrefabTable
         tips.gameObject.AddComponent<KKComeReourceItem>().m_equipmentSlot = tips.Find("m_equipmentSlot").gameObject.AddComponent<KKStartForgingSlot>();
         tips.gameObject.SetActive(false);
 
+        //好友: 添加好友页 (GameObject.Find("AddFriendPanel") 找它) 开始时隐藏, 它的等待接收/等待请求两页各放自己的列表, 等待请求页开始时隐藏
+        KKFriendListWindow friends = ((GameObject)Resources.Load("CityPrefab/Friends/FriendPanel")).GetComponent<KKFriendListWindow>();
+        friends.m_addFriendPanel.name = "AddFriendPanel";
+        KKAddFriends addFriends = friends.m_addFriendPanel.AddComponent<KKAddFriends>();
+        foreach (GameObject go in new GameObject[] { friends.m_searchInput.gameObject, friends.m_searchBtn, friends.m_refreshBtn, friends.m_searchFriendGrid, friends.m_recommendFriendGrid })
+        {
+            go.transform.parent = friends.m_addFriendPanel.transform;
+        }
+        friends.m_waiReceiveFriendGrid.transform.parent = addFriends.m_waitReceivePanel.transform;
+        friends.m_waitRequestFriendGrid.transform.parent = addFriends.m_waitRequestPanel.transform;
+        addFriends.m_waitRequestPanel.SetActive(false);
+        friends.m_addFriendPanel.SetActive(false);
+
         //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
         SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using KKNetworkProtocol;
 using protocol;
 
-public class KKGameService
+public partial class KKGameService
 {
     private delegate void Handler(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp);
 
@@ -57,6 +57,7 @@ public class KKGameService
         m_handlers[ProtocolId.E_CONFIRM_FRIEND_MSG_5207] = ConfirmFriend;
         m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206] = RejectFriend;
         m_handlers[ProtocolId.E_DELETE_FRIEND_MSG_5208] = RemoveFriend;
+        RegisterSocial();
         m_handlers[ProtocolId.E_REAL_PVP_MATCH_1901] = MatchPvp;
         m_handlers[ProtocolId.E_CHARGING_GET_ORDER_ID_1801] = CreateOrder;
         m_handlers[ProtocolId.E_CHARGING_AUTH_REQ_1803] = (a, p, cmd, rsp) => rsp.Error(ProtocolId.E_CHARGING_AUTH_REQ_1803, "订单未支付");
@@ -647,7 +648,7 @@ public class KKGameService
         rsp.Add(ProtocolId.E_GET_TASKLIST_8001, tasks);
     }
 
-    // 同意好友申请: 申请删除, 对方进好友列表
+    // 同意好友申请: 申请删除, 对方进好友列表; 对方是玩家时他那边也成为好友, 他发出的申请删除
     private void ConfirmFriend(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         ConfirmFriendMsgCS cs = Req<ConfirmFriendMsgCS>(cmd);
@@ -660,6 +661,19 @@ public class KKGameService
         }
         msgs.msgList.Remove(msg);
         player.Put(msgs);
+        KKServerPlayer other = m_state.GetPlayer(msg.friendId);
+        if (other != null)
+        {
+            GetSendFriendMsgSC sent = other.Get<GetSendFriendMsgSC>();
+            sent.msgList.RemoveAll(m => m.friendId == player.m_id);
+            other.Put(sent);
+            GetFriendListSC theirs = other.Get<GetFriendListSC>();
+            FriendData me = new FriendData();
+            me.friendId = player.m_id;
+            me.friendInfo = Card(player);
+            theirs.friendList.Add(me);
+            other.Put(theirs);
+        }
 
         FriendData friend = new FriendData();
         friend.friendId = msg.friendId;

@@ -26,6 +26,7 @@ public static class KKReplyTable
         ProtocolId.E_FIRST_PAY_MSG_7108,
         ProtocolId.E_GET_TIRED_DATA_9102,
         ProtocolId.E_REAL_PVP_GET_INFO_1911,
+        ProtocolId.E_RECHARGE_GUILD_MSG_9000,
     };
 
     public static readonly Dictionary<ProtocolId, Type> m_staReplyTypes = new Dictionary<ProtocolId, Type>
@@ -183,6 +184,7 @@ public static class KKReplyTable
         { ProtocolId.E_FINISH_REWARD_TASK_8007, typeof(CompleteOptionalTaskSC) },
         { ProtocolId.E_QUICK_FINISH_TASK_8009, typeof(CompleteOptionalTaskSC) },
         { ProtocolId.E_PLAYER_INFO_8100, typeof(HPSeeOtherPlayerInfoSC) },
+        { ProtocolId.E_RECHARGE_GUILD_MSG_9000, typeof(AllianceInfo) },
         { ProtocolId.E_RECHARGE_GUILD_MSG_9001, typeof(AllianceInfo) },
         { ProtocolId.E_RECHARGE_GUILD_MSG_9002, typeof(AllianceInfoSC) },
         { ProtocolId.E_RECHARGE_GUILD_MSG_9003, typeof(AllianceJoinListSC) },

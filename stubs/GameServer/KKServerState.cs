@@ -25,6 +25,9 @@ public class KKServerState
     // 玩家 id -> 各节 (节名为回包消息的类型名)
     public Dictionary<string, JsonObject> m_players = new Dictionary<string, JsonObject>();
 
+    // 公会 id -> 各节 (AllianceInfoSC 公会与成员, ApplyForAllianceListSC 入会申请, GetChatSC 公会聊天)
+    public Dictionary<string, JsonObject> m_guilds = new Dictionary<string, JsonObject>();
+
     private Dictionary<int, KKServerPlayer> m_playerCache = new Dictionary<int, KKServerPlayer>();
 
     public static KKServerState Load(string path)
@@ -71,6 +74,13 @@ public class KKServerState
     public KKServerPlayer Guest()
     {
         return new KKServerPlayer(0, new JsonObject(), m_common);
+    }
+
+    // 公会的各节, 像玩家的节一样按消息类型读写; 没有该公会时返回 null
+    public KKServerPlayer GetGuild(int id)
+    {
+        JsonObject sections;
+        return m_guilds.TryGetValue(id.ToString(), out sections) ? new KKServerPlayer(id, sections, new JsonObject()) : null;
     }
 
     public T Rule<T>(string name)

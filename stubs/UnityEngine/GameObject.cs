@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: GameObject (components, activation, messages, Find).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -169,8 +170,25 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            Component c = (Component)Activator.CreateInstance(componentType, true);
-            return AttachComponent(c);
+            return AttachComponent(NewComponent(componentType));
+        }
+
+        // 脚本没有无参构造时 Unity 不调用它的构造: 建出未初始化的对象, 只跑最近的有无参构造的基类的构造
+        private static Component NewComponent(Type type)
+        {
+            const BindingFlags CST_CTOR = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (type.GetConstructor(CST_CTOR, null, Type.EmptyTypes, null) != null)
+            {
+                return (Component)Activator.CreateInstance(type, true);
+            }
+            Component c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            Type baseType = type.BaseType;
+            while (baseType.GetConstructor(CST_CTOR, null, Type.EmptyTypes, null) == null)
+            {
+                baseType = baseType.BaseType;
+            }
+            baseType.GetConstructor(CST_CTOR, null, Type.EmptyTypes, null).Invoke(c, null);
+            return c;
         }
 
         internal Component AttachComponent(Component c)

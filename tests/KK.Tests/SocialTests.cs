@@ -9,8 +9,13 @@ public class SocialTests
     private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
     private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
     private const string CST_CRYSTAL = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_crystalLabel";
+    private const string CST_AP = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_apLabel";
     private const string CST_MAIL = "UIWindowRoot/Camera/ChildRoot/KKUISystem/KKMailbox/";
     private const string CST_MAIL_ROWS = CST_MAIL + "KKScrollViewVertical/Grid";
+    private const string CST_FRIENDS = "UIWindowRoot/Camera/ChildRoot/KKUISystem/FriendPanel(Clone)/";
+    private const string CST_FRIEND_ROWS = CST_FRIENDS + "m_wrapContent";
+    private const string CST_ADD_FRIEND = CST_FRIENDS + "AddFriendPanel/";
+    private const string CST_RECEIVE_ROWS = CST_ADD_FRIEND + "m_waitReceivePanel/m_waiReceiveFriendGrid";
 
     [Fact]
     public void MailboxListsMailsAndClaimingPutsAttachmentsInBackpack()
@@ -52,6 +57,90 @@ public class SocialTests
         }
     }
 
+    [Fact]
+    public void FriendListShownAndAcceptedApplicantBecomesFriend()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            Assert.Equal("小霞", GameSession.Text(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_friendNameLabel"));
+
+            game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 1, "the pending application");
+            Assert.Equal("小刚", GameSession.Text(CST_RECEIVE_ROWS + "/WaitReceiveItem(Clone)/m_nameLabel"));
+            Tap(game, CST_RECEIVE_ROWS + "/WaitReceiveItem(Clone)/m_receiveBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 0, "the accepted application to go");
+
+            game.Run("click " + CST_FRIENDS + "m_friendListBtn");
+            game.WaitFor(() => ChildCount(CST_FRIEND_ROWS) == 2, "the new friend");
+            Assert.Equal("小刚", Label(Row(CST_FRIEND_ROWS, 1), "m_friendNameLabel"));
+        }
+    }
+
+    // 拒绝的申请消失, 申请人不成为好友; 搜索不到的名字报错, 搜到的玩家可以申请 (进已发申请)
+    [Fact]
+    public void RefusedApplicantIsGoneAndPlayerFoundByNameCanBeAsked()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 1, "the pending application");
+            Tap(game, CST_RECEIVE_ROWS + "/WaitReceiveItem(Clone)/m_refuseBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 0, "the refused application to go");
+
+            game.Run("type " + CST_ADD_FRIEND + "m_searchInput 小茂");
+            game.Run("click " + CST_ADD_FRIEND + "m_searchBtn");
+            game.WaitFor(() => Popup() == "没有找到这个玩家", "the not-found message");
+
+            game.Run("type " + CST_ADD_FRIEND + "m_searchInput 小建");
+            game.Run("click " + CST_ADD_FRIEND + "m_searchBtn");
+            game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_searchFriendGrid") == 1, "the player found");
+            Tap(game, CST_ADD_FRIEND + "m_searchFriendGrid/RecommendItem(Clone)/m_friendAddBtn");
+            game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_waitRequestPanel/m_waitRequestFriendGrid") == 1, "the sent application");
+            Assert.Equal("小建", GameSession.Text(CST_ADD_FRIEND + "m_waitRequestPanel/m_waitRequestFriendGrid/WaitRequestItem(Clone)/Name"));
+
+            game.Run("click " + CST_FRIENDS + "m_friendListBtn");
+            game.WaitFor(() => Active(CST_FRIEND_ROWS), "the friend list");
+            Assert.Equal(1, ChildCount(CST_FRIEND_ROWS));
+        }
+    }
+
+    // 领取好友送的体力: 体力加上, 今日次数减一, 这个好友的不能再领; 赠送体力后不能再送
+    [Fact]
+    public void FriendStaminaIsReceivedOnceAndGivenOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            game.Run("click " + CST_FRIENDS + "m_friendPhyBtn");
+            Tap(game, CST_FRIEND_ROWS + "/FriendItem(Clone)/m_getPhyBtn");
+            game.WaitFor(() => GameSession.Text(CST_AP) == "54/74", "the received stamina");
+            Assert.Equal("今日还可领取2次", GameSession.Text(CST_FRIENDS + "m_leftPhyPowerLabel"));
+            Assert.Equal("已领取", GameSession.Text(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_getPhyLabel"));
+            Assert.StartsWith("clicked", game.Run("click " + CST_FRIEND_ROWS + "/FriendItem(Clone)/m_getPhyBtn"));
+            game.Step(1.0f);
+            Assert.Equal("54/74", GameSession.Text(CST_AP));
+
+            Tap(game, CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyBtn");
+            game.WaitFor(() => GameSession.Text(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyLabel") == "已赠送", "the given stamina");
+            Assert.False(GameHost.Find(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyBtn").GetComponent<UIButton>().isEnabled);
+        }
+    }
+
+    private static void OpenFriends(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/SocialButton(Clone)\"");
+        game.WaitFor(() => ChildCount(CST_FRIEND_ROWS) == 1, "the friend list");
+    }
+
+    private static string Popup()
+    {
+        return Active("PopupWindow_UI Root(Clone)") ? GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") : null;
+    }
+
     private static void OpenMailbox(GameSession game)
     {
         game.EnterCity();
@@ -71,6 +160,11 @@ public class SocialTests
         return GameHost.Find(grid).transform.GetChild(index).gameObject;
     }
 
+    private static string Label(GameObject row, string path)
+    {
+        return row.transform.Find(path).GetComponent<UILabel>().text;
+    }
+
     //列表还没有行时网格也还没有
     private static int ChildCount(string path)
     {
@@ -82,6 +176,13 @@ public class SocialTests
     {
         GameObject go = GameHost.Find(path);
         return go != null && go.activeInHierarchy;
+    }
+
+    //新建的行在下一帧 (Start) 才接上按钮
+    private static void Tap(GameSession game, string path)
+    {
+        game.Step(0.1f);
+        Assert.StartsWith("clicked", game.Run("click \"" + path + "\""));
     }
 
     private static void Click(GameObject go)
