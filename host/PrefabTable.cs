@@ -112,6 +112,13 @@ public static class PrefabTable
         addFriends.m_waitRequestPanel.SetActive(false);
         friends.m_addFriendPanel.SetActive(false);
 
+        //聊天: 开始时在世界频道, 私聊与公会两页隐藏
+        KKChatPanel chat = ((GameObject)Resources.Load("Windows/ChatPanel")).GetComponent<KKChatPanel>();
+        foreach (GameObject go in new GameObject[] { chat.m_privateChat, chat.m_privateInputUI, chat.m_guildChatPanel, chat.m_guildInputUI })
+        {
+            go.SetActive(false);
+        }
+
         //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
         SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");
     }

@@ -12,6 +12,7 @@ public class SocialTests
     private const string CST_AP = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_apLabel";
     private const string CST_MAIL = "UIWindowRoot/Camera/ChildRoot/KKUISystem/KKMailbox/";
     private const string CST_MAIL_ROWS = CST_MAIL + "KKScrollViewVertical/Grid";
+    private const string CST_CHAT = "UIWindowRoot/Camera/ChildRoot/KKUISystem/ChatPanel(Clone)/";
     private const string CST_FRIENDS = "UIWindowRoot/Camera/ChildRoot/KKUISystem/FriendPanel(Clone)/";
     private const string CST_FRIEND_ROWS = CST_FRIENDS + "m_wrapContent";
     private const string CST_ADD_FRIEND = CST_FRIENDS + "AddFriendPanel/";
@@ -125,6 +126,48 @@ public class SocialTests
             Tap(game, CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyBtn");
             game.WaitFor(() => GameSession.Text(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyLabel") == "已赠送", "the given stamina");
             Assert.False(GameHost.Find(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyBtn").GetComponent<UIButton>().isEnabled);
+        }
+    }
+
+    [Fact]
+    public void WorldMessageShowsInChatAndCityLastChatLine()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_chattingBtn");
+            game.WaitFor(() => Active(CST_CHAT + "m_worldInput"), "the chat panel");
+            game.Run("type " + CST_CHAT + "m_worldInput 大家好");
+            game.Run("click " + CST_CHAT + "m_worldButtonSend");
+
+            game.WaitFor(() => ChildCount(CST_CHAT + "m_grid") == 1, "the sent message");
+            Assert.Equal("大家好", GameSession.Text(CST_CHAT + "m_grid/m_chatCell(Clone)/ContextLabel(Clone)"));
+            Assert.Equal("[ffff00]小智[-]: 大家好", GameSession.Text(CST_HUD + "CityLastChat(Clone)/Label"));
+        }
+    }
+
+    // 从好友列表私聊: 发出的话显示在私聊页; 空的话服务器不收
+    [Fact]
+    public void PrivateMessageToFriendShowsAndEmptyMessageIsRefused()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            Tap(game, CST_FRIEND_ROWS + "/FriendItem(Clone)/m_privateTalkBtn");
+            game.WaitFor(() => Active(CST_CHAT + "m_privateChat"), "the private chat");
+            Assert.Equal("小霞", GameSession.Text(CST_CHAT + "m_privateLabel"));
+
+            game.Run("type " + CST_CHAT + "m_privateInput 明天见");
+            game.Run("click " + CST_CHAT + "m_privateButtonSend");
+            game.WaitFor(() => ChildCount(CST_CHAT + "m_priGrid") == 1, "the sent message");
+            Assert.Equal("明天见", GameSession.Text(CST_CHAT + "m_priGrid/m_chatCell(Clone)/ContextLabel(Clone)"));
+            Assert.False(Active(CST_CHAT + "m_worldChat"));
+
+            game.Run("click " + CST_CHAT + "m_worldButton");
+            game.Run("type " + CST_CHAT + "m_worldInput  ");
+            game.Run("click " + CST_CHAT + "m_worldButtonSend");
+            game.WaitFor(() => Popup() == "请输入聊天内容", "the refusal");
+            Assert.Equal(0, ChildCount(CST_CHAT + "m_grid"));
         }
     }
 
