@@ -68,7 +68,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/Friends/FriendPanel", typeof(KKFriendListWindow));
         EngineHost.RegisterPrefab("CityPrefab/FriendFight/FriendFightWindow", typeof(KKFriendFightWindow));
 
-        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本
+        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本; 界面都放在 KKUISystem 下, 它本身只是容器 (Find 查界面是否打开着)
+        EngineHost.RegisterContainerPrefab("Windows/KKUISystem");
         EngineHost.RegisterPrefab("Windows/KKGuild", typeof(KKGuildRun));
         EngineHost.RegisterPrefab("Windows/KKGuildHeadPortrait", typeof(KKGuildHeadPortraitRun));
         EngineHost.RegisterPrefab("Windows/KKGuildLogs", typeof(KKGuildLogsRun));
@@ -118,6 +119,12 @@ public static class PrefabTable
         {
             go.SetActive(false);
         }
+
+        //公会: 列表里 "已申请" 标记, 排行里跨服时才显示的公会名与区服, 开始时隐藏
+        ((GameObject)Resources.Load("Windows/KKGuildIcon")).transform.Find("IsAdd").gameObject.SetActive(false);
+        Transform rank = ((GameObject)Resources.Load("Windows/KKGuildIcon4")).transform;
+        rank.Find("Name3").gameObject.SetActive(false);
+        rank.Find("Where").gameObject.SetActive(false);
 
         //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
         SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");

@@ -41,6 +41,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
         private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
+        private static readonly HashSet<string> m_staContainerPrefabs = new HashSet<string>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
@@ -106,6 +107,12 @@ namespace UnityEngine
                 m_staPrefabObjects[path] = list;
             }
             list.Add(new SceneObject { m_path = child, m_active = true, m_components = components });
+        }
+
+        // 只作容器的预制体 (子对象都是运行时放进去的): 不是占位对象, Find 缺的子对象得 null
+        public static void RegisterContainerPrefab(string path)
+        {
+            m_staContainerPrefabs.Add(path);
         }
 
         public static List<GameObject> RootObjects()
@@ -821,6 +828,7 @@ namespace UnityEngine
         internal static GameObject CreatePrefab(string path)
         {
             GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
+            go.m_placeholder = !m_staContainerPrefabs.Contains(path);
             Type[] types;
             if (m_staPrefabs.TryGetValue(path, out types))
             {

@@ -13,6 +13,12 @@ public class SocialTests
     private const string CST_MAIL = "UIWindowRoot/Camera/ChildRoot/KKUISystem/KKMailbox/";
     private const string CST_MAIL_ROWS = CST_MAIL + "KKScrollViewVertical/Grid";
     private const string CST_CHAT = "UIWindowRoot/Camera/ChildRoot/KKUISystem/ChatPanel(Clone)/";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_GUILD = CST_UI + "KKGuild/Body/";
+    private const string CST_MEMBER_ROWS = CST_GUILD + "YesGuild/KKScrollViewY(Clone)/Grid";
+    private const string CST_JOIN_ROWS = CST_GUILD + "NoGuild/KKScrollViewX(Clone)/Grid/1";
+    private const string CST_APPLY_ROWS = CST_UI + "KKGuildApplication/Body/NoGuild/KKScrollViewY(Clone)/Grid";
+    private const string CST_RANK = CST_UI + "KKGuildRank/Body/NoGuild/";
     private const string CST_FRIENDS = "UIWindowRoot/Camera/ChildRoot/KKUISystem/FriendPanel(Clone)/";
     private const string CST_FRIEND_ROWS = CST_FRIENDS + "m_wrapContent";
     private const string CST_ADD_FRIEND = CST_FRIENDS + "AddFriendPanel/";
@@ -169,6 +175,127 @@ public class SocialTests
             game.WaitFor(() => Popup() == "请输入聊天内容", "the refusal");
             Assert.Equal(0, ChildCount(CST_CHAT + "m_grid"));
         }
+    }
+
+    [Fact]
+    public void GuildMemberSeesGuildInfoAndMembers()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            Assert.Equal("公会: 青叶同盟", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable2"));
+            Assert.Equal("人数: 2/30", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4"));
+            Assert.Equal("小霞", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
+            Assert.Equal("小智", GameSession.Text(CST_MEMBER_ROWS + "/2/Name"));
+            Assert.False(Active(CST_GUILD + "NoGuild"));
+        }
+    }
+
+    [Fact]
+    public void AcceptedGuildApplicantBecomesMember()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildApplicationBtn");
+            game.WaitFor(() => ChildCount(CST_APPLY_ROWS) == 1, "the applications");
+            Assert.Equal("小建", GameSession.Text(CST_APPLY_ROWS + "/1/Name"));
+
+            Tap(game, CST_APPLY_ROWS + "/1/YesBtn");
+            game.WaitFor(() => ChildCount(CST_APPLY_ROWS) == 0, "the accepted application to go");
+            game.Run("click " + CST_UI + "KKGuildApplication/Body/CloseButton");
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 3, "the new member");
+            Assert.Equal("小建", GameSession.Text(CST_MEMBER_ROWS + "/3/Name"));
+            Assert.Equal("人数: 3/30", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4"));
+        }
+    }
+
+    // 公会排行按成员的对战积分或竞技场积分之和排
+    [Fact]
+    public void GuildRankingOrdersByChosenScore()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildRingBtn");
+            game.WaitFor(() => GameSession.Text(CST_RANK + "1/Name1") == "青叶同盟", "the ranking");
+            Assert.Equal("1720", GameSession.Text(CST_RANK + "1/JiFen"));
+            Assert.Equal("浅红毒气帮", GameSession.Text(CST_RANK + "KKScrollViewY(Clone)/Grid/2/Name1"));
+
+            game.Run("click " + CST_RANK + "Button/PvpBtn");
+            game.WaitFor(() => GameSession.Text(CST_RANK + "1/Name1") == "浅红毒气帮", "the arena ranking");
+            Assert.Equal("1500", GameSession.Text(CST_RANK + "1/JiFen"));
+            Assert.Equal("青叶同盟", GameSession.Text(CST_RANK + "KKScrollViewY(Clone)/Grid/2/Name1"));
+        }
+    }
+
+    // 没有公会的玩家: 公会列表, 等级够的公会可以申请, 不够的提示等级
+    [Fact]
+    public void GuildlessPlayerAppliesWhereLevelAllows()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAs(game, "xiaogang");
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            Assert.Equal("青叶同盟", GameSession.Text(CST_JOIN_ROWS + "/1/Name1"));
+            Assert.Equal("小霞", GameSession.Text(CST_JOIN_ROWS + "/1/Name2"));
+            Assert.False(Active(CST_GUILD + "YesGuild"));
+
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildAddBtn");
+            game.WaitFor(() => Active(CST_JOIN_ROWS + "/1/IsAdd"), "the application");
+            Assert.Equal("已申请：1", GameSession.Text(CST_GUILD + "NoGuild/Tip/Lable3"));
+            Assert.True(Active(CST_GUILD + "NoGuild/Button/GuildNoAddBtn"));
+
+            Tap(game, CST_JOIN_ROWS + "/2");
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildAddBtn");
+            Assert.Equal("20级才能申请加入", Popup());
+        }
+    }
+
+    // 建公会: 重名的不行; 建成后花掉钻石, 再打开公会界面是自己的公会
+    [Fact]
+    public void GuildCreatedUnderNewNameCostsDiamonds()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAs(game, "xiaogang");
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
+            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 青叶同盟");
+            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+            game.WaitFor(() => Popup() == "公会名字已被使用", "the refusal");
+            Assert.Equal("600", GameSession.Text(CST_CRYSTAL));
+
+            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
+            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the diamonds paid");
+            game.Run("click " + CST_GUILD + "CloseButton");
+            game.Step(0.5f);
+            OpenGuild(game);
+            game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable2") == "公会: 常磐道馆", "the new guild");
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
+            Assert.Equal("小刚", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
+        }
+    }
+
+    private static void OpenGuild(GameSession game)
+    {
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/GuildButton(Clone)\"");
+    }
+
+    private static void EnterCityAs(GameSession game, string account)
+    {
+        game.Login(account, "123456");
+        game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
     }
 
     private static void OpenFriends(GameSession game)
