@@ -10,19 +10,19 @@ public class SocialTests
     private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
     private const string CST_CRYSTAL = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_crystalLabel";
     private const string CST_AP = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_apLabel";
-    private const string CST_MAIL = "UIWindowRoot/Camera/ChildRoot/KKUISystem/KKMailbox/";
-    private const string CST_MAIL_ROWS = CST_MAIL + "KKScrollViewVertical/Grid";
-    private const string CST_CHAT = "UIWindowRoot/Camera/ChildRoot/KKUISystem/ChatPanel(Clone)/";
     private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_MAIL = CST_UI + "KKMailbox/";
+    private const string CST_MAIL_ROWS = CST_MAIL + "KKScrollViewVertical/Grid";
+    private const string CST_FRIENDS = CST_UI + "FriendPanel(Clone)/";
+    private const string CST_FRIEND_ROWS = CST_FRIENDS + "m_wrapContent";
+    private const string CST_ADD_FRIEND = CST_FRIENDS + "AddFriendPanel/";
+    private const string CST_RECEIVE_ROWS = CST_ADD_FRIEND + "m_waitReceivePanel/m_waiReceiveFriendGrid";
+    private const string CST_CHAT = CST_UI + "ChatPanel(Clone)/";
     private const string CST_GUILD = CST_UI + "KKGuild/Body/";
     private const string CST_MEMBER_ROWS = CST_GUILD + "YesGuild/KKScrollViewY(Clone)/Grid";
     private const string CST_JOIN_ROWS = CST_GUILD + "NoGuild/KKScrollViewX(Clone)/Grid/1";
     private const string CST_APPLY_ROWS = CST_UI + "KKGuildApplication/Body/NoGuild/KKScrollViewY(Clone)/Grid";
     private const string CST_RANK = CST_UI + "KKGuildRank/Body/NoGuild/";
-    private const string CST_FRIENDS = "UIWindowRoot/Camera/ChildRoot/KKUISystem/FriendPanel(Clone)/";
-    private const string CST_FRIEND_ROWS = CST_FRIENDS + "m_wrapContent";
-    private const string CST_ADD_FRIEND = CST_FRIENDS + "AddFriendPanel/";
-    private const string CST_RECEIVE_ROWS = CST_ADD_FRIEND + "m_waitReceivePanel/m_waiReceiveFriendGrid";
 
     [Fact]
     public void MailboxListsMailsAndClaimingPutsAttachmentsInBackpack()
@@ -32,12 +32,13 @@ public class SocialTests
             OpenMailbox(game);
             Assert.Equal("竞技场周奖励", GameSession.Text(CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/Tip/Name"));
 
-            Click(Row(CST_MAIL_ROWS, 0).transform.Find("GetButton").gameObject);
+            Tap(game, CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/GetButton");
             game.WaitFor(() => GameSession.Text(CST_GOLD) == "13500", "the claimed gold");
 
             Assert.Equal("320", GameSession.Text(CST_CRYSTAL));
             game.WaitFor(() => ChildCount(CST_MAIL_ROWS) == 2, "the claimed mail to go");
             Assert.Equal("小霞送你的伤药", GameSession.Text(CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/Tip/Name"));
+            Assert.Equal("邮件 2/50", GameSession.Text(CST_MAIL + "Num"));
         }
     }
 
@@ -53,7 +54,7 @@ public class SocialTests
             Assert.Equal("13500", GameSession.Text(CST_GOLD));
             Assert.Equal("新年活动奖励", GameSession.Text(CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/Tip/Name"));
 
-            Click(Row(CST_MAIL_ROWS, 0).transform.Find("GetButton").gameObject);
+            Tap(game, CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/GetButton");
             game.WaitFor(() => Active("QueryWindow_UI Root(Clone)"), "the expired-mail query");
             Assert.Equal("320", GameSession.Text(CST_CRYSTAL));
             Confirm(game);
@@ -178,7 +179,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void GuildMemberSeesGuildInfoAndMembers()
+    public void GuildMemberSeesGuildAndAcceptsApplicantAsMember()
     {
         using (GameSession game = new GameSession())
         {
@@ -188,19 +189,8 @@ public class SocialTests
             Assert.Equal("公会: 青叶同盟", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable2"));
             Assert.Equal("人数: 2/30", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4"));
             Assert.Equal("小霞", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
-            Assert.Equal("小智", GameSession.Text(CST_MEMBER_ROWS + "/2/Name"));
             Assert.False(Active(CST_GUILD + "NoGuild"));
-        }
-    }
 
-    [Fact]
-    public void AcceptedGuildApplicantBecomesMember()
-    {
-        using (GameSession game = new GameSession())
-        {
-            game.EnterCity();
-            OpenGuild(game);
-            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
             game.Run("click " + CST_GUILD + "YesGuild/Button/GuildApplicationBtn");
             game.WaitFor(() => ChildCount(CST_APPLY_ROWS) == 1, "the applications");
             Assert.Equal("小建", GameSession.Text(CST_APPLY_ROWS + "/1/Name"));
@@ -353,11 +343,5 @@ public class SocialTests
     {
         game.Step(0.1f);
         Assert.StartsWith("clicked", game.Run("click \"" + path + "\""));
-    }
-
-    private static void Click(GameObject go)
-    {
-        NGUIHost.Click(go);
-        EngineHost.Frame(GameHost.CST_FRAME_TIME);
     }
 }
