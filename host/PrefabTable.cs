@@ -68,7 +68,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/Friends/FriendPanel", typeof(KKFriendListWindow));
         EngineHost.RegisterPrefab("CityPrefab/FriendFight/FriendFightWindow", typeof(KKFriendFightWindow));
 
-        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本
+        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本; 界面都放在 KKUISystem 下, 它本身只是容器 (Find 查界面是否打开着)
+        EngineHost.RegisterContainerPrefab("Windows/KKUISystem");
         EngineHost.RegisterPrefab("Windows/KKGuild", typeof(KKGuildRun));
         EngineHost.RegisterPrefab("Windows/KKGuildHeadPortrait", typeof(KKGuildHeadPortraitRun));
         EngineHost.RegisterPrefab("Windows/KKGuildLogs", typeof(KKGuildLogsRun));
@@ -98,6 +99,32 @@ public static class PrefabTable
         Transform tips = ((GameObject)Resources.Load("Story/ComeUpResourceWindow_UI Root")).transform.Find("m_comeUpTips");
         tips.gameObject.AddComponent<KKComeReourceItem>().m_equipmentSlot = tips.Find("m_equipmentSlot").gameObject.AddComponent<KKStartForgingSlot>();
         tips.gameObject.SetActive(false);
+
+        //好友: 添加好友页 (GameObject.Find("AddFriendPanel") 找它) 开始时隐藏, 它的等待接收/等待请求两页各放自己的列表, 等待请求页开始时隐藏
+        KKFriendListWindow friends = ((GameObject)Resources.Load("CityPrefab/Friends/FriendPanel")).GetComponent<KKFriendListWindow>();
+        friends.m_addFriendPanel.name = "AddFriendPanel";
+        KKAddFriends addFriends = friends.m_addFriendPanel.AddComponent<KKAddFriends>();
+        foreach (GameObject go in new GameObject[] { friends.m_searchInput.gameObject, friends.m_searchBtn, friends.m_refreshBtn, friends.m_searchFriendGrid, friends.m_recommendFriendGrid })
+        {
+            go.transform.parent = friends.m_addFriendPanel.transform;
+        }
+        friends.m_waiReceiveFriendGrid.transform.parent = addFriends.m_waitReceivePanel.transform;
+        friends.m_waitRequestFriendGrid.transform.parent = addFriends.m_waitRequestPanel.transform;
+        addFriends.m_waitRequestPanel.SetActive(false);
+        friends.m_addFriendPanel.SetActive(false);
+
+        //聊天: 开始时在世界频道, 私聊与公会两页隐藏
+        KKChatPanel chat = ((GameObject)Resources.Load("Windows/ChatPanel")).GetComponent<KKChatPanel>();
+        foreach (GameObject go in new GameObject[] { chat.m_privateChat, chat.m_privateInputUI, chat.m_guildChatPanel, chat.m_guildInputUI })
+        {
+            go.SetActive(false);
+        }
+
+        //公会: 列表里 "已申请" 标记, 排行里跨服时才显示的公会名与区服, 开始时隐藏
+        ((GameObject)Resources.Load("Windows/KKGuildIcon")).transform.Find("IsAdd").gameObject.SetActive(false);
+        Transform rank = ((GameObject)Resources.Load("Windows/KKGuildIcon4")).transform;
+        rank.Find("Name3").gameObject.SetActive(false);
+        rank.Find("Where").gameObject.SetActive(false);
 
         //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
         SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");

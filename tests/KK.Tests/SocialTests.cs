@@ -9,8 +9,20 @@ public class SocialTests
     private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
     private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
     private const string CST_CRYSTAL = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_crystalLabel";
-    private const string CST_MAIL = "UIWindowRoot/Camera/ChildRoot/KKUISystem/KKMailbox/";
+    private const string CST_AP = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_apLabel";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_MAIL = CST_UI + "KKMailbox/";
     private const string CST_MAIL_ROWS = CST_MAIL + "KKScrollViewVertical/Grid";
+    private const string CST_FRIENDS = CST_UI + "FriendPanel(Clone)/";
+    private const string CST_FRIEND_ROWS = CST_FRIENDS + "m_wrapContent";
+    private const string CST_ADD_FRIEND = CST_FRIENDS + "AddFriendPanel/";
+    private const string CST_RECEIVE_ROWS = CST_ADD_FRIEND + "m_waitReceivePanel/m_waiReceiveFriendGrid";
+    private const string CST_CHAT = CST_UI + "ChatPanel(Clone)/";
+    private const string CST_GUILD = CST_UI + "KKGuild/Body/";
+    private const string CST_MEMBER_ROWS = CST_GUILD + "YesGuild/KKScrollViewY(Clone)/Grid";
+    private const string CST_JOIN_ROWS = CST_GUILD + "NoGuild/KKScrollViewX(Clone)/Grid/1";
+    private const string CST_APPLY_ROWS = CST_UI + "KKGuildApplication/Body/NoGuild/KKScrollViewY(Clone)/Grid";
+    private const string CST_RANK = CST_UI + "KKGuildRank/Body/NoGuild/";
 
     [Fact]
     public void MailboxListsMailsAndClaimingPutsAttachmentsInBackpack()
@@ -20,12 +32,13 @@ public class SocialTests
             OpenMailbox(game);
             Assert.Equal("竞技场周奖励", GameSession.Text(CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/Tip/Name"));
 
-            Click(Row(CST_MAIL_ROWS, 0).transform.Find("GetButton").gameObject);
+            Tap(game, CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/GetButton");
             game.WaitFor(() => GameSession.Text(CST_GOLD) == "13500", "the claimed gold");
 
             Assert.Equal("320", GameSession.Text(CST_CRYSTAL));
             game.WaitFor(() => ChildCount(CST_MAIL_ROWS) == 2, "the claimed mail to go");
             Assert.Equal("小霞送你的伤药", GameSession.Text(CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/Tip/Name"));
+            Assert.Equal("邮件 2/50", GameSession.Text(CST_MAIL + "Num"));
         }
     }
 
@@ -41,7 +54,7 @@ public class SocialTests
             Assert.Equal("13500", GameSession.Text(CST_GOLD));
             Assert.Equal("新年活动奖励", GameSession.Text(CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/Tip/Name"));
 
-            Click(Row(CST_MAIL_ROWS, 0).transform.Find("GetButton").gameObject);
+            Tap(game, CST_MAIL_ROWS + "/KKMailboxSubkey(Clone)/GetButton");
             game.WaitFor(() => Active("QueryWindow_UI Root(Clone)"), "the expired-mail query");
             Assert.Equal("320", GameSession.Text(CST_CRYSTAL));
             Confirm(game);
@@ -50,6 +63,242 @@ public class SocialTests
             Assert.True(Active(CST_MAIL + "Title/Sprite"));
             Assert.Equal("320", GameSession.Text(CST_CRYSTAL));
         }
+    }
+
+    [Fact]
+    public void FriendListShownAndAcceptedApplicantBecomesFriend()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            Assert.Equal("小霞", GameSession.Text(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_friendNameLabel"));
+
+            game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 1, "the pending application");
+            Assert.Equal("小刚", GameSession.Text(CST_RECEIVE_ROWS + "/WaitReceiveItem(Clone)/m_nameLabel"));
+            Tap(game, CST_RECEIVE_ROWS + "/WaitReceiveItem(Clone)/m_receiveBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 0, "the accepted application to go");
+
+            game.Run("click " + CST_FRIENDS + "m_friendListBtn");
+            game.WaitFor(() => ChildCount(CST_FRIEND_ROWS) == 2, "the new friend");
+            Assert.Equal("小刚", Label(Row(CST_FRIEND_ROWS, 1), "m_friendNameLabel"));
+        }
+    }
+
+    // 拒绝的申请消失, 申请人不成为好友; 搜索不到的名字报错, 搜到的玩家可以申请 (进已发申请)
+    [Fact]
+    public void RefusedApplicantIsGoneAndPlayerFoundByNameCanBeAsked()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 1, "the pending application");
+            Tap(game, CST_RECEIVE_ROWS + "/WaitReceiveItem(Clone)/m_refuseBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 0, "the refused application to go");
+
+            game.Run("type " + CST_ADD_FRIEND + "m_searchInput 小茂");
+            game.Run("click " + CST_ADD_FRIEND + "m_searchBtn");
+            game.WaitFor(() => Popup() == "没有找到这个玩家", "the not-found message");
+
+            game.Run("type " + CST_ADD_FRIEND + "m_searchInput 小建");
+            game.Run("click " + CST_ADD_FRIEND + "m_searchBtn");
+            game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_searchFriendGrid") == 1, "the player found");
+            Tap(game, CST_ADD_FRIEND + "m_searchFriendGrid/RecommendItem(Clone)/m_friendAddBtn");
+            game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_waitRequestPanel/m_waitRequestFriendGrid") == 1, "the sent application");
+            Assert.Equal("小建", GameSession.Text(CST_ADD_FRIEND + "m_waitRequestPanel/m_waitRequestFriendGrid/WaitRequestItem(Clone)/Name"));
+
+            game.Run("click " + CST_FRIENDS + "m_friendListBtn");
+            game.WaitFor(() => Active(CST_FRIEND_ROWS), "the friend list");
+            Assert.Equal(1, ChildCount(CST_FRIEND_ROWS));
+        }
+    }
+
+    // 领取好友送的体力: 体力加上, 今日次数减一, 这个好友的不能再领; 赠送体力后不能再送
+    [Fact]
+    public void FriendStaminaIsReceivedOnceAndGivenOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            game.Run("click " + CST_FRIENDS + "m_friendPhyBtn");
+            Tap(game, CST_FRIEND_ROWS + "/FriendItem(Clone)/m_getPhyBtn");
+            game.WaitFor(() => GameSession.Text(CST_AP) == "54/74", "the received stamina");
+            Assert.Equal("今日还可领取2次", GameSession.Text(CST_FRIENDS + "m_leftPhyPowerLabel"));
+            Assert.Equal("已领取", GameSession.Text(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_getPhyLabel"));
+            Assert.StartsWith("clicked", game.Run("click " + CST_FRIEND_ROWS + "/FriendItem(Clone)/m_getPhyBtn"));
+            game.Step(1.0f);
+            Assert.Equal("54/74", GameSession.Text(CST_AP));
+
+            Tap(game, CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyBtn");
+            game.WaitFor(() => GameSession.Text(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyLabel") == "已赠送", "the given stamina");
+            Assert.False(GameHost.Find(CST_FRIEND_ROWS + "/FriendItem(Clone)/m_sendPhyBtn").GetComponent<UIButton>().isEnabled);
+        }
+    }
+
+    [Fact]
+    public void WorldMessageShowsInChatAndCityLastChatLine()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_chattingBtn");
+            game.WaitFor(() => Active(CST_CHAT + "m_worldInput"), "the chat panel");
+            game.Run("type " + CST_CHAT + "m_worldInput 大家好");
+            game.Run("click " + CST_CHAT + "m_worldButtonSend");
+
+            game.WaitFor(() => ChildCount(CST_CHAT + "m_grid") == 1, "the sent message");
+            Assert.Equal("大家好", GameSession.Text(CST_CHAT + "m_grid/m_chatCell(Clone)/ContextLabel(Clone)"));
+            Assert.Equal("[ffff00]小智[-]: 大家好", GameSession.Text(CST_HUD + "CityLastChat(Clone)/Label"));
+        }
+    }
+
+    // 从好友列表私聊: 发出的话显示在私聊页; 空的话服务器不收
+    [Fact]
+    public void PrivateMessageToFriendShowsAndEmptyMessageIsRefused()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFriends(game);
+            Tap(game, CST_FRIEND_ROWS + "/FriendItem(Clone)/m_privateTalkBtn");
+            game.WaitFor(() => Active(CST_CHAT + "m_privateChat"), "the private chat");
+            Assert.Equal("小霞", GameSession.Text(CST_CHAT + "m_privateLabel"));
+
+            game.Run("type " + CST_CHAT + "m_privateInput 明天见");
+            game.Run("click " + CST_CHAT + "m_privateButtonSend");
+            game.WaitFor(() => ChildCount(CST_CHAT + "m_priGrid") == 1, "the sent message");
+            Assert.Equal("明天见", GameSession.Text(CST_CHAT + "m_priGrid/m_chatCell(Clone)/ContextLabel(Clone)"));
+            Assert.False(Active(CST_CHAT + "m_worldChat"));
+
+            game.Run("click " + CST_CHAT + "m_worldButton");
+            game.Run("type " + CST_CHAT + "m_worldInput  ");
+            game.Run("click " + CST_CHAT + "m_worldButtonSend");
+            game.WaitFor(() => Popup() == "请输入聊天内容", "the refusal");
+            Assert.Equal(0, ChildCount(CST_CHAT + "m_grid"));
+        }
+    }
+
+    [Fact]
+    public void GuildMemberSeesGuildAndAcceptsApplicantAsMember()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            Assert.Equal("公会: 青叶同盟", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable2"));
+            Assert.Equal("人数: 2/30", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4"));
+            Assert.Equal("小霞", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
+            Assert.False(Active(CST_GUILD + "NoGuild"));
+
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildApplicationBtn");
+            game.WaitFor(() => ChildCount(CST_APPLY_ROWS) == 1, "the applications");
+            Assert.Equal("小建", GameSession.Text(CST_APPLY_ROWS + "/1/Name"));
+
+            Tap(game, CST_APPLY_ROWS + "/1/YesBtn");
+            game.WaitFor(() => ChildCount(CST_APPLY_ROWS) == 0, "the accepted application to go");
+            game.Run("click " + CST_UI + "KKGuildApplication/Body/CloseButton");
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 3, "the new member");
+            Assert.Equal("小建", GameSession.Text(CST_MEMBER_ROWS + "/3/Name"));
+            Assert.Equal("人数: 3/30", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4"));
+        }
+    }
+
+    // 公会排行按成员的对战积分或竞技场积分之和排
+    [Fact]
+    public void GuildRankingOrdersByChosenScore()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildRingBtn");
+            game.WaitFor(() => GameSession.Text(CST_RANK + "1/Name1") == "青叶同盟", "the ranking");
+            Assert.Equal("1720", GameSession.Text(CST_RANK + "1/JiFen"));
+            Assert.Equal("浅红毒气帮", GameSession.Text(CST_RANK + "KKScrollViewY(Clone)/Grid/2/Name1"));
+
+            game.Run("click " + CST_RANK + "Button/PvpBtn");
+            game.WaitFor(() => GameSession.Text(CST_RANK + "1/Name1") == "浅红毒气帮", "the arena ranking");
+            Assert.Equal("1500", GameSession.Text(CST_RANK + "1/JiFen"));
+            Assert.Equal("青叶同盟", GameSession.Text(CST_RANK + "KKScrollViewY(Clone)/Grid/2/Name1"));
+        }
+    }
+
+    // 没有公会的玩家: 公会列表, 等级够的公会可以申请, 不够的提示等级
+    [Fact]
+    public void GuildlessPlayerAppliesWhereLevelAllows()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAs(game, "xiaogang");
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            Assert.Equal("青叶同盟", GameSession.Text(CST_JOIN_ROWS + "/1/Name1"));
+            Assert.Equal("小霞", GameSession.Text(CST_JOIN_ROWS + "/1/Name2"));
+            Assert.False(Active(CST_GUILD + "YesGuild"));
+
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildAddBtn");
+            game.WaitFor(() => Active(CST_JOIN_ROWS + "/1/IsAdd"), "the application");
+            Assert.Equal("已申请：1", GameSession.Text(CST_GUILD + "NoGuild/Tip/Lable3"));
+            Assert.True(Active(CST_GUILD + "NoGuild/Button/GuildNoAddBtn"));
+
+            Tap(game, CST_JOIN_ROWS + "/2");
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildAddBtn");
+            Assert.Equal("20级才能申请加入", Popup());
+        }
+    }
+
+    // 建公会: 重名的不行; 建成后花掉钻石, 再打开公会界面是自己的公会
+    [Fact]
+    public void GuildCreatedUnderNewNameCostsDiamonds()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAs(game, "xiaogang");
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
+            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 青叶同盟");
+            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+            game.WaitFor(() => Popup() == "公会名字已被使用", "the refusal");
+            Assert.Equal("600", GameSession.Text(CST_CRYSTAL));
+
+            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
+            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the diamonds paid");
+            game.Run("click " + CST_GUILD + "CloseButton");
+            game.Step(0.5f);
+            OpenGuild(game);
+            game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable2") == "公会: 常磐道馆", "the new guild");
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
+            Assert.Equal("小刚", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
+        }
+    }
+
+    private static void OpenGuild(GameSession game)
+    {
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/GuildButton(Clone)\"");
+    }
+
+    private static void EnterCityAs(GameSession game, string account)
+    {
+        game.Login(account, "123456");
+        game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+    }
+
+    private static void OpenFriends(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/SocialButton(Clone)\"");
+        game.WaitFor(() => ChildCount(CST_FRIEND_ROWS) == 1, "the friend list");
+    }
+
+    private static string Popup()
+    {
+        return Active("PopupWindow_UI Root(Clone)") ? GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") : null;
     }
 
     private static void OpenMailbox(GameSession game)
@@ -71,6 +320,11 @@ public class SocialTests
         return GameHost.Find(grid).transform.GetChild(index).gameObject;
     }
 
+    private static string Label(GameObject row, string path)
+    {
+        return row.transform.Find(path).GetComponent<UILabel>().text;
+    }
+
     //列表还没有行时网格也还没有
     private static int ChildCount(string path)
     {
@@ -84,9 +338,10 @@ public class SocialTests
         return go != null && go.activeInHierarchy;
     }
 
-    private static void Click(GameObject go)
+    //新建的行在下一帧 (Start) 才接上按钮
+    private static void Tap(GameSession game, string path)
     {
-        NGUIHost.Click(go);
-        EngineHost.Frame(GameHost.CST_FRAME_TIME);
+        game.Step(0.1f);
+        Assert.StartsWith("clicked", game.Run("click \"" + path + "\""));
     }
 }
