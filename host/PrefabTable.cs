@@ -87,5 +87,15 @@ public static class PrefabTable
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+        //任务窗口各列表的格子, 主城的主线任务栏
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_mainTaskList/m_cellItem", typeof(KKMainTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_taskList/m_cellItem", typeof(KKDayTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_achList/m_cellItem", typeof(KKAchTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_rewardList/m_cellItem", typeof(KKRewardTaskPanelItem));
+        EngineHost.RegisterPrefab("CityPrefab/Task/CityTaskWindow_UI Root", typeof(KKCityTaskWindow));
+        EngineHost.RegisterPrefabObject("CityPrefab/Task/CityTaskWindow_UI Root", "m_mainTaskItem", typeof(KKCityMainTaskItem));
+        //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));
     }
 }

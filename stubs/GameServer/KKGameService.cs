@@ -54,6 +54,13 @@ public class KKGameService
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5104] = ClaimMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5105] = ClaimAllMails;
         m_handlers[ProtocolId.E_SUBMIT_TASK_8002] = SubmitTask;
+        m_handlers[ProtocolId.E_RECHARGE_REGN_MSG_6302] = SignIn;
+        // 场景开始时 (KKSceneMgr 已建好任务控制器) 取称号列表, 一并推送任务列表: 首次登录时任务控制器还不在, 收不到登录推送的任务列表
+        m_handlers[ProtocolId.E_RANKING_TITLE_LIST_2203] = (a, p, cmd, rsp) =>
+        {
+            KKReplyTable.Answer(ProtocolId.E_RANKING_TITLE_LIST_2203, p, rsp);
+            KKReplyTable.Answer(ProtocolId.E_GET_TASKLIST_8001, p, rsp);
+        };
         m_handlers[ProtocolId.E_CONFIRM_FRIEND_MSG_5207] = ConfirmFriend;
         m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206] = RejectFriend;
         m_handlers[ProtocolId.E_DELETE_FRIEND_MSG_5208] = RemoveFriend;
@@ -618,18 +625,23 @@ public class KKGameService
         }
     }
 
-    // 提交任务: 任务删除, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送新的任务列表
+    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送新的任务列表
     private void SubmitTask(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int id = Req<CompleteTaskCS>(cmd).id;
         GetTaskListSC tasks = player.Get<GetTaskListSC>();
         TaskData task = tasks.taskList.Find(t => t.id == id);
-        if (task == null)
+        if (task == null || task.state != 0 || task.progress < task.target)
         {
-            rsp.Error(ProtocolId.E_SUBMIT_TASK_8002, "任务不存在");
+            rsp.Error(ProtocolId.E_SUBMIT_TASK_8002, task == null ? "任务不存在" : (task.state != 0 ? "任务已提交" : "任务未完成"));
             return;
         }
-        tasks.taskList.Remove(task);
+        // 提交过的任务留在列表里 (state 1), 每日任务计入当天完成数
+        task.state = 1;
+        if (task.type == 2)
+        {
+            tasks.taskCount++;
+        }
         TaskData next;
         if (m_state.Rule<Dictionary<string, TaskData>>("nextTasks").TryGetValue(task.taskId.ToString(), out next))
         {
@@ -645,6 +657,35 @@ public class KKGameService
             rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rewards, 1));
         }
         rsp.Add(ProtocolId.E_GET_TASKLIST_8001, tasks);
+    }
+
+    // 签到: 领今天 (loginCount) 的奖励 (规则 signInAwards: 道具, 数量, 要求的 VIP 等级, 同 signInSys.rc2);
+    // getState 0 未领, 1 已领 (VIP 日 VIP 不够时还可补领), 2 VIP 日已领双份; VIP 够的 VIP 日一次领双份
+    private void SignIn(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetLoginCountSC count = player.Get<GetLoginCountSC>();
+        List<int[]> awards = m_state.Rule<List<int[]>>("signInAwards");
+        if (count.loginCount < 1 || count.loginCount > awards.Count)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_REGN_MSG_6302, "没有今天的签到奖励");
+            return;
+        }
+        int[] award = awards[count.loginCount - 1];
+        bool vipDay = award[2] > 0 && player.Get<GetVipInfoSC>().vipLv >= award[2];
+        int times = count.getState == 0 ? (vipDay ? 2 : 1) : (count.getState == 1 && vipDay ? 1 : 0);
+        if (times == 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_REGN_MSG_6302, "今天已经签到");
+            return;
+        }
+        count.getState = vipDay ? 2 : 1;
+        player.Put(count);
+
+        GetLoginAwardSC sc = new GetLoginAwardSC();
+        sc.getState = count.getState;
+        sc.itemList.Add(KKServerPlayer.Item(award[0], award[1] * times));
+        rsp.Add(ProtocolId.E_RECHARGE_REGN_MSG_6302, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(sc.itemList));
     }
 
     // 同意好友申请: 申请删除, 对方进好友列表

@@ -99,13 +99,21 @@ namespace UnityEngine
         // 预制体里子对象挂的脚本（child 为预制体根下的路径）
         public static void RegisterPrefabObject(string path, string child, params Type[] components)
         {
+            RegisterPrefabObject(path, child, true, components);
+        }
+
+        // 同上，并记下子对象在预制体里是否激活（如实例化后才 SetActive(true) 的模板）
+        public static void RegisterPrefabObject(string path, string child, bool active, params Type[] components)
+        {
             List<SceneObject> list;
             if (!m_staPrefabObjects.TryGetValue(path, out list))
             {
                 list = new List<SceneObject>();
                 m_staPrefabObjects[path] = list;
             }
-            list.Add(new SceneObject { m_path = child, m_active = true, m_components = components });
+            // 重新登记同一个子对象时代替先前的登记（每次启动都登记一遍）
+            list.RemoveAll(so => so.m_path == child);
+            list.Add(new SceneObject { m_path = child, m_active = active, m_components = components });
         }
 
         public static List<GameObject> RootObjects()
@@ -817,18 +825,11 @@ namespace UnityEngine
             return new GameObject(name, true, true);
         }
 
-        // Resources 路径的占位预制体：以末段命名，带上 RegisterPrefab 登记的组件
+        // Resources 路径的占位预制体：以末段命名，带上 RegisterPrefab 登记的组件；
+        // 登记的子对象先建好，根上脚本接引用字段时找到的就是登记的脚本（字段类型是其基类时也一样）
         internal static GameObject CreatePrefab(string path)
         {
             GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
-            Type[] types;
-            if (m_staPrefabs.TryGetValue(path, out types))
-            {
-                foreach (Type t in types)
-                {
-                    go.AddComponent(t);
-                }
-            }
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
@@ -839,6 +840,15 @@ namespace UnityEngine
                     {
                         child.AddComponent(t);
                     }
+                    child.SetActive(so.m_active);
+                }
+            }
+            Type[] types;
+            if (m_staPrefabs.TryGetValue(path, out types))
+            {
+                foreach (Type t in types)
+                {
+                    go.AddComponent(t);
                 }
             }
             return go;
@@ -917,6 +927,15 @@ namespace UnityEngine
                         {
                             Transform child = c.transform.Find(f.Name);
                             f.SetValue(c, ft == typeof(GameObject) ? child.gameObject : ft == typeof(Transform) ? child : (object)child.gameObject.GetComponent(ft));
+                        }
+                        else if (typeof(Component).IsAssignableFrom(ft))
+                        {
+                            // 抽象类型的字段：同名子对象已带着它的子类组件时（登记的预制体子对象）连上它
+                            Transform child = c.transform.m_children.Find(ch => ch.name == f.Name);
+                            if (child != null)
+                            {
+                                f.SetValue(c, child.gameObject.GetComponent(ft));
+                            }
                         }
                     }
                 }
