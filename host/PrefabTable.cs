@@ -94,6 +94,9 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_rewardList/m_cellItem", typeof(KKRewardTaskPanelItem));
         EngineHost.RegisterPrefab("CityPrefab/Task/CityTaskWindow_UI Root", typeof(KKCityTaskWindow));
         EngineHost.RegisterPrefabObject("CityPrefab/Task/CityTaskWindow_UI Root", "m_mainTaskItem", typeof(KKCityMainTaskItem));
+        //建筑升级面板的金币与矿石格
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_goldSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_oreSlot", typeof(KKStartForgingSlot));
         //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));

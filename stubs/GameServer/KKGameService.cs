@@ -495,7 +495,7 @@ public class KKGameService
 
     #region 建筑, 背包, 商店
 
-    // 升级建筑: 扣金币 (规则 buildingUpgradeGold), 等级加一
+    // 升级建筑: 扣金币与矿石 (规则 buildingUpgradeGold, buildingUpgradeOre), 等级加一
     private void UpgradeBuilding(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int buildingId = Req<BuildingUpgradeCS>(cmd).buildingId;
@@ -508,9 +508,10 @@ public class KKGameService
             return;
         }
         int cost = costs[building.level - 1];
-        if (player.CountItem(KKServerPlayer.CST_GOLD) < cost)
+        int ore = m_state.Rule<List<int>>("buildingUpgradeOre")[building.level - 1];
+        if (player.CountItem(KKServerPlayer.CST_GOLD) < cost || player.CountItem(KKServerPlayer.CST_ORE) < ore)
         {
-            rsp.Error(ProtocolId.E_UPDATE_BUILDING_1102, "金币不足");
+            rsp.Error(ProtocolId.E_UPDATE_BUILDING_1102, player.CountItem(KKServerPlayer.CST_GOLD) < cost ? "金币不足" : "矿石不足");
             return;
         }
         building.level++;
@@ -519,7 +520,7 @@ public class KKGameService
         BuildingUpgradeSC sc = new BuildingUpgradeSC();
         sc.building = building;
         rsp.Add(ProtocolId.E_UPDATE_BUILDING_1102, sc);
-        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_GOLD, -cost) }));
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_GOLD, -cost), KKServerPlayer.Item(KKServerPlayer.CST_ORE, -ore) }));
     }
 
     // 出售: 道具换金币 (规则 sellPrice)
