@@ -88,6 +88,19 @@ public static class PrefabTable
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+        //任务窗口各列表的格子, 主城的主线任务栏
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_mainTaskList/m_cellItem", typeof(KKMainTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_taskList/m_cellItem", typeof(KKDayTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_achList/m_cellItem", typeof(KKAchTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_rewardList/m_cellItem", typeof(KKRewardTaskPanelItem));
+        EngineHost.RegisterPrefab("CityPrefab/Task/CityTaskWindow_UI Root", typeof(KKCityTaskWindow));
+        EngineHost.RegisterPrefabObject("CityPrefab/Task/CityTaskWindow_UI Root", "m_mainTaskItem", typeof(KKCityMainTaskItem));
+        //建筑升级面板的金币与矿石格
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_goldSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_oreSlot", typeof(KKStartForgingSlot));
+        //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));
 
         RegisterSocial();
     }
@@ -95,11 +108,6 @@ public static class PrefabTable
     //社交 (邮件, 好友, 聊天, 公会) 预制体里的子对象: 作数据用的隐藏标签的初始文字, 初始不激活的页面
     private static void RegisterSocial()
     {
-        //获得资源的飘字 (领取邮件附件等): 模板上的脚本管着淡出, 图标格是锻造格
-        Transform tips = ((GameObject)Resources.Load("Story/ComeUpResourceWindow_UI Root")).transform.Find("m_comeUpTips");
-        tips.gameObject.AddComponent<KKComeReourceItem>().m_equipmentSlot = tips.Find("m_equipmentSlot").gameObject.AddComponent<KKStartForgingSlot>();
-        tips.gameObject.SetActive(false);
-
         //好友: 添加好友页 (GameObject.Find("AddFriendPanel") 找它) 开始时隐藏, 它的等待接收/等待请求两页各放自己的列表, 等待请求页开始时隐藏
         KKFriendListWindow friends = ((GameObject)Resources.Load("CityPrefab/Friends/FriendPanel")).GetComponent<KKFriendListWindow>();
         friends.m_addFriendPanel.name = "AddFriendPanel";
