@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -38,6 +40,7 @@ public sealed class GameSession : IDisposable
         File.WriteAllText(platform, Regex.Replace(File.ReadAllText(platform), @"domain = http://127\.0\.0\.1:\d+", "domain = http://127.0.0.1:" + ports[0]));
 
         EngineHost.PrefsFile = Path.Combine(m_dir, "prefs.json");
+        ResetGameStatics();
         GameHost.Boot(Path.Combine(m_dir, "data"));
         Step(1.0f);
     }
@@ -92,6 +95,92 @@ public sealed class GameSession : IDisposable
     {
         Login("tester", "123456");
         WaitFor(() => !string.IsNullOrEmpty(Text("CityUIRoot/ChildRoot/CityMainUIController/m_nameLabel")), "the city");
+    }
+
+    //游戏各类的静态字段在进程里第一局开始前的值 (集合连同其内容), 之后每局开始前还原: 单例, 缓存, 消息表从头开始
+    private static List<KeyValuePair<FieldInfo, object>> m_staStatics;
+    private static Dictionary<object, List<object>> m_staContents;
+
+    private static void ResetGameStatics()
+    {
+        if (m_staStatics == null)
+        {
+            m_staStatics = new List<KeyValuePair<FieldInfo, object>>();
+            m_staContents = new Dictionary<object, List<object>>(ReferenceEqualityComparer.Instance);
+            HashSet<Type> seen = new HashSet<Type>();
+            foreach (Type type in typeof(KKAppManager).Assembly.GetTypes())
+            {
+                //泛型单例的静态字段在其构造出的基类上
+                for (Type t = type; t != null && t.Assembly == type.Assembly; t = t.BaseType)
+                {
+                    if (t.ContainsGenericParameters || !seen.Add(t))
+                    {
+                        continue;
+                    }
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (field.IsLiteral)
+                        {
+                            continue;
+                        }
+                        object value = field.GetValue(null);
+                        m_staStatics.Add(new KeyValuePair<FieldInfo, object>(field, value));
+                        if (value is System.Collections.IEnumerable items && !(value is string) && value.GetType().GetMethod("Clear", Type.EmptyTypes) != null)
+                        {
+                            List<object> copy = new List<object>();
+                            foreach (object item in items)
+                            {
+                                copy.Add(item);
+                            }
+                            m_staContents[value] = copy;
+                        }
+                    }
+                }
+            }
+        }
+
+        foreach (KeyValuePair<FieldInfo, object> pair in m_staStatics)
+        {
+            if (!pair.Key.IsInitOnly)
+            {
+                pair.Key.SetValue(null, pair.Value);
+            }
+            List<object> copy;
+            if (pair.Value != null && m_staContents.TryGetValue(pair.Value, out copy))
+            {
+                pair.Value.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(pair.Value, null);
+                foreach (object item in copy)
+                {
+                    Refill(pair.Value, item);
+                }
+            }
+        }
+    }
+
+    private static void Refill(object collection, object item)
+    {
+        if (collection is System.Collections.IDictionary dict)
+        {
+            System.Collections.DictionaryEntry entry = (System.Collections.DictionaryEntry)item;
+            dict.Add(entry.Key, entry.Value);
+            return;
+        }
+        Type kv = item == null ? null : item.GetType();
+        if (kv != null && kv.IsGenericType && kv.GetGenericTypeDefinition() == typeof(KeyValuePair<,>) && collection.GetType().GetMethod("Add", kv.GetGenericArguments()) != null)
+        {
+            collection.GetType().GetMethod("Add", kv.GetGenericArguments()).Invoke(collection, new object[] { kv.GetProperty("Key").GetValue(item), kv.GetProperty("Value").GetValue(item) });
+            return;
+        }
+        foreach (string name in new string[] { "Add", "Enqueue", "Push" })
+        {
+            MethodInfo add = Array.Find(collection.GetType().GetMethods(), m => m.Name == name && m.GetParameters().Length == 1);
+            if (add != null)
+            {
+                add.Invoke(collection, new object[] { item });
+                return;
+            }
+        }
     }
 
     private static string RepoRoot()
