@@ -16,22 +16,16 @@ public sealed class GameSession : IDisposable
 {
     public const float CST_WAIT = 20.0f;
 
-    // 进程内头一局取空闲端口, 以后各局沿用: 游戏的平台配置 (账号服务器地址) 一个进程只读一次
-    private static int[] m_staPorts = { 0, 0, 0 };
-
     private readonly GameServerHost m_server = new GameServerHost();
     private readonly string m_dir;
 
     public GameSession()
     {
         string repo = RepoRoot();
-        m_server.m_accountPort = m_staPorts[0];
-        m_server.m_gamePort = m_staPorts[1];
-        m_server.m_pvpPort = m_staPorts[2];
+        m_server.m_accountPort = 0;
+        m_server.m_gamePort = 0;
+        m_server.m_pvpPort = 0;
         int[] ports = m_server.Start(Path.Combine(repo, "stubs", "GameServer", "state.json"));
-        m_staPorts = ports;
-        //上一局选中的区服 (静态) 不算这一局的服务器列表
-        KKLoginWindow.m_currSelectedServerInfo = null;
 
         //数据目录副本, 平台配置的账号服务器指向这个替身
         m_dir = Path.Combine(Path.GetTempPath(), "kk-test-" + Guid.NewGuid().ToString("N"));
