@@ -74,12 +74,28 @@ public static class GameHost
                 EngineHost.Frame(CST_FRAME_TIME);
                 return "typed into " + Arg(words, 1);
             }
+            case "drag":
+            {
+                //按住, 拖动 (dx, dy), 保持 seconds 秒 (游戏时间), 松开: 如虚拟摇杆
+                GameObject go = FindPath(words, 1);
+                float dx, dy, seconds;
+                if (go == null || !TryFloat(Arg(words, 2), out dx) || !TryFloat(Arg(words, 3), out dy) || !TryFloat(Arg(words, 4), out seconds))
+                {
+                    return go == null ? "not found: " + Arg(words, 1) : "usage: drag <path> <dx> <dy> <seconds>";
+                }
+                go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
+                EngineHost.Run(seconds);
+                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                EngineHost.Frame(CST_FRAME_TIME);
+                return "dragged " + Arg(words, 1);
+            }
             case "show":
                 return Show(words.Count > 1 ? FindPath(words, 1) : null, words.Count > 1);
             case "wait":
             {
                 float seconds;
-                if (!float.TryParse(Arg(words, 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                if (!TryFloat(Arg(words, 1), out seconds))
                 {
                     return "usage: wait <seconds>";
                 }
@@ -89,7 +105,7 @@ public static class GameHost
             case "quit":
                 return null;
             default:
-                return "commands: click <path>, type <path> <text>, show [path], wait <seconds>, quit";
+                return "commands: click <path>, type <path> <text>, drag <path> <dx> <dy> <seconds>, show [path], wait <seconds>, quit";
         }
     }
 
@@ -187,6 +203,11 @@ public static class GameHost
     private static GameObject FindPath(List<string> words, int index)
     {
         return words.Count > index ? Find(words[index]) : null;
+    }
+
+    private static bool TryFloat(string text, out float value)
+    {
+        return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
     }
 
     private static string Arg(List<string> words, int index)

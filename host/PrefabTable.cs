@@ -87,5 +87,14 @@ public static class PrefabTable
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+        //野外队伍栏的精灵卡: 血条的前景是精灵图
+        EngineHost.RegisterPrefab("Characters/Field/fieldCardItem", typeof(KKFieldCardItem));
+        EngineHost.RegisterPrefabObject("Characters/Field/fieldCardItem", "m_hpProgress/foregroundWidget", typeof(UISprite));
+        //地图窗口: 世界地图上各区域的传送点 (以区域 id 命名的碰撞盒), 图鉴面板 (点图鉴按钮才打开)
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000002", typeof(BoxCollider));
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000003", typeof(BoxCollider));
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_HandBookPanel", false, typeof(KKHandBookPanel));
+        //区域名在标题栏里 (切到 NPC 导航时整栏隐藏)
+        EngineHost.RegisterPrefabReference("Windows/MapWindow", "", "m_AreaNameLabel", "AreaTitle/AreaNameLabel");
     }
 }

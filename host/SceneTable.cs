@@ -18,7 +18,9 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot", true, typeof(KKUIWindowMgr));
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot/Camera/ChildRoot", true);
 
-        EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow), typeof(KKPlayerTouchScreen));
+        EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow));
+        //点屏幕 (移动, 翻对话) 的两层: Main 常驻 (KKPlayerTouchScreen 设 DontDestroyOnLoad), 主城里也用
+        EngineHost.RegisterSceneObject("LoginWindow", "Main", true, typeof(KKPlayerTouchScreen));
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot", true, typeof(KKTopDialogTouchScreen));
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot/Camera", true);
         //解压内置资源只在手机上打开
@@ -68,15 +70,16 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel", true, typeof(KKCityBuildingMgr));
         RegisterBuildingItems((child, type) => EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/" + child, true, type));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/RewardBtn", true, typeof(KKCityRewardBtn));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick", true, typeof(Joystick));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FlickerBtn", true, typeof(KKFlickerBtn));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FoldBtn", true, typeof(KKUIButtonFold));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BuildRed", true, typeof(kkDetectBuildRed));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BgDrag", true, typeof(KKCityBgDragController));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/FieldState", true, typeof(KKFieldStatePanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TransmitTips", true, typeof(KKTransmitTips));
-        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/HandBook", true, typeof(KKHandBookPanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/EntranceOrExit", true, typeof(KKEntranceOrExitMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog", true, typeof(KKTopDialog));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel", true, typeof(TopDialogEvents));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/NavMeshTip", true, typeof(KKNavMeshTipPanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/PlayerInfo", true, typeof(KKShowPlayerInfo));
@@ -85,7 +88,7 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/SelfInteraction", true, typeof(KKSelfInteractionContrtller));
         EngineHost.RegisterSceneObject(name, "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel", true, typeof(KKCurrencyController));
         EngineHost.RegisterSceneObject(name, "Camera/FollowCamera", true);
-        EngineHost.RegisterSceneObject(name, "Map", true);
+        EngineHost.RegisterSceneObject(name, "Map", true, typeof(AreaMap));
         EngineHost.RegisterSceneObject(name, "PmCenter/PokeBall", true);
         EngineHost.RegisterSceneObject(name, "PmCenter/PM_Hero_Nurse", true);
     }

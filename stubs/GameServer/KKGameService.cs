@@ -417,9 +417,10 @@ public class KKGameService
             self.buildingCategory = cs.buildingCategory;
             self.isCreate = false;
         }
-        if (("," + scene.recordSceneIds + ",").IndexOf("," + cs.sceneId + ",") < 0)
+        // 去过的区域以 '_' 分隔 (客户端 GetRecordSceneIdList 这样拆)
+        if (("_" + scene.recordSceneIds + "_").IndexOf("_" + cs.sceneId + "_") < 0)
         {
-            scene.recordSceneIds = string.IsNullOrEmpty(scene.recordSceneIds) ? cs.sceneId.ToString() : scene.recordSceneIds + "," + cs.sceneId;
+            scene.recordSceneIds = string.IsNullOrEmpty(scene.recordSceneIds) ? cs.sceneId.ToString() : scene.recordSceneIds + "_" + cs.sceneId;
         }
         player.Put(scene);
         rsp.Add(ProtocolId.E_EnterSceneCS_2005, null);

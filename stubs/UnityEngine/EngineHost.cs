@@ -49,6 +49,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<string, List<SceneReference>> m_staSceneReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<string, List<SceneReference>> m_staPrefabReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
@@ -121,13 +122,31 @@ namespace UnityEngine
         // 预制体里子对象挂的脚本（child 为预制体根下的路径）
         public static void RegisterPrefabObject(string path, string child, params Type[] components)
         {
+            RegisterPrefabObject(path, child, true, components);
+        }
+
+        // 同上, 子对象在预制体里是否激活
+        public static void RegisterPrefabObject(string path, string child, bool active, params Type[] components)
+        {
             List<SceneObject> list;
             if (!m_staPrefabObjects.TryGetValue(path, out list))
             {
                 list = new List<SceneObject>();
                 m_staPrefabObjects[path] = list;
             }
-            list.Add(new SceneObject { m_path = child, m_active = true, m_components = components });
+            list.Add(new SceneObject { m_path = child, m_active = active, m_components = components });
+        }
+
+        // 预制体里的引用字段指向预制体内 child 路径的对象 (owner 为挂脚本的子对象路径, "" 为根; 对象名与字段名不同时)
+        public static void RegisterPrefabReference(string path, string owner, string field, string child)
+        {
+            List<SceneReference> list;
+            if (!m_staPrefabReferences.TryGetValue(path, out list))
+            {
+                list = new List<SceneReference>();
+                m_staPrefabReferences[path] = list;
+            }
+            list.Add(new SceneReference { m_owner = owner, m_field = field, m_path = child });
         }
 
         public static List<GameObject> RootObjects()
@@ -168,6 +187,7 @@ namespace UnityEngine
             {
                 agent.Step(Time.m_staDeltaTime);
             }
+            TriggerContacts.Step();
             SendToStarted(behaviours, "LateUpdate");
 
             foreach (KeyValuePair<Object, float> item in m_staDestroyQueue.ToArray())
@@ -196,6 +216,7 @@ namespace UnityEngine
             m_staRoots.Clear();
             m_staBehaviours.Clear();
             m_staAgents.Clear();
+            TriggerContacts.Clear();
             m_staInvokes.Clear();
             m_staCoroutines.Clear();
             m_staDestroyQueue.Clear();
@@ -334,6 +355,10 @@ namespace UnityEngine
             else if (c is NavMeshAgent agent)
             {
                 m_staAgents.Add(agent);
+            }
+            else if (c is Collider col)
+            {
+                TriggerContacts.Add(col);
             }
             if (c is Behaviour b && c.gameObject.m_activeInHierarchy)
             {
@@ -872,14 +897,7 @@ namespace UnityEngine
         internal static GameObject CreatePrefab(string path)
         {
             GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
-            Type[] types;
-            if (m_staPrefabs.TryGetValue(path, out types))
-            {
-                foreach (Type t in types)
-                {
-                    go.AddComponent(t);
-                }
-            }
+            // 子对象先建好, 根上脚本的引用字段连到它们已有的组件 (而不是另补一个)
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
@@ -890,6 +908,27 @@ namespace UnityEngine
                     {
                         child.AddComponent(t);
                     }
+                    if (!so.m_active)
+                    {
+                        child.SetActive(false);
+                    }
+                }
+            }
+            Type[] types;
+            if (m_staPrefabs.TryGetValue(path, out types))
+            {
+                foreach (Type t in types)
+                {
+                    go.AddComponent(t);
+                }
+            }
+            List<SceneReference> references;
+            if (m_staPrefabReferences.TryGetValue(path, out references))
+            {
+                foreach (SceneReference r in references)
+                {
+                    GameObject owner = r.m_owner.Length == 0 ? go : go.m_transform.Find(r.m_owner).gameObject;
+                    SetReference(owner, r.m_field, go.m_transform.Find(r.m_path).gameObject);
                 }
             }
             return go;

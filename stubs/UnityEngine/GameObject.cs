@@ -339,6 +339,18 @@ namespace UnityEngine
             string path = fromRoot ? name.Substring(1) : name;
             int slash = path.IndexOf('/');
             string first = slash < 0 ? path : path.Substring(0, slash);
+            // 先找确实存在的路径 (同名的对象可有多个); 都没有时才在第一个同名对象下补出占位子对象
+            if (slash >= 0)
+            {
+                foreach (GameObject root in EngineHost.RootObjects())
+                {
+                    GameObject found = root.FindExistingPath(first, path.Substring(slash + 1), fromRoot);
+                    if (found != null)
+                    {
+                        return found;
+                    }
+                }
+            }
             foreach (GameObject root in EngineHost.RootObjects())
             {
                 GameObject head = fromRoot ? (root.name == first && root.m_activeInHierarchy ? root : null) : root.FindActiveByName(first);
@@ -354,6 +366,34 @@ namespace UnityEngine
                 if (t != null && t.gameObject.m_activeInHierarchy)
                 {
                     return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        private GameObject FindExistingPath(string first, string rest, bool rootOnly)
+        {
+            if (!m_activeInHierarchy)
+            {
+                return null;
+            }
+            if (name == first)
+            {
+                Transform t = m_transform.Find(rest, false);
+                if (t != null && t.gameObject.m_activeInHierarchy)
+                {
+                    return t.gameObject;
+                }
+            }
+            if (!rootOnly)
+            {
+                foreach (Transform child in m_transform.m_children)
+                {
+                    GameObject found = child.gameObject.FindExistingPath(first, rest, false);
+                    if (found != null)
+                    {
+                        return found;
+                    }
                 }
             }
             return null;

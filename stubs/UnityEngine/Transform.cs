@@ -117,6 +117,12 @@ namespace UnityEngine
         // 按 "A/B/C" 路径找子节点（含未激活的）；占位对象下缺的节点会被补上（代替缺失的预制体内容）
         public Transform Find(string n)
         {
+            return Find(n, true);
+        }
+
+        // create 为 false 时只找已有的子对象 (占位对象下也不补)
+        internal Transform Find(string n, bool create)
+        {
             Transform current = this;
             foreach (string part in n.Split('/'))
             {
@@ -135,7 +141,7 @@ namespace UnityEngine
                 }
                 if (next == null)
                 {
-                    if (!current.gameObject.m_placeholder)
+                    if (!create || !current.gameObject.m_placeholder)
                     {
                         return null;
                     }

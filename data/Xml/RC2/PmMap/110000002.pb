@@ -1,2 +1,3 @@
-6wR[KHjx'e5LHr9
-JY@S?cUUANS
+6wR[KHbO%Šëï.vV[IH&uSZIH;@NSUUuRZII9BNGW1<.^jÉåó@,;]Z[IH&uSZIH;@NSUUuRZII9BNGW1<.^jËåó@,4]SGUU
+jgGTUvRRUUuRZII9BNGW1:&jh#;
+J]=[Ap%[II\S

@@ -1,1 +1,2 @@
-6yR[KHBR7qotnSL:-QKRylI^SFTA
+6yR[KHBR?Wmû¢ Ip+ZUUFx(ZIHReGWN@H([IHBgGPUvOGTU~uVYIKv?jx'f5LHr?
+PAp$[II\OS

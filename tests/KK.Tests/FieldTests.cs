@@ -1,0 +1,150 @@
+using KKNetworkProtocol;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// 野外: 摇杆走动与小地图, 传送点与地图窗口传送 (2005 -> 区域场景), 和 NPC 对话, 草丛遇敌
+/// </summary>
+public class FieldTests
+{
+    private const string CST_JOYSTICK = "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick";
+    private const string CST_MAP_WINDOW = "UIWindowRoot/Camera/ChildRoot/KKUISystem/MapWindow(Clone)/";
+    private const string CST_TOWN = "110000002";
+    private const string CST_ROUTE = "110000003";
+
+    //摇杆推向右上: 主角朝那边走, 小地图上自己的标记跟着移动
+    [Fact]
+    public void JoystickWalksPlayerAndMiniMapFollows()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            Vector3 start = Player().position;
+            Vector3 mark = SelfMark().localPosition;
+
+            game.Run("drag " + CST_JOYSTICK + " 60 60 1");
+
+            Vector3 moved = Player().position - start;
+            Assert.True(moved.x > 3f && moved.z > 3f && Mathf.Abs(moved.x - moved.z) < 0.1f, "moved " + moved);
+            Assert.True(SelfMark().localPosition.x > mark.x && SelfMark().localPosition.y > mark.y);
+        }
+    }
+
+    //走进镇北的传送点: 服务器记下区域, 一号道路载入, 主角站在来路传送点旁
+    [Fact]
+    public void WalkingIntoPortalLoadsNextArea()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            ToRoute(game);
+
+            Assert.Equal(new Vector3(0f, 0.1f, -18f), Player().position);
+            Assert.True(KKSceneDataMgr.SharedInstance().CheckRecordScene(110000003));
+        }
+    }
+
+    //地图窗口: 世界地图上点去过的区域 -> 传送; 点所在的区域只提示不传送
+    [Fact]
+    public void MapWindowTransmitsToVisitedAreaButNotToCurrentOne()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_MapBtn");
+            Assert.Equal("青叶镇", GameSession.Text(CST_MAP_WINDOW + "AreaTitle/AreaNameLabel"));
+            game.Run("click " + CST_MAP_WINDOW + "m_WorldMapToggle");
+
+            game.Run("click " + CST_MAP_WINDOW + "m_WorldMap/" + CST_TOWN);
+            game.Run("click CityUIRoot/ChildRoot/TransmitTips/transmitBtn");
+            Assert.Equal(Localization.Get("UNABLE_TRANSMIT_TIPS"), GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+
+            game.Run("click " + CST_MAP_WINDOW + "m_WorldMap/" + CST_ROUTE);
+            Assert.Equal("一号道路", GameSession.Text("CityUIRoot/ChildRoot/TransmitTips/areaName"));
+            game.Run("click CityUIRoot/ChildRoot/TransmitTips/transmitBtn");
+            game.WaitFor(() => SceneManager.GetActiveScene().name == CST_ROUTE && KKSceneMgr.Instance != null, "the route");
+            Assert.Equal(110000003, KKSceneMgr.Instance.areaId);
+            Assert.Null(GameObject.Find("MapWindow(Clone)"));
+        }
+    }
+
+    //走到博士跟前: 出现对话按钮 -> 对话框逐句显示剧情对话 -> 说完回到平常状态
+    [Fact]
+    public void TalkingToNpcShowsStoryDialogLineByLine()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            game.Run("drag " + CST_JOYSTICK + " -80 60 1.5");
+            Assert.Equal(119900001, KKSceneDataMgr.currentInteraction.NpcId);
+            Assert.Equal("dialog_bg", GameHost.Find("CityUIRoot/ChildRoot/Interaction/IntercationBtn2").GetComponent<UISprite>().spriteName);
+
+            //一句打完 (打字效果) 再点屏幕翻下一句
+            game.Run("click CityUIRoot/ChildRoot/Interaction/IntercationBtn2");
+            EngineHost.Run(2f);
+            Assert.Equal("欢迎来到精灵的世界！我是青木博士。", DialogLine());
+            Assert.Equal(KKSceneDataMgr.PlayerState.Dialog, KKSceneDataMgr.playerState);
+
+            game.Run("click Main/DilogTouchScreenUIRoot/m_bgCollider");
+            EngineHost.Run(3f);
+            Assert.Equal("去一号道路看看吧，草丛里有很多野生精灵。", DialogLine());
+            game.Run("click Main/DilogTouchScreenUIRoot/m_bgCollider");
+            EngineHost.Run(1f);
+            Assert.Equal(KKSceneDataMgr.PlayerState.Normal, KKSceneDataMgr.playerState);
+        }
+    }
+
+    //一号道路的草丛: 来回走, 遇到野生精灵 (2007) 就进入战斗
+    [Fact]
+    public void WalkingInGrassMeetsWildPet()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            ToRoute(game);
+            game.Run("drag " + CST_JOYSTICK + " 0 80 2");
+
+            game.WaitFor(() =>
+            {
+                game.Run("drag " + CST_JOYSTICK + " 0 80 0.5");
+                game.Run("drag " + CST_JOYSTICK + " 0 -80 0.5");
+                return KKSceneDataMgr.playerState == KKSceneDataMgr.PlayerState.EnterBattle;
+            }, "an encounter");
+            game.WaitFor(() => KKBattleDataMgr.SharedInstance().m_currInstanceInfo != null, "the battle");
+            Assert.Equal(180100001, KKBattleDataMgr.SharedInstance().m_currInstanceInfo.m_localLevelInfo.m_waveList[0].m_enemyList[0].m_id);
+        }
+    }
+
+    //进主城, 等主角与 NPC 进场 (KKSceneMgr 开场后稍晚建出)
+    private static void EnterTown(GameSession game)
+    {
+        game.EnterCity();
+        game.WaitFor(() => KKPlayerControllerEntity.SharedInstance() != null && KKSceneMgr.Instance.NpcDict.Count > 0, "the player in town");
+        game.Step(0.5f);
+    }
+
+    //从镇上 (12, 0, 4) 往西再往北, 走进传送点 Portal_Route01
+    private static void ToRoute(GameSession game)
+    {
+        game.Run("drag " + CST_JOYSTICK + " -80 0 2");
+        game.Run("drag " + CST_JOYSTICK + " 0 80 4");
+        game.WaitFor(() => SceneManager.GetActiveScene().name == CST_ROUTE && KKSceneMgr.Instance != null && KKSceneMgr.Instance.NpcDict.Count > 0, "the route");
+        game.Step(0.5f);
+    }
+
+    private static Transform Player()
+    {
+        return KKPlayerControllerEntity.SharedInstance().transform;
+    }
+
+    private static Transform SelfMark()
+    {
+        return GameHost.Find("CityUIRoot/ChildRoot/MiniMap/Scroll View/AreaMapOverallView/SelfPlayer(Clone)").transform;
+    }
+
+    private static string DialogLine()
+    {
+        return GameSession.Text("CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel");
+    }
+}
