@@ -68,7 +68,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/Friends/FriendPanel", typeof(KKFriendListWindow));
         EngineHost.RegisterPrefab("CityPrefab/FriendFight/FriendFightWindow", typeof(KKFriendFightWindow));
 
-        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本
+        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本; 界面都放在 KKUISystem 下, 它本身只是容器 (Find 查界面是否打开着)
+        EngineHost.RegisterContainerPrefab("Windows/KKUISystem");
         EngineHost.RegisterPrefab("Windows/KKGuild", typeof(KKGuildRun));
         EngineHost.RegisterPrefab("Windows/KKGuildHeadPortrait", typeof(KKGuildHeadPortraitRun));
         EngineHost.RegisterPrefab("Windows/KKGuildLogs", typeof(KKGuildLogsRun));
@@ -87,6 +88,29 @@ public static class PrefabTable
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+        //任务窗口各列表的格子, 主城的主线任务栏
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_mainTaskList/m_cellItem", typeof(KKMainTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_taskList/m_cellItem", typeof(KKDayTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_achList/m_cellItem", typeof(KKAchTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_rewardList/m_cellItem", typeof(KKRewardTaskPanelItem));
+        EngineHost.RegisterPrefab("CityPrefab/Task/CityTaskWindow_UI Root", typeof(KKCityTaskWindow));
+        EngineHost.RegisterPrefabObject("CityPrefab/Task/CityTaskWindow_UI Root", "m_mainTaskItem", typeof(KKCityMainTaskItem));
+        //建筑升级面板的金币与矿石格
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_goldSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_oreSlot", typeof(KKStartForgingSlot));
+        //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));
+
+        //野外队伍栏的精灵卡: 血条的前景是精灵图
+        EngineHost.RegisterPrefab("Characters/Field/fieldCardItem", typeof(KKFieldCardItem));
+        EngineHost.RegisterPrefabObject("Characters/Field/fieldCardItem", "m_hpProgress/foregroundWidget", typeof(UISprite));
+        //地图窗口: 世界地图上各区域的传送点 (以区域 id 命名的碰撞盒), 图鉴面板 (点图鉴按钮才打开)
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000002", typeof(BoxCollider));
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000003", typeof(BoxCollider));
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_HandBookPanel", false, typeof(KKHandBookPanel));
+        //区域名在标题栏里 (切到 NPC 导航时整栏隐藏)
+        EngineHost.RegisterPrefabReference("Windows/MapWindow", "", "m_AreaNameLabel", "AreaTitle/AreaNameLabel");
 
         RegisterSocial();
         RegisterShops();
@@ -95,10 +119,31 @@ public static class PrefabTable
     //社交 (邮件, 好友, 聊天, 公会) 预制体里的子对象: 作数据用的隐藏标签的初始文字, 初始不激活的页面
     private static void RegisterSocial()
     {
-        //获得资源的飘字 (领取邮件附件等): 模板上的脚本管着淡出, 图标格是锻造格
-        Transform tips = ((GameObject)Resources.Load("Story/ComeUpResourceWindow_UI Root")).transform.Find("m_comeUpTips");
-        tips.gameObject.AddComponent<KKComeReourceItem>().m_equipmentSlot = tips.Find("m_equipmentSlot").gameObject.AddComponent<KKStartForgingSlot>();
-        tips.gameObject.SetActive(false);
+        //好友: 添加好友页 (GameObject.Find("AddFriendPanel") 找它) 开始时隐藏, 它的等待接收/等待请求两页各放自己的列表, 等待请求页开始时隐藏
+        KKFriendListWindow friends = ((GameObject)Resources.Load("CityPrefab/Friends/FriendPanel")).GetComponent<KKFriendListWindow>();
+        friends.m_addFriendPanel.name = "AddFriendPanel";
+        KKAddFriends addFriends = friends.m_addFriendPanel.AddComponent<KKAddFriends>();
+        foreach (GameObject go in new GameObject[] { friends.m_searchInput.gameObject, friends.m_searchBtn, friends.m_refreshBtn, friends.m_searchFriendGrid, friends.m_recommendFriendGrid })
+        {
+            go.transform.parent = friends.m_addFriendPanel.transform;
+        }
+        friends.m_waiReceiveFriendGrid.transform.parent = addFriends.m_waitReceivePanel.transform;
+        friends.m_waitRequestFriendGrid.transform.parent = addFriends.m_waitRequestPanel.transform;
+        addFriends.m_waitRequestPanel.SetActive(false);
+        friends.m_addFriendPanel.SetActive(false);
+
+        //聊天: 开始时在世界频道, 私聊与公会两页隐藏
+        KKChatPanel chat = ((GameObject)Resources.Load("Windows/ChatPanel")).GetComponent<KKChatPanel>();
+        foreach (GameObject go in new GameObject[] { chat.m_privateChat, chat.m_privateInputUI, chat.m_guildChatPanel, chat.m_guildInputUI })
+        {
+            go.SetActive(false);
+        }
+
+        //公会: 列表里 "已申请" 标记, 排行里跨服时才显示的公会名与区服, 开始时隐藏
+        ((GameObject)Resources.Load("Windows/KKGuildIcon")).transform.Find("IsAdd").gameObject.SetActive(false);
+        Transform rank = ((GameObject)Resources.Load("Windows/KKGuildIcon4")).transform;
+        rank.Find("Name3").gameObject.SetActive(false);
+        rank.Find("Where").gameObject.SetActive(false);
 
         //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
         SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");

@@ -18,6 +18,7 @@ public static class KKReplyTable
         ProtocolId.E_RECHARGE_Vip_MSG_7401,
         ProtocolId.E_BUILDING_MSG_1101,
         ProtocolId.E_GET_CHAPTERS_1201,
+        ProtocolId.E_GET_TASKLIST_8001,
         ProtocolId.E_ALL_FINISHED_GUIDE_LIST_6603,
         ProtocolId.E_GET_MODULE_MSG_6701,
         ProtocolId.E_WAIT_FRIEND_MSG_5204,
@@ -29,6 +30,7 @@ public static class KKReplyTable
         ProtocolId.E_DYNAMIC_CHEST_LIST_7005,
         ProtocolId.E_GET_TIRED_DATA_9102,
         ProtocolId.E_REAL_PVP_GET_INFO_1911,
+        ProtocolId.E_RECHARGE_GUILD_MSG_9000,
     };
 
     public static readonly Dictionary<ProtocolId, Type> m_staReplyTypes = new Dictionary<ProtocolId, Type>
@@ -188,6 +190,7 @@ public static class KKReplyTable
         { ProtocolId.E_FINISH_REWARD_TASK_8007, typeof(CompleteOptionalTaskSC) },
         { ProtocolId.E_QUICK_FINISH_TASK_8009, typeof(CompleteOptionalTaskSC) },
         { ProtocolId.E_PLAYER_INFO_8100, typeof(HPSeeOtherPlayerInfoSC) },
+        { ProtocolId.E_RECHARGE_GUILD_MSG_9000, typeof(AllianceInfo) },
         { ProtocolId.E_RECHARGE_GUILD_MSG_9001, typeof(AllianceInfo) },
         { ProtocolId.E_RECHARGE_GUILD_MSG_9002, typeof(AllianceInfoSC) },
         { ProtocolId.E_RECHARGE_GUILD_MSG_9003, typeof(AllianceJoinListSC) },

@@ -49,7 +49,9 @@ namespace UnityEngine
         private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<string, List<SceneReference>> m_staSceneReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<string, List<SceneReference>> m_staPrefabReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
+        private static readonly HashSet<string> m_staContainerPrefabs = new HashSet<string>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
@@ -138,6 +140,24 @@ namespace UnityEngine
             list.Add(new SceneObject { m_path = child, m_active = active, m_components = components });
         }
 
+        // 只作容器的预制体 (子对象都是运行时放进去的): 不是占位对象, Find 缺的子对象得 null
+        public static void RegisterContainerPrefab(string path)
+        {
+            m_staContainerPrefabs.Add(path);
+        }
+
+        // 预制体里的引用字段指向预制体内 child 路径的对象 (owner 为挂脚本的子对象路径, "" 为根; 对象名与字段名不同时)
+        public static void RegisterPrefabReference(string path, string owner, string field, string child)
+        {
+            List<SceneReference> list;
+            if (!m_staPrefabReferences.TryGetValue(path, out list))
+            {
+                list = new List<SceneReference>();
+                m_staPrefabReferences[path] = list;
+            }
+            list.Add(new SceneReference { m_owner = owner, m_field = field, m_path = child });
+        }
+
         public static List<GameObject> RootObjects()
         {
             return m_staRoots.FindAll(go => !go.m_destroyed);
@@ -176,6 +196,7 @@ namespace UnityEngine
             {
                 agent.Step(Time.m_staDeltaTime);
             }
+            TriggerContacts.Step();
             SendToStarted(behaviours, "LateUpdate");
 
             foreach (KeyValuePair<Object, float> item in m_staDestroyQueue.ToArray())
@@ -204,6 +225,7 @@ namespace UnityEngine
             m_staRoots.Clear();
             m_staBehaviours.Clear();
             m_staAgents.Clear();
+            TriggerContacts.Clear();
             m_staInvokes.Clear();
             m_staCoroutines.Clear();
             m_staDestroyQueue.Clear();
@@ -342,6 +364,10 @@ namespace UnityEngine
             else if (c is NavMeshAgent agent)
             {
                 m_staAgents.Add(agent);
+            }
+            else if (c is Collider col)
+            {
+                TriggerContacts.Add(col);
             }
             if (c is Behaviour b && c.gameObject.m_activeInHierarchy)
             {
@@ -876,18 +902,13 @@ namespace UnityEngine
             return new GameObject(name, true, true);
         }
 
-        // Resources 路径的占位预制体：以末段命名，带上 RegisterPrefab 登记的组件
+        // Resources 路径的占位预制体：以末段命名，带上 RegisterPrefab 登记的组件；
+        // 登记的子对象先建好，根上脚本接引用字段时找到的就是登记的脚本（字段类型是其基类时也一样）
         internal static GameObject CreatePrefab(string path)
         {
             GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
-            Type[] types;
-            if (m_staPrefabs.TryGetValue(path, out types))
-            {
-                foreach (Type t in types)
-                {
-                    go.AddComponent(t);
-                }
-            }
+            go.m_placeholder = !m_staContainerPrefabs.Contains(path);
+            // 子对象先建好, 根上脚本的引用字段连到它们已有的组件 (而不是另补一个)
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
@@ -898,6 +919,24 @@ namespace UnityEngine
                     {
                         child.AddComponent(t);
                     }
+                    child.SetActive(so.m_active);
+                }
+            }
+            Type[] types;
+            if (m_staPrefabs.TryGetValue(path, out types))
+            {
+                foreach (Type t in types)
+                {
+                    go.AddComponent(t);
+                }
+            }
+            List<SceneReference> references;
+            if (m_staPrefabReferences.TryGetValue(path, out references))
+            {
+                foreach (SceneReference r in references)
+                {
+                    GameObject owner = r.m_owner.Length == 0 ? go : go.m_transform.Find(r.m_owner).gameObject;
+                    SetReference(owner, r.m_field, go.m_transform.Find(r.m_path).gameObject);
                 }
             }
             return go;
@@ -976,6 +1015,15 @@ namespace UnityEngine
                         {
                             Transform child = c.transform.Find(f.Name);
                             f.SetValue(c, ft == typeof(GameObject) ? child.gameObject : ft == typeof(Transform) ? child : (object)child.gameObject.GetComponent(ft));
+                        }
+                        else if (typeof(Component).IsAssignableFrom(ft))
+                        {
+                            // 抽象类型的字段：同名子对象已带着它的子类组件时（登记的预制体子对象）连上它
+                            Transform child = c.transform.m_children.Find(ch => ch.name == f.Name);
+                            if (child != null)
+                            {
+                                f.SetValue(c, child.gameObject.GetComponent(ft));
+                            }
                         }
                     }
                 }
