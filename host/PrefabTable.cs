@@ -87,5 +87,9 @@ public static class PrefabTable
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+        //精灵界面: 左右携带道具格
+        EngineHost.RegisterPrefab("Characters/CharacterShowPanel", typeof(KKCharacterShowPanel));
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_leftItemSlot", typeof(KKEquipmentTakeSlot));
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_rightItemSlot", typeof(KKEquipmentTakeSlot));
     }
 }

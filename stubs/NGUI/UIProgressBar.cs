@@ -6,11 +6,18 @@ public class UIProgressBar : MonoBehaviour
 {
     public static UIProgressBar current;
 
-    public UIWidget foregroundWidget;
+    // 前景通常是一张精灵图
+    [SerializeField]
+    protected UISprite mFG;
     public Transform thumb;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     private float m_value = 1f;
+
+    public UIWidget foregroundWidget
+    {
+        get { return mFG; }
+    }
 
     public float value
     {

@@ -840,6 +840,10 @@ namespace UnityEngine
                         child.AddComponent(t);
                     }
                 }
+                foreach (Component c in go.m_components.ToArray())
+                {
+                    WirePlaceholderFields(c);
+                }
             }
             return go;
         }
@@ -913,10 +917,29 @@ namespace UnityEngine
                         {
                             f.SetValue(c, Activator.CreateInstance(ft));
                         }
-                        else if (ft == typeof(GameObject) || ft == typeof(Transform) || (CanAddToPlaceholder(ft) && !m_staWiring.Contains(ft)))
+                        else if (m_staWiring.Contains(ft))
+                        {
+                            // 指向正在连线的上层组件（如面板引用所在的窗口）
+                            for (Transform up = c.transform.parent; up != null && f.GetValue(c) == null; up = up.parent)
+                            {
+                                List<Component> found = up.gameObject.FindComponents(ft, false, true);
+                                f.SetValue(c, found.Count > 0 ? found[0] : null);
+                            }
+                        }
+                        else if (ft == typeof(GameObject) || ft == typeof(Transform) || CanAddToPlaceholder(ft))
                         {
                             Transform child = c.transform.Find(f.Name);
                             f.SetValue(c, ft == typeof(GameObject) ? child.gameObject : ft == typeof(Transform) ? child : (object)child.gameObject.GetComponent(ft));
+                        }
+                        else if (typeof(Component).IsAssignableFrom(ft))
+                        {
+                            // 抽象类型：预制体表给同名子对象登记的具体组件
+                            for (int i = 0; i < c.transform.childCount && f.GetValue(c) == null; i++)
+                            {
+                                GameObject child = c.transform.GetChild(i).gameObject;
+                                List<Component> found = child.name == f.Name ? child.FindComponents(ft, false, true) : null;
+                                f.SetValue(c, found != null && found.Count > 0 ? found[0] : null);
+                            }
                         }
                     }
                 }

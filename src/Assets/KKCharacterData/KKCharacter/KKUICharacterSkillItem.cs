@@ -184,6 +184,7 @@ public class KKUICharacterSkillItem : UIDragDropItem
 	}
     void UpdateSkillInfo()
     {
+        m_upgradeCond = KKSkillDataMgr.SharedInstance().GetSkillUpgradeCondInfo(m_currSkillLv);
     }
 
 	public void Show(int skillId, KKSkillInfo.SkillType skillType, int skillLv, Card cardInfo)
@@ -304,6 +305,9 @@ public class KKUICharacterSkillItem : UIDragDropItem
         if(!locked)
         {
             m_skill = skill;
+            m_skillId = skill.skillId;
+            m_currSkillLv = skill.level;
+            UpdateSkillInfo();
             m_lockState.SetActive(false);
             m_unLockState.SetActive(true);
             // 技能级别.

@@ -1,0 +1,171 @@
+// 游戏服务器替身 (非原服务器): 精灵养成 (经验药水, 技能升级, 进阶, 升星, 进化); 规则取自 state.json 的 m_rules
+// 成功时回包之后推送扣除的道具 (7002) 与改动后的精灵 (1401, 只有这一只)
+using System;
+using System.Collections.Generic;
+using KKNetworkProtocol;
+using protocol;
+
+public partial class KKGameService
+{
+    private void RegisterPetHandlers()
+    {
+        m_handlers[ProtocolId.E_CHARACTER_USING_EXP_POTION_1402] = UseExpPotions;
+        m_handlers[ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407] = UpgradeSkills;
+        m_handlers[ProtocolId.E_CHARACTER_UPGRADE_QUALITY_1404] = (a, p, cmd, rsp) =>
+        {
+            CardUpQualityCS cs = Req<CardUpQualityCS>(cmd);
+            List<KKServerPetRule> rules = m_state.Rule<List<KKServerPetRule>>("qualityUpgrade");
+            UpgradeCard(p, cs.cardId, ProtocolId.E_CHARACTER_UPGRADE_QUALITY_1404, rsp, card => card.quality <= rules.Count ? rules[card.quality - 1] : null, card => card.quality++);
+        };
+        m_handlers[ProtocolId.E_CHARACTER_UPGRADE_STAR_1405] = (a, p, cmd, rsp) =>
+        {
+            CardUpStarCS cs = Req<CardUpStarCS>(cmd);
+            List<KKServerPetRule> rules = m_state.Rule<List<KKServerPetRule>>("starUpgrade");
+            UpgradeCard(p, cs.cardId, ProtocolId.E_CHARACTER_UPGRADE_STAR_1405, rsp, card => card.star <= rules.Count ? rules[card.star - 1] : null, card => card.star++);
+        };
+        m_handlers[ProtocolId.E_CHARACTER_EVOLUTION_1409] = (a, p, cmd, rsp) =>
+        {
+            CardEvolutionCS cs = Req<CardEvolutionCS>(cmd);
+            Dictionary<string, KKServerPetRule> rules = m_state.Rule<Dictionary<string, KKServerPetRule>>("evolution");
+            KKServerPetRule rule = null;
+            UpgradeCard(p, cs.cardId, ProtocolId.E_CHARACTER_EVOLUTION_1409, rsp, card => rules.TryGetValue(card.cardId.ToString(), out rule) ? rule : null, card => card.cardId = rule.superiorId);
+        };
+    }
+
+    // 经验药水: 精灵等级不超过训练家等级, 到顶时经验停在满格; 药水由客户端自己扣, 不推送 7002
+    private void UseExpPotions(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CardUpgradeCS cs = Req<CardUpgradeCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Dictionary<string, int> potions = m_state.Rule<Dictionary<string, int>>("expPotions");
+        List<int> levelExp = m_state.Rule<List<int>>("petLevelExp");
+        int playerLv = player.Get<PlayerSC>().level;
+        List<ItemMsg> used = new List<ItemMsg>();
+        GetCardsSC changed = new GetCardsSC();
+        foreach (CardUpgradeData data in cs.datalist)
+        {
+            Card card = cards.cards.Find(c => c.id == data.cardId);
+            if (card == null)
+            {
+                rsp.Error(ProtocolId.E_CHARACTER_USING_EXP_POTION_1402, "没有这只精灵");
+                return;
+            }
+            int exp = 0;
+            foreach (CardUpgradeUsingItem item in data.usingItems)
+            {
+                int perPotion;
+                if (item.num <= 0 || !potions.TryGetValue(item.itemId.ToString(), out perPotion))
+                {
+                    rsp.Error(ProtocolId.E_CHARACTER_USING_EXP_POTION_1402, "不能使用这个道具");
+                    return;
+                }
+                exp += perPotion * item.num;
+                used.Add(KKServerPlayer.Item(item.itemId, -item.num));
+            }
+            while (card.level <= playerLv && card.level <= levelExp.Count && exp > 0)
+            {
+                int need = levelExp[card.level - 1] - card.exp;
+                if (exp < need)
+                {
+                    card.exp += exp;
+                    break;
+                }
+                exp -= need;
+                if (card.level + 1 > playerLv || card.level + 1 > levelExp.Count)
+                {
+                    card.exp = levelExp[card.level - 1];
+                    break;
+                }
+                card.level++;
+                card.exp = 0;
+            }
+            changed.cards.Add(card);
+        }
+        if (!CanPay(player, used, ProtocolId.E_CHARACTER_USING_EXP_POTION_1402, rsp))
+        {
+            return;
+        }
+        player.AddItems(used);
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_CHARACTER_USING_EXP_POTION_1402, null);
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
+    }
+
+    // 技能升级: 技能等级低于精灵等级; 花费按技能当前等级取规则 skillUpgradeCost 的一行
+    private void UpgradeSkills(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CardUpSkillsCS cs = Req<CardUpSkillsCS>(cmd);
+        List<List<ItemMsg>> costs = m_state.Rule<List<List<ItemMsg>>>("skillUpgradeCost");
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Card card = cards.cards.Find(c => c.id == cs.cardId);
+        List<ItemMsg> cost = new List<ItemMsg>();
+        List<Skill> skills = new List<Skill>();
+        foreach (int skillId in cs.skillIds)
+        {
+            Skill skill = card == null ? null : card.skills.Find(s => s.skillId == skillId);
+            if (skill == null || skill.level >= card.level || skill.level > costs.Count)
+            {
+                rsp.Error(ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407, skill == null ? "没有这个技能" : "技能等级已满");
+                return;
+            }
+            cost.AddRange(costs[skill.level - 1]);
+            skills.Add(skill);
+        }
+        if (!CanPay(player, cost, ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407, rsp))
+        {
+            return;
+        }
+        skills.ForEach(s => s.level++);
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407, null);
+        PushCardChange(player, card, cost, rsp);
+    }
+
+    // 进阶, 升星, 进化: 找到规则, 等级够, 付得起, 然后改动精灵
+    private void UpgradeCard(KKServerPlayer player, long serialId, ProtocolId msgType, KKReplyList rsp, Func<Card, KKServerPetRule> findRule, Action<Card> apply)
+    {
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Card card = cards.cards.Find(c => c.id == serialId);
+        KKServerPetRule rule = card == null ? null : findRule(card);
+        if (rule == null || card.level < rule.needLv)
+        {
+            rsp.Error(msgType, card == null ? "没有这只精灵" : rule == null ? "已经到顶了" : "精灵等级不足");
+            return;
+        }
+        if (!CanPay(player, rule.cost, msgType, rsp))
+        {
+            return;
+        }
+        apply(card);
+        player.Put(cards);
+        rsp.Add(msgType, null);
+        PushCardChange(player, card, rule.cost, rsp);
+    }
+
+    // 花费 (数量为正) 是否付得起, 付不起时回错误
+    private static bool CanPay(KKServerPlayer player, List<ItemMsg> cost, ProtocolId msgType, KKReplyList rsp)
+    {
+        Dictionary<int, int> total = new Dictionary<int, int>();
+        foreach (ItemMsg item in cost)
+        {
+            total[item.itemId] = (total.ContainsKey(item.itemId) ? total[item.itemId] : 0) + Math.Abs(item.itemCount);
+        }
+        foreach (KeyValuePair<int, int> item in total)
+        {
+            if (player.CountItem(item.Key) < item.Value)
+            {
+                rsp.Error(msgType, item.Key == KKServerPlayer.CST_GOLD ? "金币不足" : "材料不足");
+                return false;
+            }
+        }
+        return true;
+    }
+
+    private static void PushCardChange(KKServerPlayer player, Card card, List<ItemMsg> cost, KKReplyList rsp)
+    {
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(cost.ConvertAll(i => KKServerPlayer.Item(i.itemId, -i.itemCount))));
+        GetCardsSC changed = new GetCardsSC();
+        changed.cards.Add(card);
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
+    }
+}

@@ -1,0 +1,13 @@
+// 游戏服务器替身 (非原服务器): 精灵养成的一条规则 (进阶, 进化), 取自精灵表的条件
+using System.Collections.Generic;
+using protocol;
+
+public class KKServerPetRule
+{
+    // 需要的精灵等级
+    public int needLv;
+    // 进化后的精灵 id
+    public int superiorId;
+    // 花费 (金币也是一个道具)
+    public List<ItemMsg> cost = new List<ItemMsg>();
+}

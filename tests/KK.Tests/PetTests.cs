@@ -1,0 +1,206 @@
+using System.IO;
+using protocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// 精灵: 主城的精灵界面 (详情, 经验药水, 技能升级, 升星, 进阶, 进化), 阵容窗口, 精灵中心, 图鉴
+/// </summary>
+public class PetTests
+{
+    private const string CST_CITY = "CityUIRoot/ChildRoot/CityMainUIController/";
+    private const string CST_WIN = "UIWindowRoot/Camera/ChildRoot/KKUISystem/CharacterWindow(Clone)/";
+    private const string CST_SHOW = CST_WIN + "CharacterShowPanel(Clone)/";
+    private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
+    private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
+    private const int CST_STONE = 130100001;
+
+    // 进主城 (平台配置是静态缓存的: 先按本局的数据副本重读, 才连得上本局的服务器)
+    private static void EnterCity(GameSession game)
+    {
+        KKPlatformDataMgr.SharedInstance().ParseConfig(File.ReadAllText(Path.Combine(EngineHost.DataPath, "StreamingAssets", "KKPlatform.xml")));
+        game.EnterCity();
+    }
+
+    // 主城 HUD: 展开按钮, 再点精灵按钮
+    private static void OpenCharacterWindow(GameSession game)
+    {
+        EnterCity(game);
+        game.Run("click " + CST_CITY + "m_foldBtn");
+        game.Run("click " + CST_CITY + "m_foldBtnNode/SpriteButton(Clone)");
+        game.WaitFor(() => GameSession.Text(CST_SHOW + "m_nameLabel") == "小火", "the character window");
+    }
+
+    private static Card Pet(long serialId)
+    {
+        return KKCharacterDataMgr.SharedInstance().GetPbCharacter(serialId);
+    }
+
+    private static int Count(int itemId)
+    {
+        ItemMsg item = KKItemDataMgr.SharedInstance().GetPbItemInfo(itemId);
+        return item == null ? 0 : item.itemCount;
+    }
+
+    // 同名子对象中的第 index 个下的文字
+    private static string ChildText(string parent, int index, string path)
+    {
+        return GameHost.Find(parent).transform.GetChild(index).Find(path).GetComponent<UILabel>().text;
+    }
+
+    private static string Sprite(string path)
+    {
+        return GameHost.Find(path).GetComponent<UISprite>().spriteName;
+    }
+
+    private static void WaitPopup(GameSession game, string text)
+    {
+        game.WaitFor(() => GameSession.Text(CST_POPUP) == text, "the popup " + text);
+    }
+
+    [Fact]
+    public void CharacterWindowListsTeamPetsAndShowsTheFirstOnesDetails()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+
+            Assert.Equal("电光鼠", GameSession.Text(CST_WIN + "m_pveCardNode/1/m_characterSlot/UICharacterIconSet(Clone)/m_nameLabel"));
+            Assert.Equal("Lv.6", GameSession.Text(CST_WIN + "m_pveCardNode/2/m_characterSlot/UICharacterIconSet(Clone)/m_lvLabel"));
+            Assert.Equal("Lv.12", GameSession.Text(CST_SHOW + "m_lvLabel"));
+            Assert.Equal("300/1700", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
+            Assert.Equal("[ffffff]火尾蜥[-]", GameSession.Text(CST_WIN + "m_abilityPanel/m_nameLabel"));
+            Assert.Equal("127/225", GameSession.Text(CST_WIN + "m_abilityPanel/m_hpLabel"));
+            Assert.Equal("火花", ChildText(CST_WIN + "m_skillPanel/m_skillItemGrid", 1, "m_skillNameLab"));
+            Assert.Equal(6, GameHost.Find(CST_SHOW + "m_slotsRootTrans").transform.childCount);
+
+            // 点第三只: 详情换成它
+            game.Run("click " + CST_WIN + "m_pveCardNode/2");
+            Assert.Equal("水泡龟", GameSession.Text(CST_SHOW + "m_nameLabel"));
+            Assert.Equal("40/520", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
+        }
+    }
+
+    // 喝药水: 点药水格若干次, 关面板时提交 (1402), 等级经验以回复为准; 精灵到训练家等级 (8 级) 后不能再喝
+    [Fact]
+    public void ExpPotionsLevelThePetUpUntilTheTrainersLevel()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_pveCardNode/2");
+
+            Feed(game, 2);
+            game.WaitFor(() => GameSession.Text(CST_SHOW + "m_lvLabel") == "Lv.7", "level 7");
+            Assert.Equal("520/660", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
+            Assert.Equal(3, Count(100400001));
+
+            Feed(game, 3);
+            game.WaitFor(() => GameSession.Text(CST_SHOW + "m_lvLabel") == "Lv.8", "level 8");
+            Assert.Equal("360/820", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
+            Assert.Equal(2, Count(100400001));
+
+            game.Run("click " + CST_SHOW + "m_eatExpPotionBtn");
+            Assert.Equal(Localization.Get("CHARACTER_IS_TOP_LV"), GameSession.Text(CST_POPUP));
+        }
+    }
+
+    private static void Feed(GameSession game, int potions)
+    {
+        const string CST_PANEL = CST_WIN + "Node/EatExpPotionPanel(Clone)/";
+        game.Run("click " + CST_SHOW + "m_eatExpPotionBtn");
+        for (int i = 0; i < potions; i++)
+        {
+            game.Run("click " + CST_PANEL + "m_grid/UIExpPotionSlot(Clone)");
+        }
+        game.Run("click " + CST_PANEL + "m_closeBtn");
+    }
+
+    // 技能升级: 花费按技能等级取技能表的一行 (2 级: 2 个进化石碎片, 1000 金币); 材料不够时客户端拒绝, 不发请求
+    [Fact]
+    public void SkillUpgradeSpendsTheSkillTablesCostAndStopsWhenMaterialRunsOut()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_skillToggle");
+            string upgrade = "click " + CST_WIN + "m_skillPanel/m_skillItemGrid/m_skillItemPrefab(Clone)/m_upgradeBtn";
+
+            game.Run(upgrade);
+            game.WaitFor(() => GameSession.Text(CST_GOLD) == "11000", "the gold paid");
+            Assert.Equal(3, Pet(20001).skills.Find(s => s.skillId == 400100001).level);
+            Assert.Equal(4, Count(CST_STONE));
+
+            game.Step(0.7f);
+            game.Run(upgrade);
+            WaitPopup(game, Localization.Get("MAT_NOT_ENOUGH"));
+            game.Step(0.5f);
+            Assert.Equal("11000", GameSession.Text(CST_GOLD));
+            Assert.Equal(3, Pet(20001).skills.Find(s => s.skillId == 400100001).level);
+        }
+    }
+
+    // 升星: 花费按星级取升星表的一行, 客户端不查, 服务器查; 材料不够时回错误, 星级不变
+    [Fact]
+    public void StarUpPaysTheStarRowAndIsRefusedWhenMaterialIsShort()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_breakToggle");
+            game.Run("click " + CST_WIN + "m_breakPanel/m_upgradeStarBtn");
+            WaitPopup(game, "材料不足");
+            Assert.Equal(2, Pet(20001).star);
+
+            game.Run("click " + CST_WIN + "m_pveCardNode/1");
+            game.Run("click " + CST_WIN + "m_breakToggle");
+            game.Run("click " + CST_WIN + "m_breakPanel/m_upgradeStarBtn");
+            game.WaitFor(() => Pet(20002).star == 2, "star 2");
+            game.Step(0.5f);
+            Assert.Equal(2, GameHost.Find(CST_WIN + "m_breakPanel/m_currStarNode").transform.childCount);
+            Assert.Equal("11000", GameSession.Text(CST_GOLD));
+            Assert.Equal(1, Count(CST_STONE));
+        }
+    }
+
+    // 进阶 (突破按钮): 品质加一, 图标框换成新品质
+    [Fact]
+    public void QualityUpRaisesTheQualityAndPaysTheUpgradeRow()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_pveCardNode/2");
+            game.Run("click " + CST_WIN + "m_tupoBtn");
+            game.Run("click " + CST_WIN + "m_upgradePanel/m_breakbtn");
+            game.WaitFor(() => Pet(20003).quality == 2, "quality 2");
+            game.Step(0.5f);
+            Assert.Equal("quality_frame_2", Sprite(CST_WIN + "m_pveCardNode/2/m_characterSlot/bg"));
+            Assert.Equal("11000", GameSession.Text(CST_GOLD));
+            Assert.Equal(4, Count(CST_STONE));
+        }
+    }
+
+    // 进化: 火尾蜥 12 级进化成火焰蜥 (进化动画看完点继续), 扣 3000 金币与 3 个碎片
+    [Fact]
+    public void EvolutionTurnsThePetIntoItsSuperiorForm()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_transferToggle");
+            game.Run("click " + CST_WIN + "m_trasferPanel/m_confirmEvolutionBtn");
+            game.WaitFor(() => GameHost.Find("EvolutionPanel(Clone)") != null, "the evolution window");
+            game.Step(0.2f);
+            game.Run("click EvolutionPanel(Clone)/m_storyBtn");
+            EngineHost.Run(10.0f);
+            game.Run("click EvolutionPanel(Clone)/m_storyBtn");
+
+            Assert.Equal(170100005, Pet(20001).cardId);
+            Assert.Equal("[ffffff]火焰蜥[-]", GameSession.Text(CST_WIN + "m_abilityPanel/m_nameLabel"));
+            Assert.Equal("PM_005", Sprite(CST_WIN + "m_pveCardNode/0/m_characterSlot/UICharacterIconSet(Clone)/m_iconSprite"));
+            Assert.Equal("9000", GameSession.Text(CST_GOLD));
+            Assert.Equal(3, Count(CST_STONE));
+        }
+    }
+}
