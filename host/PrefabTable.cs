@@ -86,7 +86,29 @@ public static class PrefabTable
 
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
-        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", false, typeof(KKElfCenterHomeFindRun));
+        //精灵中心: 打开时只显示所选的一页 (默认我的电脑)
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Recovery", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Training", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/MyComputer/OpenBackPack", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/MyComputer/OpenPetBreak", false);
+        for (int i = 1; i <= 6; i++)
+        {
+            EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/MyComputer/Left/Pos" + i + "/ElfCenterIcon/IconLock", false);
+        }
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "Select", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "IconLock", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "Lock", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "Down", false);
+        //获得道具的飘字: 每条飘字带一个道具格
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", typeof(KKComeReourceItem));
+        //图鉴里已收集精灵的小装备格
+        EngineHost.RegisterPrefab("Backpack/UIEquipmentSmallItem", typeof(KKCharacterSmallEquipmentItem));
+        EngineHost.RegisterPrefabObject("Backpack/UIEquipmentSmallItem", "m_equpmentSlot", typeof(KKUIBackpackSlot));
+        //精灵界面: 进化页里的技能格只是模板
+        EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", "m_trasferPanel/m_skillItem", false);
         //精灵界面: 左右携带道具格
         EngineHost.RegisterPrefab("Characters/CharacterShowPanel", typeof(KKCharacterShowPanel));
         EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_leftItemSlot", typeof(KKEquipmentTakeSlot));

@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 精灵养成 (经验药水, 技能升级, 进阶, 升星, 进化); 规则取自 state.json 的 m_rules
+// 游戏服务器替身 (非原服务器): 精灵养成 (经验药水, 技能升级, 进阶, 升星, 进化, 召唤) 与精灵中心的锁定, 放生; 规则取自 state.json 的 m_rules
 // 成功时回包之后推送扣除的道具 (7002) 与改动后的精灵 (1401, 只有这一只)
 using System;
 using System.Collections.Generic;
@@ -10,6 +10,9 @@ public partial class KKGameService
     private void RegisterPetHandlers()
     {
         m_handlers[ProtocolId.E_CHARACTER_USING_EXP_POTION_1402] = UseExpPotions;
+        m_handlers[ProtocolId.E_ELF_CENTER_1421] = LockCards;
+        m_handlers[ProtocolId.E_RECHARGE_LIGHTTEMPLE_MSG_1406] = ReleaseCards;
+        m_handlers[ProtocolId.E_CHARACTER_SUMMON_1408] = SummonCard;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407] = UpgradeSkills;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_QUALITY_1404] = (a, p, cmd, rsp) =>
         {
@@ -89,6 +92,83 @@ public partial class KKGameService
         player.Put(cards);
         rsp.Add(ProtocolId.E_CHARACTER_USING_EXP_POTION_1402, null);
         rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
+    }
+
+    // 精灵中心的锁定: 列出的精灵锁定与解锁互换 (客户端只发要改的那些)
+    private void LockCards(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CardLockCS cs = Req<CardLockCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        List<Card> locking = cards.cards.FindAll(c => cs.cardId.Contains(c.id));
+        if (locking.Count != cs.cardId.Count)
+        {
+            rsp.Error(ProtocolId.E_ELF_CENTER_1421, "没有这只精灵");
+            return;
+        }
+        locking.ForEach(c => c.locked = !c.locked);
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_ELF_CENTER_1421, new CardLockSC());
+    }
+
+    // 放生: 锁定的和阵容里的不能放生; 精灵删除, 留下规则 releaseDrops 的道具
+    private void ReleaseCards(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CardDecomposeCS cs = Req<CardDecomposeCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        string team = "," + player.Get<GetFormationsSC>().formations.Find(f => f.type == 1)?.info + ",";
+        Dictionary<string, List<ItemMsg>> drops = m_state.Rule<Dictionary<string, List<ItemMsg>>>("releaseDrops");
+        List<ItemMsg> gains = new List<ItemMsg>();
+        foreach (long id in cs.usingCardIds)
+        {
+            Card card = cards.cards.Find(c => c.id == id);
+            if (card == null || card.locked || team.Contains("," + id + ","))
+            {
+                rsp.Error(ProtocolId.E_RECHARGE_LIGHTTEMPLE_MSG_1406, card == null ? "没有这只精灵" : "这只精灵不能放生");
+                return;
+            }
+            cards.cards.Remove(card);
+            List<ItemMsg> drop;
+            if (drops.TryGetValue(card.cardId.ToString(), out drop))
+            {
+                gains.AddRange(drop);
+            }
+        }
+        player.Put(cards);
+        // 其它阵容里的也一并撤下
+        GetFormationsSC formations = player.Get<GetFormationsSC>();
+        foreach (Formation formation in formations.formations)
+        {
+            formation.info = string.Join(",", Array.ConvertAll(formation.info.Split(','), s => cs.usingCardIds.Contains(long.Parse(s)) ? "0" : s));
+        }
+        player.Put(formations);
+        rsp.Add(ProtocolId.E_RECHARGE_LIGHTTEMPLE_MSG_1406, null);
+        if (gains.Count > 0)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(gains));
+        }
+        rsp.Add(ProtocolId.E_GET_FORMATIONS_1501, formations);
+    }
+
+    // 召唤: 没有这种精灵时, 付碎片得到规则 summon 里的 1 级精灵
+    private void SummonCard(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int modelId = Req<SummonCardCS>(cmd).cardModelId;
+        KKServerPetRule rule;
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        if (!m_state.Rule<Dictionary<string, KKServerPetRule>>("summon").TryGetValue(modelId.ToString(), out rule) || cards.cards.Exists(c => c.cardId == modelId))
+        {
+            rsp.Error(ProtocolId.E_CHARACTER_SUMMON_1408, "不能召唤这只精灵");
+            return;
+        }
+        if (!CanPay(player, rule.cost, ProtocolId.E_CHARACTER_SUMMON_1408, rsp))
+        {
+            return;
+        }
+        rule.card.id = m_state.NextId();
+        cards.cards.Add(rule.card);
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_CHARACTER_SUMMON_1408, null);
+        PushCardChange(player, rule.card, rule.cost, rsp);
     }
 
     // 技能升级: 技能等级低于精灵等级; 花费按技能当前等级取规则 skillUpgradeCost 的一行

@@ -470,7 +470,7 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_MODIFY_PORTRAIT_MSG_6003, new ResetIconSC());
     }
 
-    // 阵容: 按类型替换
+    // 阵容: 按类型替换, 再推送全部阵容 (精灵中心靠它刷新阵容)
     private void UpdateFormation(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         UpdateFormationCS cs = Req<UpdateFormationCS>(cmd);
@@ -483,6 +483,7 @@ public partial class KKGameService
         formations.usePVEFormation = cs.usePVEFormation;
         player.Put(formations);
         rsp.Add(ProtocolId.E_UPDATE_FORMATION_1502, new UpdateFormationSC());
+        rsp.Add(ProtocolId.E_GET_FORMATIONS_1501, formations);
     }
 
     #endregion

@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 精灵养成的一条规则 (进阶, 进化), 取自精灵表的条件
+// 游戏服务器替身 (非原服务器): 精灵养成的一条规则 (进阶, 升星, 进化, 召唤), 取自精灵表的条件
 using System.Collections.Generic;
 using protocol;
 
@@ -10,4 +10,6 @@ public class KKServerPetRule
     public int superiorId;
     // 花费 (金币也是一个道具)
     public List<ItemMsg> cost = new List<ItemMsg>();
+    // 召唤出的精灵
+    public Card card;
 }

@@ -99,13 +99,19 @@ namespace UnityEngine
         // 预制体里子对象挂的脚本（child 为预制体根下的路径）
         public static void RegisterPrefabObject(string path, string child, params Type[] components)
         {
+            RegisterPrefabObject(path, child, true, components);
+        }
+
+        // 同上，并记下子对象在预制体里是否激活
+        public static void RegisterPrefabObject(string path, string child, bool active, params Type[] components)
+        {
             List<SceneObject> list;
             if (!m_staPrefabObjects.TryGetValue(path, out list))
             {
                 list = new List<SceneObject>();
                 m_staPrefabObjects[path] = list;
             }
-            list.Add(new SceneObject { m_path = child, m_active = true, m_components = components });
+            list.Add(new SceneObject { m_path = child, m_active = active, m_components = components });
         }
 
         public static List<GameObject> RootObjects()
@@ -839,6 +845,7 @@ namespace UnityEngine
                     {
                         child.AddComponent(t);
                     }
+                    child.SetActive(so.m_active);
                 }
                 foreach (Component c in go.m_components.ToArray())
                 {

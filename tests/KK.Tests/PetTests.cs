@@ -14,6 +14,11 @@ public class PetTests
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
     private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
     private const int CST_STONE = 130100001;
+    private const string CST_TEAM = "UIWindowRoot/Camera/ChildRoot/KKUISystem/TeamsWindow(Clone)/";
+    private const string CST_ELF = "UIWindowRoot/Camera/ChildRoot/KKUISystem/ElfCenter/Body/MyComputer/";
+    private const string CST_ELF_STORED = CST_ELF + "Right/KKScrollViewY_TX(Clone)/Grid/1";
+    private const string CST_AVATARS = "CityUIRoot/ChildRoot/CityMapPanel/m_teamHeroesRoot";
+    private const string CST_BASTION = "\"CityUIRoot/ChildRoot/CityMapPanel/BuidingPanel/Scroll View(Layer1)/Root/BuildingSet/BastionItem/BuildingCollider\"";
 
     // 进主城 (平台配置是静态缓存的: 先按本局的数据副本重读, 才连得上本局的服务器)
     private static void EnterCity(GameSession game)
@@ -202,5 +207,99 @@ public class PetTests
             Assert.Equal("9000", GameSession.Text(CST_GOLD));
             Assert.Equal(3, Count(CST_STONE));
         }
+    }
+
+    // 阵容窗口 (主城据点): 点列表里的水泡龟让它下阵, 关窗口时发送阵容, 主城的队伍形象随之变化
+    [Fact]
+    public void TeamsWindowSendsTheChangedFormationAndTheCityTeamFollows()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCity(game);
+            Assert.Equal(3, GameHost.Find(CST_AVATARS).transform.childCount);
+            game.Run("click " + CST_BASTION);
+            game.WaitFor(() => GameHost.Find(CST_TEAM + "m_heroesGrid/slot002") != null, "the teams window");
+            game.Step(0.3f);
+            Assert.Equal("水泡龟", GameSession.Text(CST_TEAM + "m_heroesGrid/slot002/UICharacterIconSet(Clone)/m_nameLabel"));
+
+            game.Run("click " + CST_TEAM + "m_heroesGrid/slot002");
+            game.Run("click " + CST_TEAM + "m_closeBtn");
+            game.WaitFor(() => GameHost.Find(CST_AVATARS).transform.childCount == 2, "the city team");
+            Assert.Equal("20001,20002,0,0,0,0", KKSingleton<KKUIDataMgr>.Instance.GetFormationPVE().m_FormationInfo);
+            game.Step(0.2f);
+            Assert.Null(Object.FindObjectOfType(typeof(KKTeamsWindow)));
+        }
+    }
+
+    // 精灵中心 (主城右侧按钮): 水泡龟放进电脑, 阵容立刻更新; 锁定后不能放生
+    [Fact]
+    public void ElfCenterStoresATeamPetAndALockedPetCannotBeReleased()
+    {
+        using (GameSession game = new GameSession())
+        {
+            StorePet(game);
+            Assert.Equal("ACTIVITY_TITLE_44 1/20", GameSession.Text(CST_ELF + "Right/MapHome"));
+            game.WaitFor(() => GameHost.Find(CST_AVATARS).transform.childCount == 2, "the city team");
+            Assert.Equal("20001,20002,0,0,0,0", KKSingleton<KKUIDataMgr>.Instance.GetFormationPVE().m_FormationInfo);
+
+            game.Run("click " + CST_ELF_STORED);
+            game.Run("click " + CST_ELF + "Right/ElfLockBtn");
+            game.WaitFor(() => Pet(20003).locked, "the lock");
+            Assert.True(GameHost.Find(CST_ELF_STORED + "/IconLock").activeSelf);
+
+            game.Run("click " + CST_ELF_STORED);
+            game.Run("click " + CST_ELF + "Right/ElfReleaseBtn");
+            Assert.Equal(Localization.Get("ACTIVITY_TITLE_55"), GameSession.Text(CST_POPUP));
+            Assert.NotNull(Pet(20003));
+        }
+    }
+
+    // 放生水泡龟留下 10 个碎片; 之后关掉一个窗口时主城提示可以召唤, 确认后进图鉴 (精灵列表): 召唤回水泡龟, 点未获得的叶芽兽看它的满级详情
+    [Fact]
+    public void NewSummonablePetLeadsFromTheCityToTheHeroesWindow()
+    {
+        const string CST_LIST = "UIWindowRoot/Camera/ChildRoot/KKUISystem/HeroesWindow(Clone)/m_characterListPanelCS/";
+        using (GameSession game = new GameSession())
+        {
+            StorePet(game);
+            game.Run("click " + CST_ELF_STORED);
+            game.Run("click " + CST_ELF + "Right/ElfReleaseBtn");
+            game.Run("click \"" + CST_ELF + "OpenPetBreak/Body/QueryWindow_UI Root/CommonUI_Frame_03/Anchor-Bottom/TwoButtonPanel/YesBtn\"");
+            game.WaitFor(() => Count(110100007) == 10, "the pieces");
+            Assert.Null(Pet(20003));
+            game.Run("click UIWindowRoot/Camera/ChildRoot/KKUISystem/ElfCenter/Body/CloseButton");
+
+            game.Run("click " + CST_BASTION);
+            game.Step(0.3f);
+            game.Run("click " + CST_TEAM + "m_closeBtn");
+            game.WaitFor(() => GameHost.Find("QueryWindow_UI Root(Clone)") != null, "the summon tip");
+            game.Step(0.5f);
+            game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
+            game.WaitFor(() => GameSession.Text(CST_LIST + "m_amountLabel") == "2/4", "the heroes window");
+            Assert.Equal("[ffffff]水泡龟[-]", GameSession.Text(CST_LIST + "UnsummonItem004/m_nameLabel"));
+
+            game.Run("click " + CST_LIST + "UnsummonItem004/m_summonBtn");
+            game.WaitFor(() => GameSession.Text(CST_LIST + "m_amountLabel") == "3/4", "the summon");
+            Assert.Equal(1, KKCharacterDataMgr.SharedInstance().GetPbCardList(170100007)[0].level);
+            Assert.Equal(0, Count(110100007));
+
+            game.Run("click " + CST_LIST + "UnsummonItem000/m_bgCollider");
+            Assert.Equal("[ffffff]叶芽兽[-]", GameSession.Text(CST_WIN + "m_abilityPanel/m_nameLabel"));
+            Assert.Equal("Lv. 90", GameSession.Text(CST_WIN + "m_abilityPanel/m_lvLabel"));
+            Assert.False(GameHost.Find(CST_WIN + "m_transferToggle").activeSelf);
+        }
+    }
+
+    // 主城右侧展开, 进精灵中心, 把阵容第三只 (水泡龟) 放进电脑
+    private static void StorePet(GameSession game)
+    {
+        EnterCity(game);
+        game.Run("click " + CST_CITY + "m_foldBtn");
+        game.Run("click " + CST_CITY + "m_rightBtnNode/SpriteCenterButton(Clone)");
+        game.WaitFor(() => GameHost.Find(CST_ELF + "Left/3+20003") != null, "the elf center");
+        game.Run("click " + CST_ELF + "Left/3+20003");
+        game.Run("click " + CST_ELF + "Left/UpComputerBtn");
+        game.WaitFor(() => KKSingleton<KKUIDataMgr>.Instance.GetFormationPVE().m_FormationInfo == "20001,20002,0,0,0,0", "the formation");
+        game.Step(0.5f);
     }
 }
