@@ -1011,7 +1011,16 @@ namespace UnityEngine
                         {
                             f.SetValue(c, Activator.CreateInstance(ft));
                         }
-                        else if (ft == typeof(GameObject) || ft == typeof(Transform) || (CanAddToPlaceholder(ft) && !m_staWiring.Contains(ft)))
+                        else if (m_staWiring.Contains(ft))
+                        {
+                            // 指向正在连线的上层组件（如面板引用所在的窗口）
+                            for (Transform up = c.transform.parent; up != null && f.GetValue(c) == null; up = up.parent)
+                            {
+                                List<Component> found = up.gameObject.FindComponents(ft, false, true);
+                                f.SetValue(c, found.Count > 0 ? found[0] : null);
+                            }
+                        }
+                        else if (ft == typeof(GameObject) || ft == typeof(Transform) || CanAddToPlaceholder(ft))
                         {
                             Transform child = c.transform.Find(f.Name);
                             f.SetValue(c, ft == typeof(GameObject) ? child.gameObject : ft == typeof(Transform) ? child : (object)child.gameObject.GetComponent(ft));
