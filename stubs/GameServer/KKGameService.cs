@@ -101,6 +101,7 @@ public partial class KKGameService
             BuyFromShop(p, typeof(PvpShopSC), 0, Req<PvpShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_ITEM_MSG_1614, rsp);
         m_handlers[ProtocolId.E_BUY_STARTITEM_MSG_1273] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(ZodiacShopSC), 0, Req<ZodiacShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_STARTITEM_MSG_1273, rsp);
+        RegisterPetHandlers();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)
@@ -499,7 +500,7 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_MODIFY_PORTRAIT_MSG_6003, new ResetIconSC());
     }
 
-    // 阵容: 按类型替换
+    // 阵容: 按类型替换, 再推送全部阵容 (精灵中心靠它刷新阵容)
     private void UpdateFormation(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         UpdateFormationCS cs = Req<UpdateFormationCS>(cmd);
@@ -512,6 +513,7 @@ public partial class KKGameService
         formations.usePVEFormation = cs.usePVEFormation;
         player.Put(formations);
         rsp.Add(ProtocolId.E_UPDATE_FORMATION_1502, new UpdateFormationSC());
+        rsp.Add(ProtocolId.E_GET_FORMATIONS_1501, formations);
     }
 
     #endregion
