@@ -97,6 +97,11 @@ public static class PrefabTable
         //建筑升级面板的金币与矿石格
         EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_goldSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_oreSlot", typeof(KKStartForgingSlot));
+        //交易所右边显示选中交易品的格子
+        EngineHost.RegisterPrefabObject("Buildings/TradePost/TradePostWindow", "m_currShowSlot", typeof(KKUITradingSlot));
+        //精灵展示面板左右两个携带道具格
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_leftItemSlot", typeof(KKEquipmentTakeSlot));
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_rightItemSlot", typeof(KKEquipmentTakeSlot));
         //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));

@@ -16,6 +16,9 @@ public class KKGameService
     };
 
     // 还没有角色时也能处理的协议
+    private const int CST_TRADE_STATION = 10000007;
+    private const int CST_LIGHT_TOWER = 10000006;
+
     private static readonly ProtocolId[] CST_NO_PLAYER_IDS =
     {
         ProtocolId.E_LOGIN_GAME_SERVER_1001, ProtocolId.E_CREATE_PLAYER_1002, ProtocolId.E_CREATE_PLAYER_1006, ProtocolId.E_HEART_BEAT_1000,
@@ -49,6 +52,8 @@ public class KKGameService
         m_handlers[ProtocolId.E_MODIFY_PORTRAIT_MSG_6003] = ChangePortrait;
         m_handlers[ProtocolId.E_UPDATE_FORMATION_1502] = UpdateFormation;
         m_handlers[ProtocolId.E_UPDATE_BUILDING_1102] = UpgradeBuilding;
+        m_handlers[ProtocolId.E_START_TRADING_MSG_1172] = StartTrading;
+        m_handlers[ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182] = SelectLight;
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5103] = DeleteMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5104] = ClaimMail;
@@ -521,6 +526,52 @@ public class KKGameService
         sc.building = building;
         rsp.Add(ProtocolId.E_UPDATE_BUILDING_1102, sc);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_GOLD, -cost), KKServerPlayer.Item(KKServerPlayer.CST_ORE, -ore) }));
+    }
+
+    // 交易所开始交易: 交易品离开背包, 占一个交易位 (规则 tradePosts, 按交易所等级), 今天的交易次数加一
+    private void StartTrading(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int itemId = Req<StartTradingCS>(cmd).itemId;
+        TradingPostInfoSC post = player.Get<TradingPostInfoSC>();
+        Building building = player.Get<GetBuildingsSC>().buildings.Find(b => b.id == CST_TRADE_STATION);
+        int[] level = m_state.Rule<List<int[]>>("tradePosts")[(building == null ? 1 : building.level) - 1];
+        if (player.CountItem(itemId) <= 0 || post.trades.Count >= level[0])
+        {
+            rsp.Error(ProtocolId.E_START_TRADING_MSG_1172, player.CountItem(itemId) <= 0 ? "道具数量不足" : "没有空的交易位");
+            return;
+        }
+        TradingItem trade = new TradingItem();
+        trade.id = m_state.NextId();
+        trade.itemId = itemId;
+        trade.remainTime = level[1];
+        trade.tradingPostLevel = building == null ? 1 : building.level;
+        post.trades.Add(trade);
+        post.tradeNum++;
+        player.Put(post);
+
+        StartTradingSC sc = new StartTradingSC();
+        sc.tradingItem = trade;
+        rsp.Add(ProtocolId.E_START_TRADING_MSG_1172, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(itemId, -1) }));
+    }
+
+    // 光之塔点亮一种光: 要光之塔到了该光的等级 (规则 lightLevels), 点亮后冷却 (规则 lightCooldown 秒) 才能换
+    private void SelectLight(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int lightId = Req<SelectLightCS>(cmd).lightId;
+        GetTowerInfoSC tower = player.Get<GetTowerInfoSC>();
+        Building building = player.Get<GetBuildingsSC>().buildings.Find(b => b.id == CST_LIGHT_TOWER);
+        int needLevel;
+        if (!m_state.Rule<Dictionary<string, int>>("lightLevels").TryGetValue(lightId.ToString(), out needLevel)
+            || building == null || building.level < needLevel || tower.remainTime > 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182, tower.remainTime > 0 ? "光之塔还在冷却" : "光之塔等级不够");
+            return;
+        }
+        tower.lightId = lightId;
+        tower.remainTime = m_state.Rule<int>("lightCooldown");
+        player.Put(tower);
+        rsp.Add(ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182, tower);
     }
 
     // 出售: 道具换金币 (规则 sellPrice)

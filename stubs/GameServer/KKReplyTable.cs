@@ -43,6 +43,7 @@ public static class KKReplyTable
         { ProtocolId.E_GET_TRAINING_MSG_1131, typeof(GetTrainingsSC) },
         { ProtocolId.E_FORGING_EQUIPMENT_1141, typeof(StartForgingSC) },
         { ProtocolId.E_RECEIVE_MINERAL_1162, typeof(ReceiveMineralSC) },
+        { ProtocolId.E_RECEIVE_TRADE_MSG_1171, typeof(TradingPostInfoSC) },
         { ProtocolId.E_START_TRADING_MSG_1172, typeof(StartTradingSC) },
         { ProtocolId.E_SPEED_TRADING_MSG_1173, typeof(SpeedupTradingSC) },
         { ProtocolId.E_CANNEL_TRADING_MSG_1174, typeof(CancelTradingSC) },

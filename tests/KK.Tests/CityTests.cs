@@ -63,6 +63,81 @@ public class CityTests
         }
     }
 
+    private static void OpenBuilding(GameSession game, string item)
+    {
+        game.Run("click \"" + CST_SET + item + "/BuildingCollider\"");
+        game.Step(0.5f);
+    }
+
+    [Fact]
+    public void TradePostSendsGoodsAwayAndRefusesWhenEveryPostIsBusy()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenBuilding(game, "TradePostItem");
+            string window = CST_UI + "TradePostWindow(Clone)/";
+            game.Run("click " + window + "m_tradeItemGrid/slot000");
+            game.Run("click " + window + "m_startTradeBtn");
+            game.WaitFor(() => GameSession.Text(window + "m_startTradeGrid/Trading(Clone)/m_tradingNameLabel") == "青叶蜂蜜", "the goods on their way");
+            Assert.Equal(3, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160200001));
+
+            //1 级交易所只有一个交易位: 再运一批被拒
+            game.Run("click " + window + "m_startTradeBtn");
+            game.WaitFor(() => GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") == "没有空的交易位", "the refusal");
+            Assert.Equal(3, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160200001));
+        }
+    }
+
+    [Fact]
+    public void TrainingSchoolOpensFromItsBuilding()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenBuilding(game, "TrainingSchoolItem");
+            string window = CST_UI + "TrainingSchoolWindow(Clone)/";
+            Assert.Equal("2", GameSession.Text(window + "m_trainingSchoolLvLabel"));
+            Assert.Equal("01:00:00", GameSession.Text(window + "m_trainingNeedTimeLabel"));
+            Assert.Equal("小火", GameSession.Text(window + "m_heroesGrid/slot000/UICharacterIconSet(Clone)/m_nameLabel"));
+        }
+    }
+
+    [Fact]
+    public void BlacksmithShowsThePetChosenForImproving()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenBuilding(game, "BlackSmithItem");
+            string panel = CST_UI + "BlacksmithlWindow(Clone)/m_equipmentImprovePanel/";
+            game.Run("click " + panel + "m_characterListGrid/slot001");
+            Assert.Equal("电光鼠", GameSession.Text(panel + "m_characterImprovePanel/CharacterShowPanel(Clone)/m_nameLabel"));
+            Assert.True(GameHost.Find(panel + "m_characterImprovePanel").activeSelf);
+        }
+    }
+
+    [Fact]
+    public void LightTowerLightsTheChosenLightThenCoolsDown()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            string window = CST_UI + "KKLightTower/";
+            OpenBuilding(game, "LightTowerItem");
+            Assert.Equal("", GameSession.Text(window + "Light/Show/Label2"));
+            game.Run("click " + window + "Light/PutButton");
+            game.Step(0.5f);
+            game.Run("click " + window + "CloseButton");
+
+            //再打开: 服务器记着点亮的光, 冷却中不能再换
+            OpenBuilding(game, "LightTowerItem");
+            game.WaitFor(() => GameSession.Text(window + "Light/Show/Label2") == "守护之光", "the lit light");
+            Assert.Equal("01:00:00", GameSession.Text(window + "LightEffect/Time/Num"));
+            Assert.False(KKSingleton<KKUISystem>.Instance.m_isClickLightTower);
+        }
+    }
+
     [Fact]
     public void SettingsMusicAndSoundSwitchesAreKeptInPrefs()
     {

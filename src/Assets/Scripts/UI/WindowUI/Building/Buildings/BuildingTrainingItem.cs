@@ -22,5 +22,6 @@ public class KKBuildingTrainingSchoolItem : KKBuildingBaseItem
     /// </summary>
     private void OpenTrainingWindow(GameObject go)
     {
+        KKTrainingSchoolWindow.Create();
     }
 }
