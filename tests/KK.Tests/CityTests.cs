@@ -83,6 +83,7 @@ public class CityTests
             Assert.Equal(3, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160200001));
 
             //1 级交易所只有一个交易位: 再运一批被拒
+            game.Run("click " + window + "m_tradeItemGrid/slot000");
             game.Run("click " + window + "m_startTradeBtn");
             game.WaitFor(() => GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") == "没有空的交易位", "the refusal");
             Assert.Equal(3, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160200001));
