@@ -102,6 +102,15 @@ public static class PrefabTable
         //精灵展示面板左右两个携带道具格
         EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_leftItemSlot", typeof(KKEquipmentTakeSlot));
         EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_rightItemSlot", typeof(KKEquipmentTakeSlot));
+        //神殿的抽取按钮: 按钮下 data 标签记着抽取方式 (1/2 金币一次/十连, 3/4 钻石, 5/6 VIP)
+        EngineHost.RegisterPrefabInit("Windows/KKLightTemple", go =>
+        {
+            string[] buttons = { "Left/OneBtn", "Left/TenBtn", "Between/OneBtn", "Between/TenBtn", "Right/OneBtn", "Right/TenBtn" };
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                go.transform.Find("Body/" + buttons[i] + "/data").GetComponent<UILabel>().text = (i + 1).ToString();
+            }
+        });
         //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));

@@ -25,6 +25,7 @@ public static class KKReplyTable
         ProtocolId.E_GET_BADGE_INFO_2400,
         ProtocolId.E_ACTIVITY_SWITCH_7140,
         ProtocolId.E_FIRST_PAY_MSG_7108,
+        ProtocolId.E_RECHARGE_SHOPDATE_MSG_7100,
         ProtocolId.E_GET_TIRED_DATA_9102,
         ProtocolId.E_REAL_PVP_GET_INFO_1911,
     };

@@ -41,6 +41,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
         private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
+        private static readonly Dictionary<string, Action<GameObject>> m_staPrefabInits = new Dictionary<string, Action<GameObject>>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
@@ -114,6 +115,12 @@ namespace UnityEngine
             // 重新登记同一个子对象时代替先前的登记（每次启动都登记一遍）
             list.RemoveAll(so => so.m_path == child);
             list.Add(new SceneObject { m_path = child, m_active = active, m_components = components });
+        }
+
+        // 预制体里存着的值（如按钮下 "data" 标签的文字）：占位预制体建好后交给 init 填上
+        public static void RegisterPrefabInit(string path, Action<GameObject> init)
+        {
+            m_staPrefabInits[path] = init;
         }
 
         public static List<GameObject> RootObjects()
@@ -850,6 +857,11 @@ namespace UnityEngine
                 {
                     go.AddComponent(t);
                 }
+            }
+            Action<GameObject> init;
+            if (m_staPrefabInits.TryGetValue(path, out init))
+            {
+                init(go);
             }
             return go;
         }

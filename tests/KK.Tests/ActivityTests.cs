@@ -30,4 +30,24 @@ public class ActivityTests
             Assert.Equal("13000", GameSession.Text(CST_GOLD));
         }
     }
+
+    [Fact]
+    public void LightTempleDrawShowsItsLotteryResult()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_rightBtnNode/EgeButton(Clone)");
+            game.Step(1.0f);
+            Assert.EndsWith("5/5", GameSession.Text(CST_UI + "KKLightTemple/Body/Left/Bg/Tip2"));
+
+            game.Run("click " + CST_UI + "KKLightTemple/Body/Left/OneBtn");
+            //等说明文字 (读还没建好的路径会在占位对象下建出空白对象)
+            string result = CST_UI + "KKLotteryResult/Body/ShowLotteryOne/";
+            game.WaitFor(() => GameSession.Text(result + "Tip").EndsWith("进阶、升星和锻造用的材料。"), "the lottery result");
+            Assert.Equal("进化石碎片", GameSession.Text(result + "Pos/KKItemIcon(Clone)/Name"));
+            Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
+        }
+    }
 }

@@ -140,6 +140,28 @@ public class CityTests
     }
 
     [Fact]
+    public void LightTempleExtractIsFreeOnceThenCostsGold()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenBuilding(game, "LightTempleItem");
+            string window = CST_UI + "ExtractequipmentWindow(Clone)/";
+            Assert.Equal("免费", GameSession.Text(window + "m_needGoldNumLabel"));
+
+            game.Run("click " + window + "m_goldOnceExtractBtn");
+            game.WaitFor(() => GameSession.Text(window + "m_itemNameLabel") == "[50ff48]进化石碎片[-]", "the free extract");
+            Assert.Equal(12000, KKPlayer.sharedInstance().GetGold());
+            Assert.Equal("1000", GameSession.Text(window + "m_needGoldNumLabel"));
+
+            //免费次数在冷却: 这次付 1000 金币
+            game.Run("click " + window + "m_goldOnceExtractBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 11000, "the paid extract");
+            Assert.Equal(13, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100200001));
+        }
+    }
+
+    [Fact]
     public void SettingsMusicAndSoundSwitchesAreKeptInPrefs()
     {
         using (GameSession game = new GameSession())
