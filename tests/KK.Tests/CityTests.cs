@@ -162,6 +162,25 @@ public class CityTests
     }
 
     [Fact]
+    public void BastionTeamChangeIsSavedWhenTheWindowCloses()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            Assert.Equal("1441", GameSession.Text(CST_HUD + "m_powerLabel"));
+            OpenBuilding(game, "BastionItem");
+            string window = CST_UI + "TeamsWindow(Clone)/";
+            Assert.Equal("水泡龟", GameSession.Text(window + "m_heroesGrid/slot002/UICharacterIconSet(Clone)/m_nameLabel"));
+
+            //水泡龟下阵, 关窗时保存阵容 (1502)
+            game.Run("click " + window + "m_heroesGrid/slot002");
+            game.Run("click " + window + "m_closeBtn");
+            game.WaitFor(() => GameSession.Text(CST_HUD + "m_powerLabel") == "988", "the saved team");
+            Assert.Equal(2, GameHost.Find("CityUIRoot/ChildRoot/CityMapPanel/m_teamHeroesRoot").transform.childCount);
+        }
+    }
+
+    [Fact]
     public void SettingsMusicAndSoundSwitchesAreKeptInPrefs()
     {
         using (GameSession game = new GameSession())

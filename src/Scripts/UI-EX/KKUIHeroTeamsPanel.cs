@@ -118,7 +118,7 @@ public class KKUIHeroTeamsPanel : MonoBehaviour
 
     private void ShowTeam(KKTeamsData.TeamType type, Dictionary<int, long> heroList, KKUICharacterTeamSlot[] tempSlots) {
 
-        for (int i = 0; i < heroList.Count; ++i) {
+        for (int i = 0; i < tempSlots.Length; ++i) {
             long serId = heroList[i+1];
             if (serId != 0L) {
 				tempSlots[i].m_itemData = KKTeamsWindow.FindHeroById(serId).m_itemData;
