@@ -111,6 +111,16 @@ public static class PrefabTable
                 go.transform.Find("Body/" + buttons[i] + "/data").GetComponent<UILabel>().text = (i + 1).ToString();
             }
         });
+        //活动奖励档的领取按钮: 奖励里精灵的 id 标签默认 "0"
+        EngineHost.RegisterPrefabInit("Windows/KKActivityIngGet", go =>
+        {
+            Transform ids = go.transform.Find("GetButton/ItemId");
+            ids.GetComponent<UILabel>().text = "0";
+            for (int i = 1; i <= 4; i++)
+            {
+                ids.Find("ItemId" + i).GetComponent<UILabel>().text = "0";
+            }
+        });
         //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));

@@ -55,6 +55,7 @@ public class KKGameService
         m_handlers[ProtocolId.E_START_TRADING_MSG_1172] = StartTrading;
         m_handlers[ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182] = SelectLight;
         m_handlers[ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201] = SummonOne;
+        m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = ClaimActivityAward;
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5103] = DeleteMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5104] = ClaimMail;
@@ -787,6 +788,25 @@ public class KKGameService
         sc.itemList.Add(KKServerPlayer.Item(award[0], award[1] * times));
         rsp.Add(ProtocolId.E_RECHARGE_REGN_MSG_6302, sc);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(sc.itemList));
+    }
+
+    // 领活动奖励: 第 awardIndex 档 (从 1 数) 可领 (1) 时记为已领 (2), 该档奖励 (活动列表的 rewardDrops) 进背包
+    private void ClaimActivityAward(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetActivityAwardCS cs = Req<GetActivityAwardCS>(cmd);
+        GetActivityStateSC states = player.Get<GetActivityStateSC>();
+        ActivityState state = states.activityState.Find(a => a.activityId == cs.activityId);
+        ActivityInfo info = player.Get<GetActivityListSC>().activityList.Find(a => a.activityId == cs.activityId);
+        int index = cs.awardIndex - 1;
+        if (state == null || info == null || index < 0 || index >= state.awardState.Count || index >= info.rewardDrops.Count || state.awardState[index] != 1)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, state != null && index >= 0 && index < state.awardState.Count && state.awardState[index] == 2 ? "奖励已领取" : "还不能领取");
+            return;
+        }
+        state.awardState[index] = 2;
+        player.Put(states);
+        rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, null);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(info.rewardDrops[index].rewardItems));
     }
 
     // 同意好友申请: 申请删除, 对方进好友列表

@@ -26,6 +26,7 @@ public static class KKReplyTable
         ProtocolId.E_ACTIVITY_SWITCH_7140,
         ProtocolId.E_FIRST_PAY_MSG_7108,
         ProtocolId.E_RECHARGE_SHOPDATE_MSG_7100,
+        ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6502,
         ProtocolId.E_GET_TIRED_DATA_9102,
         ProtocolId.E_REAL_PVP_GET_INFO_1911,
     };
@@ -154,6 +155,7 @@ public static class KKReplyTable
         { ProtocolId.E_RECHARGE_REGN_MSG_6301, typeof(GetLoginCountSC) },
         { ProtocolId.E_RECHARGE_REGN_MSG_6302, typeof(GetLoginAwardSC) },
         { ProtocolId.E_SHOP_VIP_PACKAGE_6304, typeof(VipGetAwardSC) },
+        { ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6502, typeof(GetActivityListSC) },
         { ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506, typeof(GetActivityStateSC) },
         { ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6509, typeof(ActivityExtActionCS) },
         { ProtocolId.E_ALL_FINISHED_GUIDE_LIST_6603, typeof(GuideInfoSC) },

@@ -50,4 +50,45 @@ public class ActivityTests
             Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
         }
     }
+    [Fact]
+    public void ActivityRewardIsClaimedOnceAndLaterTiersWait()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_activityBtn");
+            string show = CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/";
+            game.WaitFor(() => GameSession.Text(show + "Name") == "累计登录", "the activity");
+            Assert.Equal("1", GameSession.Text(show + "0/GetButton/Stare"));
+
+            game.Run("click " + show + "0/GetButton");
+            game.WaitFor(() => GameSession.Text(CST_GOLD) == "12800", "the first tier's gold");
+            Assert.Equal("2", GameSession.Text(show + "0/GetButton/Stare"));
+
+            //领过的不再领; 第二档 (累计 3 天) 还没达成
+            game.Run("click " + show + "0/GetButton");
+            Assert.Equal("奖励已领取", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            game.Run("click " + show + "1/GetButton");
+            Assert.Equal("还没有达成领取条件", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            game.Step(1.0f);
+            Assert.Equal("12800", GameSession.Text(CST_GOLD));
+            Assert.Equal(300, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    [Fact]
+    public void ActivityHallOpensTheChosenActivity()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
+            string grid = CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/";
+            Assert.Equal("1", GameSession.Text(grid + "1/data"));
+
+            game.Run("click " + grid + "1");
+            Assert.Contains("KKHunt", KKSingleton<KKUISystem>.Instance.openingUI);
+        }
+    }
 }
