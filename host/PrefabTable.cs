@@ -77,6 +77,7 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Windows/KKHunt", typeof(CanDetectWin));
         EngineHost.RegisterPrefab("Windows/KKBeastDetect", typeof(BeastFind));
         EngineHost.RegisterPrefab("Windows/KKBeastCompound", typeof(BeastCompound));
+        EngineHost.RegisterPrefab("Windows/KKluckWheel", typeof(KKluckWheelRun));
 
         //主城: 建筑地图与按钮红点
         EngineHost.RegisterPrefab("CityPrefab/CityMapPanel", typeof(KKCityBuildingMgr));

@@ -56,6 +56,7 @@ public class KKGameService
         m_handlers[ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182] = SelectLight;
         m_handlers[ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201] = SummonOne;
         m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = ClaimActivityAward;
+        m_handlers[ProtocolId.E_RECHARGE_LUCKWHEEL_MSG_7123] = SpinWheel;
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5103] = DeleteMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5104] = ClaimMail;
@@ -807,6 +808,28 @@ public class KKGameService
         player.Put(states);
         rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, null);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(info.rewardDrops[index].rewardItems));
+    }
+
+    // 幸运转盘转一次: 还有次数且钻石够 crystalNeed 时扣钻石, 奖品按已转次数 (totalNum) 轮流取转盘上的格子
+    private void SpinWheel(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        TurntableInfoSC wheel = player.Get<TurntableInfoSC>();
+        if (wheel.countSurplus <= 0 || wheel.itemAwardList.Count == 0 || player.CountItem(KKServerPlayer.CST_CRYSTAL) < wheel.crystalNeed)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_LUCKWHEEL_MSG_7123, wheel.countSurplus <= 0 ? "今天的次数已用完" : "钻石不足");
+            return;
+        }
+        ItemMsg prize = wheel.itemAwardList[wheel.totalNum % wheel.itemAwardList.Count];
+        wheel.totalNum++;
+        wheel.countSurplus--;
+        player.Put(wheel);
+
+        TurntableSC sc = new TurntableSC();
+        sc.countSurplus = wheel.countSurplus;
+        sc.crystalSurplus = player.CountItem(KKServerPlayer.CST_CRYSTAL) - wheel.crystalNeed;
+        sc.itemMsg = prize;
+        rsp.Add(ProtocolId.E_RECHARGE_LUCKWHEEL_MSG_7123, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(prize.itemId, prize.itemCount), KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -wheel.crystalNeed) }));
     }
 
     // 同意好友申请: 申请删除, 对方进好友列表

@@ -91,4 +91,21 @@ public class ActivityTests
             Assert.Contains("KKHunt", KKSingleton<KKUISystem>.Instance.openingUI);
         }
     }
+    [Fact]
+    public void LuckWheelSpinCostsCrystalAndGivesThePrize()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_luckyBtn");
+            string body = CST_UI + "KKluckWheel/Body/";
+            game.WaitFor(() => GameSession.Text(body + "Label5") == "50", "the wheel's price");
+            Assert.Equal("2000", GameSession.Text(body + "Obj12/Item1/Pos1/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
+
+            game.Run("click " + body + "Obj0");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetCrystal() == 250, "the spin");
+            Assert.Equal(14000, KKPlayer.sharedInstance().GetGold());
+            Assert.Equal(2, KKSingleton<KKUIDataMgr>.Instance.m_TurntableSC.countSurplus);
+        }
+    }
 }
