@@ -78,6 +78,7 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Windows/KKHunt", typeof(CanDetectWin));
         EngineHost.RegisterPrefab("Windows/KKBeastDetect", typeof(BeastFind));
         EngineHost.RegisterPrefab("Windows/KKBeastCompound", typeof(BeastCompound));
+        EngineHost.RegisterPrefab("Windows/KKluckWheel", typeof(KKluckWheelRun));
 
         //主城: 建筑地图与按钮红点
         EngineHost.RegisterPrefab("CityPrefab/CityMapPanel", typeof(KKCityBuildingMgr));
@@ -97,6 +98,30 @@ public static class PrefabTable
         //建筑升级面板的金币与矿石格
         EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_goldSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_oreSlot", typeof(KKStartForgingSlot));
+        //交易所右边显示选中交易品的格子
+        EngineHost.RegisterPrefabObject("Buildings/TradePost/TradePostWindow", "m_currShowSlot", typeof(KKUITradingSlot));
+        //精灵展示面板左右两个携带道具格
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_leftItemSlot", typeof(KKEquipmentTakeSlot));
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_rightItemSlot", typeof(KKEquipmentTakeSlot));
+        //神殿的抽取按钮: 按钮下 data 标签记着抽取方式 (1/2 金币一次/十连, 3/4 钻石, 5/6 VIP)
+        EngineHost.RegisterPrefabInit("Windows/KKLightTemple", go =>
+        {
+            string[] buttons = { "Left/OneBtn", "Left/TenBtn", "Between/OneBtn", "Between/TenBtn", "Right/OneBtn", "Right/TenBtn" };
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                go.transform.Find("Body/" + buttons[i] + "/data").GetComponent<UILabel>().text = (i + 1).ToString();
+            }
+        });
+        //活动奖励档的领取按钮: 奖励里精灵的 id 标签默认 "0"
+        EngineHost.RegisterPrefabInit("Windows/KKActivityIngGet", go =>
+        {
+            Transform ids = go.transform.Find("GetButton/ItemId");
+            ids.GetComponent<UILabel>().text = "0";
+            for (int i = 1; i <= 4; i++)
+            {
+                ids.Find("ItemId" + i).GetComponent<UILabel>().text = "0";
+            }
+        });
         //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));

@@ -16,6 +16,9 @@ public partial class KKGameService
     };
 
     // 还没有角色时也能处理的协议
+    private const int CST_TRADE_STATION = 10000007;
+    private const int CST_LIGHT_TOWER = 10000006;
+
     private static readonly ProtocolId[] CST_NO_PLAYER_IDS =
     {
         ProtocolId.E_LOGIN_GAME_SERVER_1001, ProtocolId.E_CREATE_PLAYER_1002, ProtocolId.E_CREATE_PLAYER_1006, ProtocolId.E_HEART_BEAT_1000,
@@ -49,6 +52,11 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_MODIFY_PORTRAIT_MSG_6003] = ChangePortrait;
         m_handlers[ProtocolId.E_UPDATE_FORMATION_1502] = UpdateFormation;
         m_handlers[ProtocolId.E_UPDATE_BUILDING_1102] = UpgradeBuilding;
+        m_handlers[ProtocolId.E_START_TRADING_MSG_1172] = StartTrading;
+        m_handlers[ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182] = SelectLight;
+        m_handlers[ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201] = SummonOne;
+        m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = ClaimActivityAward;
+        m_handlers[ProtocolId.E_RECHARGE_LUCKWHEEL_MSG_7123] = SpinWheel;
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
         m_handlers[ProtocolId.E_OPEN_DYNAMIC_CHEST_7004] = OpenChest;
         m_handlers[ProtocolId.E_RECHARGE_GOLD_MSG_7102] = BuyGold;
@@ -548,6 +556,100 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_GOLD, -cost), KKServerPlayer.Item(KKServerPlayer.CST_ORE, -ore) }));
     }
 
+    // 交易所开始交易: 交易品离开背包, 占一个交易位 (规则 tradePosts, 按交易所等级), 今天的交易次数加一
+    private void StartTrading(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int itemId = Req<StartTradingCS>(cmd).itemId;
+        TradingPostInfoSC post = player.Get<TradingPostInfoSC>();
+        Building building = player.Get<GetBuildingsSC>().buildings.Find(b => b.id == CST_TRADE_STATION);
+        int[] level = m_state.Rule<List<int[]>>("tradePosts")[(building == null ? 1 : building.level) - 1];
+        if (player.CountItem(itemId) <= 0 || post.trades.Count >= level[0])
+        {
+            rsp.Error(ProtocolId.E_START_TRADING_MSG_1172, player.CountItem(itemId) <= 0 ? "道具数量不足" : "没有空的交易位");
+            return;
+        }
+        TradingItem trade = new TradingItem();
+        trade.id = m_state.NextId();
+        trade.itemId = itemId;
+        trade.remainTime = level[1];
+        trade.tradingPostLevel = building == null ? 1 : building.level;
+        post.trades.Add(trade);
+        post.tradeNum++;
+        player.Put(post);
+
+        StartTradingSC sc = new StartTradingSC();
+        sc.tradingItem = trade;
+        rsp.Add(ProtocolId.E_START_TRADING_MSG_1172, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(itemId, -1) }));
+    }
+
+    // 光之塔点亮一种光: 要光之塔到了该光的等级 (规则 lightLevels), 点亮后冷却 (规则 lightCooldown 秒) 才能换
+    private void SelectLight(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int lightId = Req<SelectLightCS>(cmd).lightId;
+        GetTowerInfoSC tower = player.Get<GetTowerInfoSC>();
+        Building building = player.Get<GetBuildingsSC>().buildings.Find(b => b.id == CST_LIGHT_TOWER);
+        int needLevel;
+        if (!m_state.Rule<Dictionary<string, int>>("lightLevels").TryGetValue(lightId.ToString(), out needLevel)
+            || building == null || building.level < needLevel || tower.remainTime > 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182, tower.remainTime > 0 ? "光之塔还在冷却" : "光之塔等级不够");
+            return;
+        }
+        tower.lightId = lightId;
+        tower.remainTime = m_state.Rule<int>("lightCooldown");
+        player.Put(tower);
+        rsp.Add(ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182, tower);
+    }
+
+    // 神殿抽一次: mode 2 金币 (消耗项 0), mode 1 钻石 (消耗项 2); 有免费次数且冷却已过时免费, 否则付消耗;
+    // 奖品按 lastCount 轮流取规则 lotteryPrizes 里该方式的 (lastCount 每抽一次减一, 到 0 后回到 9)
+    private void SummonOne(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int mode = Req<SummonHeroCS>(cmd).mode;
+        MallInfoSC mall = player.Get<MallInfoSC>();
+        int index = mode == 2 ? 0 : (mode == 1 ? 2 : -1);
+        List<ItemMsg> prizes;
+        if (index < 0 || index >= mall.expendList.Count || !m_state.Rule<Dictionary<string, List<ItemMsg>>>("lotteryPrizes").TryGetValue(mode.ToString(), out prizes))
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201, "不能这样抽取");
+            return;
+        }
+        MallExpend expend = mall.expendList[index];
+        long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        bool free = expend.freeCount > 0 && now - expend.prevTime >= expend.cooldownTime * 1000L;
+        int payItem = expend.expendType == 1 ? KKServerPlayer.CST_GOLD : KKServerPlayer.CST_CRYSTAL;
+        if (!free && player.CountItem(payItem) < expend.expendCount)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201, expend.expendType == 1 ? "金币不足" : "钻石不足");
+            return;
+        }
+        ItemMsg prize = prizes[expend.lastCount % prizes.Count];
+        expend.lastCount = expend.lastCount > 0 ? expend.lastCount - 1 : 9;
+        if (free)
+        {
+            expend.freeCount--;
+            expend.prevTime = now;
+        }
+        player.Put(mall);
+
+        SummonHeroSC sc = new SummonHeroSC();
+        sc.operationId = expend.operationId;
+        sc.freeCount = expend.freeCount;
+        sc.prevTime = expend.prevTime;
+        sc.lastCount = expend.lastCount;
+        sc.lottery = new LotteryMsg();
+        sc.lottery.itemId = prize.itemId;
+        sc.lottery.count = prize.itemCount;
+        rsp.Add(ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201, sc);
+        List<ItemMsg> changes = new List<ItemMsg> { KKServerPlayer.Item(prize.itemId, prize.itemCount) };
+        if (!free)
+        {
+            changes.Add(KKServerPlayer.Item(payItem, -expend.expendCount));
+        }
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(changes));
+    }
+
     // 出售: 道具换金币 (规则 sellPrice)
     private void SellItem(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
@@ -754,6 +856,47 @@ public partial class KKGameService
         sc.itemList.Add(KKServerPlayer.Item(award[0], award[1] * times));
         rsp.Add(ProtocolId.E_RECHARGE_REGN_MSG_6302, sc);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(sc.itemList));
+    }
+
+    // 领活动奖励: 第 awardIndex 档 (从 1 数) 可领 (1) 时记为已领 (2), 该档奖励 (活动列表的 rewardDrops) 进背包
+    private void ClaimActivityAward(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetActivityAwardCS cs = Req<GetActivityAwardCS>(cmd);
+        GetActivityStateSC states = player.Get<GetActivityStateSC>();
+        ActivityState state = states.activityState.Find(a => a.activityId == cs.activityId);
+        ActivityInfo info = player.Get<GetActivityListSC>().activityList.Find(a => a.activityId == cs.activityId);
+        int index = cs.awardIndex - 1;
+        if (state == null || info == null || index < 0 || index >= state.awardState.Count || index >= info.rewardDrops.Count || state.awardState[index] != 1)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, state != null && index >= 0 && index < state.awardState.Count && state.awardState[index] == 2 ? "奖励已领取" : "还不能领取");
+            return;
+        }
+        state.awardState[index] = 2;
+        player.Put(states);
+        rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, null);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(info.rewardDrops[index].rewardItems));
+    }
+
+    // 幸运转盘转一次: 还有次数且钻石够 crystalNeed 时扣钻石, 奖品按已转次数 (totalNum) 轮流取转盘上的格子
+    private void SpinWheel(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        TurntableInfoSC wheel = player.Get<TurntableInfoSC>();
+        if (wheel.countSurplus <= 0 || wheel.itemAwardList.Count == 0 || player.CountItem(KKServerPlayer.CST_CRYSTAL) < wheel.crystalNeed)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_LUCKWHEEL_MSG_7123, wheel.countSurplus <= 0 ? "今天的次数已用完" : "钻石不足");
+            return;
+        }
+        ItemMsg prize = wheel.itemAwardList[wheel.totalNum % wheel.itemAwardList.Count];
+        wheel.totalNum++;
+        wheel.countSurplus--;
+        player.Put(wheel);
+
+        TurntableSC sc = new TurntableSC();
+        sc.countSurplus = wheel.countSurplus;
+        sc.crystalSurplus = player.CountItem(KKServerPlayer.CST_CRYSTAL) - wheel.crystalNeed;
+        sc.itemMsg = prize;
+        rsp.Add(ProtocolId.E_RECHARGE_LUCKWHEEL_MSG_7123, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(prize.itemId, prize.itemCount), KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -wheel.crystalNeed) }));
     }
 
     // 同意好友申请: 申请删除, 对方进好友列表; 对方是玩家时他那边也成为好友, 他发出的申请删除

@@ -52,6 +52,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, List<SceneReference>> m_staPrefabReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
         private static readonly HashSet<string> m_staContainerPrefabs = new HashSet<string>();
+        private static readonly Dictionary<string, Action<GameObject>> m_staPrefabInits = new Dictionary<string, Action<GameObject>>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
@@ -156,6 +157,12 @@ namespace UnityEngine
                 m_staPrefabReferences[path] = list;
             }
             list.Add(new SceneReference { m_owner = owner, m_field = field, m_path = child });
+        }
+
+        // 预制体里存着的值（如按钮下 "data" 标签的文字）：占位预制体建好后交给 init 填上
+        public static void RegisterPrefabInit(string path, Action<GameObject> init)
+        {
+            m_staPrefabInits[path] = init;
         }
 
         public static List<GameObject> RootObjects()
@@ -938,6 +945,11 @@ namespace UnityEngine
                     GameObject owner = r.m_owner.Length == 0 ? go : go.m_transform.Find(r.m_owner).gameObject;
                     SetReference(owner, r.m_field, go.m_transform.Find(r.m_path).gameObject);
                 }
+            }
+            Action<GameObject> init;
+            if (m_staPrefabInits.TryGetValue(path, out init))
+            {
+                init(go);
             }
             return go;
         }

@@ -30,4 +30,82 @@ public class ActivityTests
             Assert.Equal("13000", GameSession.Text(CST_GOLD));
         }
     }
+
+    [Fact]
+    public void LightTempleDrawShowsItsLotteryResult()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_rightBtnNode/EgeButton(Clone)");
+            game.Step(1.0f);
+            Assert.EndsWith("5/5", GameSession.Text(CST_UI + "KKLightTemple/Body/Left/Bg/Tip2"));
+
+            game.Run("click " + CST_UI + "KKLightTemple/Body/Left/OneBtn");
+            //等说明文字 (读还没建好的路径会在占位对象下建出空白对象)
+            string result = CST_UI + "KKLotteryResult/Body/ShowLotteryOne/";
+            game.WaitFor(() => GameSession.Text(result + "Tip").EndsWith("进阶、升星和锻造用的材料。"), "the lottery result");
+            Assert.Equal("进化石碎片", GameSession.Text(result + "Pos/KKItemIcon(Clone)/Name"));
+            Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
+        }
+    }
+    [Fact]
+    public void ActivityRewardIsClaimedOnceAndLaterTiersWait()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_activityBtn");
+            string show = CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/";
+            game.WaitFor(() => GameSession.Text(show + "Name") == "累计登录", "the activity");
+            Assert.Equal("1", GameSession.Text(show + "0/GetButton/Stare"));
+
+            game.Run("click " + show + "0/GetButton");
+            game.WaitFor(() => GameSession.Text(CST_GOLD) == "12800", "the first tier's gold");
+            Assert.Equal("2", GameSession.Text(show + "0/GetButton/Stare"));
+
+            //领过的不再领; 第二档 (累计 3 天) 还没达成
+            game.Run("click " + show + "0/GetButton");
+            Assert.Equal("奖励已领取", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            game.Run("click " + show + "1/GetButton");
+            Assert.Equal("还没有达成领取条件", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            game.Step(1.0f);
+            Assert.Equal("12800", GameSession.Text(CST_GOLD));
+            Assert.Equal(300, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    [Fact]
+    public void ActivityHallOpensTheChosenActivity()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
+            string grid = CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/";
+            Assert.Equal("1", GameSession.Text(grid + "1/data"));
+
+            game.Run("click " + grid + "1");
+            Assert.Contains("KKHunt", KKSingleton<KKUISystem>.Instance.openingUI);
+        }
+    }
+    [Fact]
+    public void LuckWheelSpinCostsCrystalAndGivesThePrize()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_luckyBtn");
+            string body = CST_UI + "KKluckWheel/Body/";
+            game.WaitFor(() => GameSession.Text(body + "Label5") == "50", "the wheel's price");
+            Assert.Equal("2000", GameSession.Text(body + "Obj12/Item1/Pos1/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
+
+            game.Run("click " + body + "Obj0");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetCrystal() == 250, "the spin");
+            Assert.Equal(14000, KKPlayer.sharedInstance().GetGold());
+            Assert.Equal(2, KKSingleton<KKUIDataMgr>.Instance.m_TurntableSC.countSurplus);
+        }
+    }
 }
