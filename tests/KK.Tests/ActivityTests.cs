@@ -17,7 +17,9 @@ public class ActivityTests
             game.EnterCity();
             game.Run("click " + CST_HUD + "m_attendanceBtn");
             string today = CST_UI + "KKRegn/KKScrollViewY(Clone)/Grid/0+1";
-            game.WaitFor(() => GameHost.Find(today) != null, "today's sign-in cell");
+            game.WaitFor(() => GameSession.Existing(today) != null, "today's sign-in cell");
+            //主城开始时也取了签到数据: 等它的回包也到了 (回包会重建格子)
+            game.Step(1.0f);
 
             game.Run("click \"" + today + "\"");
             game.WaitFor(() => GameSession.Text(CST_GOLD) == "13000", "the sign-in gold");
@@ -43,9 +45,9 @@ public class ActivityTests
             Assert.EndsWith("5/5", GameSession.Text(CST_UI + "KKLightTemple/Body/Left/Bg/Tip2"));
 
             game.Run("click " + CST_UI + "KKLightTemple/Body/Left/OneBtn");
-            //等说明文字 (读还没建好的路径会在占位对象下建出空白对象)
             string result = CST_UI + "KKLotteryResult/Body/ShowLotteryOne/";
-            game.WaitFor(() => GameSession.Text(result + "Tip").EndsWith("进阶、升星和锻造用的材料。"), "the lottery result");
+            game.WaitFor(() => GameSession.Existing(result + "Pos/KKItemIcon(Clone)/Name") != null, "the lottery result");
+            Assert.EndsWith("进阶、升星和锻造用的材料。", GameSession.Text(result + "Tip"));
             Assert.Equal("进化石碎片", GameSession.Text(result + "Pos/KKItemIcon(Clone)/Name"));
             Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
         }
@@ -58,7 +60,8 @@ public class ActivityTests
             game.EnterCity();
             game.Run("click " + CST_HUD + "m_activityBtn");
             string show = CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/";
-            game.WaitFor(() => GameSession.Text(show + "Name") == "累计登录", "the activity");
+            game.WaitFor(() => GameSession.Existing(show + "Name") != null, "the activity");
+            Assert.Equal("累计登录", GameSession.Text(show + "Name"));
             Assert.Equal("1", GameSession.Text(show + "0/GetButton/Stare"));
 
             game.Run("click " + show + "0/GetButton");

@@ -79,7 +79,8 @@ public class CityTests
             string window = CST_UI + "TradePostWindow(Clone)/";
             game.Run("click " + window + "m_tradeItemGrid/slot000");
             game.Run("click " + window + "m_startTradeBtn");
-            game.WaitFor(() => GameSession.Text(window + "m_startTradeGrid/Trading(Clone)/m_tradingNameLabel") == "青叶蜂蜜", "the goods on their way");
+            game.WaitFor(() => KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160200001) == 3, "the goods on their way");
+            Assert.Equal("青叶蜂蜜", GameSession.Text(window + "m_startTradeGrid/Trading(Clone)/m_tradingNameLabel"));
             Assert.Equal(3, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160200001));
 
             //1 级交易所只有一个交易位: 再运一批被拒

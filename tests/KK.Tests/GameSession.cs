@@ -74,6 +74,30 @@ public sealed class GameSession : IDisposable
         return go == null ? null : go.GetComponent<UILabel>().text;
     }
 
+    //按路径找已有的对象, 没有时为 null: 占位对象下的 Find 会建出缺的子对象, 等还没出现的对象时用这个
+    public static GameObject Existing(string path)
+    {
+        string[] names = path.Split('/');
+        foreach (GameObject root in EngineHost.RootObjects())
+        {
+            Transform t = root != null && root.name == names[0] ? root.transform : null;
+            for (int i = 1; i < names.Length && t != null; i++)
+            {
+                Transform next = null;
+                for (int c = 0; c < t.childCount && next == null; c++)
+                {
+                    next = t.GetChild(c).name == names[i] ? t.GetChild(c) : null;
+                }
+                t = next;
+            }
+            if (t != null)
+            {
+                return t.gameObject;
+            }
+        }
+        return null;
+    }
+
     //登录账号服务器, 选服, 进游戏
     public void Login(string account, string password)
     {
