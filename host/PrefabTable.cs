@@ -84,6 +84,13 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/SpriteButton", typeof(KKButtonRedMgr));
         SceneTable.RegisterBuildingItems((child, type) => EngineHost.RegisterPrefabObject("CityPrefab/CityMapPanel", child, type));
 
+        //进度条 (血条, 经验条) 的前景是精灵
+        EngineHost.RegisterPlaceholderType(typeof(UIWidget), typeof(UISprite));
+
+        //战斗里的角色与双方的玩家实体在运行时建出
+        EngineHost.RegisterRuntimeScript(typeof(KKCharacterEntity));
+        EngineHost.RegisterRuntimeScript(typeof(KKBattlePlayerEntity));
+
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
         EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));

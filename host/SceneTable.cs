@@ -17,6 +17,7 @@ public static class SceneTable
         //窗口都挂在 UI 管理器的 Camera/ChildRoot 下
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot", true, typeof(KKUIWindowMgr));
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot/Camera/ChildRoot", true);
+        RegisterBattle(GameHost.CST_FIRST_SCENE);
 
         EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow), typeof(KKPlayerTouchScreen));
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot", true, typeof(KKTopDialogTouchScreen));
@@ -37,6 +38,39 @@ public static class SceneTable
 
         EngineHost.RegisterScene("OtherCity", typeof(KKOtherPlayerCity));
         EngineHost.RegisterScene("BattleActionView", typeof(KKSkillActionReviewMgr));
+    }
+
+    //战斗: KKBattleManager 下不激活的 m_root 模板, OpenScene 实例化它: 战斗实体管理, 主相机, 战斗界面 (回合, 行动条头像, 技能栏, 背包, 对话, 血条, 结果面板)
+    private static void RegisterBattle(string scene)
+    {
+        const string CST_ROOT = "KKBattleManager/m_root";
+        const string CST_PANEL = CST_ROOT + "/BattleUIRoot/Camera/BattlePanel/";
+        //m_entityManager 在 OpenScene 里取实例中的那个
+        EngineHost.RegisterSceneObject(scene, "KKBattleManager/m_entityManager", false);
+        EngineHost.RegisterSceneObject(scene, CST_ROOT, false);
+        EngineHost.RegisterSceneObject(scene, CST_ROOT + "/BattleEntityManager", true, typeof(KKBattleEntityManager), typeof(KKBattleItemMgr));
+        EngineHost.RegisterSceneObject(scene, CST_ROOT + "/BattleEntityManager/m_npcIlluCS", false);
+        EngineHost.RegisterSceneObject(scene, CST_ROOT + "/MainCamera", true, typeof(Camera), typeof(KKMainCameraController));
+        EngineHost.RegisterSceneObject(scene, CST_ROOT + "/BattleUIRoot", true, typeof(KKBattleUICtrl));
+        EngineHost.RegisterSceneObject(scene, CST_ROOT + "/BattleUIRoot/m_battleResultPanel", false, typeof(KKBattleResultPanel));
+        EngineHost.RegisterSceneObject(scene, CST_PANEL + "TurnPanel", true, typeof(KKBattleTurnMgr));
+        EngineHost.RegisterSceneObject(scene, CST_PANEL + "AtbPortraitPanel", true, typeof(KKBattleAtbPortraitMgr));
+        EngineHost.RegisterSceneObject(scene, CST_PANEL + "BottomRightBar", true, typeof(KKBattleBottomRightBarPanel));
+        EngineHost.RegisterSceneObject(scene, CST_PANEL + "BottomRightBar/m_root/BackpackPanel", true, typeof(KKBattleBackpackPanel));
+        EngineHost.RegisterSceneObject(scene, CST_PANEL + "DialogPanel", true, typeof(UIPanel), typeof(KKBattleDialogPanel));
+        RegisterHpBar(scene, CST_PANEL + "PlayerHpBar", KKCharacterEntity.CampType.E_PLAYER);
+        RegisterHpBar(scene, CST_PANEL + "EnemyHpBar", KKCharacterEntity.CampType.E_ENEMY);
+        EngineHost.RegisterSceneObject(scene, CST_PANEL + "CombineGroup", true, typeof(KKBattleCombineGroupMgr));
+        EngineHost.RegisterSceneObject(scene, CST_PANEL + "RealPvpPanel", true, typeof(KKBattleRealPvpPanel));
+    }
+
+    //血条: 一方的角色, 两个属性各在一组 (没有第二属性时整组隐藏)
+    private static void RegisterHpBar(string scene, string path, KKCharacterEntity.CampType camp)
+    {
+        EngineHost.RegisterSceneObject(scene, path + "/Element1/m_elementType1Sprite", true, typeof(UISprite));
+        EngineHost.RegisterSceneObject(scene, path + "/Element2/m_elementType2Sprite", true, typeof(UISprite));
+        EngineHost.RegisterSceneObject(scene, path, true, typeof(KKBattleHpBar));
+        EngineHost.RegisterSceneValue(scene, path, typeof(KKBattleHpBar), "m_campType", camp);
     }
 
     //主城建筑图上的各建筑按钮 (BuildingSet 下)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using KKNetworkProtocol;
 using protocol;
 
-public class KKGameService
+public partial class KKGameService
 {
     private delegate void Handler(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp);
 
@@ -80,6 +80,7 @@ public class KKGameService
             BuyFromShop(p, typeof(PvpShopSC), 0, Req<PvpShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_ITEM_MSG_1614, rsp);
         m_handlers[ProtocolId.E_BUY_STARTITEM_MSG_1273] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(ZodiacShopSC), 0, Req<ZodiacShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_STARTITEM_MSG_1273, rsp);
+        RegisterBattle();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)

@@ -15,6 +15,8 @@ namespace UnityEngine
             public string m_path;
             public bool m_active;
             public Type[] m_components;
+            public string m_field;
+            public object m_value;
         }
 
         private sealed class Invocation
@@ -44,6 +46,8 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
+        private static readonly List<Type> m_staRuntimeScripts = new List<Type>();
+        private static readonly Dictionary<Type, Type> m_staPlaceholderTypes = new Dictionary<Type, Type>();
 
         private static string m_staPendingScene;
         private static AsyncOperation m_staPendingOp;
@@ -90,6 +94,15 @@ namespace UnityEngine
             list.Add(new SceneObject { m_path = path, m_active = active, m_components = components });
         }
 
+        // 场景对象上脚本的序列化字段值（场景文件不存在，代替它记下的值；对象与脚本先由 RegisterSceneObject 登记）
+        public static void RegisterSceneValue(string scene, string path, Type component, string field, object value)
+        {
+            RegisterSceneObject(scene, path, true, component);
+            List<SceneObject> list = m_staSceneObjects[scene];
+            list[list.Count - 1].m_field = field;
+            list[list.Count - 1].m_value = value;
+        }
+
         // 一个 Resources 路径的预制体挂着哪些脚本（预制体不存在，代替它的占位对象带上这些组件）
         public static void RegisterPrefab(string path, params Type[] components)
         {
@@ -106,6 +119,21 @@ namespace UnityEngine
                 m_staPrefabObjects[path] = list;
             }
             list.Add(new SceneObject { m_path = child, m_active = true, m_components = components });
+        }
+
+        // 只在运行时由代码建出的脚本 (如战斗里的角色): 预制体与场景里没有引用它们的字段, 这样的字段不连空白子对象
+        public static void RegisterRuntimeScript(Type type)
+        {
+            if (!m_staRuntimeScripts.Contains(type))
+            {
+                m_staRuntimeScripts.Add(type);
+            }
+        }
+
+        // 占位对象上要一个 type 的组件时挂上 made (type 的子类, 如 NGUI 进度条的前景是精灵)
+        public static void RegisterPlaceholderType(Type type, Type made)
+        {
+            m_staPlaceholderTypes[type] = made;
         }
 
         public static List<GameObject> RootObjects()
@@ -254,6 +282,12 @@ namespace UnityEngine
                         created.Add(root);
                     }
                     GameObject target = parts.Length > 1 ? root.m_transform.Find(parts[1]).gameObject : root;
+                    if (so.m_field != null)
+                    {
+                        Component owner = target.GetComponent(so.m_components[0]);
+                        owner.GetType().GetField(so.m_field).SetValue(owner, so.m_value);
+                        continue;
+                    }
                     foreach (Type t in so.m_components)
                     {
                         target.AddComponent(t);
@@ -901,7 +935,13 @@ namespace UnityEngine
                             continue;
                         }
                         Type ft = f.FieldType;
-                        if (ft == typeof(string))
+                        Component owner = CanAddToPlaceholder(ft) && ft.Assembly == type.Assembly ? InParents(c, ft) : null;
+                        if (owner != null)
+                        {
+                            // 预制体里的脚本引用所在窗口 (自身或祖先对象) 上同一程序集的脚本
+                            f.SetValue(c, owner);
+                        }
+                        else if (ft == typeof(string))
                         {
                             f.SetValue(c, string.Empty);
                         }
@@ -909,13 +949,21 @@ namespace UnityEngine
                         {
                             f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                         }
-                        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                        else if ((ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                            || (ft.IsClass && ft.IsSerializable && !ft.IsGenericType && ft != typeof(object) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null))
                         {
+                            // 可序列化的类: Unity 反序列化后这样的字段不为空
                             f.SetValue(c, Activator.CreateInstance(ft));
                         }
-                        else if (ft == typeof(GameObject) || ft == typeof(Transform) || (CanAddToPlaceholder(ft) && !m_staWiring.Contains(ft)))
+                        else if (ft == typeof(GameObject) || ft == typeof(Transform)
+                            || (CanAddToPlaceholder(ft) && !m_staWiring.Contains(ft) && !m_staRuntimeScripts.Exists(r => r.IsAssignableFrom(ft))))
                         {
-                            Transform child = c.transform.Find(f.Name);
+                            Transform child = FindDescendant(c.transform, f.Name) ?? c.transform.Find(f.Name);
+                            Type made;
+                            if (m_staPlaceholderTypes.TryGetValue(ft, out made) && child.gameObject.FindComponents(ft, false, true).Count == 0)
+                            {
+                                child.gameObject.AddComponent(made);
+                            }
                             f.SetValue(c, ft == typeof(GameObject) ? child.gameObject : ft == typeof(Transform) ? child : (object)child.gameObject.GetComponent(ft));
                         }
                     }
@@ -925,6 +973,36 @@ namespace UnityEngine
             {
                 m_staWiring.Remove(type);
             }
+        }
+
+        // 引用可指向下面几层的分组对象 (没有脚本的对象) 里: 先找已有的同名后代
+        private static Transform FindDescendant(Transform parent, string name)
+        {
+            foreach (Transform child in parent.m_children)
+            {
+                Transform found = child.name == name ? child
+                    : child.gameObject.m_components.Exists(c => c is MonoBehaviour) ? null : FindDescendant(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private static Component InParents(Component self, Type type)
+        {
+            for (Transform t = self.transform; t != null; t = t.m_parent)
+            {
+                foreach (Component c in t.gameObject.m_components)
+                {
+                    if (c != self && !c.m_destroyed && type.IsInstanceOfType(c))
+                    {
+                        return c;
+                    }
+                }
+            }
+            return null;
         }
     }
 }

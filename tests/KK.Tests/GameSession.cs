@@ -14,25 +14,32 @@ public sealed class GameSession : IDisposable
 {
     public const float CST_WAIT = 20.0f;
 
+    // 进程里只建一次: 游戏的单例 (平台配置里的账号服务器地址, 数据目录) 跨局保留, 之后每局的服务器替身沿用这些端口与数据目录副本
+    private static int[] m_staPorts = { 0, 0, 0 };
+    private static string m_staDir;
+
     private readonly GameServerHost m_server = new GameServerHost();
-    private readonly string m_dir;
 
     public GameSession()
     {
         string repo = RepoRoot();
-        m_server.m_accountPort = 0;
-        m_server.m_gamePort = 0;
-        m_server.m_pvpPort = 0;
-        int[] ports = m_server.Start(Path.Combine(repo, "stubs", "GameServer", "state.json"));
+        m_server.m_accountPort = m_staPorts[0];
+        m_server.m_gamePort = m_staPorts[1];
+        m_server.m_pvpPort = m_staPorts[2];
+        m_staPorts = m_server.Start(Path.Combine(repo, "stubs", "GameServer", "state.json"));
 
         //数据目录副本, 平台配置的账号服务器指向这个替身
-        m_dir = Path.Combine(Path.GetTempPath(), "kk-test-" + Guid.NewGuid().ToString("N"));
-        CopyDir(Path.Combine(repo, "data"), Path.Combine(m_dir, "data"));
-        string platform = Path.Combine(m_dir, "data", "StreamingAssets", "KKPlatform.xml");
-        File.WriteAllText(platform, Regex.Replace(File.ReadAllText(platform), @"domain = http://127\.0\.0\.1:\d+", "domain = http://127.0.0.1:" + ports[0]));
+        if (m_staDir == null)
+        {
+            m_staDir = Path.Combine(Path.GetTempPath(), "kk-test-" + Guid.NewGuid().ToString("N"));
+            CopyDir(Path.Combine(repo, "data"), Path.Combine(m_staDir, "data"));
+            string platform = Path.Combine(m_staDir, "data", "StreamingAssets", "KKPlatform.xml");
+            File.WriteAllText(platform, Regex.Replace(File.ReadAllText(platform), @"domain = http://127\.0\.0\.1:\d+", "domain = http://127.0.0.1:" + m_staPorts[0]));
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(m_staDir, true);
+        }
 
-        EngineHost.PrefsFile = Path.Combine(m_dir, "prefs.json");
-        GameHost.Boot(Path.Combine(m_dir, "data"));
+        EngineHost.PrefsFile = Path.Combine(m_staDir, "prefs.json");
+        GameHost.Boot(Path.Combine(m_staDir, "data"));
         Step(1.0f);
     }
 
@@ -40,13 +47,7 @@ public sealed class GameSession : IDisposable
     {
         EngineHost.Reset();
         m_server.Stop();
-        try
-        {
-            Directory.Delete(m_dir, true);
-        }
-        catch (IOException)
-        {
-        }
+        File.Delete(Path.Combine(m_staDir, "prefs.json"));
     }
 
     //按真实时间跑帧, 直到条件成立 (网络回包在后台到达)
@@ -74,6 +75,8 @@ public sealed class GameSession : IDisposable
     //登录账号服务器, 选服, 进游戏
     public void Login(string account, string password)
     {
+        //上一局选过的区服是静态的
+        KKLoginWindow.m_currSelectedServerInfo = null;
         Run("type KKLoginWindow/m_loginUserNameInput " + account);
         Run("type KKLoginWindow/m_loginPasswordInput " + password);
         Run("click KKLoginWindow/m_loginConfirmBtn");

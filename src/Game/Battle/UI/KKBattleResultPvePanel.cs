@@ -1,13 +1,18 @@
 using UnityEngine;
+using System.Collections.Generic;
 using protocol;
 
-// PVE（关卡、NPC、冠军之路）战斗结算：胜负与星级
+// PVE（关卡、NPC、冠军之路）战斗结算：胜负、星级与本关奖励
 public class KKBattleResultPvePanel : MonoBehaviour
 {
+    private const int CST_MAX_STAR = 3;
+
     public GameObject m_winPanel;
     public GameObject m_losePanel;
 
-    public GameObject[] m_starList;     // 亮起的星星，按顺序
+    public UIGrid m_starGrid;           // 三颗星：得到的亮 (star_01)，其余暗 (star_05)
+    public UISprite m_starItem;
+    public UIGrid m_rewardGrid;         // 胜利时本关的奖励 (开始关卡时服务器给出)
 
     public GameObject m_backBtn;
     public GameObject m_rechallengeBtn;
@@ -20,6 +25,7 @@ public class KKBattleResultPvePanel : MonoBehaviour
         UIEventListener.Get(m_backBtn).onClick = Goback;
         UIEventListener.Get(m_rechallengeBtn).onClick = Rechallenge;
         UIEventListener.Get(m_nextStageBtn).onClick = GotoNextStage;
+        m_starItem.gameObject.SetActive(false);
     }
 
     private void Goback(GameObject go)
@@ -46,9 +52,24 @@ public class KKBattleResultPvePanel : MonoBehaviour
 
         // score 为通关星数
         int star = isWin ? result.score : 0;
-        for (int i = 0; i < m_starList.Length; i++)
+        NGUITools.DestroyChildren(m_starGrid.transform);
+        for (int i = 0; i < CST_MAX_STAR; i++)
         {
-            m_starList[i].SetActive(i < star);
+            GameObject go = NGUITools.AddChild(m_starGrid.gameObject, m_starItem.gameObject);
+            go.SetActive(true);
+            go.GetComponent<UISprite>().spriteName = i < star ? "star_01" : "star_05";
+        }
+        m_starGrid.repositionNow = true;
+
+        NGUITools.DestroyChildren(m_rewardGrid.transform);
+        List<ItemMsg> rewardList = KKBattleDataMgr.SharedInstance().GetRewardList();
+        if (isWin && rewardList != null)
+        {
+            for (int i = 0; i < rewardList.Count; i++)
+            {
+                KKUIItemRewardSlot.Create(rewardList[i].itemId, rewardList[i].itemCount, m_rewardGrid.transform);
+            }
+            m_rewardGrid.repositionNow = true;
         }
     }
 }

@@ -3,8 +3,8 @@ using ProtoBuf;
 
 namespace LocalDataProto
 {
-    // NPC
-    [ProtoContract]
+    // NPC (可序列化: 窗口上的 public 字段不为空)
+    [System.Serializable, ProtoContract]
     public class KKLocalNpc
     {
         [ProtoMember(1)]

@@ -1,0 +1,96 @@
+// 游戏服务器替身 (非原服务器): 战斗的请求处理 (关卡开始与结算, 捕捉, 竞技场挑战)
+using System;
+using System.Collections.Generic;
+using KKNetworkProtocol;
+using protocol;
+
+public partial class KKGameService
+{
+    // 关卡规则 (规则 levels, 按关卡 id): 消耗的体力与通关奖励
+    private class LevelRule
+    {
+        public int apCost;
+        public List<ItemMsg> reward = new List<ItemMsg>();
+    }
+
+    private void RegisterBattle()
+    {
+        m_handlers[ProtocolId.E_START_BATTLE_1202] = StartLevel;
+        m_handlers[ProtocolId.E_BATTLE_RESULT_1203] = PassLevel;
+    }
+
+    private LevelRule GetLevelRule(int levelId)
+    {
+        LevelRule rule;
+        Dictionary<string, LevelRule> rules = m_state.Rule<Dictionary<string, LevelRule>>("levels");
+        return rules != null && rules.TryGetValue(levelId.ToString(), out rule) ? rule : new LevelRule();
+    }
+
+    // 开始关卡: 体力不足回 ErrSC; 记下正在打的关卡, 回包带上本关奖励 (客户端分给各个敌人掉落)
+    private void StartLevel(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        StartLevelCS cs = Req<StartLevelCS>(cmd);
+        LevelRule rule = GetLevelRule(cs.levelId);
+        GetActionPowerSC ap = player.Get<GetActionPowerSC>();
+        if (ap.power < rule.apCost)
+        {
+            rsp.Error(ProtocolId.E_START_BATTLE_1202, "体力不足");
+            return;
+        }
+        player.Put(cs);
+        StartLevelSC sc = new StartLevelSC();
+        sc.reward.AddRange(rule.reward);
+        rsp.Add(ProtocolId.E_START_BATTLE_1202, sc);
+    }
+
+    // 关卡结算: remainCardNum 为阵亡的精灵数, -1 为失败 (或逃跑); 胜利按阵亡数给星 (0 个 3 星, 1 个 2 星, 更多 1 星),
+    // 记下关卡的星级, 扣体力, 发奖励; 精灵的血量, 等级与经验按回报的写回
+    private void PassLevel(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        PassLevelCS cs = Req<PassLevelCS>(cmd);
+        StartLevelCS start = player.Get<StartLevelCS>();
+        bool win = cs.remainCardNum >= 0;
+        PassLevelSC sc = new PassLevelSC();
+        sc.score = win ? Math.Max(1, 3 - cs.remainCardNum) : 0;
+
+        GetChaptersSC chapters = player.Get<GetChaptersSC>();
+        Level level = chapters.levels.Find(l => l.id == start.levelId);
+        if (level == null)
+        {
+            level = new Level();
+            level.id = start.levelId;
+            chapters.levels.Add(level);
+        }
+        level.attackTimes++;
+        level.passed |= win;
+        level.star = Math.Max(level.star, sc.score);
+        player.Put(chapters);
+
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        foreach (CurrCard curr in cs.currCard)
+        {
+            Card card = cards.cards.Find(c => c.id == curr.cardId);
+            if (card != null)
+            {
+                card.hp = curr.hp;
+                card.level = Math.Max(card.level, curr.level);
+                card.exp = curr.exp;
+            }
+        }
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_BATTLE_RESULT_1203, sc);
+
+        LevelRule rule = GetLevelRule(start.levelId);
+        if (win && rule.apCost > 0)
+        {
+            GetActionPowerSC ap = player.Get<GetActionPowerSC>();
+            ap.power = Math.Max(0, ap.power - rule.apCost);
+            player.Put(ap);
+            rsp.Add(ProtocolId.E_GET_AP_DATA_9101, ap);
+        }
+        if (win && rule.reward.Count > 0)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rule.reward, 1));
+        }
+    }
+}
