@@ -37,6 +37,26 @@ public class BattleTests
         }
     }
 
+    [Fact]
+    public void GivingUpAnNpcBattleLosesItWithoutStarsOrRewards()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            ChallengeYoungster(game);
+            Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
+
+            game.Run("click " + CST_BATTLE + "BattleUIRoot/m_pauseBtnGO");
+            Fight(game, CST_RESULT + "m_pvePanel");
+
+            Assert.True(Active(CST_RESULT + "m_pvePanel/m_losePanel"));
+            Assert.Equal(0, Lit(CST_RESULT + "m_pvePanel/m_starGrid"));
+            Assert.Null(Existing(CST_RESULT + "m_pvePanel/m_rewardGrid/UIItemRewardSlot(Clone)"));
+            Assert.Equal(0, KKInstanceDataMgr.SharedInstance().GetLevelStarNum(120000002));
+            Assert.Equal("12000", GameSession.Text("CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel"));
+        }
+    }
+
     // 主城小地图的关卡按钮 -> 章节 (一号道路) -> 短裤小子 -> 挑战
     private static void ChallengeYoungster(GameSession game)
     {
@@ -52,16 +72,24 @@ public class BattleTests
     {
         Until(() =>
         {
-            if (Active(CST_ILLUSTRATION + "m_arrowGo"))
+            if (!Active(resultPanel) && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
+                && Active(CST_PANEL + "BottomRightBar/m_root"))
             {
-                game.Run("click \"" + CST_ILLUSTRATION + "m_arrowGo\"");
-            }
-            else if (Active(CST_PANEL + "BottomRightBar/m_root"))
-            {
-                game.Run("click \"" + CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00\"");
+                Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
             }
             return Active(resultPanel);
         }, "the battle result");
+    }
+
+    // 对象在显示时点它
+    private static bool Click(GameSession game, string path)
+    {
+        if (!Active(path))
+        {
+            return false;
+        }
+        game.Run("click " + path);
+        return true;
     }
 
     // 逐帧跑游戏时间 (不按真实时间等待), 网络回包在后台到达
