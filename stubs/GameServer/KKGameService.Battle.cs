@@ -13,10 +13,16 @@ public partial class KKGameService
         public List<ItemMsg> reward = new List<ItemMsg>();
     }
 
+    private const int CST_TIRED = 100000007;
+
+    private Random m_random = new Random();
+
     private void RegisterBattle()
     {
         m_handlers[ProtocolId.E_START_BATTLE_1202] = StartLevel;
         m_handlers[ProtocolId.E_BATTLE_RESULT_1203] = PassLevel;
+        m_handlers[ProtocolId.E_APPEAR_PET_2007] = AppearPet;
+        m_handlers[ProtocolId.E_CATCH_PET_2006] = CatchPet;
     }
 
     private LevelRule GetLevelRule(int levelId)
@@ -43,8 +49,8 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_START_BATTLE_1202, sc);
     }
 
-    // 关卡结算: remainCardNum 为阵亡的精灵数, -1 为失败 (或逃跑); 胜利按阵亡数给星 (0 个 3 星, 1 个 2 星, 更多 1 星),
-    // 记下关卡的星级, 扣体力, 发奖励; 精灵的血量, 等级与经验按回报的写回
+    // 关卡 (与野外战斗) 结算: remainCardNum 为阵亡的精灵数, -1 为失败 (或逃跑); 胜利按阵亡数给星 (0 个 3 星, 1 个 2 星, 更多 1 星),
+    // 有开始的关卡时记下它的星级, 扣体力, 发奖励; 精灵的血量, 等级与经验按回报的写回
     private void PassLevel(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         PassLevelCS cs = Req<PassLevelCS>(cmd);
@@ -53,18 +59,22 @@ public partial class KKGameService
         PassLevelSC sc = new PassLevelSC();
         sc.score = win ? Math.Max(1, 3 - cs.remainCardNum) : 0;
 
-        GetChaptersSC chapters = player.Get<GetChaptersSC>();
-        Level level = chapters.levels.Find(l => l.id == start.levelId);
-        if (level == null)
+        if (start.levelId != 0)
         {
-            level = new Level();
-            level.id = start.levelId;
-            chapters.levels.Add(level);
+            GetChaptersSC chapters = player.Get<GetChaptersSC>();
+            Level level = chapters.levels.Find(l => l.id == start.levelId);
+            if (level == null)
+            {
+                level = new Level();
+                level.id = start.levelId;
+                chapters.levels.Add(level);
+            }
+            level.attackTimes++;
+            level.passed |= win;
+            level.star = Math.Max(level.star, sc.score);
+            player.Put(chapters);
+            player.Put(new StartLevelCS());
         }
-        level.attackTimes++;
-        level.passed |= win;
-        level.star = Math.Max(level.star, sc.score);
-        player.Put(chapters);
 
         GetCardsSC cards = player.Get<GetCardsSC>();
         foreach (CurrCard curr in cs.currCard)
@@ -92,5 +102,64 @@ public partial class KKGameService
         {
             rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rule.reward, 1));
         }
+    }
+
+    // 野外遇敌: 疲劳值不够回 ErrSC; 扣掉遇敌的疲劳值, 规则 fieldEnemies 里随机出现一只野生精灵; 记下这次遇到的 (捕捉时用)
+    private void AppearPet(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int tired = m_state.Rule<int>("encounterTired");
+        if (player.CountItem(CST_TIRED) < tired)
+        {
+            rsp.Error(ProtocolId.E_APPEAR_PET_2007, "疲劳值不足");
+            return;
+        }
+        List<Enemy> enemies = m_state.Rule<List<Enemy>>("fieldEnemies");
+        Enemy enemy = enemies[m_random.Next(enemies.Count)];
+        enemy.id = m_state.NextId();
+        EnemyAppearedSC sc = new EnemyAppearedSC();
+        sc.enemy.Add(enemy);
+        player.Put(sc);
+        rsp.Add(ProtocolId.E_APPEAR_PET_2007, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(CST_TIRED, -tired) }, 1));
+    }
+
+    // 捕捉: 球不够回 ErrSC; 球用掉一个; 几率为球的捕获率 (规则 catchBalls), 对手带着异常状态时乘 1.5;
+    // 抓到时遇到的精灵以回报的血量进精灵列表, 推送新的精灵列表
+    private void CatchPet(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CatchPetCS cs = Req<CatchPetCS>(cmd);
+        if (player.CountItem(cs.itemId) <= 0)
+        {
+            rsp.Error(ProtocolId.E_CATCH_PET_2006, "没有这种精灵球");
+            return;
+        }
+        double rate;
+        m_state.Rule<Dictionary<string, double>>("catchBalls").TryGetValue(cs.itemId.ToString(), out rate);
+        CatchPetSC sc = new CatchPetSC();
+        sc.catchRs = m_random.NextDouble() < rate * (cs.buff.Count > 0 ? 1.5 : 1.0);
+        if (sc.catchRs)
+        {
+            Enemy enemy = player.Get<EnemyAppearedSC>().enemy.Find(e => e.petId == cs.petId) ?? new Enemy();
+            GetCardsSC cards = player.Get<GetCardsSC>();
+            Card card = new Card();
+            card.id = m_state.NextId();
+            card.cardId = cs.petId;
+            card.level = Math.Max(1, enemy.level);
+            card.quality = Math.Max(1, enemy.quality);
+            card.star = Math.Max(1, enemy.star);
+            card.gender = enemy.gender;
+            card.personalityId = enemy.personalityId;
+            card.hp = cs.hp;
+            cards.cards.Add(card);
+            player.Put(cards);
+            sc.cardId = card.id;
+            rsp.Add(ProtocolId.E_CATCH_PET_2006, sc);
+            rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, cards);
+        }
+        else
+        {
+            rsp.Add(ProtocolId.E_CATCH_PET_2006, sc);
+        }
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(cs.itemId, -1) }, 1));
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using protocol;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,139 @@ public class BattleTests
         }
     }
 
+    [Fact]
+    public void WildPetMetInTheFieldIsCaughtWithAMasterBall()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            MeetWildPet(game);
+
+            ThrowBall(game, "slot_001");
+            Wait(1f);
+            game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
+            Until(() => Active("GetPetWindow_UI Root(Clone)"), "the caught pet");
+            Wait(0.5f);
+            game.Run("click \"GetPetWindow_UI Root(Clone)/m_confirmGetBtn\"");
+            Fight(game, CST_RESULT + "m_pvePanel");
+
+            Assert.True(Active(CST_RESULT + "m_pvePanel/m_winPanel"));
+            Assert.Equal(4, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Count);
+            Assert.Equal(0, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100200004));
+        }
+    }
+
+    [Fact]
+    public void BallsAreRefusedInNpcBattlesAndABrokenOutPetCostsTheThrowersTurn()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            ChallengeYoungster(game);
+            Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
+            ThrowBall(game, "slot_000");
+            Assert.Equal("这里不能使用精灵球", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+        }
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            MeetWildPet(game);
+            KKCharacterEntity hero = KKBattleEntityManager.GetCurrPlayerEntity();
+            KKCharacterEntity wild = KKBattleEntityManager.GetCurrEnemyEntity();
+
+            KKBattleEntityManager.CatchPetSuccProc(new CatchPetSC(), KKItem.PokeBallId.BabyBall);
+            Until(() => hero.IsSkipThisTurn(), "the pet breaking out");
+
+            Assert.Equal("可惜！差一点就抓到了！", GameSession.Text(CST_PANEL + "DialogPanel/m_contentLabel"));
+            Assert.Contains(wild, KKBattleEntityManager.GetCharacterListByCamp(KKCharacterEntity.CampType.E_ENEMY));
+            Assert.False(wild.IsBeCatched());
+        }
+    }
+
+    [Fact]
+    public void TypeChartScalesSkillDamage()
+    {
+        KKAttackCntx cntx = new KKAttackCntx();
+        cntx.m_attackerLv = 10;
+        cntx.m_damage = 50;
+        cntx.m_targetDef = 40;
+        cntx.m_skillPower = 40;
+        cntx.m_stab = cntx.m_criticalFactor = cntx.m_otherFactor = 1;
+        cntx.m_attackElementType = KKPMElementType.E_FIRE;
+        float neutral = Damage(cntx, KKPMElementType.E_NORMAL, KKPMElementType.E_NONE);
+
+        Assert.Equal(neutral * 2, Damage(cntx, KKPMElementType.E_GRASS, KKPMElementType.E_NONE), 3);
+        Assert.Equal(neutral / 2, Damage(cntx, KKPMElementType.E_WATER, KKPMElementType.E_NONE), 3);
+        Assert.Equal(neutral * 4, Damage(cntx, KKPMElementType.E_GRASS, KKPMElementType.E_BUG), 3);
+        cntx.m_attackElementType = KKPMElementType.E_ELECTRIC;
+        Assert.Equal(0f, Damage(cntx, KKPMElementType.E_WATER, KKPMElementType.E_GROUND));
+        cntx.m_attackElementType = KKPMElementType.E_NORMAL;
+        Assert.Equal(0f, Damage(cntx, KKPMElementType.E_GHOST, KKPMElementType.E_NONE));
+        cntx.m_haveForeSightBuffer = true;
+        Assert.Equal(neutral, Damage(cntx, KKPMElementType.E_GHOST, KKPMElementType.E_NONE), 3);
+    }
+
+    [Fact]
+    public void PoisonDrainsAnEighthAtTurnEndWhileFireTypesCannotBeBurned()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            ChallengeYoungster(game);
+            Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
+            KKCharacterEntity hero = KKBattleEntityManager.GetCurrPlayerEntity();
+            KKCharacterEntity enemy = KKBattleEntityManager.GetCurrEnemyEntity();
+
+            enemy.AddBufferDynamic((int)KKCharacterBuffer.BuffType.Burn, 3, hero);
+            Assert.False(enemy.IsExistBuffer(KKCharacterBuffer.BuffType.Burn));
+
+            // 回合结束时毒在两次记录之间发作 (监听按加入的先后调用)
+            long beforePoison = -1;
+            long afterPoison = -1;
+            Callback<int> before = turn => beforePoison = enemy.GetCurrHp();
+            Callback<int> after = turn => afterPoison = enemy.GetCurrHp();
+            Messenger.AddListener(KKMacro.CST_BATTLE_TURN_END, before);
+            enemy.AddBufferDynamic((int)KKCharacterBuffer.BuffType.Poison, 3, hero);
+            Messenger.AddListener(KKMacro.CST_BATTLE_TURN_END, after);
+            try
+            {
+                game.Run("click " + CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
+                Until(() => afterPoison >= 0, "the turn end");
+            }
+            finally
+            {
+                Messenger.RemoveListener(KKMacro.CST_BATTLE_TURN_END, before);
+                Messenger.RemoveListener(KKMacro.CST_BATTLE_TURN_END, after);
+            }
+
+            Assert.True(enemy.IsExistBuffer(KKCharacterBuffer.BuffType.Poison));
+            Assert.Equal((long)(enemy.GetDefaultHp() / 8f), beforePoison - afterPoison);
+        }
+    }
+
+    // 同一个随机数种子下算伤害 (随机系数相同)
+    private static float Damage(KKAttackCntx cntx, KKPMElementType target1, KKPMElementType target2)
+    {
+        cntx.m_targetElementType1 = target1;
+        cntx.m_targetElementType2 = target2;
+        KKGameUtils.CreateGameRandom(1);
+        return KKBattleDataMgr.CalcDamage(cntx);
+    }
+
+    // 野外草丛里的遇敌 (玩家在草丛里跑动时由 KKPlayerControllerEntity 发起) -> 2007 -> 野外战斗
+    private static void MeetWildPet(GameSession game)
+    {
+        KKBattleManager.OnTriggerPM("grass");
+        Until(() => Active(CST_PANEL + "BottomRightBar/m_root"), "the wild battle");
+    }
+
+    // 背包面板的精灵球一栏里点一个球
+    private static void ThrowBall(GameSession game, string slot)
+    {
+        game.Run("click " + CST_PANEL + "BottomRightBar/m_root/BackpackPanel/m_pokeballTypeBtn");
+        game.Run("click " + CST_PANEL + "BottomRightBar/m_root/BackpackPanel/m_itemGrisCS/" + slot);
+    }
+
     // 主城小地图的关卡按钮 -> 章节 (一号道路) -> 短裤小子 -> 挑战
     private static void ChallengeYoungster(GameSession game)
     {
@@ -79,6 +213,15 @@ public class BattleTests
             }
             return Active(resultPanel);
         }, "the battle result");
+    }
+
+    // 跑一段游戏时间 (等弹窗的出现动画)
+    private static void Wait(float seconds)
+    {
+        for (float t = 0f; t < seconds; t += GameHost.CST_FRAME_TIME)
+        {
+            EngineHost.Frame(GameHost.CST_FRAME_TIME);
+        }
     }
 
     // 对象在显示时点它

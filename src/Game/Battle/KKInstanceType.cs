@@ -10,9 +10,9 @@ public enum KKInstanceType
     E_PLUNDER,              // 掠夺
     E_PLUNDER_FIGHT_BACK,   // 掠夺反击
     E_CHAMPION,             // 冠军之路
-    E_FIELD,                // 野外遇敌
     E_FIRST_BATTLE,         // 新手第一场战斗
     E_TYPEY_GUIDE,          // 引导战斗
+    E_FIELD = E_TYPE_NORMAL,  // 野外遇敌 (GoBattle 记作普通关卡；结算与普通关卡相同)
     E_MAIN = E_TYPE_NORMAL,   // 主线关卡，同普通关卡
     E_NORMAL = E_TYPE_NORMAL, // 同普通关卡
 }
