@@ -68,7 +68,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/Friends/FriendPanel", typeof(KKFriendListWindow));
         EngineHost.RegisterPrefab("CityPrefab/FriendFight/FriendFightWindow", typeof(KKFriendFightWindow));
 
-        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本
+        //KKUISystem 界面 ("Windows/" + 界面名): 界面上自带的脚本; 界面都放在 KKUISystem 下, 它本身只是容器 (Find 查界面是否打开着)
+        EngineHost.RegisterContainerPrefab("Windows/KKUISystem");
         EngineHost.RegisterPrefab("Windows/KKGuild", typeof(KKGuildRun));
         EngineHost.RegisterPrefab("Windows/KKGuildHeadPortrait", typeof(KKGuildHeadPortraitRun));
         EngineHost.RegisterPrefab("Windows/KKGuildLogs", typeof(KKGuildLogsRun));
@@ -84,15 +85,156 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/SpriteButton", typeof(KKButtonRedMgr));
         SceneTable.RegisterBuildingItems((child, type) => EngineHost.RegisterPrefabObject("CityPrefab/CityMapPanel", child, type));
 
-        //进度条 (血条, 经验条) 的前景是精灵
-        EngineHost.RegisterPlaceholderType(typeof(UIWidget), typeof(UISprite));
-
         //战斗里的角色与双方的玩家实体在运行时建出
         EngineHost.RegisterRuntimeScript(typeof(KKCharacterEntity));
         EngineHost.RegisterRuntimeScript(typeof(KKBattlePlayerEntity));
 
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
-        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", typeof(KKElfCenterHomeFindRun));
+        //任务窗口各列表的格子, 主城的主线任务栏
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_mainTaskList/m_cellItem", typeof(KKMainTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_taskList/m_cellItem", typeof(KKDayTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_achList/m_cellItem", typeof(KKAchTaskItem));
+        EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_rewardList/m_cellItem", typeof(KKRewardTaskPanelItem));
+        EngineHost.RegisterPrefab("CityPrefab/Task/CityTaskWindow_UI Root", typeof(KKCityTaskWindow));
+        EngineHost.RegisterPrefabObject("CityPrefab/Task/CityTaskWindow_UI Root", "m_mainTaskItem", typeof(KKCityMainTaskItem));
+        //建筑升级面板的金币与矿石格
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_goldSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Buildings/UpgradePannel/BuildingUpdatePanel", "m_oreSlot", typeof(KKStartForgingSlot));
+        //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));
+
+        //野外队伍栏的精灵卡: 血条的前景是精灵图
+        EngineHost.RegisterPrefab("Characters/Field/fieldCardItem", typeof(KKFieldCardItem));
+        EngineHost.RegisterPrefabObject("Characters/Field/fieldCardItem", "m_hpProgress/foregroundWidget", typeof(UISprite));
+        //地图窗口: 世界地图上各区域的传送点 (以区域 id 命名的碰撞盒), 图鉴面板 (点图鉴按钮才打开)
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000002", typeof(BoxCollider));
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000003", typeof(BoxCollider));
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_HandBookPanel", false, typeof(KKHandBookPanel));
+        //区域名在标题栏里 (切到 NPC 导航时整栏隐藏)
+        EngineHost.RegisterPrefabReference("Windows/MapWindow", "", "m_AreaNameLabel", "AreaTitle/AreaNameLabel");
+
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home/Find", false, typeof(KKElfCenterHomeFindRun));
+        //精灵中心: 打开时只显示所选的一页 (默认我的电脑)
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Home", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Recovery", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/Training", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/MyComputer/OpenBackPack", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/MyComputer/OpenPetBreak", false);
+        for (int i = 1; i <= 6; i++)
+        {
+            EngineHost.RegisterPrefabObject("Windows/ElfCenter", "Body/MyComputer/Left/Pos" + i + "/ElfCenterIcon/IconLock", false);
+        }
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "Select", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "IconLock", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "Lock", false);
+        EngineHost.RegisterPrefabObject("Windows/ElfCenterIcon", "Down", false);
+        //图鉴里已收集精灵的小装备格
+        EngineHost.RegisterPrefab("Backpack/UIEquipmentSmallItem", typeof(KKCharacterSmallEquipmentItem));
+        EngineHost.RegisterPrefabObject("Backpack/UIEquipmentSmallItem", "m_equpmentSlot", typeof(KKUIBackpackSlot));
+        //精灵界面: 进化页里的技能格只是模板
+        EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", "m_trasferPanel/m_skillItem", false);
+        //精灵界面: 左右携带道具格
+        EngineHost.RegisterPrefab("Characters/CharacterShowPanel", typeof(KKCharacterShowPanel));
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_leftItemSlot", typeof(KKEquipmentTakeSlot));
+        EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_rightItemSlot", typeof(KKEquipmentTakeSlot));
+
+        RegisterSocial();
+        RegisterShops();
+    }
+
+    //社交 (邮件, 好友, 聊天, 公会) 预制体里的子对象: 作数据用的隐藏标签的初始文字, 初始不激活的页面
+    private static void RegisterSocial()
+    {
+        //好友: 添加好友页 (GameObject.Find("AddFriendPanel") 找它) 开始时隐藏, 它的等待接收/等待请求两页各放自己的列表, 等待请求页开始时隐藏
+        KKFriendListWindow friends = ((GameObject)Resources.Load("CityPrefab/Friends/FriendPanel")).GetComponent<KKFriendListWindow>();
+        friends.m_addFriendPanel.name = "AddFriendPanel";
+        KKAddFriends addFriends = friends.m_addFriendPanel.AddComponent<KKAddFriends>();
+        foreach (GameObject go in new GameObject[] { friends.m_searchInput.gameObject, friends.m_searchBtn, friends.m_refreshBtn, friends.m_searchFriendGrid, friends.m_recommendFriendGrid })
+        {
+            go.transform.parent = friends.m_addFriendPanel.transform;
+        }
+        friends.m_waiReceiveFriendGrid.transform.parent = addFriends.m_waitReceivePanel.transform;
+        friends.m_waitRequestFriendGrid.transform.parent = addFriends.m_waitRequestPanel.transform;
+        addFriends.m_waitRequestPanel.SetActive(false);
+        friends.m_addFriendPanel.SetActive(false);
+
+        //聊天: 开始时在世界频道, 私聊与公会两页隐藏
+        KKChatPanel chat = ((GameObject)Resources.Load("Windows/ChatPanel")).GetComponent<KKChatPanel>();
+        foreach (GameObject go in new GameObject[] { chat.m_privateChat, chat.m_privateInputUI, chat.m_guildChatPanel, chat.m_guildInputUI })
+        {
+            go.SetActive(false);
+        }
+
+        //公会: 列表里 "已申请" 标记, 排行里跨服时才显示的公会名与区服, 开始时隐藏
+        ((GameObject)Resources.Load("Windows/KKGuildIcon")).transform.Find("IsAdd").gameObject.SetActive(false);
+        Transform rank = ((GameObject)Resources.Load("Windows/KKGuildIcon4")).transform;
+        rank.Find("Name3").gameObject.SetActive(false);
+        rank.Find("Where").gameObject.SetActive(false);
+
+        //邮件: 领取按钮下记着附件里的精灵 id, 没有时为 "0"
+        SetLabels("Windows/KKMailboxSubkey", "0", "GetButton/ItemId", "GetButton/ItemId/ItemId1", "GetButton/ItemId/ItemId2", "GetButton/ItemId/ItemId3", "GetButton/ItemId/ItemId4");
+    }
+
+    //背包与商店预制体里的子对象: 属性栏的道具格与出售面板, 分页开关, 货架商品的道具格, 首充的档位面板与开关
+    private static void RegisterShops()
+    {
+        EngineHost.RegisterPrefab("Backpack/UIBackpackSlot", typeof(KKUIBackpackSlot));
+        EngineHost.RegisterPrefab("RiskerShop/MysticalItem", typeof(KKMysticalItem));
+        EngineHost.RegisterPrefab("RiskerShop/VipShopItem", typeof(KKVipShopItem));
+        EngineHost.RegisterPrefab("ArenaShop/HonorItem", typeof(KKHonorShopItem));
+        EngineHost.RegisterPrefab("FirstRecharge/FirstRechargeWindow_UI Root", typeof(KKFirstRechargeWindow));
+
+        //背包格子点选后在属性栏显示; 分页开关是一组, 打开时在消耗品页 (Start 先显示它)
+        Load<KKUIBackpackSlot>("Backpack/UIBackpackSlot").m_eSlotType = KKUIItemBaseSlot.SlotType.E_TYPE_BACKPACK;
+        KKBackpackWindow bag = Load<KKBackpackWindow>("Windows/BackpackWindow");
+        bag.m_showAttrPanel.m_currShowSlot = Slot<KKUIItemReviewSlot>(bag.m_showAttrPanel, "m_currShowSlot");
+        bag.m_showAttrPanel.m_sellPanel.AddComponent<KKItemSellPanel>();
+        foreach (UIToggle toggle in new[] { bag.m_allItemToggle, bag.m_equipmentToggle, bag.m_planToggle, bag.m_materialToggle, bag.m_otherToggle })
+        {
+            toggle.group = 2;
+        }
+        bag.m_planToggle.startsActive = true;
+
+        //货架上的商品: 道具格
+        KKMysticalItem mystical = Load<KKMysticalItem>("RiskerShop/MysticalItem");
+        mystical.m_twelveStartItemSlot = Slot<KKRiskerItemSlot>(mystical, "m_twelveStartItemSlot");
+        KKVipShopItem vip = Load<KKVipShopItem>("RiskerShop/VipShopItem");
+        vip.m_riskerItemSlot = Slot<KKRiskerItemSlot>(vip, "m_riskerItemSlot");
+        KKHonorShopItem honor = Load<KKHonorShopItem>("ArenaShop/HonorItem");
+        honor.m_itemSlot = honor.m_honorItemSlot = Slot<KKRiskerItemSlot>(honor, "m_honorItemSlot");
+
+        //首充: 三档面板各自指回窗口; 三个档位按钮是一组开关, 各管一个面板, 第一档开着
+        KKFirstRechargeWindow recharge = Load<KKFirstRechargeWindow>("FirstRecharge/FirstRechargeWindow_UI Root");
+        foreach (GameObject panel in new[] { recharge.m_firstPanel, recharge.m_secondPanel, recharge.m_thirdPanel })
+        {
+            panel.AddComponent<KKFirstRechargePanel>().m_rechargeWindow = recharge.gameObject;
+        }
+        foreach (GameObject btn in new[] { recharge.m_firstBtn, recharge.m_secondBtn, recharge.m_thirdBtn })
+        {
+            btn.AddComponent<UIToggle>().group = 1;
+            btn.AddComponent<UIToggledObjects>();
+        }
+        recharge.m_firstBtn.GetComponent<UIToggle>().startsActive = true;
+    }
+
+    private static T Load<T>(string prefab) where T : Component
+    {
+        return ((GameObject)Resources.Load(prefab)).GetComponent<T>();
+    }
+
+    private static T Slot<T>(Component owner, string child) where T : Component
+    {
+        return owner.transform.Find(child).gameObject.AddComponent<T>();
+    }
+
+    private static void SetLabels(string prefab, string text, params string[] paths)
+    {
+        GameObject go = (GameObject)Resources.Load(prefab);
+        foreach (string path in paths)
+        {
+            go.transform.Find(path).GetComponent<UILabel>().text = text;
+        }
     }
 }

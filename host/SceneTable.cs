@@ -17,13 +17,22 @@ public static class SceneTable
         //窗口都挂在 UI 管理器的 Camera/ChildRoot 下
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot", true, typeof(KKUIWindowMgr));
         EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "UIWindowRoot/Camera/ChildRoot", true);
+        //SDK 回调对象 (充值下单的回包由它处理; 桌面平台不拉起支付)
+        EngineHost.RegisterSceneObject(GameHost.CST_FIRST_SCENE, "KKAndroidSdkMgr", true, typeof(KKAndroidSdkMgr));
         RegisterBattle(GameHost.CST_FIRST_SCENE);
 
-        EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow), typeof(KKPlayerTouchScreen));
+        EngineHost.RegisterScene("LoginWindow", typeof(KKLoginWindow));
+        //点屏幕 (移动, 翻对话) 的两层: Main 常驻 (KKPlayerTouchScreen 设 DontDestroyOnLoad), 主城里也用
+        EngineHost.RegisterSceneObject("LoginWindow", "Main", true, typeof(KKPlayerTouchScreen));
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot", true, typeof(KKTopDialogTouchScreen));
         EngineHost.RegisterSceneObject("LoginWindow", "Main/DilogTouchScreenUIRoot/Camera", true);
         //解压内置资源只在手机上打开
         EngineHost.RegisterSceneObject("LoginWindow", "KKLoginWindow/m_unzipInnerResCS", false);
+        //选初始精灵的三个精灵球: 点击时按对象名 (Pet1..Pet3) 区分
+        for (int i = 1; i <= 3; i++)
+        {
+            EngineHost.RegisterSceneReference("LoginWindow", "KKLoginWindow", "m_MakePlayerPet" + i, "KKLoginWindow/m_MakePlayer/SelectPet/Pet" + i);
+        }
 
         RegisterCity("City");
         //每个有地图数据的区域一个场景
@@ -95,17 +104,20 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/Camera", true);
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController", true, typeof(KKCityMainUICtrl));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel", true, typeof(KKCityBuildingMgr));
+        //矿场的"收矿"提示 (矿场 Init 里按名字找到并显示)
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/CollectOre", true);
         RegisterBuildingItems((child, type) => EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/" + child, true, type));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/RewardBtn", true, typeof(KKCityRewardBtn));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick", true, typeof(Joystick));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FlickerBtn", true, typeof(KKFlickerBtn));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FoldBtn", true, typeof(KKUIButtonFold));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BuildRed", true, typeof(kkDetectBuildRed));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BgDrag", true, typeof(KKCityBgDragController));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/FieldState", true, typeof(KKFieldStatePanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TransmitTips", true, typeof(KKTransmitTips));
-        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/HandBook", true, typeof(KKHandBookPanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/EntranceOrExit", true, typeof(KKEntranceOrExitMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog", true, typeof(KKTopDialog));
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel", true, typeof(TopDialogEvents));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/NavMeshTip", true, typeof(KKNavMeshTipPanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/PlayerInfo", true, typeof(KKShowPlayerInfo));
@@ -114,7 +126,7 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/SelfInteraction", true, typeof(KKSelfInteractionContrtller));
         EngineHost.RegisterSceneObject(name, "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel", true, typeof(KKCurrencyController));
         EngineHost.RegisterSceneObject(name, "Camera/FollowCamera", true);
-        EngineHost.RegisterSceneObject(name, "Map", true);
+        EngineHost.RegisterSceneObject(name, "Map", true, typeof(AreaMap));
         EngineHost.RegisterSceneObject(name, "PmCenter/PokeBall", true);
         EngineHost.RegisterSceneObject(name, "PmCenter/PM_Hero_Nurse", true);
     }

@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 战斗的请求处理 (关卡开始与结算, 捕捉, 竞技场挑战)
+// 游戏服务器替身 (非原服务器): 战斗的请求处理 (关卡开始与结算, 捕捉)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -13,15 +13,12 @@ public partial class KKGameService
         public List<ItemMsg> reward = new List<ItemMsg>();
     }
 
-    private const int CST_TIRED = 100000007;
-
     private Random m_random = new Random();
 
     private void RegisterBattle()
     {
         m_handlers[ProtocolId.E_START_BATTLE_1202] = StartLevel;
         m_handlers[ProtocolId.E_BATTLE_RESULT_1203] = PassLevel;
-        m_handlers[ProtocolId.E_APPEAR_PET_2007] = AppearPet;
         m_handlers[ProtocolId.E_CATCH_PET_2006] = CatchPet;
     }
 
@@ -102,25 +99,6 @@ public partial class KKGameService
         {
             rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rule.reward, 1));
         }
-    }
-
-    // 野外遇敌: 疲劳值不够回 ErrSC; 扣掉遇敌的疲劳值, 规则 fieldEnemies 里随机出现一只野生精灵; 记下这次遇到的 (捕捉时用)
-    private void AppearPet(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
-    {
-        int tired = m_state.Rule<int>("encounterTired");
-        if (player.CountItem(CST_TIRED) < tired)
-        {
-            rsp.Error(ProtocolId.E_APPEAR_PET_2007, "疲劳值不足");
-            return;
-        }
-        List<Enemy> enemies = m_state.Rule<List<Enemy>>("fieldEnemies");
-        Enemy enemy = enemies[m_random.Next(enemies.Count)];
-        enemy.id = m_state.NextId();
-        EnemyAppearedSC sc = new EnemyAppearedSC();
-        sc.enemy.Add(enemy);
-        player.Put(sc);
-        rsp.Add(ProtocolId.E_APPEAR_PET_2007, sc);
-        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(CST_TIRED, -tired) }, 1));
     }
 
     // 捕捉: 球不够回 ErrSC; 球用掉一个; 几率为球的捕获率 (规则 catchBalls), 对手带着异常状态时乘 1.5;

@@ -50,13 +50,23 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_UPDATE_FORMATION_1502] = UpdateFormation;
         m_handlers[ProtocolId.E_UPDATE_BUILDING_1102] = UpgradeBuilding;
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
+        m_handlers[ProtocolId.E_OPEN_DYNAMIC_CHEST_7004] = OpenChest;
+        m_handlers[ProtocolId.E_RECHARGE_GOLD_MSG_7102] = BuyGold;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5103] = DeleteMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5104] = ClaimMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5105] = ClaimAllMails;
         m_handlers[ProtocolId.E_SUBMIT_TASK_8002] = SubmitTask;
+        m_handlers[ProtocolId.E_RECHARGE_REGN_MSG_6302] = SignIn;
+        // 场景开始时 (KKSceneMgr 已建好任务控制器) 取称号列表, 一并推送任务列表: 首次登录时任务控制器还不在, 收不到登录推送的任务列表
+        m_handlers[ProtocolId.E_RANKING_TITLE_LIST_2203] = (a, p, cmd, rsp) =>
+        {
+            KKReplyTable.Answer(ProtocolId.E_RANKING_TITLE_LIST_2203, p, rsp);
+            KKReplyTable.Answer(ProtocolId.E_GET_TASKLIST_8001, p, rsp);
+        };
         m_handlers[ProtocolId.E_CONFIRM_FRIEND_MSG_5207] = ConfirmFriend;
         m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206] = RejectFriend;
         m_handlers[ProtocolId.E_DELETE_FRIEND_MSG_5208] = RemoveFriend;
+        RegisterSocial();
         m_handlers[ProtocolId.E_REAL_PVP_MATCH_1901] = MatchPvp;
         m_handlers[ProtocolId.E_CHARGING_GET_ORDER_ID_1801] = CreateOrder;
         m_handlers[ProtocolId.E_CHARGING_AUTH_REQ_1803] = (a, p, cmd, rsp) => rsp.Error(ProtocolId.E_CHARGING_AUTH_REQ_1803, "订单未支付");
@@ -70,16 +80,28 @@ public partial class KKGameService
         };
         m_handlers[ProtocolId.E_BUY_VIP_ITEM_1232] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(VipShopSC), Req<VipShopBuyCS>(cmd).id, 0, 0, ProtocolId.E_BUY_VIP_ITEM_1232, rsp);
+        // 黑市买下后客户端清空货架, 等服务器推送新的货架
         m_handlers[ProtocolId.E_MYSTICAL_SHOP_BUY_MSG_1223] = (a, p, cmd, rsp) =>
-            BuyFromShop(p, typeof(BlackShopSC), Req<BlackShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_MYSTICAL_SHOP_BUY_MSG_1223, rsp);
+        {
+            if (BuyFromShop(p, typeof(BlackShopSC), Req<BlackShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_MYSTICAL_SHOP_BUY_MSG_1223, rsp))
+            {
+                rsp.Add(ProtocolId.E_MYSTICAL_SHOP_ITEMS_MSG_1222, p.Get<BlackShopSC>());
+            }
+        };
         m_handlers[ProtocolId.E_CHAMPION_BLACK_BUY_ITEM_1226] = (a, p, cmd, rsp) =>
-            BuyFromShop(p, typeof(ChampionShopSC), Req<ChampionShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_CHAMPION_BLACK_BUY_ITEM_1226, rsp);
+        {
+            if (BuyFromShop(p, typeof(ChampionShopSC), Req<ChampionShopBuyItemCS>(cmd).id, 0, 0, ProtocolId.E_CHAMPION_BLACK_BUY_ITEM_1226, rsp))
+            {
+                rsp.Add(ProtocolId.E_CHAMPION_BLACK_GET_INFO_1225, p.Get<ChampionShopSC>());
+            }
+        };
         m_handlers[ProtocolId.E_BUY_ITEM_MSG_1610] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(ArenaShopSC), 0, Req<ArenaShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_ITEM_MSG_1610, rsp);
         m_handlers[ProtocolId.E_BUY_ITEM_MSG_1614] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(PvpShopSC), 0, Req<PvpShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_ITEM_MSG_1614, rsp);
         m_handlers[ProtocolId.E_BUY_STARTITEM_MSG_1273] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(ZodiacShopSC), 0, Req<ZodiacShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_STARTITEM_MSG_1273, rsp);
+        RegisterPetHandlers();
         RegisterBattle();
     }
 
@@ -234,6 +256,14 @@ public partial class KKGameService
         sc.sectionList = servers.sectionList;
         rsp.Add(ProtocolId.E_LOGIN_LOGIN_SERVER_10002, sc);
 
+        // 一个账号只有一个会话: 别处再登录, 旧会话失效 (其后的请求回 101)
+        foreach (string old in new List<string>(m_sessions.Keys))
+        {
+            if (m_sessions[old] == account)
+            {
+                m_sessions.Remove(old);
+            }
+        }
         string session = Guid.NewGuid().ToString("N");
         m_sessions[session] = account;
         rsp.SetSession(session);
@@ -410,9 +440,10 @@ public partial class KKGameService
             self.buildingCategory = cs.buildingCategory;
             self.isCreate = false;
         }
-        if (("," + scene.recordSceneIds + ",").IndexOf("," + cs.sceneId + ",") < 0)
+        // 去过的区域以 '_' 分隔 (客户端 GetRecordSceneIdList 这样拆)
+        if (("_" + scene.recordSceneIds + "_").IndexOf("_" + cs.sceneId + "_") < 0)
         {
-            scene.recordSceneIds = string.IsNullOrEmpty(scene.recordSceneIds) ? cs.sceneId.ToString() : scene.recordSceneIds + "," + cs.sceneId;
+            scene.recordSceneIds = string.IsNullOrEmpty(scene.recordSceneIds) ? cs.sceneId.ToString() : scene.recordSceneIds + "_" + cs.sceneId;
         }
         player.Put(scene);
         rsp.Add(ProtocolId.E_EnterSceneCS_2005, null);
@@ -470,7 +501,7 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_MODIFY_PORTRAIT_MSG_6003, new ResetIconSC());
     }
 
-    // 阵容: 按类型替换
+    // 阵容: 按类型替换, 再推送全部阵容 (精灵中心靠它刷新阵容)
     private void UpdateFormation(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         UpdateFormationCS cs = Req<UpdateFormationCS>(cmd);
@@ -483,13 +514,14 @@ public partial class KKGameService
         formations.usePVEFormation = cs.usePVEFormation;
         player.Put(formations);
         rsp.Add(ProtocolId.E_UPDATE_FORMATION_1502, new UpdateFormationSC());
+        rsp.Add(ProtocolId.E_GET_FORMATIONS_1501, formations);
     }
 
     #endregion
 
     #region 建筑, 背包, 商店
 
-    // 升级建筑: 扣金币 (规则 buildingUpgradeGold), 等级加一
+    // 升级建筑: 扣金币与矿石 (规则 buildingUpgradeGold, buildingUpgradeOre), 等级加一
     private void UpgradeBuilding(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int buildingId = Req<BuildingUpgradeCS>(cmd).buildingId;
@@ -502,9 +534,10 @@ public partial class KKGameService
             return;
         }
         int cost = costs[building.level - 1];
-        if (player.CountItem(KKServerPlayer.CST_GOLD) < cost)
+        int ore = m_state.Rule<List<int>>("buildingUpgradeOre")[building.level - 1];
+        if (player.CountItem(KKServerPlayer.CST_GOLD) < cost || player.CountItem(KKServerPlayer.CST_ORE) < ore)
         {
-            rsp.Error(ProtocolId.E_UPDATE_BUILDING_1102, "金币不足");
+            rsp.Error(ProtocolId.E_UPDATE_BUILDING_1102, player.CountItem(KKServerPlayer.CST_GOLD) < cost ? "金币不足" : "矿石不足");
             return;
         }
         building.level++;
@@ -513,7 +546,7 @@ public partial class KKGameService
         BuildingUpgradeSC sc = new BuildingUpgradeSC();
         sc.building = building;
         rsp.Add(ProtocolId.E_UPDATE_BUILDING_1102, sc);
-        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_GOLD, -cost) }));
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_GOLD, -cost), KKServerPlayer.Item(KKServerPlayer.CST_ORE, -ore) }));
     }
 
     // 出售: 道具换金币 (规则 sellPrice)
@@ -536,8 +569,8 @@ public partial class KKGameService
     }
 
     // 按行 id (rowId 不为 0) 或道具 id 买货架上的一行; num 为 0 时整行按折后价买下, 否则按单价买 num 个
-    // payType 1 付金币, 其余付钻石 (与客户端货架的图标一致)
-    private void BuyFromShop(KKServerPlayer player, Type shopType, int rowId, int itemId, int num, ProtocolId msgType, KKReplyList rsp)
+    // payType 1 付金币, 3 付竞技场荣誉, 其余付钻石 (与客户端货架的图标一致); 买成返回 true
+    private bool BuyFromShop(KKServerPlayer player, Type shopType, int rowId, int itemId, int num, ProtocolId msgType, KKReplyList rsp)
     {
         object shop = player.Get(shopType);
         List<ShopItem> rows = (List<ShopItem>)shopType.GetField("itmes").GetValue(shop);
@@ -545,16 +578,16 @@ public partial class KKGameService
         if (row == null || row.num <= 0)
         {
             rsp.Error(msgType, "商品已售完");
-            return;
+            return false;
         }
         bool wholeRow = num <= 0;
         int count = wholeRow ? row.num : Math.Min(num, row.num);
         int cost = wholeRow ? (row.discountPrice > 0 ? row.discountPrice : row.price) : row.price * count;
-        int payItem = row.payType == 1 ? KKServerPlayer.CST_GOLD : KKServerPlayer.CST_CRYSTAL;
+        int payItem = row.payType == 1 ? KKServerPlayer.CST_GOLD : row.payType == 3 ? KKServerPlayer.CST_PVP_BOOK : KKServerPlayer.CST_CRYSTAL;
         if (player.CountItem(payItem) < cost)
         {
-            rsp.Error(msgType, row.payType == 1 ? "金币不足" : "钻石不足");
-            return;
+            rsp.Error(msgType, row.payType == 1 ? "金币不足" : row.payType == 3 ? "荣誉不足" : "钻石不足");
+            return false;
         }
         row.num -= count;
         player.Put(shop);
@@ -563,6 +596,48 @@ public partial class KKGameService
         {
             KKServerPlayer.Item(row.itemId, count),
             KKServerPlayer.Item(payItem, -cost),
+        }));
+        return true;
+    }
+
+    // 开宝箱 (ChestListSC 里的宝箱): 可选宝箱给选中的几样, 其余给前 itemNum 样, 各乘开启个数
+    private void OpenChest(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        OpenChest2CS cs = Req<OpenChest2CS>(cmd);
+        Chest2 chest = player.Get<ChestListSC>().chest.Find(c => c.id == cs.chestId);
+        if (chest == null || cs.num <= 0 || player.CountItem(cs.chestId) < cs.num)
+        {
+            rsp.Error(ProtocolId.E_OPEN_DYNAMIC_CHEST_7004, "宝箱数量不足");
+            return;
+        }
+        List<ItemMsg> changes = new List<ItemMsg> { KKServerPlayer.Item(cs.chestId, -cs.num) };
+        List<ItemMsg> drops = chest.chestType == 2 ? cs.selectIndex.ConvertAll(i => chest.dropItem[i]) : chest.dropItem.GetRange(0, Math.Min(chest.itemNum, chest.dropItem.Count));
+        drops.ForEach(d => changes.Add(KKServerPlayer.Item(d.itemId, d.itemCount * cs.num)));
+        rsp.Add(ProtocolId.E_OPEN_DYNAMIC_CHEST_7004, null);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(changes));
+    }
+
+    // 商城用钻石买金币 (MallInfoSC 第 3 页的商品): 花 costCount 钻石, 得规则 mallGold 里的金币
+    private void BuyGold(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int goodsId = Req<BuyMoneyCS>(cmd).goodsId;
+        MallPage page = player.Get<MallInfoSC>().pageList.Find(g => g.mallGoodsId == goodsId && g.displayPage == 3);
+        int gold;
+        if (page == null || !m_state.Rule<Dictionary<string, int>>("mallGold").TryGetValue(goodsId.ToString(), out gold))
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GOLD_MSG_7102, "商品不存在");
+            return;
+        }
+        if (player.CountItem(KKServerPlayer.CST_CRYSTAL) < page.costCount)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GOLD_MSG_7102, "钻石不足");
+            return;
+        }
+        rsp.Add(ProtocolId.E_RECHARGE_GOLD_MSG_7102, new BuyMoneySC());
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg>
+        {
+            KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -page.costCount),
+            KKServerPlayer.Item(KKServerPlayer.CST_GOLD, gold),
         }));
     }
 
@@ -579,14 +654,14 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_RECHARGE_MAILBOX_MSG_5103, null);
     }
 
-    // 领取附件: 邮件删除, 附件进背包; 邮件已不在时 code 1
+    // 领取附件: 邮件删除, 附件进背包; 邮件已不在或已过期 (liveTime 为剩余秒数) 时 code 1, 过期的邮件留着等删除
     private void ClaimMail(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int msgId = Req<GetMailExtCS>(cmd).msgId;
         GetMailSC mails = player.Get<GetMailSC>();
         MailMsg mail = mails.mailList.Find(m => m.msgId == msgId);
         GetMailExtSC sc = new GetMailExtSC();
-        if (mail == null)
+        if (mail == null || mail.liveTime <= 0)
         {
             sc.code = 1;
             sc.error = 1;
@@ -606,7 +681,7 @@ public partial class KKGameService
     {
         GetMailSC mails = player.Get<GetMailSC>();
         List<ItemMsg> awards = new List<ItemMsg>();
-        foreach (MailMsg mail in mails.mailList.FindAll(m => m.award_list.Count > 0))
+        foreach (MailMsg mail in mails.mailList.FindAll(m => m.award_list.Count > 0 && m.liveTime > 0))
         {
             awards.AddRange(mail.award_list);
             mails.mailList.Remove(mail);
@@ -619,18 +694,23 @@ public partial class KKGameService
         }
     }
 
-    // 提交任务: 任务删除, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送新的任务列表
+    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送新的任务列表
     private void SubmitTask(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int id = Req<CompleteTaskCS>(cmd).id;
         GetTaskListSC tasks = player.Get<GetTaskListSC>();
         TaskData task = tasks.taskList.Find(t => t.id == id);
-        if (task == null)
+        if (task == null || task.state != 0 || task.progress < task.target)
         {
-            rsp.Error(ProtocolId.E_SUBMIT_TASK_8002, "任务不存在");
+            rsp.Error(ProtocolId.E_SUBMIT_TASK_8002, task == null ? "任务不存在" : (task.state != 0 ? "任务已提交" : "任务未完成"));
             return;
         }
-        tasks.taskList.Remove(task);
+        // 提交过的任务留在列表里 (state 1), 每日任务计入当天完成数
+        task.state = 1;
+        if (task.type == 2)
+        {
+            tasks.taskCount++;
+        }
         TaskData next;
         if (m_state.Rule<Dictionary<string, TaskData>>("nextTasks").TryGetValue(task.taskId.ToString(), out next))
         {
@@ -648,7 +728,36 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_GET_TASKLIST_8001, tasks);
     }
 
-    // 同意好友申请: 申请删除, 对方进好友列表
+    // 签到: 领今天 (loginCount) 的奖励 (规则 signInAwards: 道具, 数量, 要求的 VIP 等级, 同 signInSys.rc2);
+    // getState 0 未领, 1 已领 (VIP 日 VIP 不够时还可补领), 2 VIP 日已领双份; VIP 够的 VIP 日一次领双份
+    private void SignIn(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetLoginCountSC count = player.Get<GetLoginCountSC>();
+        List<int[]> awards = m_state.Rule<List<int[]>>("signInAwards");
+        if (count.loginCount < 1 || count.loginCount > awards.Count)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_REGN_MSG_6302, "没有今天的签到奖励");
+            return;
+        }
+        int[] award = awards[count.loginCount - 1];
+        bool vipDay = award[2] > 0 && player.Get<GetVipInfoSC>().vipLv >= award[2];
+        int times = count.getState == 0 ? (vipDay ? 2 : 1) : (count.getState == 1 && vipDay ? 1 : 0);
+        if (times == 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_REGN_MSG_6302, "今天已经签到");
+            return;
+        }
+        count.getState = vipDay ? 2 : 1;
+        player.Put(count);
+
+        GetLoginAwardSC sc = new GetLoginAwardSC();
+        sc.getState = count.getState;
+        sc.itemList.Add(KKServerPlayer.Item(award[0], award[1] * times));
+        rsp.Add(ProtocolId.E_RECHARGE_REGN_MSG_6302, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(sc.itemList));
+    }
+
+    // 同意好友申请: 申请删除, 对方进好友列表; 对方是玩家时他那边也成为好友, 他发出的申请删除
     private void ConfirmFriend(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         ConfirmFriendMsgCS cs = Req<ConfirmFriendMsgCS>(cmd);
@@ -661,6 +770,19 @@ public partial class KKGameService
         }
         msgs.msgList.Remove(msg);
         player.Put(msgs);
+        KKServerPlayer other = m_state.GetPlayer(msg.friendId);
+        if (other != null)
+        {
+            GetSendFriendMsgSC sent = other.Get<GetSendFriendMsgSC>();
+            sent.msgList.RemoveAll(m => m.friendId == player.m_id);
+            other.Put(sent);
+            GetFriendListSC theirs = other.Get<GetFriendListSC>();
+            FriendData me = new FriendData();
+            me.friendId = player.m_id;
+            me.friendInfo = Card(player);
+            theirs.friendList.Add(me);
+            other.Put(theirs);
+        }
 
         FriendData friend = new FriendData();
         friend.friendId = msg.friendId;

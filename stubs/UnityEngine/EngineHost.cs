@@ -19,6 +19,14 @@ namespace UnityEngine
             public object m_value;
         }
 
+        // 场景里组件的一个引用字段指向的对象
+        private sealed class SceneReference
+        {
+            public string m_owner;
+            public string m_field;
+            public string m_path;
+        }
+
         private sealed class Invocation
         {
             public MonoBehaviour m_owner;
@@ -41,13 +49,15 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> m_staDestroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, Type[]> m_staScenes = new Dictionary<string, Type[]>();
         private static readonly Dictionary<string, List<SceneObject>> m_staSceneObjects = new Dictionary<string, List<SceneObject>>();
+        private static readonly Dictionary<string, List<SceneReference>> m_staSceneReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, Type[]> m_staPrefabs = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<string, List<SceneReference>> m_staPrefabReferences = new Dictionary<string, List<SceneReference>>();
         private static readonly Dictionary<string, List<SceneObject>> m_staPrefabObjects = new Dictionary<string, List<SceneObject>>();
+        private static readonly HashSet<string> m_staContainerPrefabs = new HashSet<string>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
         private static readonly List<Type> m_staRuntimeScripts = new List<Type>();
-        private static readonly Dictionary<Type, Type> m_staPlaceholderTypes = new Dictionary<Type, Type>();
 
         private static string m_staPendingScene;
         private static AsyncOperation m_staPendingOp;
@@ -103,6 +113,19 @@ namespace UnityEngine
             list[list.Count - 1].m_value = value;
         }
 
+        // 场景里 owner 路径对象上的组件, 其引用字段 field 指向 path 处的对象 (场景文件里的引用, 对象名与字段名不同时;
+        // 不登记的字段照旧得到以字段命名的空白子对象)
+        public static void RegisterSceneReference(string scene, string owner, string field, string path)
+        {
+            List<SceneReference> list;
+            if (!m_staSceneReferences.TryGetValue(scene, out list))
+            {
+                list = new List<SceneReference>();
+                m_staSceneReferences[scene] = list;
+            }
+            list.Add(new SceneReference { m_owner = owner, m_field = field, m_path = path });
+        }
+
         // 一个 Resources 路径的预制体挂着哪些脚本（预制体不存在，代替它的占位对象带上这些组件）
         public static void RegisterPrefab(string path, params Type[] components)
         {
@@ -112,13 +135,39 @@ namespace UnityEngine
         // 预制体里子对象挂的脚本（child 为预制体根下的路径）
         public static void RegisterPrefabObject(string path, string child, params Type[] components)
         {
+            RegisterPrefabObject(path, child, true, components);
+        }
+
+        // 同上，并记下子对象在预制体里是否激活（如实例化后才 SetActive(true) 的模板）
+        public static void RegisterPrefabObject(string path, string child, bool active, params Type[] components)
+        {
             List<SceneObject> list;
             if (!m_staPrefabObjects.TryGetValue(path, out list))
             {
                 list = new List<SceneObject>();
                 m_staPrefabObjects[path] = list;
             }
-            list.Add(new SceneObject { m_path = child, m_active = true, m_components = components });
+            // 重新登记同一个子对象时代替先前的登记（每次启动都登记一遍）
+            list.RemoveAll(so => so.m_path == child);
+            list.Add(new SceneObject { m_path = child, m_active = active, m_components = components });
+        }
+
+        // 只作容器的预制体 (子对象都是运行时放进去的): 不是占位对象, Find 缺的子对象得 null
+        public static void RegisterContainerPrefab(string path)
+        {
+            m_staContainerPrefabs.Add(path);
+        }
+
+        // 预制体里的引用字段指向预制体内 child 路径的对象 (owner 为挂脚本的子对象路径, "" 为根; 对象名与字段名不同时)
+        public static void RegisterPrefabReference(string path, string owner, string field, string child)
+        {
+            List<SceneReference> list;
+            if (!m_staPrefabReferences.TryGetValue(path, out list))
+            {
+                list = new List<SceneReference>();
+                m_staPrefabReferences[path] = list;
+            }
+            list.Add(new SceneReference { m_owner = owner, m_field = field, m_path = child });
         }
 
         // 只在运行时由代码建出的脚本 (如战斗里的角色): 预制体与场景里没有引用它们的字段, 这样的字段不连空白子对象
@@ -128,12 +177,6 @@ namespace UnityEngine
             {
                 m_staRuntimeScripts.Add(type);
             }
-        }
-
-        // 占位对象上要一个 type 的组件时挂上 made (type 的子类, 如 NGUI 进度条的前景是精灵)
-        public static void RegisterPlaceholderType(Type type, Type made)
-        {
-            m_staPlaceholderTypes[type] = made;
         }
 
         public static List<GameObject> RootObjects()
@@ -174,6 +217,7 @@ namespace UnityEngine
             {
                 agent.Step(Time.m_staDeltaTime);
             }
+            TriggerContacts.Step();
             SendToStarted(behaviours, "LateUpdate");
 
             foreach (KeyValuePair<Object, float> item in m_staDestroyQueue.ToArray())
@@ -202,6 +246,7 @@ namespace UnityEngine
             m_staRoots.Clear();
             m_staBehaviours.Clear();
             m_staAgents.Clear();
+            TriggerContacts.Clear();
             m_staInvokes.Clear();
             m_staCoroutines.Clear();
             m_staDestroyQueue.Clear();
@@ -298,11 +343,40 @@ namespace UnityEngine
                     }
                 }
             }
+            List<SceneReference> references;
+            if (m_staSceneReferences.TryGetValue(name, out references))
+            {
+                foreach (SceneReference r in references)
+                {
+                    SetReference(FindCreated(created, r.m_owner), r.m_field, FindCreated(created, r.m_path));
+                }
+            }
             // 像 Unity 载入场景那样：整个场景先激活，再发 Awake/OnEnable
             GameObject.ActivateRoots(created.FindAll(go => objects == null || !objects.Exists(so => so.m_path == go.name && !so.m_active)));
             if (op != null)
             {
                 op.m_progress = 1f;
+            }
+        }
+
+        private static GameObject FindCreated(List<GameObject> created, string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, 2);
+            GameObject root = created.Find(go => go.name == parts[0]);
+            return parts.Length > 1 ? root.m_transform.Find(parts[1]).gameObject : root;
+        }
+
+        private static void SetReference(GameObject owner, string field, GameObject target)
+        {
+            foreach (MonoBehaviour mb in owner.GetComponents<MonoBehaviour>())
+            {
+                FieldInfo f = mb.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null)
+                {
+                    Type ft = f.FieldType;
+                    f.SetValue(mb, ft == typeof(GameObject) ? target : ft == typeof(Transform) ? target.m_transform : (object)target.GetComponent(ft));
+                    return;
+                }
             }
         }
 
@@ -317,6 +391,10 @@ namespace UnityEngine
             else if (c is NavMeshAgent agent)
             {
                 m_staAgents.Add(agent);
+            }
+            else if (c is Collider col)
+            {
+                TriggerContacts.Add(col);
             }
             if (c is Behaviour b && c.gameObject.m_activeInHierarchy)
             {
@@ -851,18 +929,13 @@ namespace UnityEngine
             return new GameObject(name, true, true);
         }
 
-        // Resources 路径的占位预制体：以末段命名，带上 RegisterPrefab 登记的组件
+        // Resources 路径的占位预制体：以末段命名，带上 RegisterPrefab 登记的组件；
+        // 登记的子对象先建好，根上脚本接引用字段时找到的就是登记的脚本（字段类型是其基类时也一样）
         internal static GameObject CreatePrefab(string path)
         {
             GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
-            Type[] types;
-            if (m_staPrefabs.TryGetValue(path, out types))
-            {
-                foreach (Type t in types)
-                {
-                    go.AddComponent(t);
-                }
-            }
+            go.m_placeholder = !m_staContainerPrefabs.Contains(path);
+            // 子对象先建好, 根上脚本的引用字段连到它们已有的组件 (而不是另补一个)
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
@@ -873,6 +946,24 @@ namespace UnityEngine
                     {
                         child.AddComponent(t);
                     }
+                    child.SetActive(so.m_active);
+                }
+            }
+            Type[] types;
+            if (m_staPrefabs.TryGetValue(path, out types))
+            {
+                foreach (Type t in types)
+                {
+                    go.AddComponent(t);
+                }
+            }
+            List<SceneReference> references;
+            if (m_staPrefabReferences.TryGetValue(path, out references))
+            {
+                foreach (SceneReference r in references)
+                {
+                    GameObject owner = r.m_owner.Length == 0 ? go : go.m_transform.Find(r.m_owner).gameObject;
+                    SetReference(owner, r.m_field, go.m_transform.Find(r.m_path).gameObject);
                 }
             }
             return go;
@@ -955,16 +1046,29 @@ namespace UnityEngine
                             // 可序列化的类: Unity 反序列化后这样的字段不为空
                             f.SetValue(c, Activator.CreateInstance(ft));
                         }
+                        else if (m_staWiring.Contains(ft))
+                        {
+                            // 指向正在连线的上层组件（如面板引用所在的窗口）
+                            for (Transform up = c.transform.parent; up != null && f.GetValue(c) == null; up = up.parent)
+                            {
+                                List<Component> found = up.gameObject.FindComponents(ft, false, true);
+                                f.SetValue(c, found.Count > 0 ? found[0] : null);
+                            }
+                        }
                         else if (ft == typeof(GameObject) || ft == typeof(Transform)
-                            || (CanAddToPlaceholder(ft) && !m_staWiring.Contains(ft) && !m_staRuntimeScripts.Exists(r => r.IsAssignableFrom(ft))))
+                            || (CanAddToPlaceholder(ft) && !m_staRuntimeScripts.Exists(r => r.IsAssignableFrom(ft))))
                         {
                             Transform child = FindDescendant(c.transform, f.Name) ?? c.transform.Find(f.Name);
-                            Type made;
-                            if (m_staPlaceholderTypes.TryGetValue(ft, out made) && child.gameObject.FindComponents(ft, false, true).Count == 0)
-                            {
-                                child.gameObject.AddComponent(made);
-                            }
                             f.SetValue(c, ft == typeof(GameObject) ? child.gameObject : ft == typeof(Transform) ? child : (object)child.gameObject.GetComponent(ft));
+                        }
+                        else if (typeof(Component).IsAssignableFrom(ft))
+                        {
+                            // 抽象类型的字段：同名子对象已带着它的子类组件时（登记的预制体子对象）连上它
+                            Transform child = c.transform.m_children.Find(ch => ch.name == f.Name);
+                            if (child != null)
+                            {
+                                f.SetValue(c, child.gameObject.GetComponent(ft));
+                            }
                         }
                     }
                 }

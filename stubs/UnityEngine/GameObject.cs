@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: GameObject (components, activation, messages, Find).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -169,8 +170,25 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            Component c = (Component)Activator.CreateInstance(componentType, true);
-            return AttachComponent(c);
+            return AttachComponent(NewComponent(componentType));
+        }
+
+        // 脚本没有无参构造时 Unity 不调用它的构造: 建出未初始化的对象, 只跑最近的有无参构造的基类的构造
+        private static Component NewComponent(Type type)
+        {
+            const BindingFlags CST_CTOR = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (type.GetConstructor(CST_CTOR, null, Type.EmptyTypes, null) != null)
+            {
+                return (Component)Activator.CreateInstance(type, true);
+            }
+            Component c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            Type baseType = type.BaseType;
+            while (baseType.GetConstructor(CST_CTOR, null, Type.EmptyTypes, null) == null)
+            {
+                baseType = baseType.BaseType;
+            }
+            baseType.GetConstructor(CST_CTOR, null, Type.EmptyTypes, null).Invoke(c, null);
+            return c;
         }
 
         internal Component AttachComponent(Component c)
@@ -339,6 +357,18 @@ namespace UnityEngine
             string path = fromRoot ? name.Substring(1) : name;
             int slash = path.IndexOf('/');
             string first = slash < 0 ? path : path.Substring(0, slash);
+            // 先找确实存在的路径 (同名的对象可有多个); 都没有时才在第一个同名对象下补出占位子对象
+            if (slash >= 0)
+            {
+                foreach (GameObject root in EngineHost.RootObjects())
+                {
+                    GameObject found = root.FindExistingPath(first, path.Substring(slash + 1), fromRoot);
+                    if (found != null)
+                    {
+                        return found;
+                    }
+                }
+            }
             foreach (GameObject root in EngineHost.RootObjects())
             {
                 GameObject head = fromRoot ? (root.name == first && root.m_activeInHierarchy ? root : null) : root.FindActiveByName(first);
@@ -354,6 +384,34 @@ namespace UnityEngine
                 if (t != null && t.gameObject.m_activeInHierarchy)
                 {
                     return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        private GameObject FindExistingPath(string first, string rest, bool rootOnly)
+        {
+            if (!m_activeInHierarchy)
+            {
+                return null;
+            }
+            if (name == first)
+            {
+                Transform t = m_transform.Find(rest, false);
+                if (t != null && t.gameObject.m_activeInHierarchy)
+                {
+                    return t.gameObject;
+                }
+            }
+            if (!rootOnly)
+            {
+                foreach (Transform child in m_transform.m_children)
+                {
+                    GameObject found = child.gameObject.FindExistingPath(first, rest, false);
+                    if (found != null)
+                    {
+                        return found;
+                    }
                 }
             }
             return null;
