@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using protocol;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -177,10 +178,23 @@ public class BattleTests
         return KKBattleDataMgr.CalcDamage(cntx);
     }
 
-    // 野外草丛里的遇敌 (玩家在草丛里跑动时由 KKPlayerControllerEntity 发起) -> 2007 -> 野外战斗
+    // 从镇上走进一号道路, 在草丛里来回走到遇见野生精灵 (2007), 等到轮到自己
     private static void MeetWildPet(GameSession game)
     {
-        KKBattleManager.OnTriggerPM("grass");
+        const string CST_JOYSTICK = "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick";
+        game.WaitFor(() => KKPlayerControllerEntity.SharedInstance() != null && KKSceneMgr.Instance.NpcDict.Count > 0, "the player in town");
+        game.Step(0.5f);
+        game.Run("drag " + CST_JOYSTICK + " -80 0 2");
+        game.Run("drag " + CST_JOYSTICK + " 0 80 4");
+        game.WaitFor(() => SceneManager.GetActiveScene().name == "110000003" && KKSceneMgr.Instance.NpcDict.Count > 0, "the route");
+        game.Step(0.5f);
+        game.Run("drag " + CST_JOYSTICK + " 0 80 2");
+        game.WaitFor(() =>
+        {
+            game.Run("drag " + CST_JOYSTICK + " 0 80 0.5");
+            game.Run("drag " + CST_JOYSTICK + " 0 -80 0.5");
+            return KKSceneDataMgr.playerState == KKSceneDataMgr.PlayerState.EnterBattle;
+        }, "an encounter");
         Until(() => Active(CST_PANEL + "BottomRightBar/m_root"), "the wild battle");
     }
 
