@@ -6,12 +6,22 @@ using protocol;
 
 public partial class KKGameService
 {
+    // 竞技场结算规则 (规则 arenaResult)
+    private class ArenaRule
+    {
+        public int loseScore;
+        public int winHonor;
+        public int loseHonor;
+    }
+
     // 关卡规则 (规则 levels, 按关卡 id): 消耗的体力与通关奖励
     private class LevelRule
     {
         public int apCost;
         public List<ItemMsg> reward = new List<ItemMsg>();
     }
+
+    private const int CST_HONOR = 100000008;
 
     private Random m_random = new Random();
 
@@ -20,6 +30,8 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_START_BATTLE_1202] = StartLevel;
         m_handlers[ProtocolId.E_BATTLE_RESULT_1203] = PassLevel;
         m_handlers[ProtocolId.E_CATCH_PET_2006] = CatchPet;
+        m_handlers[ProtocolId.E_RECHARGE_ARENAS_MSG_1603] = StartChallenge;
+        m_handlers[ProtocolId.E_RECHARGE_ARENAS_MSG_1604] = EndChallenge;
     }
 
     private LevelRule GetLevelRule(int levelId)
@@ -139,5 +151,44 @@ public partial class KKGameService
             rsp.Add(ProtocolId.E_CATCH_PET_2006, sc);
         }
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(cs.itemId, -1) }, 1));
+    }
+
+    // 竞技场挑战: 次数用完回 ErrSC, 对手不在挑战列表里回 ErrSC; 记下对手
+    private void StartChallenge(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        StartChallengeCS cs = Req<StartChallengeCS>(cmd);
+        if (player.Get<ArenaInfoSC>().remainingChallengeTimes <= 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_ARENAS_MSG_1603, "今日挑战次数已用完");
+            return;
+        }
+        if (!player.Get<ChallengeTargetsSC>().targets.Exists(t => t.id == cs.targetId))
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_ARENAS_MSG_1603, "对手已不在挑战列表中");
+            return;
+        }
+        player.Put(cs);
+        rsp.Add(ProtocolId.E_RECHARGE_ARENAS_MSG_1603, null);
+    }
+
+    // 挑战结算: 用掉一次挑战, 胜利加对手的 winAddScore, 失败扣积分 (不低于 0), 胜负各得荣誉; 回包为结算后的积分, 段位与荣誉总数
+    private void EndChallenge(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        EndChallengeCS cs = Req<EndChallengeCS>(cmd);
+        ChallengeTarget target = player.Get<ChallengeTargetsSC>().targets.Find(t => t.id == player.Get<StartChallengeCS>().targetId);
+        ArenaRule rule = m_state.Rule<ArenaRule>("arenaResult");
+        ArenaInfoSC arena = player.Get<ArenaInfoSC>();
+        arena.remainingChallengeTimes = Math.Max(0, arena.remainingChallengeTimes - 1);
+        arena.arenaScore = cs.isWin ? arena.arenaScore + (target == null ? 0 : target.winAddScore) : Math.Max(0, arena.arenaScore - rule.loseScore);
+        player.Put(arena);
+
+        int honor = cs.isWin ? rule.winHonor : rule.loseHonor;
+        UpdataItemMsgSC update = player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(CST_HONOR, honor) }, 1);
+        EndChallengeSC sc = new EndChallengeSC();
+        sc.score = arena.arenaScore;
+        sc.level = arena.arenaLevel;
+        sc.glory = player.CountItem(CST_HONOR);
+        rsp.Add(ProtocolId.E_RECHARGE_ARENAS_MSG_1604, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, update);
     }
 }

@@ -16,6 +16,8 @@ public class BattleTests
     private const string CST_PANEL = CST_BATTLE + "BattleUIRoot/Camera/BattlePanel/";
     private const string CST_RESULT = CST_BATTLE + "BattleUIRoot/m_battleResultPanel/";
     private const string CST_ILLUSTRATION = CST_BATTLE + "BattleEntityManager/m_npcIlluCS/";
+    private const string CST_ARENA_BUILDING = "CityUIRoot/ChildRoot/CityMapPanel/BuidingPanel/Scroll View(Layer1)/Root/BuildingSet/ArenaItem/BuildingCollider";
+    private const string CST_ARENA = "UIWindowRoot/Camera/ChildRoot/KKUISystem/KKArena/";
 
     [Fact]
     public void NpcBattleFromChapterScreenIsWonWithStarsAndRewards()
@@ -203,6 +205,29 @@ public class BattleTests
     {
         game.Run("click " + CST_PANEL + "BottomRightBar/m_root/BackpackPanel/m_pokeballTypeBtn");
         game.Run("click " + CST_PANEL + "BottomRightBar/m_root/BackpackPanel/m_itemGrisCS/" + slot);
+    }
+
+    [Fact]
+    public void ArenaChallengeIsWonForScoreAndHonor()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click \"" + CST_ARENA_BUILDING + "\"");
+            game.WaitFor(() => Active(CST_ARENA + "ActivityList/RolePos/1/Challenge"), "the challenge list");
+            Assert.Equal("训练家阿龙", GameSession.Text(CST_ARENA + "ActivityList/RolePos/1/Name"));
+
+            game.Run("click " + CST_ARENA + "ActivityList/RolePos/1/Challenge");
+            game.Run("click " + CST_ARENA + "KKArenaGoGame/Bg2/KKScrollViewY(Clone)/Grid/20001");
+            game.Run("click " + CST_ARENA + "KKArenaGoGame/Bg2/Challenge");
+            Until(() => Active(CST_BATTLE.TrimEnd('/')), "the arena battle");
+            Fight(game, CST_RESULT + "m_arenaPanel");
+
+            Assert.Equal("当前积分：580 [00ff00](+20)[-]", GameSession.Text(CST_RESULT + "m_arenaPanel/m_scoreLabel"));
+            Assert.Equal("荣誉 +30", GameSession.Text(CST_RESULT + "m_arenaPanel/m_honorLabel"));
+            game.Run("click " + CST_RESULT + "m_arenaPanel/m_backBtn");
+            game.WaitFor(() => GameSession.Text(CST_ARENA + "ActivityShow/ChallengeTime/ChallengeTime") == "3/5", "the challenges left");
+        }
     }
 
     // 主城小地图的关卡按钮 -> 章节 (一号道路) -> 短裤小子 -> 挑战
