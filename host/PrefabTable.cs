@@ -51,6 +51,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("UIWindows/TeamsWindow", typeof(KKTeamsWindow));
         EngineHost.RegisterPrefab("UIWindows/InstanceDescWindow", typeof(KKInstanceDescWindow));
         EngineHost.RegisterPrefab("UIWindows/RealPvpWindow", typeof(KKRealPvpWindow));
+        //实时 PVP: 匹配中的转圈图在自己的一组里 (匹配时整组显示)
+        EngineHost.RegisterPrefabObject("UIWindows/RealPvpWindow", "SearchPanel/m_searchTex");
         EngineHost.RegisterPrefab("UIWindows/QuickRecoveryWindow", typeof(KKQuickRecoveryWindow));
         EngineHost.RegisterPrefab("UIWindows/WorldMapWindow", typeof(KKWorldMapWindow));
         EngineHost.RegisterPrefab("UIWindows/ShowPlayerInfoWindow", typeof(KKShowPlayerInfoWindow));

@@ -18,6 +18,8 @@ public class BattleTests
     private const string CST_ILLUSTRATION = CST_BATTLE + "BattleEntityManager/m_npcIlluCS/";
     private const string CST_ARENA_BUILDING = "CityUIRoot/ChildRoot/CityMapPanel/BuidingPanel/Scroll View(Layer1)/Root/BuildingSet/ArenaItem/BuildingCollider";
     private const string CST_ARENA = "UIWindowRoot/Camera/ChildRoot/KKUISystem/KKArena/";
+    private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
 
     [Fact]
     public void NpcBattleFromChapterScreenIsWonWithStarsAndRewards()
@@ -230,6 +232,30 @@ public class BattleTests
         }
     }
 
+    [Fact]
+    public void RealTimePvpMatchIsFoughtRoundByRoundOverTcp()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
+            game.WaitFor(() => Active(CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4"), "the activity list");
+            game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4");
+            game.WaitFor(() => GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_selfNameLabel") == "小智", "the real-time PVP window");
+
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn");
+            Until(() => Active(CST_BATTLE.TrimEnd('/')), "the matched battle");
+            Assert.Equal("训练家阿龙", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_opponentNameLabel"));
+            Fight(game, CST_RESULT + "m_realPvpPanel");
+
+            Assert.True(Active(CST_RESULT + "m_realPvpPanel/m_winPanel"));
+            game.Run("click " + CST_RESULT + "m_realPvpPanel/m_backBtn");
+            Assert.Null(Existing(CST_BATTLE.TrimEnd('/')));
+            Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn"));
+        }
+    }
+
     // 主城小地图的关卡按钮 -> 章节 (一号道路) -> 短裤小子 -> 挑战
     private static void ChallengeYoungster(GameSession game)
     {
@@ -240,18 +266,30 @@ public class BattleTests
         Until(() => Active(CST_BATTLE.TrimEnd('/')), "the battle scene");
     }
 
-    // 打到出现结算面板: 点开场与结束的对话, 轮到自己时用第一个技能
+    // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个技能 (只点一次)
     private static void Fight(GameSession game, string resultPanel)
     {
-        Until(() =>
+        int prompts = 0;
+        int answered = 0;
+        Callback<string> onDialog = text => prompts += text.EndsWith("要做什么？") ? 1 : 0;
+        Messenger.AddListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
+        try
         {
-            if (!Active(resultPanel) && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
-                && Active(CST_PANEL + "BottomRightBar/m_root"))
+            Until(() =>
             {
-                Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
-            }
-            return Active(resultPanel);
-        }, "the battle result");
+                if (!Active(resultPanel) && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
+                    && prompts > answered && Active(CST_PANEL + "BottomRightBar/m_root"))
+                {
+                    answered = prompts;
+                    Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
+                }
+                return Active(resultPanel);
+            }, "the battle result");
+        }
+        finally
+        {
+            Messenger.RemoveListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
+        }
     }
 
     // 跑一段游戏时间 (等弹窗的出现动画)
