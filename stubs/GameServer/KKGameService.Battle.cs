@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 战斗的请求处理 (关卡开始与结算, 捕捉)
+// 游戏服务器替身 (非原服务器): 战斗的请求处理 (关卡开始与结算, 捕捉, 竞技场挑战与结算)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;

@@ -6,7 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// 战斗: 章节界面挑战 NPC (1202 开始, 回合, 1203 结算, 星级与奖励)
+/// 战斗: 章节界面挑战 NPC (1202 开始, 回合与波次, 1203 结算, 星级与奖励), 野外遇敌与捕捉, 竞技场挑战, 实时 PVP,
+/// 以及战斗规则 (属性克制, 异常状态, 捕捉的分支)
 /// </summary>
 public class BattleTests
 {
@@ -50,7 +51,7 @@ public class BattleTests
         {
             game.EnterCity();
             ChallengeYoungster(game);
-            Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
+            UntilMyTurn(game);
 
             game.Run("click " + CST_BATTLE + "BattleUIRoot/m_pauseBtnGO");
             Fight(game, CST_RESULT + "m_pvePanel");
@@ -92,7 +93,7 @@ public class BattleTests
         {
             game.EnterCity();
             ChallengeYoungster(game);
-            Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
+            UntilMyTurn(game);
             ThrowBall(game, "slot_000");
             Assert.Equal("这里不能使用精灵球", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
         }
@@ -142,7 +143,7 @@ public class BattleTests
         {
             game.EnterCity();
             ChallengeYoungster(game);
-            Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
+            UntilMyTurn(game);
             KKCharacterEntity hero = KKBattleEntityManager.GetCurrPlayerEntity();
             KKCharacterEntity enemy = KKBattleEntityManager.GetCurrEnemyEntity();
 
@@ -264,6 +265,12 @@ public class BattleTests
         game.WaitFor(() => Sprite(CST_LEVELS + "m_npcPortrait") == "PM_Npc_Youngster", "the youngster selected");
         game.Run("click \"" + CST_LEVELS + "m_challengeNpcBtn\"");
         Until(() => Active(CST_BATTLE.TrimEnd('/')), "the battle scene");
+    }
+
+    // 点过开场对话, 等到技能栏出现
+    private static void UntilMyTurn(GameSession game)
+    {
+        Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
     }
 
     // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个技能 (只点一次)
