@@ -51,6 +51,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("UIWindows/TeamsWindow", typeof(KKTeamsWindow));
         EngineHost.RegisterPrefab("UIWindows/InstanceDescWindow", typeof(KKInstanceDescWindow));
         EngineHost.RegisterPrefab("UIWindows/RealPvpWindow", typeof(KKRealPvpWindow));
+        //实时 PVP: 匹配中的转圈图在自己的一组里 (匹配时整组显示)
+        EngineHost.RegisterPrefabObject("UIWindows/RealPvpWindow", "SearchPanel/m_searchTex");
         EngineHost.RegisterPrefab("UIWindows/QuickRecoveryWindow", typeof(KKQuickRecoveryWindow));
         EngineHost.RegisterPrefab("UIWindows/WorldMapWindow", typeof(KKWorldMapWindow));
         EngineHost.RegisterPrefab("UIWindows/ShowPlayerInfoWindow", typeof(KKShowPlayerInfoWindow));
@@ -85,6 +87,10 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/SocialButton", typeof(KKFriendRedPoint));
         EngineHost.RegisterPrefab("CityPrefab/SpriteButton", typeof(KKButtonRedMgr));
         SceneTable.RegisterBuildingItems((child, type) => EngineHost.RegisterPrefabObject("CityPrefab/CityMapPanel", child, type));
+
+        //战斗里的角色与双方的玩家实体在运行时建出
+        EngineHost.RegisterRuntimeScript(typeof(KKCharacterEntity));
+        EngineHost.RegisterRuntimeScript(typeof(KKBattlePlayerEntity));
 
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
