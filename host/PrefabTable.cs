@@ -84,6 +84,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("CityPrefab/SocialButton", typeof(KKFriendRedPoint));
         EngineHost.RegisterPrefab("CityPrefab/SpriteButton", typeof(KKButtonRedMgr));
         SceneTable.RegisterBuildingItems((child, type) => EngineHost.RegisterPrefabObject("CityPrefab/CityMapPanel", child, type));
+        //矿场的"收矿"提示也在建筑地图里 (别人的主城实例化这张地图后把它藏起来)
+        EngineHost.RegisterPrefabObject("CityPrefab/CityMapPanel", "CollectOre");
 
         //预制体里子对象上的脚本
         EngineHost.RegisterPrefabObject("RiskerShop/RiskerShopWindow", "m_riskerShopPanel", typeof(KKRiskerShopPanel));
@@ -100,6 +102,17 @@ public static class PrefabTable
         //资源到账的飘字: 飘字模板 (不激活, 复制出的才激活) 与其上的道具格
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips/m_equipmentSlot", typeof(KKStartForgingSlot));
         EngineHost.RegisterPrefabObject("Story/ComeUpResourceWindow_UI Root", "m_comeUpTips", false, typeof(KKComeReourceItem));
+
+        //收集窗口的角色页: Awake 按 "Body/..." 全局查找模型架, 相机与按钮列表
+        EngineHost.RegisterPrefabObject("Windows/KKPlayerSelect", "Body/Player/Players/Players");
+        EngineHost.RegisterPrefabObject("Windows/KKPlayerSelect", "Body/Player/Camera", typeof(Camera));
+        EngineHost.RegisterPrefabObject("Windows/KKPlayerSelect", "Body/KKScrollViewX/Grid", typeof(UIGrid));
+        //登录公告: 公告格是模板 (复制出的才激活); 进战斗时关掉窗口的相机
+        EngineHost.RegisterPrefabObject("CommonWindows/NoticeWindow_UI Root", "Camera", typeof(Camera));
+        EngineHost.RegisterPrefabObject("CommonWindows/NoticeWindow_UI Root", "m_noticeItem", false, typeof(KKNoticeItem));
+        EngineHost.RegisterPrefabObject("CommonWindows/MarqueeWindow_UI Root", "Camera", typeof(Camera));
+        //头顶名字: 称号图开始时隐藏, 戴着称号的玩家才显示
+        EngineHost.RegisterPrefabObject("Prefabs/Player/PlayerName", "TitleTexture", false, typeof(UITexture));
 
         //野外队伍栏的精灵卡: 血条的前景是精灵图
         EngineHost.RegisterPrefab("Characters/Field/fieldCardItem", typeof(KKFieldCardItem));

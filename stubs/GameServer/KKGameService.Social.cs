@@ -37,7 +37,8 @@ public partial class KKGameService
     private static PlayerInfo Card(KKServerPlayer p)
     {
         PlayerSC info = p.Get<PlayerSC>();
-        PlayerInfo card = new PlayerInfo();
+        // 服务器不计算的部分 (战斗力, 模型) 取自状态里他的 PlayerInfo 节
+        PlayerInfo card = p.Get<PlayerInfo>();
         card.id = p.m_id;
         card.name = info.name;
         card.lv = info.level;

@@ -60,11 +60,14 @@ public partial class KKGameService
         {
             KKReplyTable.Answer(ProtocolId.E_RANKING_TITLE_LIST_2203, p, rsp);
             KKReplyTable.Answer(ProtocolId.E_GET_TASKLIST_8001, p, rsp);
+            // 跑马灯公告也在场景里推送 (登录时推送的窗口会随切换场景销毁)
+            KKReplyTable.Answer(ProtocolId.E_MARQUEE_CONTENT_MSG_5006, p, rsp);
         };
         m_handlers[ProtocolId.E_CONFIRM_FRIEND_MSG_5207] = ConfirmFriend;
         m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206] = RejectFriend;
         m_handlers[ProtocolId.E_DELETE_FRIEND_MSG_5208] = RemoveFriend;
         RegisterSocial();
+        RegisterVisit();
         m_handlers[ProtocolId.E_REAL_PVP_MATCH_1901] = MatchPvp;
         m_handlers[ProtocolId.E_CHARGING_GET_ORDER_ID_1801] = CreateOrder;
         m_handlers[ProtocolId.E_CHARGING_AUTH_REQ_1803] = (a, p, cmd, rsp) => rsp.Error(ProtocolId.E_CHARGING_AUTH_REQ_1803, "订单未支付");

@@ -28,6 +28,7 @@ public static class KKReplyTable
         ProtocolId.E_GET_TIRED_DATA_9102,
         ProtocolId.E_REAL_PVP_GET_INFO_1911,
         ProtocolId.E_RECHARGE_GUILD_MSG_9000,
+        ProtocolId.E_GET_NOIICE_MSG_6507,
     };
 
     public static readonly Dictionary<ProtocolId, Type> m_staReplyTypes = new Dictionary<ProtocolId, Type>
@@ -130,6 +131,7 @@ public static class KKReplyTable
         { ProtocolId.E_SEND_CHATTING_MSG_5002, typeof(SendChatSC) },
         { ProtocolId.E_SEND_BLACKLIST_MSG_5003, typeof(SetBlacklistSC) },
         { ProtocolId.E_BLACK_LIST_MSG_5005, typeof(GetBlacklistListSC) },
+        { ProtocolId.E_MARQUEE_CONTENT_MSG_5006, typeof(GetNoticeSC) },
         { ProtocolId.E_RECHARGE_MAILBOX_MSG_5101, typeof(GetMailSC) },
         { ProtocolId.E_RECHARGE_MAILBOX_MSG_5104, typeof(GetMailExtSC) },
         { ProtocolId.E_RECHARGE_MAILBOX_MSG_5105, typeof(GetAllMainExtSC) },
@@ -154,6 +156,7 @@ public static class KKReplyTable
         { ProtocolId.E_RECHARGE_REGN_MSG_6302, typeof(GetLoginAwardSC) },
         { ProtocolId.E_SHOP_VIP_PACKAGE_6304, typeof(VipGetAwardSC) },
         { ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506, typeof(GetActivityStateSC) },
+        { ProtocolId.E_GET_NOIICE_MSG_6507, typeof(OpenAdvertisementSC) },
         { ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6509, typeof(ActivityExtActionCS) },
         { ProtocolId.E_ALL_FINISHED_GUIDE_LIST_6603, typeof(GuideInfoSC) },
         { ProtocolId.E_GET_MODULE_MSG_6701, typeof(GetModuleInfoSC) },
