@@ -18,7 +18,7 @@ public class PlayerTests
     private const string CST_SETTING = "SystemSetting_Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
 
-    // 好友界面里申请人的"查看", 再"参观主城": 看到他的名字, 等级, 战斗力与他的队伍; 退出回到自己的主城
+    // 好友界面里申请人的"查看", 再"参观主城": 看到他的名字, 等级, 战斗力与他的 PVE 队伍; 退出回到自己的主城
     [Fact]
     public void VisitedCityShowsTheirTeamAndQuitLeadsHome()
     {
@@ -44,7 +44,7 @@ public class PlayerTests
         }
     }
 
-    // 点好友的头像: 他的信息与防守阵容的精灵 (排名与积分不显示), 点一下关掉
+    // 点好友的头像: 他的信息与防守阵容 (不是 PVE 阵容) 的精灵, 排名与积分不显示; 点一下关掉
     [Fact]
     public void FriendsInfoShowsTheirDefenceTeam()
     {
@@ -107,6 +107,7 @@ public class PlayerTests
             game.Step(0.2f);
             Assert.Equal(1, rows.childCount);
             Assert.Equal("灰色徽章", Label(rows.GetChild(0), "m_nameLabel"));
+            Assert.Equal("已获得", Label(rows.GetChild(0), "m_finishBtn"));
         }
     }
 
