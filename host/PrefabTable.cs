@@ -23,6 +23,7 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Story/ComeUpTipsWindow_UI Root", typeof(KKComeUpTipsWindow));
         EngineHost.RegisterPrefab("Story/ComeUpResourceWindow_UI Root", typeof(KKComeResourceWindow));
         EngineHost.RegisterPrefab("Story/StoryWindow_UI Root", typeof(KKStoryWindow));
+        EngineHost.RegisterPrefab("CommonWindows/Tutorial UI Root", typeof(KKTutorialMgr));
         EngineHost.RegisterPrefab("Sweep/Sweep", typeof(KKSweep));
 
         //实例化后不取脚本的弹窗: 脚本自己在 Awake/Start 里显示
@@ -135,6 +136,11 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Characters/CharacterShowPanel", typeof(KKCharacterShowPanel));
         EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_leftItemSlot", typeof(KKEquipmentTakeSlot));
         EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_rightItemSlot", typeof(KKEquipmentTakeSlot));
+
+        //剧情对白: 对白条是模板 (复制出的逐条显示), 文字打完才显示翻页箭头
+        EngineHost.RegisterPrefabObject("Story/StoryWindow_UI Root", "m_talkItem", false, typeof(KKStoryItem));
+        EngineHost.RegisterPrefabObject("Story/StoryWindow_UI Root", "m_talkItem/m_arrowNode", false);
+        EngineHost.RegisterPrefabObject("Story/StoryWindow_UI Root", "m_talkItem/m_talkLabel", typeof(TypewriterEffect), typeof(StoryItemEvents));
 
         RegisterSocial();
     }

@@ -94,7 +94,6 @@ public class KKStoryDataMgr
 
     public List<KKLocalStoryInfo> GetStoryInfo(int m_id)
     {
-        m_storyList.Clear();
         for (int i = 0; i < m_localStoryList.Count; i++)
         {
             if (m_localStoryList[i].m_id == m_id && m_localStoryList[i].m_nextId != 0)
