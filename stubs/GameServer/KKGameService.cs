@@ -156,6 +156,10 @@ public partial class KKGameService
         {
             KKReplyTable.Answer(req.msgType, player ?? m_state.Guest(), rsp);
         }
+        if (player != null)
+        {
+            PlayerLevelUp(player, rsp);
+        }
 
         if (player != null && player.m_pending.Count > 0)
         {

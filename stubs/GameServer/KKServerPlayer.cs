@@ -10,6 +10,7 @@ public class KKServerPlayer
 {
     public const int CST_GOLD = 100000001;
     public const int CST_CRYSTAL = 100000002;
+    public const int CST_PLAYER_EXP = 100000004;
     public const int CST_ORE = 110000005;
 
     public int m_id;

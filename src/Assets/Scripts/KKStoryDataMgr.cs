@@ -94,6 +94,7 @@ public class KKStoryDataMgr
 
     public List<KKLocalStoryInfo> GetStoryInfo(int m_id)
     {
+        if (m_storyList.Count == 0 || m_storyList[m_storyList.Count - 1].m_nextId != m_id) m_storyList.Clear();
         for (int i = 0; i < m_localStoryList.Count; i++)
         {
             if (m_localStoryList[i].m_id == m_id && m_localStoryList[i].m_nextId != 0)
