@@ -114,6 +114,7 @@ public partial class KKGameService
             BuyFromShop(p, typeof(ZodiacShopSC), 0, Req<ZodiacShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_STARTITEM_MSG_1273, rsp);
         RegisterPetHandlers();
         RegisterBattle();
+        RegisterGuideHandlers();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)
@@ -179,6 +180,10 @@ public partial class KKGameService
         else
         {
             KKReplyTable.Answer(req.msgType, player ?? m_state.Guest(), rsp);
+        }
+        if (player != null)
+        {
+            PlayerLevelUp(player, rsp);
         }
 
         if (player != null && player.m_pending.Count > 0)
