@@ -137,6 +137,38 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Characters/CharacterShowPanel", "m_rightItemSlot", typeof(KKEquipmentTakeSlot));
 
         RegisterSocial();
+        RegisterEquipment();
+    }
+
+    //装备与铁匠铺
+    private static void RegisterEquipment()
+    {
+        //选携带道具的窗口: 道具格模板 (点格子选中) 与 "没有道具" 的提示开始时隐藏
+        EngineHost.RegisterPrefab("Characters/EquipmentWindow_UI Root", typeof(KKChooseEquipmentWindow));
+        EngineHost.RegisterPrefabObject("Characters/EquipmentWindow_UI Root", "m_itemSlot", false, typeof(KKTakeItemSlot));
+        EngineHost.RegisterPrefabObject("Characters/EquipmentWindow_UI Root", "m_nullState", false);
+
+        //装备合成面板: 合成链上的装备格 (点击回到链上这一级), 要合成的装备格只是展示
+        EngineHost.RegisterPrefab("EquimentCompound/EquipmentCompoundWindow_UI Root", typeof(KKEquipmentCompoundPanel));
+        EngineHost.RegisterPrefabObject("EquimentCompound/EquipmentCompoundWindow_UI Root", "m_currEquipmentSlot", typeof(KKEquipmentCompoundSlot));
+        EngineHost.RegisterPrefabObject("EquimentCompound/EquipmentCompoundWindow_UI Root", "m_needCompoundEquipmentSlot", typeof(KKStartForgingSlot));
+
+        //铁匠铺窗口: 强化页与锻造页各由同组的一个开关显示, 打开时在强化页 (有可锻造的装备时锻造开关上出红点); 锻造页上选中的装备格只是展示
+        const string CST_SMITH = "Buildings/Blacksmith/BlacksmithlWindow";
+        EngineHost.RegisterPrefabObject(CST_SMITH, "m_forgingToggle", typeof(UIToggle), typeof(UIToggledObjects));
+        EngineHost.RegisterPrefabObject(CST_SMITH, "m_improveToggle", typeof(UIToggle), typeof(UIToggledObjects));
+        EngineHost.RegisterPrefabObject(CST_SMITH, "ForgingPanel/m_currEquipmentSlot", typeof(KKStartForgingSlot));
+        EngineHost.RegisterPrefabObject(CST_SMITH, "ForgingPanel", typeof(KKSmithPannel));
+        KKSmithWindowMgr smith = ((GameObject)Resources.Load(CST_SMITH)).GetComponent<KKSmithWindowMgr>();
+        smith.m_forgingToggle.GetComponent<UIToggledObjects>().activate[0] = smith.transform.Find("ForgingPanel").gameObject;
+        smith.m_improveToggle.GetComponent<UIToggledObjects>().activate[0] = smith.m_equipmentImprovePanel.gameObject;
+        foreach (UIToggle toggle in new UIToggle[] { smith.m_forgingToggle, smith.m_improveToggle, smith.m_extractToggle })
+        {
+            toggle.group = 1;
+        }
+        smith.m_improveToggle.startsActive = true;
+        //锻造进度条从空开始 (打开时不为空表示锻造中, 接着走完)
+        smith.transform.Find("ForgingPanel").GetComponent<KKSmithPannel>().m_Progress.fillAmount = 0;
     }
 
     //社交 (邮件, 好友, 聊天, 公会) 预制体里的子对象: 作数据用的隐藏标签的初始文字, 初始不激活的页面

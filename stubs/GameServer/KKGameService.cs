@@ -89,6 +89,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_BUY_STARTITEM_MSG_1273] = (a, p, cmd, rsp) =>
             BuyFromShop(p, typeof(ZodiacShopSC), 0, Req<ZodiacShopBuyItemCS>(cmd).itemId, 0, ProtocolId.E_BUY_STARTITEM_MSG_1273, rsp);
         RegisterPetHandlers();
+        RegisterEquipmentHandlers();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)

@@ -55,6 +55,8 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, bool), MethodInfo> m_staMethods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
+        // 正在建的预制体根上登记的脚本: 子对象脚本里指向它们的字段等根上脚本加上后再连
+        private static Type[] m_staPrefabRootTypes;
 
         private static string m_staPendingScene;
         private static AsyncOperation m_staPendingOp;
@@ -909,25 +911,51 @@ namespace UnityEngine
             GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
             go.m_placeholder = !m_staContainerPrefabs.Contains(path);
             // 子对象先建好, 根上脚本的引用字段连到它们已有的组件 (而不是另补一个)
+            Type[] types;
+            m_staPrefabs.TryGetValue(path, out types);
+            List<Component> childComponents = new List<Component>();
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
-                foreach (SceneObject so in objects)
+                m_staPrefabRootTypes = types;
+                try
                 {
-                    GameObject child = go.m_transform.Find(so.m_path).gameObject;
-                    foreach (Type t in so.m_components)
+                    foreach (SceneObject so in objects)
                     {
-                        child.AddComponent(t);
+                        GameObject child = go.m_transform.Find(so.m_path).gameObject;
+                        foreach (Type t in so.m_components)
+                        {
+                            childComponents.Add(child.AddComponent(t));
+                        }
+                        child.SetActive(so.m_active);
                     }
-                    child.SetActive(so.m_active);
+                }
+                finally
+                {
+                    m_staPrefabRootTypes = null;
                 }
             }
-            Type[] types;
-            if (m_staPrefabs.TryGetValue(path, out types))
+            if (types != null)
             {
                 foreach (Type t in types)
                 {
                     go.AddComponent(t);
+                }
+                // 子对象脚本里指向根上脚本的字段 (如格子所属的面板) 连到根上的
+                foreach (Component c in childComponents)
+                {
+                    for (Type ct = c.GetType(); ct != null && ct != typeof(MonoBehaviour); ct = ct.BaseType)
+                    {
+                        foreach (FieldInfo f in ct.GetFields(CST_MEMBERS))
+                        {
+                            if (f.GetValue(c) == null && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                                && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsDefined(typeof(HideInInspector), false)
+                                && typeof(Component).IsAssignableFrom(f.FieldType) && Array.Exists(types, r => f.FieldType.IsAssignableFrom(r)))
+                            {
+                                f.SetValue(c, go.GetComponent(f.FieldType));
+                            }
+                        }
+                    }
                 }
             }
             List<SceneReference> references;
@@ -994,11 +1022,21 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(CST_MEMBERS))
                     {
                         if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(c) != null
-                            || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(HideInInspector), false))
+                            || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)))
                         {
                             continue;
                         }
                         Type ft = f.FieldType;
+                        // 可序列化的普通类 (如 [Serializable] 的协议数据) 的字段反序列化后不为空, 隐藏的也一样
+                        if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        {
+                            f.SetValue(c, Activator.CreateInstance(ft));
+                            continue;
+                        }
+                        if (f.IsDefined(typeof(HideInInspector), false))
+                        {
+                            continue;
+                        }
                         if (ft == typeof(string))
                         {
                             f.SetValue(c, string.Empty);
@@ -1010,6 +1048,10 @@ namespace UnityEngine
                         else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                         {
                             f.SetValue(c, Activator.CreateInstance(ft));
+                        }
+                        else if (m_staPrefabRootTypes != null && typeof(Component).IsAssignableFrom(ft) && Array.Exists(m_staPrefabRootTypes, r => ft.IsAssignableFrom(r)))
+                        {
+                            // 指向预制体根上的脚本: 根上脚本加上后再连 (见 CreatePrefab)
                         }
                         else if (m_staWiring.Contains(ft))
                         {

@@ -22,7 +22,7 @@ namespace LocalDataProto
             [ProtoMember(3)]
             public int m_crystalCost;
             [ProtoMember(4)]
-            public int m_successfulRate;
+            public float m_successfulRate;   // 成功率 0~1 (界面乘 100 显示)
         }
     }
 }
