@@ -913,50 +913,28 @@ namespace UnityEngine
             // 子对象先建好, 根上脚本的引用字段连到它们已有的组件 (而不是另补一个)
             Type[] types;
             m_staPrefabs.TryGetValue(path, out types);
-            List<Component> childComponents = new List<Component>();
+            m_staPrefabRootTypes = types;
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
-                m_staPrefabRootTypes = types;
-                try
+                foreach (SceneObject so in objects)
                 {
-                    foreach (SceneObject so in objects)
+                    GameObject child = go.m_transform.Find(so.m_path).gameObject;
+                    foreach (Type t in so.m_components)
                     {
-                        GameObject child = go.m_transform.Find(so.m_path).gameObject;
-                        foreach (Type t in so.m_components)
-                        {
-                            childComponents.Add(child.AddComponent(t));
-                        }
-                        child.SetActive(so.m_active);
+                        child.AddComponent(t);
                     }
-                }
-                finally
-                {
-                    m_staPrefabRootTypes = null;
+                    child.SetActive(so.m_active);
                 }
             }
+            m_staPrefabRootTypes = null;
             if (types != null)
             {
                 foreach (Type t in types)
                 {
                     go.AddComponent(t);
                 }
-                // 子对象脚本里指向根上脚本的字段 (如格子所属的面板) 连到根上的
-                foreach (Component c in childComponents)
-                {
-                    for (Type ct = c.GetType(); ct != null && ct != typeof(MonoBehaviour); ct = ct.BaseType)
-                    {
-                        foreach (FieldInfo f in ct.GetFields(CST_MEMBERS))
-                        {
-                            if (f.GetValue(c) == null && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-                                && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsDefined(typeof(HideInInspector), false)
-                                && typeof(Component).IsAssignableFrom(f.FieldType) && Array.Exists(types, r => f.FieldType.IsAssignableFrom(r)))
-                            {
-                                f.SetValue(c, go.GetComponent(f.FieldType));
-                            }
-                        }
-                    }
-                }
+                LinkRootFields(go, types);
             }
             List<SceneReference> references;
             if (m_staPrefabReferences.TryGetValue(path, out references))
@@ -968,6 +946,30 @@ namespace UnityEngine
                 }
             }
             return go;
+        }
+
+        // 子对象脚本里空着的, 指向根上脚本的序列化字段 (如格子所属的面板) 连到根上的
+        private static void LinkRootFields(GameObject root, Type[] types)
+        {
+            foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                if (mb.gameObject == root)
+                {
+                    continue;
+                }
+                for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(CST_MEMBERS))
+                    {
+                        if (f.GetValue(mb) == null && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                            && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsDefined(typeof(HideInInspector), false)
+                            && typeof(Component).IsAssignableFrom(f.FieldType) && Array.Exists(types, r => f.FieldType.IsAssignableFrom(r)))
+                        {
+                            f.SetValue(mb, root.GetComponent(f.FieldType));
+                        }
+                    }
+                }
+            }
         }
 
         internal static Transform CreatePlaceholderChild(Transform parent, string name)
