@@ -115,6 +115,7 @@ public partial class KKGameService
         RegisterPetHandlers();
         RegisterBattle();
         RegisterGuideHandlers();
+        RegisterEquipmentHandlers();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)

@@ -59,6 +59,8 @@ namespace UnityEngine
         private static readonly Dictionary<string, Type> m_staTypes = new Dictionary<string, Type>();
         private static readonly List<Type> m_staWiring = new List<Type>();
         private static readonly List<Type> m_staRuntimeScripts = new List<Type>();
+        // 正在建的预制体根上登记的脚本: 子对象脚本里指向它们的字段等根上脚本加上后再连
+        private static Type[] m_staPrefabRootTypes;
 
         private static string m_staPendingScene;
         private static AsyncOperation m_staPendingOp;
@@ -943,6 +945,9 @@ namespace UnityEngine
             GameObject go = CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
             go.m_placeholder = !m_staContainerPrefabs.Contains(path);
             // 子对象先建好, 根上脚本的引用字段连到它们已有的组件 (而不是另补一个)
+            Type[] types;
+            m_staPrefabs.TryGetValue(path, out types);
+            m_staPrefabRootTypes = types;
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
@@ -956,13 +961,14 @@ namespace UnityEngine
                     child.SetActive(so.m_active);
                 }
             }
-            Type[] types;
-            if (m_staPrefabs.TryGetValue(path, out types))
+            m_staPrefabRootTypes = null;
+            if (types != null)
             {
                 foreach (Type t in types)
                 {
                     go.AddComponent(t);
                 }
+                LinkRootFields(go, types);
             }
             List<SceneReference> references;
             if (m_staPrefabReferences.TryGetValue(path, out references))
@@ -979,6 +985,30 @@ namespace UnityEngine
                 init(go);
             }
             return go;
+        }
+
+        // 子对象脚本里空着的, 指向根上脚本的序列化字段 (如格子所属的面板) 连到根上的
+        private static void LinkRootFields(GameObject root, Type[] types)
+        {
+            foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                if (mb.gameObject == root)
+                {
+                    continue;
+                }
+                for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(CST_MEMBERS))
+                    {
+                        if (f.GetValue(mb) == null && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                            && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsDefined(typeof(HideInInspector), false)
+                            && typeof(Component).IsAssignableFrom(f.FieldType) && Array.Exists(types, r => f.FieldType.IsAssignableFrom(r)))
+                        {
+                            f.SetValue(mb, root.GetComponent(f.FieldType));
+                        }
+                    }
+                }
+            }
         }
 
         internal static Transform CreatePlaceholderChild(Transform parent, string name)
@@ -1033,11 +1063,21 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(CST_MEMBERS))
                     {
                         if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(c) != null
-                            || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(HideInInspector), false))
+                            || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)))
                         {
                             continue;
                         }
                         Type ft = f.FieldType;
+                        // 可序列化的普通类 (如 [Serializable] 的协议数据) 的字段反序列化后不为空, 隐藏的也一样
+                        if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        {
+                            f.SetValue(c, Activator.CreateInstance(ft));
+                            continue;
+                        }
+                        if (f.IsDefined(typeof(HideInInspector), false))
+                        {
+                            continue;
+                        }
                         Component owner = CanAddToPlaceholder(ft) && ft.Assembly == type.Assembly ? InParents(c, ft) : null;
                         if (owner != null)
                         {
@@ -1057,6 +1097,10 @@ namespace UnityEngine
                         {
                             // 可序列化的类: Unity 反序列化后这样的字段不为空
                             f.SetValue(c, Activator.CreateInstance(ft));
+                        }
+                        else if (m_staPrefabRootTypes != null && typeof(Component).IsAssignableFrom(ft) && Array.Exists(m_staPrefabRootTypes, r => ft.IsAssignableFrom(r)))
+                        {
+                            // 指向预制体根上的脚本: 根上脚本加上后再连 (见 CreatePrefab)
                         }
                         else if (m_staWiring.Contains(ft))
                         {
