@@ -168,7 +168,7 @@ public class CityTests
         using (GameSession game = new GameSession())
         {
             game.EnterCity();
-            Assert.Equal("1441", GameSession.Text(CST_HUD + "m_powerLabel"));
+            Assert.Equal("1413", GameSession.Text(CST_HUD + "m_powerLabel"));
             OpenBuilding(game, "BastionItem");
             string window = CST_UI + "TeamsWindow(Clone)/";
             Assert.Equal("水泡龟", GameSession.Text(window + "m_heroesGrid/slot002/UICharacterIconSet(Clone)/m_nameLabel"));

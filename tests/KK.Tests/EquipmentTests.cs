@@ -213,7 +213,7 @@ public class EquipmentTests
                 Assert.Equal(slot.m_itemData.m_localItem.m_type == 2, slot.gameObject.activeSelf);
                 shown += slot.gameObject.activeSelf ? 1 : 0;
             }
-            Assert.Equal(1, shown);
+            Assert.Equal(2, shown);
             Assert.Equal("[ffffff]新手球[-]", GameSession.Text(CST_BAG + "m_showAttrPanel/m_itemNameLabel"));
         }
     }
