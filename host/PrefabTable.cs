@@ -189,6 +189,18 @@ public static class PrefabTable
         RegisterSocial();
         RegisterShops();
         RegisterEquipment();
+        RegisterRaids();
+    }
+
+    //掠夺战, 四天王, 冠军之路
+    private static void RegisterRaids()
+    {
+        //掠夺战: 对手防守阵容的五个精灵格
+        KKPlunderWindow plunder = Load<KKPlunderWindow>("PlunderWar/PlunderWarWindow");
+        for (int i = 0; i < plunder.m_plunderTargetTeam.Length; i++)
+        {
+            plunder.m_plunderTargetTeam[i] = Slot<KKPlunderCharacterTeamSlot>(plunder, "TargetTeam/slot" + i);
+        }
     }
 
     //装备与铁匠铺

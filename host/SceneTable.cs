@@ -111,6 +111,11 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick", true, typeof(Joystick));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FlickerBtn", true, typeof(KKFlickerBtn));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FoldBtn", true, typeof(KKUIButtonFold));
+        //主城右侧的掠夺战按钮: 预制体里把点击发给主界面的 GoPlunderWindow
+        const string CST_PLUNDER_BTN = "CityUIRoot/ChildRoot/CityMainUIController/m_cityRightBtns/PlunderBtn";
+        EngineHost.RegisterSceneObject(name, CST_PLUNDER_BTN, true, typeof(UIButtonMessage));
+        EngineHost.RegisterSceneValue(name, CST_PLUNDER_BTN, typeof(UIButtonMessage), "functionName", "GoPlunderWindow");
+        EngineHost.RegisterSceneReference(name, CST_PLUNDER_BTN, "target", "CityUIRoot/ChildRoot/CityMainUIController");
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BuildRed", true, typeof(kkDetectBuildRed));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/BgDrag", true, typeof(KKCityBgDragController));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/FieldState", true, typeof(KKFieldStatePanel));

@@ -116,6 +116,7 @@ public partial class KKGameService
         RegisterBattle();
         RegisterGuideHandlers();
         RegisterEquipmentHandlers();
+        RegisterRaid();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)

@@ -150,6 +150,7 @@ public class KKInstanceDescWindow : KKUIWindow {
 				return ;
 			}
 
+			m_currSelectedInstance.m_playerCardList = KKTeamsData.SharedInstance().GetPvpTeamInfo().GetCardList();
 			protocol.StartPlunderCS _msg = new protocol.StartPlunderCS();
 			_msg.targetId = m_currSelectedInstance.m_targetId;
 			HttpMgr.HttpCmdWaitingRequest<protocol.StartPlunderCS>( KKNetworkProtocol.ProtocolId.E_START_PLUNDER_MSG_1623, _msg );

@@ -287,15 +287,16 @@ public class KKBattleManager:MonoBehaviour
             case KKNetworkProtocol.ProtocolId.E_RECHARGE_ARENAS_MSG_1603:  //pvp战斗
             case KKNetworkProtocol.ProtocolId.E_START_PLUNDER_MSG_1623:   //掠夺战斗
             case KKNetworkProtocol.ProtocolId.E_PLUNDER_FIGHT_BACK_START_1632://反击战斗
-                if(msgCntx.code == 0)
+                if(msgCntx.code == 0 && m_currInstanceInfo != null)
                 {
                     KKUIWindowMgr.CloseWindow(KKWindowID.E_WINDOW_ID_INSTANCE_DESC);
                     
                     HideFlashScreen();
                     KKInstanceItem.GoBattle(m_currInstanceInfo);
+                    m_currInstanceInfo = null;
                     KKSoundMgr.PlayBgMsc("battle_bg",true);
                 }
-                else
+                else if(msgCntx.code != 0)
                 {
                     ErrSC errInfo = KKNetworkProtocol.KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(errInfo.msg);
