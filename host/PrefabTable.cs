@@ -201,6 +201,16 @@ public static class PrefabTable
         {
             plunder.m_plunderTargetTeam[i] = Slot<KKPlunderCharacterTeamSlot>(plunder, "TargetTeam/slot" + i);
         }
+        //四天王: 各天王下 data 标签记着今天是否开放 (默认 "0"), 难度按钮下的记着是否已解锁 (默认 "1")
+        EngineHost.RegisterPrefabInit("Windows/KKFourkings", go =>
+        {
+            string[] kings = { "One", "Two", "Three", "Four" };
+            for (int i = 0; i < kings.Length; i++)
+            {
+                go.transform.Find("Body/FourKings/" + kings[i] + "/data").GetComponent<UILabel>().text = "0";
+                go.transform.Find("Body/Lv/" + (i + 1) + "/data").GetComponent<UILabel>().text = "1";
+            }
+        });
     }
 
     //装备与铁匠铺

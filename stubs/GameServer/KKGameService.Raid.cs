@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 掠夺战的请求处理 (开始与结算)
+// 游戏服务器替身 (非原服务器): 掠夺战 (开始与结算) 与四天王挑战 (挑战天王的关卡时收门票) 的请求处理
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -6,10 +6,59 @@ using protocol;
 
 public partial class KKGameService
 {
+    // 四天王规则 (规则 eliteFourRaid)
+    private class EliteFourRule
+    {
+        public List<int> npcs = new List<int>();
+        public List<int> prices = new List<int>();
+    }
+
     private void RegisterRaid()
     {
         m_handlers[ProtocolId.E_START_PLUNDER_MSG_1623] = StartPlunder;
         m_handlers[ProtocolId.E_END_PLUNDER_1624] = EndPlunder;
+        // 挑战天王也是开始关卡 (1202), 先收门票
+        Handler startLevel = m_handlers[ProtocolId.E_START_BATTLE_1202];
+        m_handlers[ProtocolId.E_START_BATTLE_1202] = (a, p, cmd, rsp) =>
+        {
+            if (StartEliteFour(p, Req<StartLevelCS>(cmd).levelId, rsp))
+            {
+                startLevel(a, p, cmd, rsp);
+            }
+        };
+    }
+
+    // 挑战天王: 天王今天不开放, 次数用完或钻石不够回 ErrSC; 否则扣下今天第 n 次的钻石, 次数加一, 推送新的四天王数据。不是天王时照常开始
+    private bool StartEliteFour(KKServerPlayer player, int npcId, KKReplyList rsp)
+    {
+        EliteFourRule rule = m_state.Rule<EliteFourRule>("eliteFourRaid");
+        int king = rule == null ? -1 : rule.npcs.IndexOf(npcId);
+        if (king < 0)
+        {
+            return true;
+        }
+        GetDragonRaidInfoSC raid = player.Get<GetDragonRaidInfoSC>();
+        if (!raid.openingIds.Contains(king + 1))
+        {
+            rsp.Error(ProtocolId.E_START_BATTLE_1202, "这位天王今天不接受挑战");
+            return false;
+        }
+        if (raid.battleNum >= rule.prices.Count)
+        {
+            rsp.Error(ProtocolId.E_START_BATTLE_1202, "今日挑战次数已用完");
+            return false;
+        }
+        int price = rule.prices[raid.battleNum];
+        if (player.CountItem(KKServerPlayer.CST_CRYSTAL) < price)
+        {
+            rsp.Error(ProtocolId.E_START_BATTLE_1202, "钻石不足");
+            return false;
+        }
+        raid.battleNum++;
+        player.Put(raid);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -price) }));
+        rsp.Add(ProtocolId.E_RECHARGE_ACTIVITY_MSG_1241, raid);
+        return true;
     }
 
     // 开始掠夺: 次数用完, 对手不在列表里或已被掠夺过回 ErrSC; 记下对手

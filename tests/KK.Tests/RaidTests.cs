@@ -42,6 +42,69 @@ public class RaidTests
         }
     }
 
+    [Fact]
+    public void EliteFourKingIsChallengedForTheDaysDiamondTicket()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenActivity(game, "2");
+            string kings = CST_UI + "KKFourkings/Body/";
+            Assert.Equal("岩石天王", GameSession.Text(kings + "FourKings/One/Title/Label"));
+            Assert.Equal("0", GameSession.Text(kings + "FourKings/Three/data"));
+
+            game.Run("click " + kings + "FourKings/One");
+            Confirm(game);
+            Until(() => Active(CST_BATTLE.TrimEnd('/')), "the king's battle");
+            Fight(game, CST_RESULT + "m_pvePanel");
+
+            Assert.True(Active(CST_RESULT + "m_pvePanel/m_winPanel"));
+            Assert.Equal(270, KKPlayer.sharedInstance().GetCrystal());
+            game.Run("click " + CST_RESULT + "m_pvePanel/m_backBtn");
+            game.WaitFor(() => GameSession.Text(kings + "Up/UpTimes/Tip") == "剩余次数：  2", "the challenges left");
+        }
+    }
+
+    [Fact]
+    public void KingsClosedTodayAndDifficultiesAboveTheTrainersLevelRefuseTheChallenge()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenActivity(game, "2");
+            string kings = CST_UI + "KKFourkings/Body/";
+            Assert.Equal("剩余次数：  3", GameSession.Text(kings + "Up/UpTimes/Tip"));
+
+            game.Run("click " + kings + "FourKings/Three");
+            Assert.Equal("冰雪天王今天不接受挑战", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            game.Run("click " + kings + "Up/Lv/LvBtn");
+            game.Run("click " + kings + "Lv/2");
+            Assert.Equal("训练家10级开放这个难度", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            Assert.Equal(FourKingsLvStyle.FOURKINGS_ONE, KKSingleton<KKUIDataMgr>.Instance.m_FourKingsLvStyle);
+            Assert.Null(GameSession.Existing("QueryWindow_UI Root(Clone)"));
+        }
+    }
+
+    // 等询问窗口的出现动画播完, 点确定
+    private static void Confirm(GameSession game)
+    {
+        for (float t = 0f; t < 1f; t += GameHost.CST_FRAME_TIME)
+        {
+            EngineHost.Frame(GameHost.CST_FRAME_TIME);
+        }
+        game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
+    }
+
+    // 主城折叠按钮里的活动大厅, 点第 n 项
+    private static void OpenActivity(GameSession game, string item)
+    {
+        game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_foldBtn");
+        game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_foldBtnNode/PvpButton(Clone)");
+        string grid = CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/";
+        game.WaitFor(() => GameSession.Existing(grid + item) != null, "the activity hall");
+        game.Run("click " + grid + item);
+    }
+
     // 主城右侧的掠夺战按钮, 等对手到了
     private static void OpenPlunder(GameSession game)
     {
@@ -120,6 +183,25 @@ public class RaidTests
                     if (line == "plunder")
                     {
                         KKPlunderWindow.Create();
+                        continue;
+                    }
+                    if (line.StartsWith("comps "))
+                    {
+                        GameObject go = GameSession.Existing(line.Substring(6));
+                        log.WriteLine(go == null ? "none" : go.activeInHierarchy + " " + string.Join(",", Array.ConvertAll(go.GetComponents<Component>(), c => c.GetType().Name)));
+                        continue;
+                    }
+                    if (line == "dragon")
+                    {
+                        KKActivityMgr m = KKSingleton<KKUISystem>.Instance.m_KKActivityMgr;
+                        object q = typeof(KKQueryWindow).GetField("m_self", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(null);
+                        log.WriteLine("query " + (q == null ? "null" : ((KKQueryWindow)q).gameObject.name + " " + ((KKQueryWindow)q).gameObject.activeInHierarchy + " parent " + ((KKQueryWindow)q).transform.parent));
+                        log.WriteLine("drog " + m.m_DrogTimes + " free " + m.m_DragonfreeTimes + " battle " + m.m_DragonDate1.remainingBattleNum + " vip " + m.m_VipLv + " id " + m.m_VipId);
+                        continue;
+                    }
+                    if (line == "roots")
+                    {
+                        log.WriteLine(string.Join(" | ", EngineHost.RootObjects().ConvertAll(r => r.name)));
                         continue;
                     }
                     if (line.StartsWith("step "))
