@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// 区域场景里的地图 "Map" (代替场景文件里摆好的内容): 地图表 PmMap/&lt;区域id&gt;.pb 摆放的 NPC, 传送点, 草丛, 地图四角;
-/// 像载入地图那样, 建好后广播 SCENE_MAP_LOAD_FINISHED (小地图据四角算比例)
+/// 像载入地图那样, 载入完成时广播 SCENE_MAP_LOAD_FINISHED (小地图据四角算比例)
 /// </summary>
 public class AreaMap : MonoBehaviour
 {
@@ -14,11 +14,13 @@ public class AreaMap : MonoBehaviour
     {
         public Dictionary<string, Vector3> m_portals = new Dictionary<string, Vector3>();
         public List<Vector3> m_grass = new List<Vector3>();
+        public List<Vector3> m_hunting = new List<Vector3>();
     }
 
     private const float CST_HALF_SIZE = 30f;                                  //地图半宽 (四角)
     private static readonly Vector3 CST_PORTAL_SIZE = new Vector3(6f, 2f, 2f);
     private static readonly Vector3 CST_GRASS_SIZE = new Vector3(8f, 2f, 8f);
+    private static readonly Vector3 CST_HUNTING_SIZE = new Vector3(4f, 2f, 4f);
 
     private static readonly Dictionary<string, Area> m_staAreas = new Dictionary<string, Area>
     {
@@ -26,6 +28,8 @@ public class AreaMap : MonoBehaviour
         { "110000002", new Area { m_portals = { { "Portal_Route01", new Vector3(0f, 0f, 22f) } } } },
         //一号道路: 南边回镇上, 路中间一片草丛
         { "110000003", new Area { m_portals = { { "Portal_Town01", new Vector3(0f, 0f, -24f) } }, m_grass = { new Vector3(0f, 0f, 0f) } } },
+        //狩猎场: 召出的精灵站在场地中央 (狩猎面板的 Point), 主角走到那里开战
+        { "110001099", new Area { m_hunting = { new Vector3(0f, 0f, 0f) } } },
     };
 
     void Awake()
@@ -53,6 +57,10 @@ public class AreaMap : MonoBehaviour
             {
                 AddTrigger("Grass", KKSceneDataMgr.Tag_Grass, transform, grass, Vector3.zero, CST_GRASS_SIZE);
             }
+            foreach (Vector3 hunting in area.m_hunting)
+            {
+                AddTrigger("Hunting", KKSceneDataMgr.Tag_Hunting, transform, hunting, Vector3.zero, CST_HUNTING_SIZE);
+            }
         }
 
         AddChild("bottomLeft", transform).position = new Vector3(-CST_HALF_SIZE, 0f, -CST_HALF_SIZE);
@@ -60,7 +68,13 @@ public class AreaMap : MonoBehaviour
         AddChild("topLeft", transform).position = new Vector3(-CST_HALF_SIZE, 0f, CST_HALF_SIZE);
     }
 
+    //地图资源载入得比场景管理器摆好主角晚: 主角就位后才广播载入完成 (狩猎面板据此把主角放到场地入口)
     void Start()
+    {
+        Invoke("MapLoaded", 0.1f);
+    }
+
+    private void MapLoaded()
     {
         Messenger.Broadcast<string>(KKMacro.SCENE_MAP_LOAD_FINISHED, SceneManager.GetActiveScene().name);
     }

@@ -189,6 +189,28 @@ public static class PrefabTable
         RegisterSocial();
         RegisterShops();
         RegisterEquipment();
+        RegisterHunt();
+    }
+
+    //狩猎: 可探测精灵的窗口里各类探测器一项 (模板), 每项下按页排的精灵格 (模板)
+    private static void RegisterHunt()
+    {
+        const string CST_DETECT = "CanDetectModel/CanDetectItems/DupliItem";
+        EngineHost.RegisterPrefabObject("Windows/KKHunt", "CanDetectModel", false);
+        EngineHost.RegisterPrefabObject("Windows/KKHunt", CST_DETECT, false);
+        EngineHost.RegisterPrefabObject("Windows/KKHunt", CST_DETECT + "/CanDetectPetModel", false, typeof(HuntDetectItemSolt));
+        //异兽探测与淬炼: 契约格模板; 淬炼窗口里契约所需的三个碎片格
+        EngineHost.RegisterPrefabObject("Windows/KKBeastDetect", "BeastItemModel", false);
+        EngineHost.RegisterPrefabObject("Windows/KKBeastCompound", "BeastItemModel", false);
+        EngineHost.RegisterPrefabInit("Windows/KKBeastCompound", go =>
+        {
+            BeastCompound compound = go.GetComponent<BeastCompound>();
+            compound.ChipItems = new BeastItem[3];
+            for (int i = 0; i < compound.ChipItems.Length; i++)
+            {
+                compound.ChipItems[i] = go.transform.Find("ChipItems/Chip" + i).gameObject.AddComponent<BeastItem>();
+            }
+        });
     }
 
     //装备与铁匠铺

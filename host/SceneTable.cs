@@ -45,6 +45,8 @@ public static class SceneTable
             }
         }
 
+        RegisterHunt("110001099");
+
         EngineHost.RegisterScene("OtherCity", typeof(KKOtherPlayerCity));
         EngineHost.RegisterScene("BattleActionView", typeof(KKSkillActionReviewMgr));
     }
@@ -80,6 +82,20 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(scene, path + "/Element2/m_elementType2Sprite", true, typeof(UISprite));
         EngineHost.RegisterSceneObject(scene, path, true, typeof(KKBattleHpBar));
         EngineHost.RegisterSceneValue(scene, path, typeof(KKBattleHpBar), "m_campType", camp);
+    }
+
+    //狩猎场: 像别的区域一样的主界面与地图, 加上狩猎面板 (三种探测器按钮各记着探测器道具, 精灵站在 ModelHang, 主角走到 Point 开战)
+    private static void RegisterHunt(string name)
+    {
+        const string CST_PANEL = "HuntUIRoot/HuntPanel";
+        RegisterCity(name);
+        string[] buttons = { "PrimaryBtn", "MiddleBtn", "AdvanceBtn" };
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            EngineHost.RegisterSceneValue(name, CST_PANEL + "/ChildRoot/" + buttons[i], typeof(DetectItem), "id", 100900001 + i);
+            EngineHost.RegisterSceneValue(name, CST_PANEL + "/ChildRoot/" + buttons[i], typeof(DetectItem), "CurDetectType", (DetectType)(i + 1));
+        }
+        EngineHost.RegisterSceneObject(name, CST_PANEL, true, typeof(HuntPanel));
     }
 
     //主城建筑图上的各建筑按钮 (BuildingSet 下)

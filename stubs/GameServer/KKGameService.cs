@@ -116,6 +116,7 @@ public partial class KKGameService
         RegisterBattle();
         RegisterGuideHandlers();
         RegisterEquipmentHandlers();
+        RegisterHuntHandlers();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)
@@ -445,7 +446,7 @@ public partial class KKGameService
     // 传送: 记下场景与位置, 推送新场景 (2001)
     private void EnterScene(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
-        EnterSceneCS cs = Req<EnterSceneCS>(cmd);
+        EnterSceneCS cs = LeaveScene(player, Req<EnterSceneCS>(cmd));
         SceneSC scene = player.Get<SceneSC>();
         scene.sceneId = cs.sceneId;
         foreach (PlayerSceneInfo self in scene.playerSceneInfo)

@@ -1,0 +1,134 @@
+using System;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// 狩猎场: 活动大厅的狩猎界面 (2021 可探测的精灵) 进入狩猎场 (110001099), 探测器探出精灵 (2023/2012), 走过去开战 (2022);
+/// 异兽探测 (背包里的契约) 与异兽淬炼 (碎片锻造契约 1141)
+/// </summary>
+public class HuntTests
+{
+    private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_HUNT = CST_UI + "KKHunt/";
+    private const string CST_PANEL = "HuntUIRoot/HuntPanel/";
+    private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
+    private const string CST_HUNT_AREA = "110001099";
+
+    //活动大厅 -> 狩猎: 各类探测器能探到的精灵; 进狩猎场用一个初级探测器, 探到的精灵出现, 点捕捉走过去就开战
+    [Fact]
+    public void DetectorFindsAPetThatIsFoughtByWalkingToIt()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenHunt(game);
+            Assert.Equal("初级探测器X2", GameSession.Text(CST_HUNT + "CanDetectHang/ComDetectItem0/HaveNum/Num"));
+            Assert.Equal("中级探测器X0", GameSession.Text(CST_HUNT + "CanDetectHang/ComDetectItem1/HaveNum/Num"));
+            Assert.Equal(2, GameHost.Find(CST_HUNT + "CanDetectHang/ComDetectItem0/CanDetectItems/ScrollGrid/1/DetectHang").transform.childCount);
+
+            EnterHuntArea(game);
+            game.Run("click " + CST_PANEL + "ChildRoot/PrimaryBtn");
+            game.WaitFor(() => GameSession.Text(CST_PANEL + "ChildRoot/PrimaryBtn/LbNum") == "X1", "the detector used");
+            game.WaitFor(() => HuntPanel.Instance.ModelHang.childCount > 0, "the detected pet");
+
+            game.Run("click " + CST_PANEL + "CatchBtn");
+            Until(() => KKBattleDataMgr.SharedInstance().m_currInstanceInfo != null, "the hunting battle");
+            protocol.Card wild = KKBattleDataMgr.SharedInstance().m_currInstanceInfo.m_enemyList[0];
+            Assert.Contains(wild.cardId, new[] { 170100002, 170100001, 170100004 });
+            Assert.Equal(5, wild.level);
+        }
+    }
+
+    //狩猎场里: 还没探到精灵时捕捉只提示; 没有的探测器用不了; 带着探到的精灵离开要先确认, 离开后回到进来前的镇上
+    [Fact]
+    public void HuntAreaRefusesEmptyCatchAndMissingDetectorAndAsksBeforeLeavingAFoundPet()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenHunt(game);
+            EnterHuntArea(game);
+            game.Run("click " + CST_PANEL + "CatchBtn");
+            Assert.Equal(Localization.Get("FUN_NULL_CATCH_BEAST"), GameSession.Text(CST_POPUP));
+
+            game.Run("click " + CST_PANEL + "ChildRoot/MiddleBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "道具不足", "the refused detector");
+
+            game.Run("click " + CST_PANEL + "ChildRoot/PrimaryBtn");
+            game.WaitFor(() => HuntPanel.Instance.ModelHang.childCount > 0, "the detected pet");
+            game.Run("click " + CST_PANEL + "ExitSceneBtn");
+            Assert.Equal(Localization.Get("DETECT_EXIT_CONTENT"), GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+            Assert.Equal(CST_HUNT_AREA, SceneManager.GetActiveScene().name);
+            game.Step(1f);
+            game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
+            game.WaitFor(() => SceneManager.GetActiveScene().name == "110000002" && KKSceneMgr.Instance != null, "the town");
+        }
+    }
+
+    //异兽探测: 没有契约; 去淬炼用 3 个电光鼠碎片和 1000 金币炼出契约, 碎片不够时炼不了;
+    //回到探测里用这份契约, 召出的电光鼠首次发现弹出提示, 从提示里捕捉即开战
+    [Fact]
+    public void ContractForgedFromPiecesCallsItsPetIntoTheHuntArea()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenHunt(game);
+            EnterHuntArea(game);
+            game.Run("click " + CST_PANEL + "BeastDetectBtn");
+            Assert.True(GameHost.Find(CST_UI + "KKBeastDetect/NullContractPanel").activeSelf);
+
+            game.Run("click " + CST_UI + "KKBeastDetect/GoCompoundBtn");
+            string compound = CST_UI + "KKBeastCompound/";
+            Assert.Equal("电光鼠契约", GameSession.Text(compound + "BeastItemCompound/LbName"));
+            Assert.Equal("4/3", GameSession.Text(compound + "ChipItems/Chip0/LbNum"));
+            game.Run("click " + compound + "CompoundBtn");
+            game.WaitFor(() => GameSession.Text(compound + "ChipItems/Chip0/LbNum") == "1/3", "the forged contract");
+            Assert.Equal(11000, KKPlayer.sharedInstance().GetGold());
+            game.Run("click " + compound + "CompoundBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "材料不足", "the refused forging");
+            Assert.Equal(1, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100910002));
+
+            game.Run("click " + compound + "CloseBtn");
+            Assert.Equal("电光鼠契约", GameSession.Text(CST_UI + "KKBeastDetect/BeastGrid/BeastItem0/LbName"));
+            game.Run("click " + CST_UI + "KKBeastDetect/BeastGrid/BeastItem0/UseBtn");
+            game.WaitFor(() => GameHost.Find(CST_PANEL + "FindBeastWin").activeSelf, "the first-find notice");
+            Assert.Equal(Localization.Get("HUNT_FIND_BEAST_NOTICE1"), GameSession.Text(CST_PANEL + "FindBeastWin/LbNotice1"));
+            Assert.Equal(0, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100910002));
+
+            game.Run("click " + CST_PANEL + "FindBeastWin/CatchBtn");
+            Until(() => KKBattleDataMgr.SharedInstance().m_currInstanceInfo != null, "the hunting battle");
+            Assert.Equal(170100002, KKBattleDataMgr.SharedInstance().m_currInstanceInfo.m_enemyList[0].cardId);
+        }
+    }
+
+    //活动大厅 -> 狩猎界面 (等可探测的精灵列出)
+    private static void OpenHunt(GameSession game)
+    {
+        game.EnterCity();
+        game.WaitFor(() => KKPlayerControllerEntity.SharedInstance() != null && KKSceneMgr.Instance.NpcDict.Count > 0, "the player in town");
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
+        game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/1");
+        game.WaitFor(() => GameSession.Existing(CST_HUNT + "CanDetectHang/ComDetectItem1") != null, "the hunt preview");
+    }
+
+    //进狩猎场: 地图载入后主角站在场地入口
+    private static void EnterHuntArea(GameSession game)
+    {
+        game.Run("click " + CST_HUNT + "EnterHuntBtn");
+        game.WaitFor(() => SceneManager.GetActiveScene().name == CST_HUNT_AREA && HuntPanel.Instance != null
+            && KKPlayerControllerEntity.SharedInstance().transform.position == new Vector3(-5.5f, 0.3f, -17f), "the hunt area");
+    }
+
+    //逐帧跑游戏时间 (走路, 闪屏), 网络回包在后台到达
+    private static void Until(Func<bool> done, string what)
+    {
+        for (int i = 0; i < 30 * 300 && !done(); i++)
+        {
+            Thread.Sleep(1);
+            EngineHost.Frame(GameHost.CST_FRAME_TIME);
+        }
+        Assert.True(done(), "timed out waiting for " + what);
+    }
+}
