@@ -189,6 +189,7 @@ public static class PrefabTable
         RegisterSocial();
         RegisterShops();
         RegisterEquipment();
+        RegisterPromo();
     }
 
     //装备与铁匠铺
@@ -295,6 +296,31 @@ public static class PrefabTable
             btn.AddComponent<UIToggledObjects>();
         }
         recharge.m_firstBtn.GetComponent<UIToggle>().startsActive = true;
+    }
+
+    //推广与收集窗口: 每日礼包的 7 个充值天数 (只显示到最后一档的天数) 与三档各 4 个奖励格
+    private static void RegisterPromo()
+    {
+        string[] days = { "OneDay", "ThreeDay", "FiveDay" };
+        for (int i = 1; i <= 4; i++)
+        {
+            foreach (string day in days)
+            {
+                EngineHost.RegisterContainerObject("EveryPackage/EveryPackageWindow", day + "/Pos" + i);
+            }
+        }
+        KKEveryPackageWindow every = Load<KKEveryPackageWindow>("EveryPackage/EveryPackageWindow");
+        for (int i = 0; i < every.m_highLightDaySprite.Length; i++)
+        {
+            every.m_highLightDaySprite[i] = Slot<UISprite>(every, "Days/" + (i + 1));
+            every.m_highLightDaySprite[i].gameObject.SetActive(false);
+        }
+        for (int i = 0; i < every.m_oneDaySlotsParent.Length; i++)
+        {
+            every.m_oneDaySlotsParent[i] = every.transform.Find("OneDay/Pos" + (i + 1)).gameObject;
+            every.m_threeDaySlotsParent[i] = every.transform.Find("ThreeDay/Pos" + (i + 1)).gameObject;
+            every.m_fiveDaySlotsParent[i] = every.transform.Find("FiveDay/Pos" + (i + 1)).gameObject;
+        }
     }
 
     private static T Load<T>(string prefab) where T : Component

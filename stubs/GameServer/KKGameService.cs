@@ -78,6 +78,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_DELETE_FRIEND_MSG_5208] = RemoveFriend;
         RegisterSocial();
         RegisterVisit();
+        RegisterPromo();
         m_handlers[ProtocolId.E_REAL_PVP_MATCH_1901] = MatchPvp;
         m_handlers[ProtocolId.E_CHARGING_GET_ORDER_ID_1801] = CreateOrder;
         m_handlers[ProtocolId.E_CHARGING_AUTH_REQ_1803] = (a, p, cmd, rsp) => rsp.Error(ProtocolId.E_CHARGING_AUTH_REQ_1803, "订单未支付");

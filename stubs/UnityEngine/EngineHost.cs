@@ -161,6 +161,13 @@ namespace UnityEngine
             m_staContainerPrefabs.Add(path);
         }
 
+        // 预制体里只作容器的子对象 (如奖励格的位置, 格子运行时放进去): 不是占位对象
+        public static void RegisterContainerObject(string path, string child)
+        {
+            RegisterPrefabObject(path, child);
+            m_staContainerPrefabs.Add(path + "/" + child);
+        }
+
         // 预制体里的引用字段指向预制体内 child 路径的对象 (owner 为挂脚本的子对象路径, "" 为根; 对象名与字段名不同时)
         public static void RegisterPrefabReference(string path, string owner, string field, string child)
         {
@@ -954,6 +961,7 @@ namespace UnityEngine
                 foreach (SceneObject so in objects)
                 {
                     GameObject child = go.m_transform.Find(so.m_path).gameObject;
+                    child.m_placeholder = !m_staContainerPrefabs.Contains(path + "/" + so.m_path);
                     foreach (Type t in so.m_components)
                     {
                         child.AddComponent(t);

@@ -1,0 +1,55 @@
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113)
+using System;
+using System.Collections.Generic;
+using KKNetworkProtocol;
+using protocol;
+
+public partial class KKGameService
+{
+    private void RegisterPromo()
+    {
+        m_handlers[ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111] = ClaimAccPay;
+        m_handlers[ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113] = CollectDailyPack;
+    }
+
+    // 累计充值领奖: 第 index 档 (从 0 数) 的金额已达到且没领过时记为已领 (2), 该档奖励进背包;
+    // 替身从不确认付款, 累计金额 accpayMoney 只来自状态
+    private void ClaimAccPay(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int index = Req<AccPayGetAwardCS>(cmd).index;
+        AccPaGetEventSC acc = player.Get<AccPaGetEventSC>();
+        if (index < 0 || index >= acc.accpayNeedMoney.Count || acc.accpayMoney < acc.accpayNeedMoney[index])
+        {
+            rsp.Error(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, "累计充值还没有达到");
+            return;
+        }
+        if (acc.accpay[index] == (int)FisrtPayID.KOPT_GETAWARD_FINISH)
+        {
+            rsp.Error(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, "奖励已领取");
+            return;
+        }
+        acc.accpay[index] = (int)FisrtPayID.KOPT_GETAWARD_FINISH;
+        player.Put(acc);
+        rsp.Add(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, new AccPayGetAwardSC());
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(acc.dropList[index].rewardItems));
+    }
+
+    // 每日充值礼包: 第 index 档可领 (collectState 1) 时记为已领 (2), 奖励进背包
+    private void CollectDailyPack(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int index = Req<DdGiftPackCollectCS>(cmd).index;
+        DdGiftPackSC packs = player.Get<DdGiftPackSC>();
+        DdPackInfo pack = index >= 0 && index < packs.packInfo.Count ? packs.packInfo[index] : null;
+        if (pack == null || pack.collectState != 1)
+        {
+            rsp.Error(ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113, pack != null && pack.collectState == 2 ? "礼包已领取" : "充值天数还不够");
+            return;
+        }
+        pack.collectState = 2;
+        player.Put(packs);
+        DdGiftPackCollectSC sc = new DdGiftPackCollectSC();
+        sc.index = index;
+        rsp.Add(ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(pack.award));
+    }
+}

@@ -1,0 +1,101 @@
+using KKNetworkProtocol;
+using protocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包; 付款从不确认, 只能领状态里已达到的档
+/// </summary>
+public class PromotionTests
+{
+    private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_FLICKER = CST_UI + "KKFlicker(Clone)/";
+    private const string CST_EVERY = CST_UI + "EveryPackageWindow(Clone)/";
+    private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
+
+    private const int CST_POTION = 100300001;
+
+    // 累计 30 元: 10 元档领一次, 领过的按钮不再发请求; 50 元档还差 20 元, 点了去商城
+    [Fact]
+    public void AccumulatedPayTierIsClaimedOnceAndAnUnreachedTierLeadsToTheMall()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFlicker(game);
+            Assert.Equal("再充值70元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            Assert.StartsWith("1天23:59:", GameSession.Text(CST_FLICKER + "LbTimeOver"));
+
+            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn0");
+            Assert.Equal("5000", GameSession.Text(CST_FLICKER + "RewardGrid/item0/LbNum"));
+            game.Run("click " + CST_FLICKER + "OptionBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 17000, "the tier's gold");
+            Assert.Equal("已领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            Assert.Equal(10, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_POTION));
+            game.Run("click " + CST_FLICKER + "OptionBtn");
+            game.Step(1.0f);
+            Assert.Equal(17000, KKPlayer.sharedInstance().GetGold());
+
+            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn1");
+            Assert.Equal("再充值20元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            game.Run("click " + CST_FLICKER + "OptionBtn");
+            game.Step(0.2f);
+            Assert.Null(GameHost.Find(CST_FLICKER.TrimEnd('/')));
+            Assert.True(GameHost.Find(CST_UI + "KKShop").activeInHierarchy);
+            Assert.Equal(300, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // 服务器只认状态里的累计金额: 直接要 50 元档被拒, 窗口弹出错误, 按钮不变
+    [Fact]
+    public void ServerRefusesAnAccumulatedPayTierNotReached()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFlicker(game);
+            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn1");
+            AccPayGetAwardCS cs = new AccPayGetAwardCS();
+            cs.index = 1;
+            HttpMgr.HttpCmdRequest<AccPayGetAwardCS>(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, cs, true);
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "累计充值还没有达到", "the refusal");
+            Assert.Equal("再充值20元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            Assert.Equal(300, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // 每日充值礼包: 充值 1 天, 第一档领一次后按钮变灰; 3 天档未达到, 按钮不可点
+    [Fact]
+    public void DailyPackOfTheReachedDayIsCollectedOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_everyGiftBtn");
+            game.WaitFor(() => GameSession.Existing(CST_EVERY + "OneDay/Pos4/UIReviewSlot(Clone)") != null, "the packs");
+            Assert.Equal("已累计充值1天", GameSession.Text(CST_EVERY + "m_daysDes"));
+            Assert.Equal("pm_ball_01", Sprite(CST_EVERY + "Days/1"));
+            Assert.Equal("pm_ball_02", Sprite(CST_EVERY + "Days/5"));
+            Assert.False(GameHost.Find(CST_EVERY + "Days/6").activeSelf);
+            Assert.Equal("3000", GameSession.Text(CST_EVERY + "OneDay/Pos1/UIReviewSlot(Clone)/UIItemIconSet(Clone)/m_amountLabel"));
+
+            game.Run("click " + CST_EVERY + "m_oneDayGetGiftBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 15000, "the pack's gold");
+            Assert.Equal("EveryPk_HadGetGray", Sprite(CST_EVERY + "m_oneDayGetGiftBtn"));
+            Assert.False(GameHost.Find(CST_EVERY + "m_oneDayGetGiftBtn").GetComponent<UIButton>().isEnabled);
+            Assert.False(GameHost.Find(CST_EVERY + "m_threeDayGetGiftBtn").GetComponent<UIButton>().isEnabled);
+            Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_POTION));
+        }
+    }
+
+    private static void OpenFlicker(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "FlickerBtn");
+        game.WaitFor(() => GameSession.Existing(CST_FLICKER + "RewardGrid/item0") != null, "the accumulated pay window");
+    }
+
+    private static string Sprite(string path)
+    {
+        return GameHost.Find(path).GetComponent<UISprite>().spriteName;
+    }
+}
