@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113)
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -10,6 +10,7 @@ public partial class KKGameService
     {
         m_handlers[ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111] = ClaimAccPay;
         m_handlers[ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113] = CollectDailyPack;
+        m_handlers[ProtocolId.E_EXCHANGE_CDKEY_MSG_6101] = ExchangeCdKey;
     }
 
     // 累计充值领奖: 第 index 档 (从 0 数) 的金额已达到且没领过时记为已领 (2), 该档奖励进背包;
@@ -51,5 +52,48 @@ public partial class KKGameService
         sc.index = index;
         rsp.Add(ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113, sc);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(pack.award));
+    }
+
+    // 兑换码: 规则 cdKeys 里的码 (不分大小写) 每个玩家只能用一次; 给道具 (cost 为得到的道具) 与精灵 (card), 得到的精灵推送 1401
+    private void ExchangeCdKey(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        string key = Trim(Req<SendCDKeyCS>(cmd).cdkey).ToUpperInvariant();
+        KKServerPetRule gift;
+        if (!m_state.Rule<Dictionary<string, KKServerPetRule>>("cdKeys").TryGetValue(key, out gift))
+        {
+            rsp.Error(ProtocolId.E_EXCHANGE_CDKEY_MSG_6101, "兑换码无效");
+            return;
+        }
+        UsedCdKeys used = player.Get<UsedCdKeys>();
+        if (used.keys.Contains(key))
+        {
+            rsp.Error(ProtocolId.E_EXCHANGE_CDKEY_MSG_6101, "兑换码已使用");
+            return;
+        }
+        used.keys.Add(key);
+        player.Put(used);
+        SendCDKeySC sc = new SendCDKeySC();
+        sc.cardId = gift.card == null ? 0 : gift.card.cardId;
+        rsp.Add(ProtocolId.E_EXCHANGE_CDKEY_MSG_6101, sc);
+        if (gift.cost.Count > 0)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(gift.cost));
+        }
+        if (gift.card != null)
+        {
+            GetCardsSC cards = player.Get<GetCardsSC>();
+            gift.card.id = m_state.NextId();
+            cards.cards.Add(gift.card);
+            player.Put(cards);
+            GetCardsSC added = new GetCardsSC();
+            added.cards.Add(gift.card);
+            rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
+        }
+    }
+
+    // 玩家用过的兑换码 (服务器自己的节)
+    public class UsedCdKeys
+    {
+        public List<string> keys = new List<string>();
     }
 }

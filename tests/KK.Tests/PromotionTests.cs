@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 主城的推广与收集窗口: 累计充值, 每日充值礼包; 付款从不确认, 只能领状态里已达到的档
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 设置里的兑换码; 付款从不确认, 只能领状态里已达到的档
 /// </summary>
 public class PromotionTests
 {
@@ -12,6 +12,7 @@ public class PromotionTests
     private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
     private const string CST_FLICKER = CST_UI + "KKFlicker(Clone)/";
     private const string CST_EVERY = CST_UI + "EveryPackageWindow(Clone)/";
+    private const string CST_SETTING = "SystemSetting_Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
 
     private const int CST_POTION = 100300001;
@@ -85,6 +86,38 @@ public class PromotionTests
             Assert.False(GameHost.Find(CST_EVERY + "m_threeDayGetGiftBtn").GetComponent<UIButton>().isEnabled);
             Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_POTION));
         }
+    }
+
+    // 设置里的兑换码: 空的不发; 道具码用一次 (不分大小写), 再用被拒; 精灵码得到精灵并弹出得到精灵的窗口
+    [Fact]
+    public void CdKeyGivesItsGiftOnceAndAPetKeyGivesThePet()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_portraitBtn");
+            game.Step(0.2f);
+            game.Run("click \"" + CST_SETTING + "m_exchangeCDkeyBtn\"");
+            game.Run("click \"" + CST_SETTING + "m_confirmExchangeBtn\"");
+            Assert.Equal("请输入兑换码", GameSession.Text(CST_POPUP));
+
+            ExchangeCdKey(game, "qingye2025");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 14000, "the key's gold");
+            Assert.Equal(string.Empty, GameHost.Find(CST_SETTING + "m_CDkeyInput").GetComponent<UIInput>().value);
+            ExchangeCdKey(game, "QINGYE2025");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "兑换码已使用", "the refusal");
+            Assert.Equal(14000, KKPlayer.sharedInstance().GetGold());
+
+            ExchangeCdKey(game, "PIKAPIKA");
+            game.WaitFor(() => GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel") == "叶芽兽", "the pet");
+            Assert.Equal(4, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Count);
+        }
+    }
+
+    private static void ExchangeCdKey(GameSession game, string key)
+    {
+        game.Run("type \"" + CST_SETTING + "m_CDkeyInput\" " + key);
+        game.Run("click \"" + CST_SETTING + "m_confirmExchangeBtn\"");
     }
 
     private static void OpenFlicker(GameSession game)
