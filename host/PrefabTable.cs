@@ -32,6 +32,7 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Characters/CharacterSetShowWindow_UI Root", typeof(KKCharacterSetShowWindow));
         EngineHost.RegisterPrefab("RiskerShop/MysticalShopWindow_UI Root", typeof(KKMysticalEnterWindow));
         EngineHost.RegisterPrefab("Badge/BadagePanel", typeof(KKBadgePanel));
+        EngineHost.RegisterPrefab("Badge/BadgeRewardWindow_UI Root", typeof(KKGetBadgeWindow));
         EngineHost.RegisterPrefab("Windows/KKPlayerSelect", typeof(KKPlayerSelectRun));
         //先隐藏再取脚本: Awake 须在实例化时就置下功能开放标记
         EngineHost.RegisterPrefab("Buildings/FunctionOpen/FunctionOpenRoot", typeof(KKFunctionOpenWindow));

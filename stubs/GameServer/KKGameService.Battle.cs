@@ -145,6 +145,7 @@ public partial class KKGameService
             sc.cardId = card.id;
             rsp.Add(ProtocolId.E_CATCH_PET_2006, sc);
             rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, cards);
+            PushBadgeProgress(player, rsp);
         }
         else
         {

@@ -169,6 +169,7 @@ public partial class KKGameService
         player.Put(cards);
         rsp.Add(ProtocolId.E_CHARACTER_SUMMON_1408, null);
         PushCardChange(player, rule.card, rule.cost, rsp);
+        PushBadgeProgress(player, rsp);
     }
 
     // 技能升级: 技能等级低于精灵等级; 花费按技能当前等级取规则 skillUpgradeCost 的一行

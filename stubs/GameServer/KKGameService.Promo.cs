@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101)
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 收集类徽章的进度 (2400)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -88,6 +88,31 @@ public partial class KKGameService
             GetCardsSC added = new GetCardsSC();
             added.cards.Add(gift.card);
             rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
+            PushBadgeProgress(player, rsp);
+        }
+    }
+
+    // 得到精灵后: 收集类徽章 (规则 collectBadges: 徽章 -> 要收集的精灵种数) 的进度为拥有的精灵种数, 只升不降;
+    // 还没完成的徽章进度升高时推送 2400 (badgeInfoSync 1), 达到要求时客户端弹出得到徽章的窗口
+    private void PushBadgeProgress(KKServerPlayer player, KKReplyList rsp)
+    {
+        int kinds = new HashSet<int>(player.Get<GetCardsSC>().cards.ConvertAll(c => c.cardId)).Count;
+        BadgeInfoSyncS badges = player.Get<BadgeInfoSyncS>();
+        BadgeInfoSyncS sync = new BadgeInfoSyncS();
+        sync.badgeInfoSync = 1;
+        foreach (KeyValuePair<string, int> rule in m_state.Rule<Dictionary<string, int>>("collectBadges"))
+        {
+            BadgeInfo badge = badges.badgeInfo.Find(b => b.badgeId.ToString() == rule.Key);
+            if (badge != null && badge.progress < rule.Value && kinds > badge.progress)
+            {
+                badge.progress = kinds;
+                sync.badgeInfo.Add(badge);
+            }
+        }
+        if (sync.badgeInfo.Count > 0)
+        {
+            player.Put(badges);
+            rsp.Add(ProtocolId.E_GET_BADGE_INFO_2400, sync);
         }
     }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 设置里的兑换码; 付款从不确认, 只能领状态里已达到的档
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
 /// </summary>
 public class PromotionTests
 {
@@ -13,6 +13,7 @@ public class PromotionTests
     private const string CST_FLICKER = CST_UI + "KKFlicker(Clone)/";
     private const string CST_EVERY = CST_UI + "EveryPackageWindow(Clone)/";
     private const string CST_SETTING = "SystemSetting_Root(Clone)/";
+    private const string CST_BADGE = "BadgeRewardWindow_UI Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
 
     private const int CST_POTION = 100300001;
@@ -88,16 +89,13 @@ public class PromotionTests
         }
     }
 
-    // 设置里的兑换码: 空的不发; 道具码用一次 (不分大小写), 再用被拒; 精灵码得到精灵并弹出得到精灵的窗口
+    // 设置里的兑换码: 空的不发; 道具码用一次 (不分大小写), 再用被拒
     [Fact]
-    public void CdKeyGivesItsGiftOnceAndAPetKeyGivesThePet()
+    public void CdKeyGivesItsGiftOnce()
     {
         using (GameSession game = new GameSession())
         {
-            game.EnterCity();
-            game.Run("click " + CST_HUD + "m_portraitBtn");
-            game.Step(0.2f);
-            game.Run("click \"" + CST_SETTING + "m_exchangeCDkeyBtn\"");
+            OpenCdKey(game);
             game.Run("click \"" + CST_SETTING + "m_confirmExchangeBtn\"");
             Assert.Equal("请输入兑换码", GameSession.Text(CST_POPUP));
 
@@ -107,11 +105,38 @@ public class PromotionTests
             ExchangeCdKey(game, "QINGYE2025");
             game.WaitFor(() => GameSession.Text(CST_POPUP) == "兑换码已使用", "the refusal");
             Assert.Equal(14000, KKPlayer.sharedInstance().GetGold());
+        }
+    }
 
+    // 兑换码得到第 4 种精灵: 收集者徽章 (收集 4 种) 的进度推送过来, 弹出得到徽章的窗口; 查看进收集窗口的徽章页
+    [Fact]
+    public void NewKindOfPetEarnsTheCollectorBadgeAndItsPopupLeadsToTheBadgePage()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCdKey(game);
             ExchangeCdKey(game, "PIKAPIKA");
             game.WaitFor(() => GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel") == "叶芽兽", "the pet");
+            Assert.Equal("收集者徽章", GameSession.Text(CST_BADGE + "m_nameLabel"));
             Assert.Equal(4, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Count);
+
+            game.Run("click \"" + CST_BADGE + "m_checkBtn\"");
+            game.Step(0.2f);
+            Assert.Null(GameHost.Find(CST_BADGE.TrimEnd('/')));
+            string badges = CST_UI + "KKFunCollect(Clone)/FuntionRoot/BadagePanel(Clone)/";
+            Assert.Equal("已收集：3/3", GameSession.Text(badges + "m_collectLabel"));
+            Transform rows = GameHost.Find(badges + "m_badgeItemNode").transform;
+            Assert.Equal("收集者徽章", rows.GetChild(0).Find("m_nameLabel").GetComponent<UILabel>().text);
+            Assert.Equal("进度：4/4", rows.GetChild(0).Find("m_progressLabel").GetComponent<UILabel>().text);
         }
+    }
+
+    private static void OpenCdKey(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "m_portraitBtn");
+        game.Step(0.2f);
+        game.Run("click \"" + CST_SETTING + "m_exchangeCDkeyBtn\"");
     }
 
     private static void ExchangeCdKey(GameSession game, string key)
