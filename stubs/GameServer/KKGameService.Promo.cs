@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 收集类徽章的进度 (2400)
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 收集类徽章的进度 (2400)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -11,6 +11,21 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111] = ClaimAccPay;
         m_handlers[ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113] = CollectDailyPack;
         m_handlers[ProtocolId.E_EXCHANGE_CDKEY_MSG_6101] = ExchangeCdKey;
+        // 限时领精灵的活动 (规则 freePets) 另行处理, 其余活动照常
+        Handler claimActivity = m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505];
+        m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = (a, p, cmd, rsp) =>
+        {
+            KKServerPetRule pet;
+            int activityId = Req<GetActivityAwardCS>(cmd).activityId;
+            if (m_state.Rule<Dictionary<string, KKServerPetRule>>("freePets").TryGetValue(activityId.ToString(), out pet))
+            {
+                ClaimFreePet(p, activityId, pet.card, rsp);
+            }
+            else
+            {
+                claimActivity(a, p, cmd, rsp);
+            }
+        };
     }
 
     // 累计充值领奖: 第 index 档 (从 0 数) 的金额已达到且没领过时记为已领 (2), 该档奖励进背包;
@@ -90,6 +105,32 @@ public partial class KKGameService
             rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
             PushBadgeProgress(player, rsp);
         }
+    }
+
+    // 限时领精灵: 计时结束 (playerGetTime 0) 时得到精灵 (推送 1401), 活动记为已领, 之后为 -1 (主城的领奖按钮藏起)
+    private void ClaimFreePet(KKServerPlayer player, int activityId, Card card, KKReplyList rsp)
+    {
+        HeroGetStateSC state = player.Get<HeroGetStateSC>();
+        if (!player.Has(typeof(HeroGetStateSC)) || state.playerGetTime != 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, state.playerGetTime > 0 ? "计时还没有结束" : "已经领过了");
+            return;
+        }
+        state.playerGetTime = -1;
+        player.Put(state);
+        GetActivityStateSC states = player.Get<GetActivityStateSC>();
+        states.activityState.Find(a => a.activityId == activityId).awardState[0] = 2;
+        player.Put(states);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        card.id = m_state.NextId();
+        cards.cards.Add(card);
+        player.Put(cards);
+        GetCardsSC added = new GetCardsSC();
+        added.cards.Add(card);
+        rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, null);
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
+        rsp.Add(ProtocolId.E_GETHERO_STATE_MSG_6508, state);
+        PushBadgeProgress(player, rsp);
     }
 
     // 得到精灵后: 收集类徽章 (规则 collectBadges: 徽章 -> 要收集的精灵种数) 的进度为拥有的精灵种数, 只升不降;

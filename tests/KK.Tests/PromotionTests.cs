@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
 /// </summary>
 public class PromotionTests
 {
@@ -86,6 +86,32 @@ public class PromotionTests
             Assert.False(GameHost.Find(CST_EVERY + "m_oneDayGetGiftBtn").GetComponent<UIButton>().isEnabled);
             Assert.False(GameHost.Find(CST_EVERY + "m_threeDayGetGiftBtn").GetComponent<UIButton>().isEnabled);
             Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_POTION));
+        }
+    }
+
+    // 主城的领奖按钮: 计时已结束 (登录推送 6508), 点开活动窗口领电光鼠; 领过后按钮藏起, 这一档不能再领
+    [Fact]
+    public void TimedFreePetIsClaimedFromTheRewardButtonOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            Assert.Equal("可领取", GameSession.Text(CST_HUD + "RewardBtn/m_tips"));
+            Assert.Equal("reward_getPk", Sprite(CST_HUD + "RewardBtn/m_backgound"));
+            game.Run("click " + CST_HUD + "RewardBtn");
+            string list = CST_UI + "KKActivityIng/ActivityList/KKScrollViewVertical/Grid/180000002";
+            game.WaitFor(() => GameSession.Existing(list) != null, "the activity list");
+            game.Run("click " + list);
+            string tier = CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/0/GetButton";
+            Assert.Equal("170100002", GameSession.Text(tier + "/ItemId"));
+
+            game.Run("click " + tier);
+            game.WaitFor(() => GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel") == "电光鼠", "the pet");
+            Assert.Equal(2, KKCharacterDataMgr.SharedInstance().GetPbCardList(170100002).Count);
+            Assert.False(GameHost.Find(CST_HUD + "RewardBtn").activeSelf);
+            Assert.Equal("2", GameSession.Text(tier + "/Stare"));
+            game.Run("click " + tier);
+            Assert.Equal("奖励已领取", GameSession.Text(CST_POPUP));
         }
     }
 
