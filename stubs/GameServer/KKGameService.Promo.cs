@@ -11,6 +11,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111] = ClaimAccPay;
         m_handlers[ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113] = CollectDailyPack;
         m_handlers[ProtocolId.E_EXCHANGE_CDKEY_MSG_6101] = ExchangeCdKey;
+        m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506, ActivityStates(p));
         // 限时领精灵的活动 (规则 freePets) 另行处理, 其余活动照常
         Handler claimActivity = m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505];
         m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = (a, p, cmd, rsp) =>
@@ -19,7 +20,7 @@ public partial class KKGameService
             int activityId = Req<GetActivityAwardCS>(cmd).activityId;
             if (m_state.Rule<Dictionary<string, KKServerPetRule>>("freePets").TryGetValue(activityId.ToString(), out pet))
             {
-                ClaimFreePet(p, activityId, pet.card, rsp);
+                ClaimFreePet(p, pet.card, rsp);
             }
             else
             {
@@ -107,8 +108,25 @@ public partial class KKGameService
         }
     }
 
-    // 限时领精灵: 计时结束 (playerGetTime 0) 时得到精灵 (推送 1401), 活动记为已领, 之后为 -1 (主城的领奖按钮藏起)
-    private void ClaimFreePet(KKServerPlayer player, int activityId, Card card, KKReplyList rsp)
+    // 活动进度: 限时领精灵的活动只对有计时的玩家开放, 领奖状态随计时 (计时中 0 未达成, 结束 1 可领, -1 已领 2)
+    private GetActivityStateSC ActivityStates(KKServerPlayer player)
+    {
+        GetActivityStateSC states = player.Get<GetActivityStateSC>();
+        int time = player.Get<HeroGetStateSC>().playerGetTime;
+        foreach (string id in m_state.Rule<Dictionary<string, KKServerPetRule>>("freePets").Keys)
+        {
+            ActivityState state = states.activityState.Find(a => a.activityId.ToString() == id);
+            if (state != null)
+            {
+                state.isOpen = player.Has(typeof(HeroGetStateSC));
+                state.awardState[0] = time == 0 ? 1 : (time < 0 ? 2 : 0);
+            }
+        }
+        return states;
+    }
+
+    // 限时领精灵: 计时结束 (playerGetTime 0) 时得到精灵 (推送 1401), 之后为 -1 (已领, 主城的领奖按钮藏起)
+    private void ClaimFreePet(KKServerPlayer player, Card card, KKReplyList rsp)
     {
         HeroGetStateSC state = player.Get<HeroGetStateSC>();
         if (!player.Has(typeof(HeroGetStateSC)) || state.playerGetTime != 0)
@@ -118,9 +136,6 @@ public partial class KKGameService
         }
         state.playerGetTime = -1;
         player.Put(state);
-        GetActivityStateSC states = player.Get<GetActivityStateSC>();
-        states.activityState.Find(a => a.activityId == activityId).awardState[0] = 2;
-        player.Put(states);
         GetCardsSC cards = player.Get<GetCardsSC>();
         card.id = m_state.NextId();
         cards.cards.Add(card);

@@ -98,11 +98,7 @@ public class PromotionTests
             game.EnterCity();
             Assert.Equal("可领取", GameSession.Text(CST_HUD + "RewardBtn/m_tips"));
             Assert.Equal("reward_getPk", Sprite(CST_HUD + "RewardBtn/m_backgound"));
-            game.Run("click " + CST_HUD + "RewardBtn");
-            string list = CST_UI + "KKActivityIng/ActivityList/KKScrollViewVertical/Grid/180000002";
-            game.WaitFor(() => GameSession.Existing(list) != null, "the activity list");
-            game.Run("click " + list);
-            string tier = CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/0/GetButton";
+            string tier = OpenFreePet(game);
             Assert.Equal("170100002", GameSession.Text(tier + "/ItemId"));
 
             game.Run("click " + tier);
@@ -112,6 +108,28 @@ public class PromotionTests
             Assert.Equal("2", GameSession.Text(tier + "/Stare"));
             game.Run("click " + tier);
             Assert.Equal("奖励已领取", GameSession.Text(CST_POPUP));
+        }
+    }
+
+    // 还在计时 (一个半小时): 领奖按钮倒数, 活动里这一档未达成, 点了只提示
+    [Fact]
+    public void TimedFreePetWaitsForItsTimer()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.Login("xiaogang", "123456");
+            game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+            Assert.Equal("01:30:00", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            game.Step(2.0f);
+            Assert.StartsWith("01:29:5", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            Assert.Equal("reward_getKb", Sprite(CST_HUD + "RewardBtn/m_backgound"));
+
+            string tier = OpenFreePet(game);
+            Assert.Equal("0", GameSession.Text(tier + "/Stare"));
+            game.Run("click " + tier);
+            Assert.Equal("还没有达成领取条件", GameSession.Text(CST_POPUP));
+            game.Step(1.0f);
+            Assert.Single(KKCharacterDataMgr.SharedInstance().GetPbCardList(170100002));
         }
     }
 
@@ -155,6 +173,16 @@ public class PromotionTests
             Assert.Equal("收集者徽章", rows.GetChild(0).Find("m_nameLabel").GetComponent<UILabel>().text);
             Assert.Equal("进度：4/4", rows.GetChild(0).Find("m_progressLabel").GetComponent<UILabel>().text);
         }
+    }
+
+    // 主城的领奖按钮打开活动窗口, 选限时领精灵的活动; 返回它那一档的领取按钮
+    private static string OpenFreePet(GameSession game)
+    {
+        game.Run("click " + CST_HUD + "RewardBtn");
+        string list = CST_UI + "KKActivityIng/ActivityList/KKScrollViewVertical/Grid/180000002";
+        game.WaitFor(() => GameSession.Existing(list) != null, "the activity list");
+        game.Run("click " + list);
+        return CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/0/GetButton";
     }
 
     private static void OpenCdKey(GameSession game)
