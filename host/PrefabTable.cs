@@ -32,6 +32,7 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Characters/CharacterSetShowWindow_UI Root", typeof(KKCharacterSetShowWindow));
         EngineHost.RegisterPrefab("RiskerShop/MysticalShopWindow_UI Root", typeof(KKMysticalEnterWindow));
         EngineHost.RegisterPrefab("Badge/BadagePanel", typeof(KKBadgePanel));
+        EngineHost.RegisterPrefab("Badge/BadgeRewardWindow_UI Root", typeof(KKGetBadgeWindow));
         EngineHost.RegisterPrefab("Windows/KKPlayerSelect", typeof(KKPlayerSelectRun));
         //先隐藏再取脚本: Awake 须在实例化时就置下功能开放标记
         EngineHost.RegisterPrefab("Buildings/FunctionOpen/FunctionOpenRoot", typeof(KKFunctionOpenWindow));
@@ -191,6 +192,7 @@ public static class PrefabTable
         RegisterEquipment();
         RegisterRaids();
         RegisterHunt();
+        RegisterPromo();
     }
 
     //掠夺战, 四天王, 冠军之路
@@ -339,6 +341,31 @@ public static class PrefabTable
             btn.AddComponent<UIToggledObjects>();
         }
         recharge.m_firstBtn.GetComponent<UIToggle>().startsActive = true;
+    }
+
+    //推广与收集窗口: 每日礼包的 7 个充值天数 (只显示到最后一档的天数) 与三档各 4 个奖励格
+    private static void RegisterPromo()
+    {
+        string[] days = { "OneDay", "ThreeDay", "FiveDay" };
+        for (int i = 1; i <= 4; i++)
+        {
+            foreach (string day in days)
+            {
+                EngineHost.RegisterContainerObject("EveryPackage/EveryPackageWindow", day + "/Pos" + i);
+            }
+        }
+        KKEveryPackageWindow every = Load<KKEveryPackageWindow>("EveryPackage/EveryPackageWindow");
+        for (int i = 0; i < every.m_highLightDaySprite.Length; i++)
+        {
+            every.m_highLightDaySprite[i] = Slot<UISprite>(every, "Days/" + (i + 1));
+            every.m_highLightDaySprite[i].gameObject.SetActive(false);
+        }
+        for (int i = 0; i < every.m_oneDaySlotsParent.Length; i++)
+        {
+            every.m_oneDaySlotsParent[i] = every.transform.Find("OneDay/Pos" + (i + 1)).gameObject;
+            every.m_threeDaySlotsParent[i] = every.transform.Find("ThreeDay/Pos" + (i + 1)).gameObject;
+            every.m_fiveDaySlotsParent[i] = every.transform.Find("FiveDay/Pos" + (i + 1)).gameObject;
+        }
     }
 
     private static T Load<T>(string prefab) where T : Component

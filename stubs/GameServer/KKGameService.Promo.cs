@@ -1,0 +1,180 @@
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 收集类徽章的进度 (2400)
+using System;
+using System.Collections.Generic;
+using KKNetworkProtocol;
+using protocol;
+
+public partial class KKGameService
+{
+    private void RegisterPromo()
+    {
+        m_handlers[ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111] = ClaimAccPay;
+        m_handlers[ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113] = CollectDailyPack;
+        m_handlers[ProtocolId.E_EXCHANGE_CDKEY_MSG_6101] = ExchangeCdKey;
+        m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506, ActivityStates(p));
+        // 限时领精灵的活动 (规则 freePets) 另行处理, 其余活动照常
+        Handler claimActivity = m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505];
+        m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = (a, p, cmd, rsp) =>
+        {
+            KKServerPetRule pet;
+            int activityId = Req<GetActivityAwardCS>(cmd).activityId;
+            if (m_state.Rule<Dictionary<string, KKServerPetRule>>("freePets").TryGetValue(activityId.ToString(), out pet))
+            {
+                ClaimFreePet(p, pet.card, rsp);
+            }
+            else
+            {
+                claimActivity(a, p, cmd, rsp);
+            }
+        };
+    }
+
+    // 累计充值领奖: 第 index 档 (从 0 数) 的金额已达到且没领过时记为已领 (2), 该档奖励进背包;
+    // 替身从不确认付款, 累计金额 accpayMoney 只来自状态
+    private void ClaimAccPay(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int index = Req<AccPayGetAwardCS>(cmd).index;
+        AccPaGetEventSC acc = player.Get<AccPaGetEventSC>();
+        if (index < 0 || index >= acc.accpayNeedMoney.Count || acc.accpayMoney < acc.accpayNeedMoney[index])
+        {
+            rsp.Error(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, "累计充值还没有达到");
+            return;
+        }
+        if (acc.accpay[index] == (int)FisrtPayID.KOPT_GETAWARD_FINISH)
+        {
+            rsp.Error(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, "奖励已领取");
+            return;
+        }
+        acc.accpay[index] = (int)FisrtPayID.KOPT_GETAWARD_FINISH;
+        player.Put(acc);
+        rsp.Add(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, new AccPayGetAwardSC());
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(acc.dropList[index].rewardItems));
+    }
+
+    // 每日充值礼包: 第 index 档可领 (collectState 1) 时记为已领 (2), 奖励进背包
+    private void CollectDailyPack(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int index = Req<DdGiftPackCollectCS>(cmd).index;
+        DdGiftPackSC packs = player.Get<DdGiftPackSC>();
+        DdPackInfo pack = index >= 0 && index < packs.packInfo.Count ? packs.packInfo[index] : null;
+        if (pack == null || pack.collectState != 1)
+        {
+            rsp.Error(ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113, pack != null && pack.collectState == 2 ? "礼包已领取" : "充值天数还不够");
+            return;
+        }
+        pack.collectState = 2;
+        player.Put(packs);
+        DdGiftPackCollectSC sc = new DdGiftPackCollectSC();
+        sc.index = index;
+        rsp.Add(ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(pack.award));
+    }
+
+    // 兑换码: 规则 cdKeys 里的码 (不分大小写) 每个玩家只能用一次; 给道具 (cost 为得到的道具) 与精灵 (card), 得到的精灵推送 1401
+    private void ExchangeCdKey(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        string key = Trim(Req<SendCDKeyCS>(cmd).cdkey).ToUpperInvariant();
+        KKServerPetRule gift;
+        if (!m_state.Rule<Dictionary<string, KKServerPetRule>>("cdKeys").TryGetValue(key, out gift))
+        {
+            rsp.Error(ProtocolId.E_EXCHANGE_CDKEY_MSG_6101, "兑换码无效");
+            return;
+        }
+        UsedCdKeys used = player.Get<UsedCdKeys>();
+        if (used.keys.Contains(key))
+        {
+            rsp.Error(ProtocolId.E_EXCHANGE_CDKEY_MSG_6101, "兑换码已使用");
+            return;
+        }
+        used.keys.Add(key);
+        player.Put(used);
+        SendCDKeySC sc = new SendCDKeySC();
+        sc.cardId = gift.card == null ? 0 : gift.card.cardId;
+        rsp.Add(ProtocolId.E_EXCHANGE_CDKEY_MSG_6101, sc);
+        if (gift.cost.Count > 0)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(gift.cost));
+        }
+        if (gift.card != null)
+        {
+            GetCardsSC cards = player.Get<GetCardsSC>();
+            gift.card.id = m_state.NextId();
+            cards.cards.Add(gift.card);
+            player.Put(cards);
+            GetCardsSC added = new GetCardsSC();
+            added.cards.Add(gift.card);
+            rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
+            PushBadgeProgress(player, rsp);
+        }
+    }
+
+    // 活动进度: 限时领精灵的活动只对有计时的玩家开放, 领奖状态随计时 (计时中 0 未达成, 结束 1 可领, -1 已领 2)
+    private GetActivityStateSC ActivityStates(KKServerPlayer player)
+    {
+        GetActivityStateSC states = player.Get<GetActivityStateSC>();
+        int time = player.Get<HeroGetStateSC>().playerGetTime;
+        foreach (string id in m_state.Rule<Dictionary<string, KKServerPetRule>>("freePets").Keys)
+        {
+            ActivityState state = states.activityState.Find(a => a.activityId.ToString() == id);
+            if (state != null)
+            {
+                state.isOpen = player.Has(typeof(HeroGetStateSC));
+                state.awardState[0] = time == 0 ? 1 : (time < 0 ? 2 : 0);
+            }
+        }
+        return states;
+    }
+
+    // 限时领精灵: 计时结束 (playerGetTime 0) 时得到精灵 (推送 1401), 之后为 -1 (已领, 主城的领奖按钮藏起)
+    private void ClaimFreePet(KKServerPlayer player, Card card, KKReplyList rsp)
+    {
+        HeroGetStateSC state = player.Get<HeroGetStateSC>();
+        if (!player.Has(typeof(HeroGetStateSC)) || state.playerGetTime != 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, state.playerGetTime > 0 ? "计时还没有结束" : "已经领过了");
+            return;
+        }
+        state.playerGetTime = -1;
+        player.Put(state);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        card.id = m_state.NextId();
+        cards.cards.Add(card);
+        player.Put(cards);
+        GetCardsSC added = new GetCardsSC();
+        added.cards.Add(card);
+        rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505, null);
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
+        rsp.Add(ProtocolId.E_GETHERO_STATE_MSG_6508, state);
+        PushBadgeProgress(player, rsp);
+    }
+
+    // 得到精灵后: 收集类徽章 (规则 collectBadges: 徽章 -> 要收集的精灵种数) 的进度为拥有的精灵种数, 只升不降;
+    // 还没完成的徽章进度升高时推送 2400 (badgeInfoSync 1), 达到要求时客户端弹出得到徽章的窗口
+    private void PushBadgeProgress(KKServerPlayer player, KKReplyList rsp)
+    {
+        int kinds = new HashSet<int>(player.Get<GetCardsSC>().cards.ConvertAll(c => c.cardId)).Count;
+        BadgeInfoSyncS badges = player.Get<BadgeInfoSyncS>();
+        BadgeInfoSyncS sync = new BadgeInfoSyncS();
+        sync.badgeInfoSync = 1;
+        foreach (KeyValuePair<string, int> rule in m_state.Rule<Dictionary<string, int>>("collectBadges"))
+        {
+            BadgeInfo badge = badges.badgeInfo.Find(b => b.badgeId.ToString() == rule.Key);
+            if (badge != null && badge.progress < rule.Value && kinds > badge.progress)
+            {
+                badge.progress = kinds;
+                sync.badgeInfo.Add(badge);
+            }
+        }
+        if (sync.badgeInfo.Count > 0)
+        {
+            player.Put(badges);
+            rsp.Add(ProtocolId.E_GET_BADGE_INFO_2400, sync);
+        }
+    }
+
+    // 玩家用过的兑换码 (服务器自己的节)
+    public class UsedCdKeys
+    {
+        public List<string> keys = new List<string>();
+    }
+}

@@ -1,0 +1,213 @@
+using KKNetworkProtocol;
+using protocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
+/// </summary>
+public class PromotionTests
+{
+    private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_FLICKER = CST_UI + "KKFlicker(Clone)/";
+    private const string CST_EVERY = CST_UI + "EveryPackageWindow(Clone)/";
+    private const string CST_SETTING = "SystemSetting_Root(Clone)/";
+    private const string CST_BADGE = "BadgeRewardWindow_UI Root(Clone)/";
+    private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
+
+    private const int CST_POTION = 100300001;
+
+    // 累计 30 元: 10 元档领一次, 领过的按钮不再发请求; 50 元档还差 20 元, 点了去商城
+    [Fact]
+    public void AccumulatedPayTierIsClaimedOnceAndAnUnreachedTierLeadsToTheMall()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFlicker(game);
+            Assert.Equal("再充值70元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            Assert.StartsWith("1天23:59:", GameSession.Text(CST_FLICKER + "LbTimeOver"));
+
+            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn0");
+            Assert.Equal("5000", GameSession.Text(CST_FLICKER + "RewardGrid/item0/LbNum"));
+            game.Run("click " + CST_FLICKER + "OptionBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 17000, "the tier's gold");
+            Assert.Equal("已领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            Assert.Equal(10, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_POTION));
+            game.Run("click " + CST_FLICKER + "OptionBtn");
+            game.Step(1.0f);
+            Assert.Equal(17000, KKPlayer.sharedInstance().GetGold());
+
+            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn1");
+            Assert.Equal("再充值20元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            game.Run("click " + CST_FLICKER + "OptionBtn");
+            game.Step(0.2f);
+            Assert.Null(GameHost.Find(CST_FLICKER.TrimEnd('/')));
+            Assert.True(GameHost.Find(CST_UI + "KKShop").activeInHierarchy);
+            Assert.Equal(300, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // 服务器只认状态里的累计金额: 直接要 50 元档被拒, 窗口弹出错误, 按钮不变
+    [Fact]
+    public void ServerRefusesAnAccumulatedPayTierNotReached()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenFlicker(game);
+            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn1");
+            AccPayGetAwardCS cs = new AccPayGetAwardCS();
+            cs.index = 1;
+            HttpMgr.HttpCmdRequest<AccPayGetAwardCS>(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, cs, true);
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "累计充值还没有达到", "the refusal");
+            Assert.Equal("再充值20元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            Assert.Equal(300, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // 每日充值礼包: 充值 1 天, 第一档领一次后按钮变灰; 3 天档未达到, 按钮不可点
+    [Fact]
+    public void DailyPackOfTheReachedDayIsCollectedOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_everyGiftBtn");
+            game.WaitFor(() => GameSession.Existing(CST_EVERY + "OneDay/Pos4/UIReviewSlot(Clone)") != null, "the packs");
+            Assert.Equal("已累计充值1天", GameSession.Text(CST_EVERY + "m_daysDes"));
+            Assert.Equal("pm_ball_01", Sprite(CST_EVERY + "Days/1"));
+            Assert.Equal("pm_ball_02", Sprite(CST_EVERY + "Days/5"));
+            Assert.False(GameHost.Find(CST_EVERY + "Days/6").activeSelf);
+            Assert.Equal("3000", GameSession.Text(CST_EVERY + "OneDay/Pos1/UIReviewSlot(Clone)/UIItemIconSet(Clone)/m_amountLabel"));
+
+            game.Run("click " + CST_EVERY + "m_oneDayGetGiftBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 15000, "the pack's gold");
+            Assert.Equal("EveryPk_HadGetGray", Sprite(CST_EVERY + "m_oneDayGetGiftBtn"));
+            Assert.False(GameHost.Find(CST_EVERY + "m_oneDayGetGiftBtn").GetComponent<UIButton>().isEnabled);
+            Assert.False(GameHost.Find(CST_EVERY + "m_threeDayGetGiftBtn").GetComponent<UIButton>().isEnabled);
+            Assert.Equal(7, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_POTION));
+        }
+    }
+
+    // 主城的领奖按钮: 计时已结束 (登录推送 6508), 点开活动窗口领电光鼠; 领过后按钮藏起, 这一档不能再领
+    [Fact]
+    public void TimedFreePetIsClaimedFromTheRewardButtonOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            Assert.Equal("可领取", GameSession.Text(CST_HUD + "RewardBtn/m_tips"));
+            Assert.Equal("reward_getPk", Sprite(CST_HUD + "RewardBtn/m_backgound"));
+            string tier = OpenFreePet(game);
+            Assert.Equal("170100002", GameSession.Text(tier + "/ItemId"));
+
+            game.Run("click " + tier);
+            game.WaitFor(() => GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel") == "电光鼠", "the pet");
+            Assert.Equal(2, KKCharacterDataMgr.SharedInstance().GetPbCardList(170100002).Count);
+            Assert.False(GameHost.Find(CST_HUD + "RewardBtn").activeSelf);
+            Assert.Equal("2", GameSession.Text(tier + "/Stare"));
+            game.Run("click " + tier);
+            Assert.Equal("奖励已领取", GameSession.Text(CST_POPUP));
+        }
+    }
+
+    // 还在计时 (一个半小时): 领奖按钮倒数, 活动里这一档未达成, 点了只提示
+    [Fact]
+    public void TimedFreePetWaitsForItsTimer()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.Login("xiaogang", "123456");
+            game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+            Assert.Equal("01:30:00", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            game.Step(2.0f);
+            Assert.StartsWith("01:29:5", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            Assert.Equal("reward_getKb", Sprite(CST_HUD + "RewardBtn/m_backgound"));
+
+            string tier = OpenFreePet(game);
+            Assert.Equal("0", GameSession.Text(tier + "/Stare"));
+            game.Run("click " + tier);
+            Assert.Equal("还没有达成领取条件", GameSession.Text(CST_POPUP));
+            game.Step(1.0f);
+            Assert.Single(KKCharacterDataMgr.SharedInstance().GetPbCardList(170100002));
+        }
+    }
+
+    // 设置里的兑换码: 空的不发; 道具码用一次 (不分大小写), 再用被拒
+    [Fact]
+    public void CdKeyGivesItsGiftOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCdKey(game);
+            game.Run("click \"" + CST_SETTING + "m_confirmExchangeBtn\"");
+            Assert.Equal("请输入兑换码", GameSession.Text(CST_POPUP));
+
+            ExchangeCdKey(game, "qingye2025");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 14000, "the key's gold");
+            Assert.Equal(string.Empty, GameHost.Find(CST_SETTING + "m_CDkeyInput").GetComponent<UIInput>().value);
+            ExchangeCdKey(game, "QINGYE2025");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "兑换码已使用", "the refusal");
+            Assert.Equal(14000, KKPlayer.sharedInstance().GetGold());
+        }
+    }
+
+    // 兑换码得到第 4 种精灵: 收集者徽章 (收集 4 种) 的进度推送过来, 弹出得到徽章的窗口; 查看进收集窗口的徽章页
+    [Fact]
+    public void NewKindOfPetEarnsTheCollectorBadgeAndItsPopupLeadsToTheBadgePage()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCdKey(game);
+            ExchangeCdKey(game, "PIKAPIKA");
+            game.WaitFor(() => GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel") == "叶芽兽", "the pet");
+            Assert.Equal("收集者徽章", GameSession.Text(CST_BADGE + "m_nameLabel"));
+            Assert.Equal(4, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Count);
+
+            game.Run("click \"" + CST_BADGE + "m_checkBtn\"");
+            game.Step(0.2f);
+            Assert.Null(GameHost.Find(CST_BADGE.TrimEnd('/')));
+            string badges = CST_UI + "KKFunCollect(Clone)/FuntionRoot/BadagePanel(Clone)/";
+            Assert.Equal("已收集：3/3", GameSession.Text(badges + "m_collectLabel"));
+            Transform rows = GameHost.Find(badges + "m_badgeItemNode").transform;
+            Assert.Equal("收集者徽章", rows.GetChild(0).Find("m_nameLabel").GetComponent<UILabel>().text);
+            Assert.Equal("进度：4/4", rows.GetChild(0).Find("m_progressLabel").GetComponent<UILabel>().text);
+        }
+    }
+
+    // 主城的领奖按钮打开活动窗口, 选限时领精灵的活动; 返回它那一档的领取按钮
+    private static string OpenFreePet(GameSession game)
+    {
+        game.Run("click " + CST_HUD + "RewardBtn");
+        string list = CST_UI + "KKActivityIng/ActivityList/KKScrollViewVertical/Grid/180000002";
+        game.WaitFor(() => GameSession.Existing(list) != null, "the activity list");
+        game.Run("click " + list);
+        return CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/0/GetButton";
+    }
+
+    private static void OpenCdKey(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "m_portraitBtn");
+        game.Step(0.2f);
+        game.Run("click \"" + CST_SETTING + "m_exchangeCDkeyBtn\"");
+    }
+
+    private static void ExchangeCdKey(GameSession game, string key)
+    {
+        game.Run("type \"" + CST_SETTING + "m_CDkeyInput\" " + key);
+        game.Run("click \"" + CST_SETTING + "m_confirmExchangeBtn\"");
+    }
+
+    private static void OpenFlicker(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "FlickerBtn");
+        game.WaitFor(() => GameSession.Existing(CST_FLICKER + "RewardGrid/item0") != null, "the accumulated pay window");
+    }
+
+    private static string Sprite(string path)
+    {
+        return GameHost.Find(path).GetComponent<UISprite>().spriteName;
+    }
+}
