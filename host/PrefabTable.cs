@@ -199,6 +199,17 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Windows/KKHunt", "CanDetectModel", false);
         EngineHost.RegisterPrefabObject("Windows/KKHunt", CST_DETECT, false);
         EngineHost.RegisterPrefabObject("Windows/KKHunt", CST_DETECT + "/CanDetectPetModel", false, typeof(HuntDetectItemSolt));
+        //精灵中心的房子: 西墙上的门 (走进去到屋里出口门的 point 处), 门前的 point 是从屋里出来时的落点
+        EngineHost.RegisterPrefabInit("Prefabs/Building/PMCenter", go =>
+        {
+            Transform door = go.transform.Find("PMCenter_Entrance");
+            door.localPosition = new Vector3(-3f, 0f, 0f);
+            door.gameObject.tag = KKSceneDataMgr.Tag_Door;
+            BoxCollider box = door.gameObject.AddComponent<BoxCollider>();
+            box.size = new Vector3(1f, 2f, 2f);
+            box.isTrigger = true;
+            door.Find("point").localPosition = new Vector3(-2f, 0f, 0f);
+        });
         //异兽探测与淬炼: 契约格模板; 淬炼窗口里契约所需的三个碎片格
         EngineHost.RegisterPrefabObject("Windows/KKBeastDetect", "BeastItemModel", false);
         EngineHost.RegisterPrefabObject("Windows/KKBeastCompound", "BeastItemModel", false);

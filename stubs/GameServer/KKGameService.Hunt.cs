@@ -69,7 +69,7 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(itemId, -1) }));
     }
 
-    // 狩猎战斗: 只能打场上的那只; 它离开狩猎场, 成为战斗里遇到的精灵 (捕捉时按它的等级)
+    // 狩猎战斗: 只能打场上的那只; 它离开狩猎场 (2012), 成为战斗里遇到的精灵 (捕捉时按它的等级)
     private void StartHunting(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         long enemyId = Req<StartHuntingCS>(cmd).enemyPId;
@@ -83,7 +83,10 @@ public partial class KKGameService
         EnemyAppearedSC appeared = new EnemyAppearedSC();
         appeared.enemy.Add(enemy);
         player.Put(appeared);
+        SceneEnemyUpdateSC left = new SceneEnemyUpdateSC();
+        left.removedEnemyIds.Add(enemy.id);
         rsp.Add(ProtocolId.E_HUNTDETECT_BATTLE_2022, null);
+        rsp.Add(ProtocolId.E_SceneEnemyUpdateSC_2012, left);
     }
 
     // 钓鱼: 按规则依次判定钓到精灵 (进入战斗) 或道具 (进背包), 都没有时空手而归

@@ -1,12 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// 狩猎场: 活动大厅的狩猎界面 (2021 可探测的精灵) 进入狩猎场 (110001099), 探测器探出精灵 (2023/2012), 走过去开战 (2022);
-/// 异兽探测 (背包里的契约) 与异兽淬炼 (碎片锻造契约 1141)
+/// 野外的活动: 活动大厅的狩猎界面 (2021 可探测的精灵) 进入狩猎场 (110001099), 探测器探出精灵 (2023/2012), 走过去开战 (2022);
+/// 异兽探测 (背包里的契约) 与异兽淬炼 (碎片锻造契约 1141); 精灵中心的治疗; 湖边钓鱼 (2041); 限时神兽窗口 (7130)
 /// </summary>
 public class HuntTests
 {
@@ -16,8 +17,10 @@ public class HuntTests
     private const string CST_PANEL = "HuntUIRoot/HuntPanel/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
     private const string CST_HUNT_AREA = "110001099";
+    private const string CST_JOYSTICK = CST_HUD + "Anchor-BottomLeft/JoystickPanel/NguiJoystick";
+    private const string CST_FISHING_BTN = "CityUIRoot/ChildRoot/SelfInteraction/IntercationBtn2";
 
-    //活动大厅 -> 狩猎: 各类探测器能探到的精灵; 进狩猎场用一个初级探测器, 探到的精灵出现, 点捕捉走过去就开战
+    //活动大厅 -> 狩猎: 各类探测器能探到的精灵; 进狩猎场用一个初级探测器, 探到的精灵出现, 点捕捉走过去就开战, 它离开场地
     [Fact]
     public void DetectorFindsAPetThatIsFoughtByWalkingToIt()
     {
@@ -38,6 +41,7 @@ public class HuntTests
             protocol.Card wild = KKBattleDataMgr.SharedInstance().m_currInstanceInfo.m_enemyList[0];
             Assert.Contains(wild.cardId, new[] { 170100002, 170100001, 170100004 });
             Assert.Equal(5, wild.level);
+            Until(() => HuntPanel.Instance.ModelHang.childCount == 0, "the pet leaving the hunt area");
         }
     }
 
@@ -102,11 +106,106 @@ public class HuntTests
         }
     }
 
-    //活动大厅 -> 狩猎界面 (等可探测的精灵列出)
-    private static void OpenHunt(GameSession game)
+    //镇东的精灵中心: 从西墙的门走进屋里, 走到治疗师面前; 她把队伍的三只精灵放上架子 (精灵球逐个亮起) 治好;
+    //再来一次时精灵都满状态, 她只说不需要治疗
+    [Fact]
+    public void NurseInThePetCenterHealsTheTeamOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            game.Run("drag " + CST_JOYSTICK + " 80 -40 1.5");
+            game.WaitFor(() => KKSceneDataMgr.m_BuildingCategory == KKSceneDataMgr.BuildingCategory.PmCenter
+                && KKSceneDataMgr.playerState == KKSceneDataMgr.PlayerState.Normal, "the player in the pet center");
+            Assert.False(KKCharacterDataMgr.SharedInstance().IsPveStateMax());
+
+            game.Run("drag " + CST_JOYSTICK + " 0 80 1");
+            Assert.Equal(KKSceneDataMgr.PlayerState.Healing, KKSceneDataMgr.playerState);
+            int lit = 0;
+            List<string> lines = new List<string>();
+            Until(() =>
+            {
+                lit = Math.Max(lit, GameHost.Find("PmCenter/PokeBall").GetComponentsInChildren<Transform>().Length - 1);
+                lines.Add(DialogLine());
+                return KKSceneDataMgr.playerState == KKSceneDataMgr.PlayerState.Normal;
+            }, "the healing");
+            Assert.Equal(3, lit);
+            Assert.Contains(Localization.Get("Dialog_HealingStart"), lines);
+            Assert.Contains(Localization.Get("Dialog_HealingMiddle"), lines);
+            Assert.Equal(Localization.Get("Dialog_HealingEnd"), DialogLine());
+            Assert.True(KKCharacterDataMgr.SharedInstance().IsPveStateMax());
+            Assert.Equal(225, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Find(c => c.id == 20001).hp);
+
+            game.Run("drag " + CST_JOYSTICK + " 0 -80 0.5");
+            game.Run("drag " + CST_JOYSTICK + " 0 80 0.5");
+            Until(() => DialogLine() == Localization.Get("Dialog_Not_Healing"), "the nurse's answer");
+        }
+    }
+
+    //青叶湖畔 (一号道路东边): 走上钓鱼台出现钓鱼按钮; 一直钓到精灵上钩, 进入水边的钓鱼战斗 (不回满状态)
+    [Fact]
+    public void FishingAtTheLakeHooksAWaterPetIntoAFishingBattle()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            game.Run("drag " + CST_JOYSTICK + " -80 0 2");
+            game.Run("drag " + CST_JOYSTICK + " 0 80 4");
+            game.WaitFor(() => SceneManager.GetActiveScene().name == "110000003" && KKSceneMgr.Instance != null && KKSceneMgr.Instance.NpcDict.Count > 0, "the route");
+            game.Step(0.5f);
+            game.Run("drag " + CST_JOYSTICK + " 80 0 3");
+            game.WaitFor(() => SceneManager.GetActiveScene().name == "110000004" && KKPlayerControllerEntity.SharedInstance() != null, "the lake");
+            game.Step(0.5f);
+            game.Run("drag " + CST_JOYSTICK + " 0 80 1");
+            Assert.Equal("fishing_bg", GameHost.Find(CST_FISHING_BTN).GetComponent<UISprite>().spriteName);
+
+            Until(() =>
+            {
+                if (KKSceneDataMgr.playerState == KKSceneDataMgr.PlayerState.FishingReady || KKSceneDataMgr.playerState == KKSceneDataMgr.PlayerState.Normal)
+                {
+                    game.Run("click " + CST_FISHING_BTN);
+                }
+                return KKBattleDataMgr.SharedInstance().m_currInstanceInfo != null;
+            }, "a pet on the hook");
+            KKInstanceItem.Info battle = KKBattleDataMgr.SharedInstance().m_currInstanceInfo;
+            Assert.Equal(170100007, battle.m_enemyList[0].cardId);
+            Assert.False(battle.m_isFullHpAndState);
+            Assert.Equal("Effects/Common/PM_Eff_CommonEff_WaterSceneTransform", battle.m_fieldAppearEffPath);
+        }
+    }
+
+    //主城的限时神兽按钮 (活动开关开着): 取活动信息 (7130) 后打开神兽窗口, 关闭即销毁
+    [Fact]
+    public void MythicalAnimalsButtonOpensItsWindow()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            Assert.True(GameHost.Find(CST_HUD + "m_godBtn").activeInHierarchy);
+            game.Run("click " + CST_HUD + "m_godBtn");
+            game.WaitFor(() => GameSession.Existing("MythicalAnimalsWindow_UI Root(Clone)") != null, "the mythical animals window");
+            game.Run("click \"MythicalAnimalsWindow_UI Root(Clone)/Body/CloseButton\"");
+            game.Step(0.2f);
+            Assert.Null(GameSession.Existing("MythicalAnimalsWindow_UI Root(Clone)"));
+        }
+    }
+
+    private static void EnterTown(GameSession game)
     {
         game.EnterCity();
         game.WaitFor(() => KKPlayerControllerEntity.SharedInstance() != null && KKSceneMgr.Instance.NpcDict.Count > 0, "the player in town");
+        game.Step(0.5f);
+    }
+
+    private static string DialogLine()
+    {
+        return GameSession.Text("CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel");
+    }
+
+    //活动大厅 -> 狩猎界面 (等可探测的精灵列出)
+    private static void OpenHunt(GameSession game)
+    {
+        EnterTown(game);
         game.Run("click " + CST_HUD + "m_foldBtn");
         game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
         game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/1");

@@ -1,0 +1,1 @@
+6yR[KHAZ7pownSL:+QIYwp@LGHH
