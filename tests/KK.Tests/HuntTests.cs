@@ -45,7 +45,7 @@ public class HuntTests
         }
     }
 
-    //狩猎场里: 还没探到精灵时捕捉只提示; 没有的探测器用不了; 带着探到的精灵离开要先确认, 离开后回到进来前的镇上
+    //狩猎场里: 还没探到精灵时捕捉只提示; 没有的探测器用不了; 这里的狩猎界面只能看; 带着探到的精灵离开要先确认, 离开后回到进来前的镇上
     [Fact]
     public void HuntAreaRefusesEmptyCatchAndMissingDetectorAndAsksBeforeLeavingAFoundPet()
     {
@@ -58,6 +58,13 @@ public class HuntTests
 
             game.Run("click " + CST_PANEL + "ChildRoot/MiddleBtn");
             game.WaitFor(() => GameSession.Text(CST_POPUP) == "道具不足", "the refused detector");
+
+            //在狩猎场里看可探测的精灵: 只有确定, 没有进入狩猎场
+            game.Run("click " + CST_PANEL + "IdentifyBtn");
+            game.WaitFor(() => GameSession.Existing(CST_HUNT + "CanDetectHang/ComDetectItem1") != null, "the hunt preview");
+            Assert.False(GameHost.Find(CST_HUNT + "EnterHuntBtn").activeSelf);
+            game.Run("click " + CST_HUNT + "QueDingBtn");
+            Assert.Null(GameSession.Existing(CST_HUNT.TrimEnd('/')));
 
             game.Run("click " + CST_PANEL + "ChildRoot/PrimaryBtn");
             game.WaitFor(() => HuntPanel.Instance.ModelHang.childCount > 0, "the detected pet");
