@@ -299,9 +299,20 @@ public static class PrefabTable
         recharge.m_firstBtn.GetComponent<UIToggle>().startsActive = true;
     }
 
-    //推广与收集窗口: 每日礼包的 7 个充值天数 (只显示到最后一档的天数) 与三档各 4 个奖励格
+    //推广与收集窗口: 每日礼包的 7 个充值天数 (只显示到最后一档的天数) 与三档各 4 个奖励格; 收集窗口的坐骑页 (4 个碎片格), 页签是一组开关
     private static void RegisterPromo()
     {
+        EngineHost.RegisterPrefabObject("KKFunCollect/KKFunCollect", "m_mountPanel", false, typeof(MountPanel));
+        KKFunCollectWin collect = Load<KKFunCollectWin>("KKFunCollect/KKFunCollect");
+        collect.FunTypeBtnModel.AddComponent<UIToggle>().group = 3;
+        collect.FunTypeBtnModel.SetActive(false);
+        MountPanel mount = collect.m_mountPanel.GetComponent<MountPanel>();
+        mount.ChipItems = new MountDebrisItem[4];
+        for (int i = 0; i < mount.ChipItems.Length; i++)
+        {
+            mount.ChipItems[i] = Slot<MountDebrisItem>(mount, "CombinePanel/Chip" + (i + 1));
+        }
+
         string[] days = { "OneDay", "ThreeDay", "FiveDay" };
         for (int i = 1; i <= 4; i++)
         {

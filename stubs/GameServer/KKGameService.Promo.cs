@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 收集类徽章的进度 (2400)
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 收集类徽章的进度 (2400), 收集窗口的角色形象 (2301) 与坐骑 (1440)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -11,6 +11,8 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111] = ClaimAccPay;
         m_handlers[ProtocolId.E_EVERYDAYGIFT_GIFT_MSG_7113] = CollectDailyPack;
         m_handlers[ProtocolId.E_EXCHANGE_CDKEY_MSG_6101] = ExchangeCdKey;
+        m_handlers[ProtocolId.E_PLAYERSELECT_2301] = ChangeSkin;
+        m_handlers[ProtocolId.E_MOUNT_1440] = Ride;
         m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506, ActivityStates(p));
         // 限时领精灵的活动 (规则 freePets) 另行处理, 其余活动照常
         Handler claimActivity = m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505];
@@ -146,6 +148,66 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
         rsp.Add(ProtocolId.E_GETHERO_STATE_MSG_6508, state);
         PushBadgeProgress(player, rsp);
+    }
+
+    // 角色形象: 有的形象换上 (titleId); 没有的按规则 skins (钻石, 要求的 VIP 等级, 同 ElfCenter.pb 的解锁条件) 买下, 不换上;
+    // 回包带玩家 id (场景里的角色跟着换形象)
+    private void ChangeSkin(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int skinId = Req<ChangeSkinIdCS>(cmd).skinId;
+        SkinInfoSyncS skins = player.Get<SkinInfoSyncS>();
+        skins.skinInfo = skins.skinInfo ?? new SkinInfo();
+        skins.playerId = player.m_id;
+        int[] price = null;
+        if (skins.skinInfo.skinIds.Contains(skinId))
+        {
+            skins.skinInfo.titleId = skinId;
+        }
+        else if (!m_state.Rule<Dictionary<string, int[]>>("skins").TryGetValue(skinId.ToString(), out price))
+        {
+            rsp.Error(ProtocolId.E_PLAYERSELECT_2301, "没有这个形象");
+            return;
+        }
+        else if (player.Get<GetVipInfoSC>().vipLv < price[1] || player.CountItem(KKServerPlayer.CST_CRYSTAL) < price[0])
+        {
+            rsp.Error(ProtocolId.E_PLAYERSELECT_2301, player.CountItem(KKServerPlayer.CST_CRYSTAL) < price[0] ? "钻石不足" : "VIP等级不足");
+            return;
+        }
+        else
+        {
+            skins.skinInfo.skinIds.Add(skinId);
+        }
+        player.Put(skins);
+        rsp.Add(ProtocolId.E_PLAYERSELECT_2301, skins);
+        if (price != null)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -price[0]) }));
+        }
+    }
+
+    // 骑上坐骑 (规则 mounts: 坐骑 -> 精灵, 缰绳): 要有缰绳和这只精灵; mountId 0 为下来; 回包带玩家 id (场景里的角色跟着骑上)
+    private void Ride(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int mountId = Req<MountCS>(cmd).mountId;
+        MountSC sc = new MountSC();
+        sc.playerId = player.m_id;
+        if (mountId != 0)
+        {
+            int[] mount;
+            if (!m_state.Rule<Dictionary<string, int[]>>("mounts").TryGetValue(mountId.ToString(), out mount) || player.CountItem(mount[1]) <= 0)
+            {
+                rsp.Error(ProtocolId.E_MOUNT_1440, "还没有这个坐骑");
+                return;
+            }
+            if (!player.Get<GetCardsSC>().cards.Exists(c => c.cardId == mount[0]))
+            {
+                rsp.Error(ProtocolId.E_MOUNT_1440, "还没有这只精灵");
+                return;
+            }
+            sc.mountingPetId = mount[0];
+        }
+        player.Put(sc);
+        rsp.Add(ProtocolId.E_MOUNT_1440, sc);
     }
 
     // 得到精灵后: 收集类徽章 (规则 collectBadges: 徽章 -> 要收集的精灵种数) 的进度为拥有的精灵种数, 只升不降;

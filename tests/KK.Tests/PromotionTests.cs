@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 收集窗口 (角色形象, 坐骑), 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
 /// </summary>
 public class PromotionTests
 {
@@ -12,6 +12,10 @@ public class PromotionTests
     private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
     private const string CST_FLICKER = CST_UI + "KKFlicker(Clone)/";
     private const string CST_EVERY = CST_UI + "EveryPackageWindow(Clone)/";
+    private const string CST_COLLECT = CST_UI + "KKFunCollect(Clone)/";
+    private const string CST_SKINS = CST_COLLECT + "FuntionRoot/KKPlayerSelect(Clone)/Body/";
+    private const string CST_MOUNTS = CST_COLLECT + "m_mountPanel/";
+    private const string CST_QUERY = "QueryWindow_UI Root(Clone)/";
     private const string CST_SETTING = "SystemSetting_Root(Clone)/";
     private const string CST_BADGE = "BadgeRewardWindow_UI Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
@@ -117,8 +121,7 @@ public class PromotionTests
     {
         using (GameSession game = new GameSession())
         {
-            game.Login("xiaogang", "123456");
-            game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+            EnterCityAsXiaogang(game);
             Assert.Equal("01:30:00", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
             game.Step(2.0f);
             Assert.StartsWith("01:29:5", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
@@ -130,6 +133,77 @@ public class PromotionTests
             Assert.Equal("还没有达成领取条件", GameSession.Text(CST_POPUP));
             game.Step(1.0f);
             Assert.Single(KKCharacterDataMgr.SharedInstance().GetPbCardList(170100002));
+        }
+    }
+
+    // 收集窗口的角色页: 樱花形象花 100 钻石买下 (不换上), 再点换上, 场景里的角色也换形象
+    [Fact]
+    public void SkinIsBoughtForDiamondsThenWorn()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenCollection(game);
+            Assert.Equal("使用中", GameSession.Text(CST_SKINS + "Player/Players/Players/1/Tip1/Label"));
+            Assert.Equal("100", GameSession.Text(CST_SKINS + "Player/Players/Players/2/Tip2/Label"));
+
+            game.Run("click " + CST_SKINS + "KKScrollViewX/Grid/2");
+            Assert.Equal("是否花费100钻石购买这个形象？", GameSession.Text(CST_QUERY + "m_content"));
+            game.Step(0.5f);
+            game.Run("click \"" + CST_QUERY + "m_twoBtnRightGo\"");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetCrystal() == 200, "the skin bought");
+            Assert.Equal("未使用", GameSession.Text(CST_SKINS + "Player/Players/Players/2/Tip1/Label"));
+            Assert.False(GameHost.Find(CST_SKINS + "Player/Players/Players/2/Tip2").activeSelf);
+
+            game.Run("click " + CST_SKINS + "KKScrollViewX/Grid/2");
+            game.WaitFor(() => GameSession.Text(CST_SKINS + "Player/Players/Players/2/Tip1/Label") == "使用中", "the skin worn");
+            Assert.Equal("未使用", GameSession.Text(CST_SKINS + "Player/Players/Players/1/Tip1/Label"));
+            Assert.Equal("skin_center_02", KKPlayer.sharedInstance().m_avatarName);
+            Assert.Equal(200, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // VIP 0 的玩家点要 VIP1 的形象: 询问去充值, 不买
+    [Fact]
+    public void SkinAboveThePlayersVipLevelOffersRechargeInstead()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAsXiaogang(game);
+            OpenCollection(game);
+            game.Run("click " + CST_SKINS + "KKScrollViewX/Grid/2");
+            Assert.Equal("VIP等级不足，是否前往充值？", GameSession.Text(CST_QUERY + "m_content"));
+            game.Step(1.0f);
+            Assert.Equal("0", GameSession.Text(CST_SKINS + "KKScrollViewX/Grid/2/GetBtn/open"));
+            Assert.Equal(600, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // 坐骑页: 有缰绳的电光鼠坐骑排在前面并选中, 骑上再下来; 火尾蜥坐骑缺碎片, 合成被拒
+    [Fact]
+    public void MountWithItsBridleIsRiddenAndOneWithoutPiecesCannotBeCombined()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenCollection(game);
+            game.Run("click " + CST_COLLECT + "FunTypeBtnGrid/FUNCOLLECT_TYPE_MOUNT");
+            game.WaitFor(() => GameSession.Text(CST_MOUNTS + "LbSpeed") == "130%", "the chosen mount");
+            Assert.Equal("电光鼠坐骑", GameSession.Text(CST_MOUNTS + "MountGrid/0/LbName"));
+            Assert.Equal("(1/4)", GameSession.Text(CST_MOUNTS + "MountGrid/1/LbCurNum"));
+
+            game.Run("click " + CST_MOUNTS + "RideBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "骑上了电光鼠坐骑！", "the ride");
+            Assert.Equal(170100002, KKPlayer.sharedInstance().GetMountPetId());
+            game.Step(0.2f);
+            game.Run("click " + CST_MOUNTS + "CancelRideBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetMountPetId() == 0, "getting off");
+
+            game.Run("click " + CST_MOUNTS + "MountGrid/1");
+            Assert.Equal("0/10", GameSession.Text(CST_MOUNTS + "CombinePanel/Chip1/LbNum"));
+            game.Run("click " + CST_MOUNTS + "CombineBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "材料不足", "the refusal");
+            Assert.Equal(0, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160100004));
         }
     }
 
@@ -183,6 +257,22 @@ public class PromotionTests
         game.WaitFor(() => GameSession.Existing(list) != null, "the activity list");
         game.Run("click " + list);
         return CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/0/GetButton";
+    }
+
+    // 小刚: VIP 0, 限时领精灵还在计时
+    private static void EnterCityAsXiaogang(GameSession game)
+    {
+        game.Login("xiaogang", "123456");
+        game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+    }
+
+    // 主城左侧展开, 主角按钮打开收集窗口 (角色页)
+    private static void OpenCollection(GameSession game)
+    {
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/MainHeroButton(Clone)\"");
+        game.WaitFor(() => GameSession.Existing(CST_SKINS + "KKScrollViewX/Grid/2/GetBtn/data2") != null, "the collection");
+        game.Step(0.2f);
     }
 
     private static void OpenCdKey(GameSession game)

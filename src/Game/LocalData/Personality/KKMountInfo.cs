@@ -16,9 +16,10 @@ namespace LocalDataProto
         public int m_petId;
         [ProtoMember(5)]
         public int m_mountCondition;
+        // 移动速度与遇怪概率的倍数 (1 为正常)
         [ProtoMember(6)]
-        public int m_moveArgs;
+        public float m_moveArgs;
         [ProtoMember(7)]
-        public int m_meetArgs;
+        public float m_meetArgs;
     }
 }
