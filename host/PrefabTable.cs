@@ -191,6 +191,7 @@ public static class PrefabTable
         RegisterShops();
         RegisterEquipment();
         RegisterPromo();
+        RegisterPetExchange();
     }
 
     //装备与铁匠铺
@@ -333,6 +334,52 @@ public static class PrefabTable
             every.m_threeDaySlotsParent[i] = every.transform.Find("ThreeDay/Pos" + (i + 1)).gameObject;
             every.m_fiveDaySlotsParent[i] = every.transform.Find("FiveDay/Pos" + (i + 1)).gameObject;
         }
+    }
+
+    //精灵交换窗口: 交换, 培育, 重置三页 (开关一组, 交换页开着), 重置页与重置后的交换页在重置开关管的一组里; 各页的精灵格是模板
+    private static void RegisterPetExchange()
+    {
+        const string CST_WIN = "PetExchange/CharacterExchangeWindow";
+        string[] pages = { "m_exchangePanel", "m_cultivatePanel" };
+        string[] chosen = { "m_exchangePanel/m_leftExchangedSlot", "m_cultivatePanel/m_leftExchangeSlot" };
+        for (int i = 0; i < pages.Length; i++)
+        {
+            //格子先于页面建好 (页面的字段连到格子的子类脚本); 两页的格子都指着两页 (按当前页交给其中一页)
+            foreach (string slot in new[] { pages[i] + "/m_exchangeSlot", chosen[i] })
+            {
+                EngineHost.RegisterPrefabObject(CST_WIN, slot, false, slot == chosen[i] ? typeof(KKUIExchangedSlot) : typeof(KKUICharacterExchangeSlot));
+                foreach (string page in pages)
+                {
+                    EngineHost.RegisterPrefabReference(CST_WIN, slot, page, page);
+                }
+            }
+            EngineHost.RegisterPrefabObject(CST_WIN, pages[i] + "/m_exchangeSlot/m_checkBg", false);
+            EngineHost.RegisterPrefabObject(CST_WIN, pages[i] + "/m_emptySlot", false);
+        }
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_exchangePanel", typeof(KKCharacterExchangePanel));
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_cultivatePanel", false, typeof(KKCharacterCultivatePanel));
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_resetCheckState", false);
+        //重置页: 祈愿时可选的精灵格, 重置交换页里选精灵的格子 (模板)
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_resetCheckState/m_resetPanel/m_suppCardSlot", false, typeof(KKUISuppCardSlot));
+        EngineHost.RegisterPrefabReference(CST_WIN, "m_resetCheckState/m_resetPanel/m_suppCardSlot", "m_resetPanel", "m_resetCheckState/m_resetPanel");
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_resetCheckState/m_resetExchangePanel/m_chooseCardSlot", false, typeof(KKUIChooseCardSlot));
+        EngineHost.RegisterPrefabReference(CST_WIN, "m_resetCheckState/m_resetExchangePanel/m_chooseCardSlot", "m_resetExchangePanel", "m_resetCheckState/m_resetExchangePanel");
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_resetCheckState/m_resetPanel", typeof(KKCharacterResetSpritePanel));
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_resetCheckState/m_resetExchangePanel", false, typeof(KKResetExchangePanel));
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_resetCheckState/m_resetPanel/m_supplicationPanel", false);
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_resetCheckState/m_resetExchangePanel/m_chooseCardPanel", false);
+        EngineHost.RegisterPrefabObject(CST_WIN, "m_questPanel", false);
+        EngineHost.RegisterPrefabReference(CST_WIN, "", "m_resetPanel", "m_resetCheckState/m_resetPanel");
+        EngineHost.RegisterPrefabReference(CST_WIN, "", "m_resetExchangePanel", "m_resetCheckState/m_resetExchangePanel");
+        EngineHost.RegisterPrefabReference(CST_WIN, "m_resetCheckState/m_resetPanel", "m_resetExchangePanel", "m_resetCheckState/m_resetExchangePanel");
+        KKCharacterExchangeWindow window = Load<KKCharacterExchangeWindow>(CST_WIN);
+        foreach (GameObject btn in new[] { window.m_exchangeBtn, window.m_cultivateBtn, window.m_resetBtn })
+        {
+            btn.AddComponent<UIToggle>().group = 4;
+            btn.AddComponent<UIToggledObjects>();
+        }
+        window.m_exchangeBtn.GetComponent<UIToggle>().startsActive = true;
+        window.m_exchangeBtn.GetComponent<UIToggledObjects>().activate[0] = window.m_exchangePanel.gameObject;
     }
 
     private static T Load<T>(string prefab) where T : Component

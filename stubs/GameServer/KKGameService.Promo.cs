@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 收集类徽章的进度 (2400), 收集窗口的角色形象 (2301) 与坐骑 (1440)
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 收集类徽章的进度 (2400), 收集窗口的角色形象 (2301) 与坐骑 (1440), 精灵交换 (2101), 精灵重置 (2102, 2103)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -13,6 +13,9 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_EXCHANGE_CDKEY_MSG_6101] = ExchangeCdKey;
         m_handlers[ProtocolId.E_PLAYERSELECT_2301] = ChangeSkin;
         m_handlers[ProtocolId.E_MOUNT_1440] = Ride;
+        m_handlers[ProtocolId.E_ORDINARY_EXCHANGE_2101] = ExchangePets;
+        m_handlers[ProtocolId.E_RESET_EXCHANGE_2102] = ResetPet;
+        m_handlers[ProtocolId.E_REFRESH_EXCHANGE_2103] = RefreshReset;
         m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506, ActivityStates(p));
         // 限时领精灵的活动 (规则 freePets) 另行处理, 其余活动照常
         Handler claimActivity = m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505];
@@ -208,6 +211,148 @@ public partial class KKGameService
         }
         player.Put(sc);
         rsp.Add(ProtocolId.E_MOUNT_1440, sc);
+    }
+
+    // 精灵交换 (exchangeSysType): 1 四只换一只, 2 一对同种异性的精灵培育出一只同种的 (用掉一次培育次数); 得到的精灵为规则 exchangeResults;
+    // 交出的精灵要是自己的, 不在 PVE 阵容里, 从别的阵容里撤下
+    private void ExchangePets(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        ordinaryExchangeCS cs = Req<ordinaryExchangeCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        exchangeInfo info = player.Get<exchangeInfo>();
+        string team = "," + player.Get<GetFormationsSC>().formations.Find(f => f.type == 1)?.info + ",";
+        List<Card> given = cards.cards.FindAll(c => cs.petIds.Contains(c.id) && !c.locked && !team.Contains("," + c.id + ","));
+        Card result;
+        bool breeding = cs.type == (int)exchangeSysType.EXCHANGE_TYPE_BAOLUD;
+        if (given.Count != cs.petIds.Count || given.Count != (breeding ? 2 : 4) || !m_state.Rule<Dictionary<string, Card>>("exchangeResults").TryGetValue(cs.type.ToString(), out result))
+        {
+            rsp.Error(ProtocolId.E_ORDINARY_EXCHANGE_2101, "这些精灵不能交换");
+            return;
+        }
+        if (breeding && (given[0].cardId != given[1].cardId || given[0].gender == given[1].gender || info.shiningLeftTimes <= 0))
+        {
+            rsp.Error(ProtocolId.E_ORDINARY_EXCHANGE_2101, info.shiningLeftTimes <= 0 ? "培育次数已用完" : "要一对同种异性的精灵");
+            return;
+        }
+        if (breeding)
+        {
+            result.cardId = given[0].cardId;
+            info.shiningLeftTimes--;
+            player.Put(info);
+        }
+        given.ForEach(c => cards.cards.Remove(c));
+        result.id = m_state.NextId();
+        cards.cards.Add(result);
+        player.Put(cards);
+        GetFormationsSC formations = player.Get<GetFormationsSC>();
+        foreach (Formation formation in formations.formations)
+        {
+            formation.info = string.Join(",", Array.ConvertAll(formation.info.Split(','), s => cs.petIds.Contains(long.Parse(s)) ? "0" : s));
+        }
+        player.Put(formations);
+
+        ordinaryExchangeSC sc = new ordinaryExchangeSC();
+        sc.getPetId = result.id;
+        sc.shiningLeftTimes = info.shiningLeftTimes;
+        GetCardsSC added = new GetCardsSC();
+        added.cards.Add(result);
+        rsp.Add(ProtocolId.E_ORDINARY_EXCHANGE_2101, sc);
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, added);
+        rsp.Add(ProtocolId.E_GET_FORMATIONS_1501, formations);
+    }
+
+    // 精灵重置 (itemId 为重置类型): 放入不同的三只, 依次是这一档 cardIds 的精灵, 不在 PVE 阵容里; 第一只换成 targetId, 后两只交出
+    private void ResetPet(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        staticExchangeCS cs = Req<staticExchangeCS>(cmd);
+        staticExchangeItem item = ResetItem(player.Get<exchangeInfo>(), cs.itemId);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        string team = "," + player.Get<GetFormationsSC>().formations.Find(f => f.type == 1)?.info + ",";
+        List<Card> given = cs.petIds.ConvertAll(id => cards.cards.Find(c => c.id == id && !c.locked && !team.Contains("," + c.id + ",")));
+        bool fits = item != null && given.Count == 3 && new HashSet<long>(cs.petIds).Count == 3;
+        for (int i = 0; fits && i < given.Count; i++)
+        {
+            fits = given[i] != null && given[i].cardId == item.cardIds[i];
+        }
+        if (!fits)
+        {
+            rsp.Error(ProtocolId.E_RESET_EXCHANGE_2102, "放入的精灵不对");
+            return;
+        }
+        given[0].cardId = item.targetId;
+        cards.cards.Remove(given[1]);
+        cards.cards.Remove(given[2]);
+        player.Put(cards);
+        GetCardsSC changed = new GetCardsSC();
+        changed.cards.Add(given[0]);
+        rsp.Add(ProtocolId.E_RESET_EXCHANGE_2102, new staticExchangeSC());
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
+    }
+
+    // 重置的刷新 (规则 staticExchange, 同精灵表的兑换花费): type 1 换这一档的目标精灵, 花钻石攒能量, 能量满时可以祈愿指定目标 (replaceCardId);
+    // type 2 花这一档的单刷花费换要放入的第 singleTypeId 只; 目标与要放入的精灵依次轮换
+    private void RefreshReset(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        staticExchangeRefreshCS cs = Req<staticExchangeRefreshCS>(cmd);
+        exchangeInfo info = player.Get<exchangeInfo>();
+        staticExchangeItem item = ResetItem(info, cs.typeId);
+        StaticExchangeRule rule;
+        if (item == null || !m_state.Rule<Dictionary<string, StaticExchangeRule>>("staticExchange").TryGetValue(cs.typeId.ToString(), out rule)
+            || (cs.type == 2 && (cs.singleTypeId < 1 || cs.singleTypeId >= item.cardIds.Count)))
+        {
+            rsp.Error(ProtocolId.E_REFRESH_EXCHANGE_2103, "不能刷新");
+            return;
+        }
+        bool wish = cs.type == 1 && cs.replaceCardId != 0;
+        if (wish && (item.staticChangeEnergy < rule.maxEnergy || !rule.targets.Contains(cs.replaceCardId)))
+        {
+            rsp.Error(ProtocolId.E_REFRESH_EXCHANGE_2103, "能量还不够祈愿");
+            return;
+        }
+        int costItem = cs.type == 2 ? item.refreshSingleCostItemId : KKServerPlayer.CST_CRYSTAL;
+        int cost = wish ? 0 : (cs.type == 2 ? item.refreshSingleCostNum : rule.cost);
+        if (player.CountItem(costItem) < cost)
+        {
+            rsp.Error(ProtocolId.E_REFRESH_EXCHANGE_2103, "钻石不足");
+            return;
+        }
+        if (wish)
+        {
+            item.targetId = cs.replaceCardId;
+            item.staticChangeEnergy = 0;
+        }
+        else if (cs.type == 1)
+        {
+            item.targetId = rule.targets[(rule.targets.IndexOf(item.targetId) + 1) % rule.targets.Count];
+            item.staticChangeEnergy = Math.Min(rule.maxEnergy, item.staticChangeEnergy + rule.gain);
+        }
+        else
+        {
+            item.cardIds[cs.singleTypeId] = rule.pets[(rule.pets.IndexOf(item.cardIds[cs.singleTypeId]) + 1) % rule.pets.Count];
+        }
+        player.Put(info);
+        staticExchangeRefreshSC sc = new staticExchangeRefreshSC();
+        sc.cardTypeItems = item;
+        rsp.Add(ProtocolId.E_REFRESH_EXCHANGE_2103, sc);
+        if (cost > 0)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(costItem, -cost) }));
+        }
+    }
+
+    private static staticExchangeItem ResetItem(exchangeInfo info, int type)
+    {
+        return type == 1 ? info.cardType1Items : type == 2 ? info.cardType2Items : type == 3 ? info.cardType3Items : null;
+    }
+
+    // 精灵重置的一档: 刷新花的钻石, 能量上限, 每次刷新攒的能量, 轮换的目标精灵与要放入的精灵
+    public class StaticExchangeRule
+    {
+        public int cost;
+        public int maxEnergy;
+        public int gain;
+        public List<int> targets = new List<int>();
+        public List<int> pets = new List<int>();
     }
 
     // 得到精灵后: 收集类徽章 (规则 collectBadges: 徽章 -> 要收集的精灵种数) 的进度为拥有的精灵种数, 只升不降;

@@ -61,6 +61,8 @@ namespace UnityEngine
         private static readonly List<Type> m_staRuntimeScripts = new List<Type>();
         // 正在建的预制体根上登记的脚本: 子对象脚本里指向它们的字段等根上脚本加上后再连
         private static Type[] m_staPrefabRootTypes;
+        // 正在建的预制体登记的引用: 这些字段建好后再连, 不补空白子对象
+        private static List<SceneReference> m_staPrefabRefs;
 
         private static string m_staPendingScene;
         private static AsyncOperation m_staPendingOp;
@@ -955,6 +957,7 @@ namespace UnityEngine
             Type[] types;
             m_staPrefabs.TryGetValue(path, out types);
             m_staPrefabRootTypes = types;
+            m_staPrefabReferences.TryGetValue(path, out m_staPrefabRefs);
             List<SceneObject> objects;
             if (m_staPrefabObjects.TryGetValue(path, out objects))
             {
@@ -978,6 +981,7 @@ namespace UnityEngine
                 }
                 LinkRootFields(go, types);
             }
+            m_staPrefabRefs = null;
             List<SceneReference> references;
             if (m_staPrefabReferences.TryGetValue(path, out references))
             {
@@ -993,6 +997,21 @@ namespace UnityEngine
                 init(go);
             }
             return go;
+        }
+
+        // 组件所在对象 (预制体根下的路径, 根为 "") 的这个字段登记了引用
+        private static bool IsPrefabReference(Transform owner, string field)
+        {
+            if (m_staPrefabRefs == null)
+            {
+                return false;
+            }
+            string path = string.Empty;
+            for (Transform t = owner; t.m_parent != null; t = t.m_parent)
+            {
+                path = path.Length == 0 ? t.gameObject.name : t.gameObject.name + "/" + path;
+            }
+            return m_staPrefabRefs.Exists(r => r.m_owner == path && r.m_field == field);
         }
 
         // 子对象脚本里空着的, 指向根上脚本的序列化字段 (如格子所属的面板) 连到根上的
@@ -1082,7 +1101,7 @@ namespace UnityEngine
                             f.SetValue(c, Activator.CreateInstance(ft));
                             continue;
                         }
-                        if (f.IsDefined(typeof(HideInInspector), false))
+                        if (f.IsDefined(typeof(HideInInspector), false) || IsPrefabReference(c.transform, f.Name))
                         {
                             continue;
                         }

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 收集窗口 (角色形象, 坐骑), 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 收集窗口 (角色形象, 坐骑), 精灵交换 (交换, 培育, 重置), 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
 /// </summary>
 public class PromotionTests
 {
@@ -16,6 +16,9 @@ public class PromotionTests
     private const string CST_SKINS = CST_COLLECT + "FuntionRoot/KKPlayerSelect(Clone)/Body/";
     private const string CST_MOUNTS = CST_COLLECT + "m_mountPanel/";
     private const string CST_QUERY = "QueryWindow_UI Root(Clone)/";
+    private const string CST_EXCHANGE = CST_UI + "CharacterExchangeWindow(Clone)/";
+    private const string CST_RESET = CST_EXCHANGE + "m_resetCheckState/m_resetPanel/";
+    private const string CST_RESET_EXCHANGE = CST_EXCHANGE + "m_resetCheckState/m_resetExchangePanel/";
     private const string CST_SETTING = "SystemSetting_Root(Clone)/";
     private const string CST_BADGE = "BadgeRewardWindow_UI Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
@@ -207,6 +210,93 @@ public class PromotionTests
         }
     }
 
+    // 精灵交换: 不够 4 只不发; 自选 4 只不在队伍里的精灵换得一只火尾蜥, 交出的精灵没有了
+    [Fact]
+    public void FourSparePetsAreExchangedForANewOne()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenPetExchange(game);
+            game.Run("click " + CST_EXCHANGE + "m_exchangePanel/m_confirmExchangeBtn");
+            Assert.Equal("请放入4只精灵", GameSession.Text(CST_POPUP));
+
+            game.Run("click " + CST_EXCHANGE + "m_exchangePanel/m_selfChooseBtn");
+            Assert.NotNull(GameSession.Existing(CST_EXCHANGE + "m_exchangePanel/m_exchangeNode04/m_leftExchangedSlot(Clone)"));
+            game.Run("click " + CST_EXCHANGE + "m_exchangePanel/m_confirmExchangeBtn");
+            game.WaitFor(() => GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel") == "火尾蜥", "the new pet");
+            Assert.Equal(3, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Count);
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20103));
+            Assert.NotNull(KKCharacterDataMgr.SharedInstance().GetPbCard(20101));
+        }
+    }
+
+    // 闪光培育: 自选一对异性的叶芽兽, 培育出一只叶芽兽, 用掉一次培育
+    [Fact]
+    public void APairOfOppositeGendersBreedsOneOfTheirKind()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenPetExchange(game);
+            game.Run("click " + CST_EXCHANGE + "m_cultivateBtn");
+            game.Run("click " + CST_EXCHANGE + "m_cultivatePanel/m_selfChooseBtn");
+            Assert.Equal("叶芽兽", GameSession.Text(CST_EXCHANGE + "m_cultivatePanel/m_womanAvatarRoot/m_leftExchangeSlot(Clone)/m_nameLabel"));
+            game.Run("click " + CST_EXCHANGE + "m_cultivatePanel/m_confirmExchangeBtn");
+            game.WaitFor(() => GameSession.Text(CST_EXCHANGE + "m_cultivatePanel/m_remainCultivateTimesLabel") == "剩余培育次数：2", "the bred pet");
+            Assert.Equal("叶芽兽", GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel"));
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20103));
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20104));
+            Assert.Equal(2, KKCharacterDataMgr.SharedInstance().GetPbCardList(170100001).Count);
+        }
+    }
+
+    // 精灵重置: 依次放入两只叶芽兽与一只水泡龟, 第一只变成火尾蜥, 另两只交出
+    [Fact]
+    public void ResetTurnsTheFirstPetIntoTheTargetAndTakesTheOtherTwo()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenReset(game);
+            game.Run("click " + CST_RESET + "m_enterFlickerBtn");
+            Assert.Equal("火尾蜥", GameSession.Text(CST_RESET_EXCHANGE + "m_nameLabel"));
+            for (int i = 1; i <= 3; i++)
+            {
+                game.Run("click " + CST_RESET_EXCHANGE + "m_addShowBtn0" + i);
+                Transform cards = GameHost.Find(CST_RESET_EXCHANGE + "m_cardNode").transform;
+                NGUIHost.Click(cards.GetChild(i == 2 ? 1 : 0).gameObject);
+            }
+            game.Run("click " + CST_RESET_EXCHANGE + "m_exchangeBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "交换成功", "the reset");
+            Assert.Equal(170100004, KKCharacterDataMgr.SharedInstance().GetPbCard(20103).cardId);
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20104));
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20105));
+        }
+    }
+
+    // 重置的刷新: 中级花 20 钻石换目标并攒能量; 高级能量已满, 祈愿指定的电光鼠变成火尾蜥, 能量清零, 不花钻石
+    [Fact]
+    public void RefreshSpendsDiamondsForEnergyAndAFullBarGrantsAWish()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenReset(game);
+            Assert.Equal("40/200", GameSession.Text(CST_RESET + "m_middleEnergyLabel"));
+            game.Run("click " + CST_RESET + "m_middleRefreshBtn");
+            game.WaitFor(() => GameSession.Text(CST_RESET + "m_middleEnergyLabel") == "80/200", "the refresh");
+            Assert.Equal(580, KKPlayer.sharedInstance().GetCrystal());
+            Assert.Equal("电光鼠", GameSession.Text(CST_RESET + "m_middleResetLabel"));
+
+            Assert.Equal("祈愿", GameSession.Text(CST_RESET + "m_highRefreshLabel"));
+            game.Run("click " + CST_RESET + "m_highRefreshBtn");
+            Transform wishes = GameHost.Find(CST_RESET + "m_suppCardNode").transform;
+            Assert.Equal(2, wishes.childCount);
+            NGUIHost.Click(wishes.GetChild(1).gameObject);
+            game.Run("click " + CST_RESET + "m_confirmSuppBtn");
+            game.WaitFor(() => GameSession.Text(CST_RESET + "m_highEnergyLabel") == "0/300", "the wish");
+            Assert.Equal("火尾蜥", GameSession.Text(CST_RESET + "m_highResetLabel"));
+            Assert.Equal(580, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
     // 设置里的兑换码: 空的不发; 道具码用一次 (不分大小写), 再用被拒
     [Fact]
     public void CdKeyGivesItsGiftOnce()
@@ -264,6 +354,23 @@ public class PromotionTests
     {
         game.Login("xiaogang", "123456");
         game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+    }
+
+    // 小刚 (有不在队伍里的精灵) 从主城左侧的交换按钮打开精灵交换窗口
+    private static void OpenPetExchange(GameSession game)
+    {
+        EnterCityAsXiaogang(game);
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/ExchangeButton(Clone)\"");
+        game.WaitFor(() => GameSession.Existing(CST_EXCHANGE + "m_exchangePanel/m_petsNode/m_exchangeSlot(Clone)") != null, "the pet exchange");
+        game.Step(0.1f);
+    }
+
+    private static void OpenReset(GameSession game)
+    {
+        OpenPetExchange(game);
+        game.Run("click " + CST_EXCHANGE + "m_resetBtn");
+        game.Step(0.1f);
     }
 
     // 主城左侧展开, 主角按钮打开收集窗口 (角色页)
