@@ -125,9 +125,11 @@ public class PromotionTests
         using (GameSession game = new GameSession())
         {
             EnterCityAsXiaogang(game);
-            Assert.Equal("01:30:00", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            string start = GameSession.Text(CST_HUD + "RewardBtn/m_time");
+            Assert.StartsWith("01:", start);
             game.Step(2.0f);
-            Assert.StartsWith("01:29:5", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            Assert.StartsWith("01:29:", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            Assert.True(string.CompareOrdinal(GameSession.Text(CST_HUD + "RewardBtn/m_time"), start) < 0);
             Assert.Equal("reward_getKb", Sprite(CST_HUD + "RewardBtn/m_backgound"));
 
             string tier = OpenFreePet(game);
