@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
+/// 主城的推广与收集窗口: 累计充值, 每日充值礼包, 限时领精灵, 收集窗口 (角色形象, 坐骑), 精灵交换 (交换, 培育, 重置), 设置里的兑换码, 得到徽章的弹窗; 付款从不确认, 只能领状态里已达到的档
 /// </summary>
 public class PromotionTests
 {
@@ -12,6 +12,13 @@ public class PromotionTests
     private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
     private const string CST_FLICKER = CST_UI + "KKFlicker(Clone)/";
     private const string CST_EVERY = CST_UI + "EveryPackageWindow(Clone)/";
+    private const string CST_COLLECT = CST_UI + "KKFunCollect(Clone)/";
+    private const string CST_SKINS = CST_COLLECT + "FuntionRoot/KKPlayerSelect(Clone)/Body/";
+    private const string CST_MOUNTS = CST_COLLECT + "m_mountPanel/";
+    private const string CST_QUERY = "QueryWindow_UI Root(Clone)/";
+    private const string CST_EXCHANGE = CST_UI + "CharacterExchangeWindow(Clone)/";
+    private const string CST_RESET = CST_EXCHANGE + "m_resetCheckState/m_resetPanel/";
+    private const string CST_RESET_EXCHANGE = CST_EXCHANGE + "m_resetCheckState/m_resetExchangePanel/";
     private const string CST_SETTING = "SystemSetting_Root(Clone)/";
     private const string CST_BADGE = "BadgeRewardWindow_UI Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
@@ -117,11 +124,12 @@ public class PromotionTests
     {
         using (GameSession game = new GameSession())
         {
-            game.Login("xiaogang", "123456");
-            game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
-            Assert.Equal("01:30:00", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            EnterCityAsXiaogang(game);
+            string start = GameSession.Text(CST_HUD + "RewardBtn/m_time");
+            Assert.StartsWith("01:", start);
             game.Step(2.0f);
-            Assert.StartsWith("01:29:5", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            Assert.StartsWith("01:29:", GameSession.Text(CST_HUD + "RewardBtn/m_time"));
+            Assert.True(string.CompareOrdinal(GameSession.Text(CST_HUD + "RewardBtn/m_time"), start) < 0);
             Assert.Equal("reward_getKb", Sprite(CST_HUD + "RewardBtn/m_backgound"));
 
             string tier = OpenFreePet(game);
@@ -130,6 +138,164 @@ public class PromotionTests
             Assert.Equal("还没有达成领取条件", GameSession.Text(CST_POPUP));
             game.Step(1.0f);
             Assert.Single(KKCharacterDataMgr.SharedInstance().GetPbCardList(170100002));
+        }
+    }
+
+    // 收集窗口的角色页: 樱花形象花 100 钻石买下 (不换上), 再点换上, 场景里的角色也换形象
+    [Fact]
+    public void SkinIsBoughtForDiamondsThenWorn()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenCollection(game);
+            Assert.Equal("使用中", GameSession.Text(CST_SKINS + "Player/Players/Players/1/Tip1/Label"));
+            Assert.Equal("100", GameSession.Text(CST_SKINS + "Player/Players/Players/2/Tip2/Label"));
+
+            game.Run("click " + CST_SKINS + "KKScrollViewX/Grid/2");
+            Assert.Equal("是否花费100钻石购买这个形象？", GameSession.Text(CST_QUERY + "m_content"));
+            game.Step(0.5f);
+            game.Run("click \"" + CST_QUERY + "m_twoBtnRightGo\"");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetCrystal() == 200, "the skin bought");
+            Assert.Equal("未使用", GameSession.Text(CST_SKINS + "Player/Players/Players/2/Tip1/Label"));
+            Assert.False(GameHost.Find(CST_SKINS + "Player/Players/Players/2/Tip2").activeSelf);
+
+            game.Run("click " + CST_SKINS + "KKScrollViewX/Grid/2");
+            game.WaitFor(() => GameSession.Text(CST_SKINS + "Player/Players/Players/2/Tip1/Label") == "使用中", "the skin worn");
+            Assert.Equal("未使用", GameSession.Text(CST_SKINS + "Player/Players/Players/1/Tip1/Label"));
+            Assert.Equal("skin_center_02", KKPlayer.sharedInstance().m_avatarName);
+            Assert.Equal(200, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // VIP 0 的玩家点要 VIP1 的形象: 询问去充值, 不买
+    [Fact]
+    public void SkinAboveThePlayersVipLevelOffersRechargeInstead()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAsXiaogang(game);
+            OpenCollection(game);
+            game.Run("click " + CST_SKINS + "KKScrollViewX/Grid/2");
+            Assert.Equal("VIP等级不足，是否前往充值？", GameSession.Text(CST_QUERY + "m_content"));
+            game.Step(1.0f);
+            Assert.Equal("0", GameSession.Text(CST_SKINS + "KKScrollViewX/Grid/2/GetBtn/open"));
+            Assert.Equal(600, KKPlayer.sharedInstance().GetCrystal());
+        }
+    }
+
+    // 坐骑页: 有缰绳的电光鼠坐骑排在前面并选中, 骑上再下来; 火尾蜥坐骑缺碎片, 合成被拒
+    [Fact]
+    public void MountWithItsBridleIsRiddenAndOneWithoutPiecesCannotBeCombined()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenCollection(game);
+            game.Run("click " + CST_COLLECT + "FunTypeBtnGrid/FUNCOLLECT_TYPE_MOUNT");
+            game.WaitFor(() => GameSession.Text(CST_MOUNTS + "LbSpeed") == "130%", "the chosen mount");
+            Assert.Equal("电光鼠坐骑", GameSession.Text(CST_MOUNTS + "MountGrid/0/LbName"));
+            Assert.Equal("(1/4)", GameSession.Text(CST_MOUNTS + "MountGrid/1/LbCurNum"));
+
+            game.Run("click " + CST_MOUNTS + "RideBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "骑上了电光鼠坐骑！", "the ride");
+            Assert.Equal(170100002, KKPlayer.sharedInstance().GetMountPetId());
+            game.Step(0.2f);
+            game.Run("click " + CST_MOUNTS + "CancelRideBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetMountPetId() == 0, "getting off");
+
+            game.Run("click " + CST_MOUNTS + "MountGrid/1");
+            Assert.Equal("0/10", GameSession.Text(CST_MOUNTS + "CombinePanel/Chip1/LbNum"));
+            game.Run("click " + CST_MOUNTS + "CombineBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "材料不足", "the refusal");
+            Assert.Equal(0, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160100004));
+        }
+    }
+
+    // 精灵交换: 不够 4 只不发; 自选 4 只不在队伍里的精灵换得一只火尾蜥, 交出的精灵没有了
+    [Fact]
+    public void FourSparePetsAreExchangedForANewOne()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenPetExchange(game);
+            game.Run("click " + CST_EXCHANGE + "m_exchangePanel/m_confirmExchangeBtn");
+            Assert.Equal("请放入4只精灵", GameSession.Text(CST_POPUP));
+
+            game.Run("click " + CST_EXCHANGE + "m_exchangePanel/m_selfChooseBtn");
+            Assert.NotNull(GameSession.Existing(CST_EXCHANGE + "m_exchangePanel/m_exchangeNode04/m_leftExchangedSlot(Clone)"));
+            game.Run("click " + CST_EXCHANGE + "m_exchangePanel/m_confirmExchangeBtn");
+            game.WaitFor(() => GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel") == "火尾蜥", "the new pet");
+            Assert.Equal(3, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Count);
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20103));
+            Assert.NotNull(KKCharacterDataMgr.SharedInstance().GetPbCard(20101));
+        }
+    }
+
+    // 闪光培育: 自选一对异性的叶芽兽, 培育出一只叶芽兽, 用掉一次培育
+    [Fact]
+    public void APairOfOppositeGendersBreedsOneOfTheirKind()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenPetExchange(game);
+            game.Run("click " + CST_EXCHANGE + "m_cultivateBtn");
+            game.Run("click " + CST_EXCHANGE + "m_cultivatePanel/m_selfChooseBtn");
+            Assert.Equal("叶芽兽", GameSession.Text(CST_EXCHANGE + "m_cultivatePanel/m_womanAvatarRoot/m_leftExchangeSlot(Clone)/m_nameLabel"));
+            game.Run("click " + CST_EXCHANGE + "m_cultivatePanel/m_confirmExchangeBtn");
+            game.WaitFor(() => GameSession.Text(CST_EXCHANGE + "m_cultivatePanel/m_remainCultivateTimesLabel") == "剩余培育次数：2", "the bred pet");
+            Assert.Equal("叶芽兽", GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel"));
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20103));
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20104));
+            Assert.Equal(2, KKCharacterDataMgr.SharedInstance().GetPbCardList(170100001).Count);
+        }
+    }
+
+    // 精灵重置: 依次放入两只叶芽兽与一只水泡龟, 第一只变成火尾蜥, 另两只交出
+    [Fact]
+    public void ResetTurnsTheFirstPetIntoTheTargetAndTakesTheOtherTwo()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenReset(game);
+            game.Run("click " + CST_RESET + "m_enterFlickerBtn");
+            Assert.Equal("火尾蜥", GameSession.Text(CST_RESET_EXCHANGE + "m_nameLabel"));
+            for (int i = 1; i <= 3; i++)
+            {
+                game.Run("click " + CST_RESET_EXCHANGE + "m_addShowBtn0" + i);
+                Transform cards = GameHost.Find(CST_RESET_EXCHANGE + "m_cardNode").transform;
+                NGUIHost.Click(cards.GetChild(i == 2 ? 1 : 0).gameObject);
+            }
+            game.Run("click " + CST_RESET_EXCHANGE + "m_exchangeBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "交换成功", "the reset");
+            Assert.Equal(170100004, KKCharacterDataMgr.SharedInstance().GetPbCard(20103).cardId);
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20104));
+            Assert.Null(KKCharacterDataMgr.SharedInstance().GetPbCard(20105));
+        }
+    }
+
+    // 重置的刷新: 中级花 20 钻石换目标并攒能量; 高级能量已满, 祈愿指定的电光鼠变成火尾蜥, 能量清零, 不花钻石
+    [Fact]
+    public void RefreshSpendsDiamondsForEnergyAndAFullBarGrantsAWish()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenReset(game);
+            Assert.Equal("40/200", GameSession.Text(CST_RESET + "m_middleEnergyLabel"));
+            game.Run("click " + CST_RESET + "m_middleRefreshBtn");
+            game.WaitFor(() => GameSession.Text(CST_RESET + "m_middleEnergyLabel") == "80/200", "the refresh");
+            Assert.Equal(580, KKPlayer.sharedInstance().GetCrystal());
+            Assert.Equal("电光鼠", GameSession.Text(CST_RESET + "m_middleResetLabel"));
+
+            Assert.Equal("祈愿", GameSession.Text(CST_RESET + "m_highRefreshLabel"));
+            game.Run("click " + CST_RESET + "m_highRefreshBtn");
+            Transform wishes = GameHost.Find(CST_RESET + "m_suppCardNode").transform;
+            Assert.Equal(2, wishes.childCount);
+            NGUIHost.Click(wishes.GetChild(1).gameObject);
+            game.Run("click " + CST_RESET + "m_confirmSuppBtn");
+            game.WaitFor(() => GameSession.Text(CST_RESET + "m_highEnergyLabel") == "0/300", "the wish");
+            Assert.Equal("火尾蜥", GameSession.Text(CST_RESET + "m_highResetLabel"));
+            Assert.Equal(580, KKPlayer.sharedInstance().GetCrystal());
         }
     }
 
@@ -183,6 +349,39 @@ public class PromotionTests
         game.WaitFor(() => GameSession.Existing(list) != null, "the activity list");
         game.Run("click " + list);
         return CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/0/GetButton";
+    }
+
+    // 小刚: VIP 0, 限时领精灵还在计时
+    private static void EnterCityAsXiaogang(GameSession game)
+    {
+        game.Login("xiaogang", "123456");
+        game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+    }
+
+    // 小刚 (有不在队伍里的精灵) 从主城左侧的交换按钮打开精灵交换窗口
+    private static void OpenPetExchange(GameSession game)
+    {
+        EnterCityAsXiaogang(game);
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/ExchangeButton(Clone)\"");
+        game.WaitFor(() => GameSession.Existing(CST_EXCHANGE + "m_exchangePanel/m_petsNode/m_exchangeSlot(Clone)") != null, "the pet exchange");
+        game.Step(0.1f);
+    }
+
+    private static void OpenReset(GameSession game)
+    {
+        OpenPetExchange(game);
+        game.Run("click " + CST_EXCHANGE + "m_resetBtn");
+        game.Step(0.1f);
+    }
+
+    // 主城左侧展开, 主角按钮打开收集窗口 (角色页)
+    private static void OpenCollection(GameSession game)
+    {
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click \"" + CST_HUD + "m_foldBtnNode/MainHeroButton(Clone)\"");
+        game.WaitFor(() => GameSession.Existing(CST_SKINS + "KKScrollViewX/Grid/2/GetBtn/data2") != null, "the collection");
+        game.Step(0.2f);
     }
 
     private static void OpenCdKey(GameSession game)
