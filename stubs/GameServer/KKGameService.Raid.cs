@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 掠夺战 (开始与结算) 与四天王挑战 (挑战天王的关卡时收门票) 的请求处理
+// 游戏服务器替身 (非原服务器): 掠夺战 (开始与结算), 四天王挑战 (挑战天王的关卡时收门票) 与关卡扫荡的请求处理
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -17,6 +17,7 @@ public partial class KKGameService
     {
         m_handlers[ProtocolId.E_START_PLUNDER_MSG_1623] = StartPlunder;
         m_handlers[ProtocolId.E_END_PLUNDER_1624] = EndPlunder;
+        m_handlers[ProtocolId.E_START_SWEEP_MSG_1213] = StartWipe;
         // 挑战天王也是开始关卡 (1202), 先收门票
         Handler startLevel = m_handlers[ProtocolId.E_START_BATTLE_1202];
         m_handlers[ProtocolId.E_START_BATTLE_1202] = (a, p, cmd, rsp) =>
@@ -102,5 +103,45 @@ public partial class KKGameService
             rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(target.reward, 1));
         }
         player.Put(new StartPlunderCS());
+    }
+
+    // 扫荡: 没通关的关卡或体力不够 n 次回 ErrSC; 每次扣关卡的体力, 得关卡的奖励, 记一次挑战; 回包为每次的奖励, 再推送扫荡次数
+    private void StartWipe(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        StartWipeCS cs = Req<StartWipeCS>(cmd);
+        int n = Math.Max(1, cs.n);
+        GetChaptersSC chapters = player.Get<GetChaptersSC>();
+        Level level = chapters.levels.Find(l => l.id == cs.levelId);
+        LevelRule rule = GetLevelRule(cs.levelId);
+        GetActionPowerSC ap = player.Get<GetActionPowerSC>();
+        if (level == null || !level.passed)
+        {
+            rsp.Error(ProtocolId.E_START_SWEEP_MSG_1213, "通关后才能扫荡");
+            return;
+        }
+        if (ap.power < rule.apCost * n)
+        {
+            rsp.Error(ProtocolId.E_START_SWEEP_MSG_1213, "体力不足");
+            return;
+        }
+        ap.power -= rule.apCost * n;
+        player.Put(ap);
+        level.attackTimes += n;
+        player.Put(chapters);
+        WipeInfoSC wipe = player.Get<WipeInfoSC>();
+        wipe.wipeTimes += n;
+        player.Put(wipe);
+
+        StartWipeSC sc = new StartWipeSC();
+        for (int i = 0; i < n; i++)
+        {
+            WipeResult result = new WipeResult();
+            result.reward.AddRange(rule.reward);
+            sc.wipeResults.Add(result);
+        }
+        rsp.Add(ProtocolId.E_START_SWEEP_MSG_1213, sc);
+        rsp.Add(ProtocolId.E_GET_SWEEP_MSG_1212, wipe);
+        rsp.Add(ProtocolId.E_GET_AP_DATA_9101, ap);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rule.reward.ConvertAll(r => KKServerPlayer.Item(r.itemId, r.itemCount * n)), 1));
     }
 }

@@ -85,6 +85,32 @@ public class RaidTests
         }
     }
 
+    [Fact]
+    public void ChapterLevelIsSweptOnlyAfterItIsPassed()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            string levels = CST_UI + "InstancePrepareWindow(Clone)/";
+            game.Run("click CityUIRoot/ChildRoot/MiniMap/npcListBtn");
+            game.Run("click \"" + CST_UI + "PvePrepareWindow(Clone)/m_preparePanel/m_chapter_01Node/m_chapterItem(Clone)/m_enterBtn\"");
+            game.WaitFor(() => GameSession.Text(levels + "m_expendApLabel") != "", "the youngster selected");
+            game.Run("click " + levels + "m_sweepBtn");
+            game.WaitFor(() => GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") == "通关后才能扫荡", "the refused sweep");
+
+            game.Run("click " + levels + "m_challengeNpcBtn");
+            Until(() => Active(CST_BATTLE.TrimEnd('/')), "the battle");
+            Fight(game, CST_RESULT + "m_pvePanel");
+            game.Run("click " + CST_RESULT + "m_pvePanel/m_backBtn");
+            game.Run("click " + levels + "m_sweepBtn");
+
+            game.WaitFor(() => GameSession.Text(CST_GOLD) == "12400", "the sweep's gold");
+            Assert.True(Active(levels + "Sweep(Clone)"));
+            Assert.Equal(42, KKPlayer.sharedInstance().GetAp());
+            Assert.Equal(2, KKInstanceDataMgr.SharedInstance().GetlevelChallengeNum(120000002));
+        }
+    }
+
     // 等询问窗口的出现动画播完, 点确定
     private static void Confirm(GameSession game)
     {

@@ -38,7 +38,7 @@ namespace LocalDataProto
         [ProtoMember(15)]
         public KKLocalItemEquipEffect m_equipEffectInfo;
         [ProtoMember(16)]
-        public MedicineEffect m_medicineEffectInfo;
+        public MedicineEffect m_medicineEffectInfo = new MedicineEffect();
         [ProtoMember(17)]
         public List<int> m_compoundItemList = new List<int>();
         [ProtoMember(18)]
