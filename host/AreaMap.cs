@@ -39,7 +39,12 @@ public class AreaMap : MonoBehaviour
         }
         foreach (PmMapNpcInfo npc in info.m_mapNpcList)
         {
-            AddNpc(npc);
+            //冠军之路的挑战者 (类型 4) 不在场景里: 冠军之路的管理器按服务器的对手建出它们
+            KKLocalNpc data = KKSceneDataMgr.SharedInstance().GetNpcInfo(npc.m_npcId);
+            if (data == null || data.m_type != 4)
+            {
+                AddNpc(npc);
+            }
         }
 
         Area area;
@@ -60,8 +65,10 @@ public class AreaMap : MonoBehaviour
         AddChild("topLeft", transform).position = new Vector3(-CST_HALF_SIZE, 0f, CST_HALF_SIZE);
     }
 
-    void Start()
+    //地图的资源包是异步载入的: 场景开始后一帧才载完 (那时场景管理器已按服务器的位置放好主角, 冠军之路再把他放到起点)
+    System.Collections.IEnumerator Start()
     {
+        yield return null;
         Messenger.Broadcast<string>(KKMacro.SCENE_MAP_LOAD_FINISHED, SceneManager.GetActiveScene().name);
     }
 

@@ -9,6 +9,8 @@ public static class SceneTable
 {
     //主城与各地图区域 (场景名为区域id) 的根组件
     private static readonly Type[] m_staCityRoots = { typeof(KKSceneMgr), typeof(KKCityManager) };
+    //冠军之路的区域 (KKChampionLoadMgr.EnterScene)
+    private const string CST_CHAMPION = "110001098";
 
     public static void Register()
     {
@@ -44,6 +46,9 @@ public static class SceneTable
                 RegisterCity(Path.GetFileNameWithoutExtension(file));
             }
         }
+
+        //冠军之路: 它的界面 (挑战者, 宝箱, 出战的精灵) 由场景里的管理器建出
+        EngineHost.RegisterSceneObject(CST_CHAMPION, "ChampionUIRoot", true, typeof(KKChampionLoadMgr));
 
         EngineHost.RegisterScene("OtherCity", typeof(KKOtherPlayerCity));
         EngineHost.RegisterScene("BattleActionView", typeof(KKSkillActionReviewMgr));
@@ -102,6 +107,13 @@ public static class SceneTable
     {
         EngineHost.RegisterScene(name, m_staCityRoots);
         EngineHost.RegisterSceneObject(name, "CityUIRoot/Camera", true);
+        //冠军之路 (区域类型 5) 把小地图, 活动按钮与野外右侧按钮所在的组整组隐藏: 那个场景里它们各在自己的一组里 (先于主界面建出, 它的字段连到这里)
+        bool champion = name == CST_CHAMPION;
+        if (champion)
+        {
+            EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/ActivityBtns/m_luckyBtn", true);
+            EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FieldBtns/m_fieldRightBtns", true);
+        }
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController", true, typeof(KKCityMainUICtrl));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel", true, typeof(KKCityBuildingMgr));
         //矿场的"收矿"提示 (矿场 Init 里按名字找到并显示)
@@ -123,7 +135,7 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/EntranceOrExit", true, typeof(KKEntranceOrExitMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog", true, typeof(KKTopDialog));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel", true, typeof(TopDialogEvents));
-        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
+        EngineHost.RegisterSceneObject(name, champion ? "CityUIRoot/ChildRoot/MiniMapAnchor/MiniMap" : "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/NavMeshTip", true, typeof(KKNavMeshTipPanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/PlayerInfo", true, typeof(KKShowPlayerInfo));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TitleBar", true, typeof(KKShowTitleBarController));

@@ -34,6 +34,7 @@ public static class KKDataGenerator
         ("vipPrivilege.json", "Xml/RC2/vipPrivilege.pb", typeof(KKlocalVipdataInfo)),
         ("PmMap/110000002.json", "Xml/RC2/PmMap/110000002.pb", typeof(PmMapInfo)),
         ("PmMap/110000003.json", "Xml/RC2/PmMap/110000003.pb", typeof(PmMapInfo)),
+        ("PmMap/110001098.json", "Xml/RC2/PmMap/110001098.pb", typeof(PmMapInfo)),
         ("PM_Monster_Common.json", "Xml/Characters/ProfilesPb/PM_Monster_Common.pb", typeof(KKCharacterProfile)),
     };
 

@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 掠夺战 (开始与结算), 四天王挑战 (挑战天王的关卡时收门票) 与关卡扫荡的请求处理
+// 游戏服务器替身 (非原服务器): 掠夺战 (开始与结算), 四天王挑战 (挑战天王的关卡时收门票), 关卡扫荡与冠军之路的请求处理
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -18,6 +18,10 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_START_PLUNDER_MSG_1623] = StartPlunder;
         m_handlers[ProtocolId.E_END_PLUNDER_1624] = EndPlunder;
         m_handlers[ProtocolId.E_START_SWEEP_MSG_1213] = StartWipe;
+        m_handlers[ProtocolId.E_CHAMPION_INFO_2501] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_CHAMPION_INFO_2501, Champion(p));
+        m_handlers[ProtocolId.E_CHAMPION_BATTLE_START_2502] = StartChampionBattle;
+        m_handlers[ProtocolId.E_CHAMPION_BATTLE_END_2503] = EndChampionBattle;
+        m_handlers[ProtocolId.E_CHAMPION_RESET_FORMATION_2507] = UpdateChampionFormation;
         // 挑战天王也是开始关卡 (1202), 先收门票
         Handler startLevel = m_handlers[ProtocolId.E_START_BATTLE_1202];
         m_handlers[ProtocolId.E_START_BATTLE_1202] = (a, p, cmd, rsp) =>
@@ -143,5 +147,66 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_GET_SWEEP_MSG_1212, wipe);
         rsp.Add(ProtocolId.E_GET_AP_DATA_9101, ap);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rule.reward.ConvertAll(r => KKServerPlayer.Item(r.itemId, r.itemCount * n)), 1));
+    }
+
+    // 冠军之路: 第一次进入时出战的精灵取自玩家的精灵, 阵容取自 PVE 阵容; 当前的对手是下一个没打败的
+    private GetChampionInfoSC Champion(KKServerPlayer player)
+    {
+        GetChampionInfoSC info = player.Get<GetChampionInfoSC>();
+        if (info.alivePet.Count == 0)
+        {
+            info.alivePet.AddRange(player.Get<GetCardsSC>().cards);
+            info.formation = player.Get<GetFormationsSC>().formations.Find(f => f.type == 1);
+        }
+        info.tartget = info.lastPassId < info.tartgets.targets.Count ? info.tartgets.targets[info.lastPassId] : null;
+        player.Put(info);
+        return info;
+    }
+
+    // 挑战冠军之路的对手: 只能挑战下一个没打败的, 出战的精灵要还能战斗
+    private void StartChampionBattle(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        EnterChampionBattleCS cs = Req<EnterChampionBattleCS>(cmd);
+        GetChampionInfoSC info = Champion(player);
+        if (cs.enterId != info.lastPassId || info.tartget == null)
+        {
+            rsp.Error(ProtocolId.E_CHAMPION_BATTLE_START_2502, "请先打败前面的挑战者");
+            return;
+        }
+        if (!info.alivePet.Exists(c => cs.petIs.Contains(c.id) && c.hp > 0))
+        {
+            rsp.Error(ProtocolId.E_CHAMPION_BATTLE_START_2502, "你的精灵都已经无法战斗了");
+            return;
+        }
+        rsp.Add(ProtocolId.E_CHAMPION_BATTLE_START_2502, null);
+    }
+
+    // 冠军之路结算: 出战精灵的血量按回报的写回 (倒下的不回复), 胜利时打败的个数加一, 对手换成下一个
+    private void EndChampionBattle(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        EndChampionBattleCS cs = Req<EndChampionBattleCS>(cmd);
+        GetChampionInfoSC info = Champion(player);
+        foreach (Card state in cs.myPetState)
+        {
+            Card pet = info.alivePet.Find(c => c.id == state.id);
+            if (pet != null)
+            {
+                pet.hp = state.hp;
+            }
+        }
+        info.lastPassId += cs.isWin ? 1 : 0;
+        player.Put(info);
+        rsp.Add(ProtocolId.E_CHAMPION_BATTLE_END_2503, Champion(player));
+    }
+
+    // 冠军之路的出战阵容
+    private void UpdateChampionFormation(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetChampionInfoSC info = Champion(player);
+        info.formation = Req<UpdateMyChampionFormationCS>(cmd).formation;
+        player.Put(info);
+        UpdateMyChampionFormationSC sc = new UpdateMyChampionFormationSC();
+        sc.formation = info.formation;
+        rsp.Add(ProtocolId.E_CHAMPION_RESET_FORMATION_2507, sc);
     }
 }

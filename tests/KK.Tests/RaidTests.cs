@@ -16,6 +16,7 @@ public class RaidTests
     private const string CST_RESULT = CST_BATTLE + "BattleUIRoot/m_battleResultPanel/";
     private const string CST_ILLUSTRATION = CST_BATTLE + "BattleEntityManager/m_npcIlluCS/";
     private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
+    private const string CST_JOYSTICK = "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick";
 
     [Fact]
     public void PlunderBattleIsWonForTheTargetsGoldAndOre()
@@ -108,6 +109,31 @@ public class RaidTests
             Assert.True(Active(levels + "Sweep(Clone)"));
             Assert.Equal(42, KKPlayer.sharedInstance().GetAp());
             Assert.Equal(2, KKInstanceDataMgr.SharedInstance().GetlevelChallengeNum(120000002));
+        }
+    }
+
+    [Fact]
+    public void ChampionRoadChallengerBlocksThePathAndIsBeatenForTheNextOne()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenActivity(game, "5");
+            game.WaitFor(() => GameSession.Text("ChampionUIRoot/LbCurGuan") == "1", "the champion road");
+            Assert.Equal("Lv.12", GameSession.Text("ChampionUIRoot/PetItemGrid/item0/m_petSlot/UICharacterIconSet(Clone)/m_lvLabel"));
+            Assert.Equal("今天还能重置3次", GameSession.Text("ChampionUIRoot/LbCurResetTime"));
+
+            game.Run("drag " + CST_JOYSTICK + " 0 80 1");
+            Until(() => GameSession.Text("CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel") == "喂！你也是训练家吧？和我比试一下！", "the challenger's words");
+            EngineHost.Run(2f);
+            game.Run("click Main/DilogTouchScreenUIRoot/m_bgCollider");
+            Until(() => Active(CST_BATTLE.TrimEnd('/')), "the champion battle");
+            Fight(game, CST_RESULT + "m_pvePanel");
+
+            Assert.True(Active(CST_RESULT + "m_pvePanel/m_winPanel"));
+            game.Run("click " + CST_RESULT + "m_pvePanel/m_backBtn");
+            game.WaitFor(() => GameSession.Text("ChampionUIRoot/LbCurGuan") == "2", "the next challenger");
+            Assert.Equal("挑战者小茂", KKChampionLoadMgr.instance.mChampionTarget.name);
         }
     }
 
@@ -223,6 +249,27 @@ public class RaidTests
                         object q = typeof(KKQueryWindow).GetField("m_self", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(null);
                         log.WriteLine("query " + (q == null ? "null" : ((KKQueryWindow)q).gameObject.name + " " + ((KKQueryWindow)q).gameObject.activeInHierarchy + " parent " + ((KKQueryWindow)q).transform.parent));
                         log.WriteLine("drog " + m.m_DrogTimes + " free " + m.m_DragonfreeTimes + " battle " + m.m_DragonDate1.remainingBattleNum + " vip " + m.m_VipLv + " id " + m.m_VipId);
+                        continue;
+                    }
+                    if (line == "state")
+                    {
+                        log.WriteLine("state " + KKSceneDataMgr.playerState + " pos " + KKPlayerControllerEntity.SharedInstance().transform.position + " p2 " + KKSceneDataMgr.SharedInstance().Player.transform.position + " same " + (KKSceneDataMgr.SharedInstance().Player == KKPlayerControllerEntity.SharedInstance()) + " joy " + (GameSession.Existing("CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick") is GameObject j ? j.activeInHierarchy.ToString() : "none") + " scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " npcs " + string.Join(",", KKSceneMgr.Instance.NpcDict.Keys));
+                        continue;
+                    }
+                    if (line.StartsWith("where "))
+                    {
+                        GameObject go = GameSession.Existing(line.Substring(6));
+                        BoxCollider box = go == null ? null : go.GetComponent<BoxCollider>();
+                        log.WriteLine(go == null ? "none" : go.transform.position + " rot " + go.transform.eulerAngles + " tag " + go.tag + (box == null ? "" : " box " + box.center + " " + box.size + " trig " + box.isTrigger + " en " + box.enabled));
+                        continue;
+                    }
+                    if (line == "dialog")
+                    {
+                        System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                        KKTopDialog d = KKTopDialog.Instance;
+                        object bm = typeof(KKBattleManager).GetField("m_self", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+                        log.WriteLine("bm flash " + typeof(KKBattleManager).GetField("m_isStartFlashScreen", bf).GetValue(bm) + " cards " + typeof(KKBattleManager).GetField("m_playerCardList", bf).GetValue(bm) + " target " + typeof(KKBattleManager).GetField("m_championTargetInfo", bf).GetValue(bm));
+                        log.WriteLine("dialog index " + typeof(KKTopDialog).GetField("m_index", bf).GetValue(d) + " fin " + typeof(KKTopDialog).GetField("m_IsFinishEff", bf).GetValue(d) + " cont " + typeof(KKTopDialog).GetField("m_IsContinue", bf).GetValue(d) + " inter " + KKSceneDataMgr.currentInteraction);
                         continue;
                     }
                     if (line == "roots")
