@@ -49,7 +49,12 @@ public class AreaMap : MonoBehaviour
         }
         foreach (PmMapNpcInfo npc in info.m_mapNpcList)
         {
-            AddNpc(npc);
+            //冠军之路的挑战者 (类型 4) 不在场景里: 冠军之路的管理器按服务器的对手建出它们
+            KKLocalNpc data = KKSceneDataMgr.SharedInstance().GetNpcInfo(npc.m_npcId);
+            if (data == null || data.m_type != 4)
+            {
+                AddNpc(npc);
+            }
         }
 
         Area area;
