@@ -98,6 +98,10 @@ public partial class KKGameService
         }
         player.Put(cards);
         rsp.Add(ProtocolId.E_BATTLE_RESULT_1203, sc);
+        if (win && start.levelId != 0)
+        {
+            ReachTaskTarget(player, start.levelId, rsp);
+        }
 
         LevelRule rule = GetLevelRule(start.levelId);
         if (win && rule.apCost > 0)

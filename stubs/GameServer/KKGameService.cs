@@ -65,11 +65,10 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5105] = ClaimAllMails;
         m_handlers[ProtocolId.E_SUBMIT_TASK_8002] = SubmitTask;
         m_handlers[ProtocolId.E_RECHARGE_REGN_MSG_6302] = SignIn;
-        // 场景开始时 (KKSceneMgr 已建好任务控制器) 取称号列表, 一并推送任务列表: 首次登录时任务控制器还不在, 收不到登录推送的任务列表
+        // 场景开始时取称号列表
         m_handlers[ProtocolId.E_RANKING_TITLE_LIST_2203] = (a, p, cmd, rsp) =>
         {
             KKReplyTable.Answer(ProtocolId.E_RANKING_TITLE_LIST_2203, p, rsp);
-            KKReplyTable.Answer(ProtocolId.E_GET_TASKLIST_8001, p, rsp);
             // 跑马灯公告也在场景里推送 (登录时推送的窗口会随切换场景销毁)
             KKReplyTable.Answer(ProtocolId.E_MARQUEE_CONTENT_MSG_5006, p, rsp);
         };
@@ -78,6 +77,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_DELETE_FRIEND_MSG_5208] = RemoveFriend;
         RegisterSocial();
         RegisterVisit();
+        RegisterTasks();
         m_handlers[ProtocolId.E_REAL_PVP_MATCH_1901] = MatchPvp;
         m_handlers[ProtocolId.E_CHARGING_GET_ORDER_ID_1801] = CreateOrder;
         m_handlers[ProtocolId.E_CHARGING_AUTH_REQ_1803] = (a, p, cmd, rsp) => rsp.Error(ProtocolId.E_CHARGING_AUTH_REQ_1803, "订单未支付");
@@ -805,7 +805,7 @@ public partial class KKGameService
         }
     }
 
-    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送新的任务列表
+    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送更新的任务列表 (8003: 主城任务栏换成新的主线任务)
     private void SubmitTask(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int id = Req<CompleteTaskCS>(cmd).id;
@@ -836,7 +836,7 @@ public partial class KKGameService
         {
             rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rewards, 1));
         }
-        rsp.Add(ProtocolId.E_GET_TASKLIST_8001, tasks);
+        rsp.Add(ProtocolId.E_UPDATE_TASKLIST_8003, tasks);
     }
 
     // 签到: 领今天 (loginCount) 的奖励 (规则 signInAwards: 道具, 数量, 要求的 VIP 等级, 同 signInSys.rc2);

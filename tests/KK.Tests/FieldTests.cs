@@ -69,26 +69,26 @@ public class FieldTests
         }
     }
 
-    //走到博士跟前: 出现对话按钮 -> 对话框逐句显示剧情对话 -> 说完回到平常状态
+    //走到召唤师跟前 (博士是主线任务的目标): 出现对话按钮 -> 对话框逐句显示剧情对话 -> 说完回到平常状态
     [Fact]
     public void TalkingToNpcShowsStoryDialogLineByLine()
     {
         using (GameSession game = new GameSession())
         {
             EnterTown(game);
-            game.Run("drag " + CST_JOYSTICK + " -80 60 1.5");
-            Assert.Equal(119900001, KKSceneDataMgr.currentInteraction.NpcId);
+            game.Run("drag " + CST_JOYSTICK + " -80 24 3.5");
+            Assert.Equal(119900004, KKSceneDataMgr.currentInteraction.NpcId);
             Assert.Equal("dialog_bg", GameHost.Find("CityUIRoot/ChildRoot/Interaction/IntercationBtn2").GetComponent<UISprite>().spriteName);
 
             //一句打完 (打字效果) 再点屏幕翻下一句
             game.Run("click CityUIRoot/ChildRoot/Interaction/IntercationBtn2");
             EngineHost.Run(2f);
-            Assert.Equal("欢迎来到精灵的世界！我是青木博士。", DialogLine());
+            Assert.Equal("集齐碎片就能在我这里召唤精灵哦。", DialogLine());
             Assert.Equal(KKSceneDataMgr.PlayerState.Dialog, KKSceneDataMgr.playerState);
 
             game.Run("click Main/DilogTouchScreenUIRoot/m_bgCollider");
             EngineHost.Run(3f);
-            Assert.Equal("去一号道路看看吧，草丛里有很多野生精灵。", DialogLine());
+            Assert.Equal("碎片在野外的战斗里就能得到。", DialogLine());
             game.Run("click Main/DilogTouchScreenUIRoot/m_bgCollider");
             EngineHost.Run(1f);
             Assert.Equal(KKSceneDataMgr.PlayerState.Normal, KKSceneDataMgr.playerState);

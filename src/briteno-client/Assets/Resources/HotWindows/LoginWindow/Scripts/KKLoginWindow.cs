@@ -1509,6 +1509,7 @@ public class KKLoginWindow : MonoBehaviour
 
     void LoginGameServerReq()
     {
+        TorvoNia.Singleton<KKTaskController>.GetInstance();
         LoginCS cs = new LoginCS();
         cs.srvId = m_currSelectedServerInfo.srvId;
         cs.account = KKPlayer.m_staAccountName;
