@@ -102,6 +102,14 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_taskList/m_cellItem", typeof(KKDayTaskItem));
         EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_achList/m_cellItem", typeof(KKAchTaskItem));
         EngineHost.RegisterPrefabObject("Windows/TaskWindow", "m_rewardList/m_cellItem", typeof(KKRewardTaskPanelItem));
+        //格子模板是列表引用的单独预制体, 不在窗口里 (模板上的脚本不运行, 复制出的格子才有任务)
+        EngineHost.RegisterPrefabInit("Windows/TaskWindow", go =>
+        {
+            foreach (KKTaskListView list in go.GetComponentsInChildren<KKTaskListView>(true))
+            {
+                list.m_cellItem.transform.parent = null;
+            }
+        });
         EngineHost.RegisterPrefab("CityPrefab/Task/CityTaskWindow_UI Root", typeof(KKCityTaskWindow));
         EngineHost.RegisterPrefabObject("CityPrefab/Task/CityTaskWindow_UI Root", "m_mainTaskItem", typeof(KKCityMainTaskItem));
         //建筑升级面板的金币与矿石格
