@@ -120,6 +120,11 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel", true, typeof(TopDialogEvents));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/NavMeshTip", true, typeof(KKNavMeshTipPanel));
+        //寻路提示的三个点 (依次亮起)
+        for (int i = 0; i < 3; i++)
+        {
+            EngineHost.RegisterSceneReference(name, "CityUIRoot/ChildRoot/NavMeshTip", "pointList", "CityUIRoot/ChildRoot/NavMeshTip/NavPanel/Point" + i);
+        }
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/PlayerInfo", true, typeof(KKShowPlayerInfo));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TitleBar", true, typeof(KKShowTitleBarController));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/Interaction", true, typeof(KKInteractionController));

@@ -87,11 +87,12 @@ namespace UnityEngine
         }
 
         // 一个场景里有哪些根对象：每个类型一个同名根对象，挂着该组件
-        // （重新登记一个场景时，先前为它登记的场景对象一并清掉）
+        // （重新登记一个场景时，先前为它登记的场景对象与引用一并清掉）
         public static void RegisterScene(string name, params Type[] rootComponents)
         {
             m_staScenes[name] = rootComponents;
             m_staSceneObjects.Remove(name);
+            m_staSceneReferences.Remove(name);
         }
 
         // 场景里按路径找的对象（如 "Main/DilogTouchScreenUIRoot/Camera"）：根对象是空白占位对象，
@@ -383,7 +384,18 @@ namespace UnityEngine
                 if (f != null)
                 {
                     Type ft = f.FieldType;
-                    f.SetValue(mb, ft == typeof(GameObject) ? target : ft == typeof(Transform) ? target.m_transform : (object)target.GetComponent(ft));
+                    // List 字段 (如几个点的列表): 每条引用按登记的顺序加一个
+                    IList list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? (IList)f.GetValue(mb) : null;
+                    ft = list != null ? ft.GetGenericArguments()[0] : ft;
+                    object value = ft == typeof(GameObject) ? target : ft == typeof(Transform) ? target.m_transform : (object)target.GetComponent(ft);
+                    if (list != null)
+                    {
+                        list.Add(value);
+                    }
+                    else
+                    {
+                        f.SetValue(mb, value);
+                    }
                     return;
                 }
             }
