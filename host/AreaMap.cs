@@ -91,10 +91,12 @@ public class AreaMap : MonoBehaviour
         return t;
     }
 
+    //子对象随父对象转动 (如 NPC 的挡路触发盒在它的朝向上)
     private static Transform AddChild(string name, Transform parent)
     {
         Transform t = new GameObject(name).transform;
         t.parent = parent;
+        t.localRotation = Quaternion.identity;
         return t;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: trigger contacts (OnTriggerEnter/OnTriggerExit) between character controllers and trigger colliders, by axis-aligned bounds.
+// Stand-in for the Unity engine: trigger contacts (OnTriggerEnter/OnTriggerExit) between character controllers and trigger colliders, by axis-aligned bounds (a turned box by the bounds of the turned box).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -83,7 +83,7 @@ namespace UnityEngine
             return Mathf.Abs(ca.x - cb.x) <= ha.x + hb.x && Mathf.Abs(ca.y - cb.y) <= ha.y + hb.y && Mathf.Abs(ca.z - cb.z) <= ha.z + hb.z;
         }
 
-        // 世界坐标的中心与半边长 (不计旋转)
+        // 世界坐标的中心与半边长 (盒子计入旋转)
         private static void Bounds(Collider c, out Vector3 center, out Vector3 half)
         {
             Vector3 scale = c.transform.lossyScale;
@@ -109,6 +109,18 @@ namespace UnityEngine
             }
             center = c.transform.position + Vector3.Scale(localCenter, scale);
             half = new Vector3(Mathf.Abs(localHalf.x * scale.x), Mathf.Abs(localHalf.y * scale.y), Mathf.Abs(localHalf.z * scale.z));
+            if (c is BoxCollider)
+            {
+                // 盒子随物体转动: 中心转到世界里, 半边长取转过的盒子的外包盒
+                Quaternion r = c.transform.rotation;
+                center = c.transform.position + r * Vector3.Scale(localCenter, scale);
+                half = Abs(r * new Vector3(half.x, 0f, 0f)) + Abs(r * new Vector3(0f, half.y, 0f)) + Abs(r * new Vector3(0f, 0f, half.z));
+            }
+        }
+
+        private static Vector3 Abs(Vector3 v)
+        {
+            return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
         }
     }
 }
