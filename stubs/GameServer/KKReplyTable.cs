@@ -17,6 +17,7 @@ public static class KKReplyTable
         ProtocolId.E_GET_BACKPACK_7001,
         ProtocolId.E_RECHARGE_Vip_MSG_7401,
         ProtocolId.E_BUILDING_MSG_1101,
+        ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1181,
         ProtocolId.E_GET_CHAPTERS_1201,
         ProtocolId.E_GET_TASKLIST_8001,
         ProtocolId.E_ALL_FINISHED_GUIDE_LIST_6603,
