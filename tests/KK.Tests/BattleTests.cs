@@ -268,13 +268,13 @@ public class BattleTests
     }
 
     // 点过开场对话, 等到技能栏出现
-    private static void UntilMyTurn(GameSession game)
+    internal static void UntilMyTurn(GameSession game)
     {
         Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
     }
 
     // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个技能 (只点一次)
-    private static void Fight(GameSession game, string resultPanel)
+    internal static void Fight(GameSession game, string resultPanel)
     {
         int prompts = 0;
         int answered = 0;
