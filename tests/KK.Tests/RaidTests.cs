@@ -1,11 +1,10 @@
 using System;
-using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 战斗活动: 掠夺战 (主城右侧按钮, 对手与宝箱, 掠夺战斗与结算), 四天王, 冠军之路
+/// 战斗活动: 掠夺战 (主城右侧按钮, 对手, 掠夺战斗与结算), 活动大厅的四天王 (每天的次数与门票) 与冠军之路, 章节关卡的扫荡
 /// </summary>
 public class RaidTests
 {
@@ -30,8 +29,8 @@ public class RaidTests
             Assert.Equal("Lv.5", GameSession.Text(CST_PLUNDER + "TargetTeam/slot0/UICharacterIconSet(Clone)/m_lvLabel"));
 
             game.Run("click " + CST_PLUNDER + "m_attackBtn");
-            game.Run("click " + CST_UI + "InstanceDescWindow(Clone)/m_formationMgrPanel/m_startBattleBtn");
-            Until(() => Active(CST_BATTLE.TrimEnd('/')), "the plunder battle");
+            Assert.Equal("1413", GameSession.Text(CST_UI + "InstanceDescWindow(Clone)/m_formationMgrPanel/m_combatPowerLabel"));
+            StartPlunder(game);
             Fight(game, CST_RESULT + "m_plunderPanel");
 
             Assert.True(Active(CST_RESULT + "m_plunderPanel/m_winPanel"));
@@ -40,7 +39,44 @@ public class RaidTests
             game.Run("click " + CST_RESULT + "m_plunderPanel/m_backBtn");
             game.WaitFor(() => GameSession.Text(CST_PLUNDER + "m_plunderNumLabel") == "4/5", "the plunders left");
             Assert.True(Active(CST_PLUNDER + "m_plunderTargetNode/PlunderTarget(Clone)/m_winedSprite"));
+
+            //掠夺过的城堡不能再打
+            game.Run("click " + CST_PLUNDER + "m_attackBtn");
+            Assert.Equal("这座城堡已经掠夺过了", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
         }
+    }
+
+    [Fact]
+    public void GivingUpAPlunderUsesATimeWithoutLootAndEndsTheWinStreak()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenPlunder(game);
+            game.Run("click " + CST_PLUNDER + "m_plunderResultBtn");
+            Assert.Equal("1连胜", GameSession.Text(CST_PLUNDER + "m_winLabel"));
+            game.Run("click " + CST_PLUNDER + "m_attackBtn");
+            StartPlunder(game);
+            Until(() => Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
+
+            game.Run("click " + CST_BATTLE + "BattleUIRoot/m_pauseBtnGO");
+            Fight(game, CST_RESULT + "m_plunderPanel");
+            Assert.True(Active(CST_RESULT + "m_plunderPanel/m_losePanel"));
+            game.Run("click " + CST_RESULT + "m_plunderPanel/m_backBtn");
+
+            game.WaitFor(() => GameSession.Text(CST_PLUNDER + "m_plunderNumLabel") == "4/5", "the plunders left");
+            game.Run("click " + CST_PLUNDER + "m_plunderResultBtn");
+            Assert.Equal("0连胜", GameSession.Text(CST_PLUNDER + "m_winLabel"));
+            Assert.Equal("12000", GameSession.Text(CST_GOLD));
+            Assert.False(Active(CST_PLUNDER + "m_plunderTargetNode/PlunderTarget(Clone)/m_winedSprite"));
+        }
+    }
+
+    // 攻打选中的对手 (阵容窗口已打开): 阵容窗口里开战
+    private static void StartPlunder(GameSession game)
+    {
+        game.Run("click " + CST_UI + "InstanceDescWindow(Clone)/m_formationMgrPanel/m_startBattleBtn");
+        Until(() => Active(CST_BATTLE.TrimEnd('/')), "the plunder battle");
     }
 
     [Fact]
@@ -63,6 +99,10 @@ public class RaidTests
             Assert.Equal(270, KKPlayer.sharedInstance().GetCrystal());
             game.Run("click " + CST_RESULT + "m_pvePanel/m_backBtn");
             game.WaitFor(() => GameSession.Text(kings + "Up/UpTimes/Tip") == "剩余次数：  2", "the challenges left");
+
+            //第二次挑战的门票更贵
+            game.Run("click " + kings + "FourKings/Two");
+            Assert.Equal("这次挑战要花费60钻石（今天还能挑战2次），确定挑战吗？", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
         }
     }
 
@@ -140,10 +180,7 @@ public class RaidTests
     // 等询问窗口的出现动画播完, 点确定
     private static void Confirm(GameSession game)
     {
-        for (float t = 0f; t < 1f; t += GameHost.CST_FRAME_TIME)
-        {
-            EngineHost.Frame(GameHost.CST_FRAME_TIME);
-        }
+        EngineHost.Run(1f);
         game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
     }
 
@@ -215,83 +252,5 @@ public class RaidTests
     {
         GameObject go = GameSession.Existing(path);
         return go != null && go.activeInHierarchy;
-    }
-
-    [Fact]
-    public void Explore()
-    {
-        StringWriter log = new StringWriter();
-        TextWriter oldErr = Console.Error, oldOut = Console.Out;
-        Console.SetError(log);
-        Console.SetOut(log);
-        try
-        {
-            using (GameSession game = new GameSession())
-            {
-                game.EnterCity();
-                log.WriteLine("=== CITY ENTERED");
-                foreach (string line in File.ReadAllLines("/tmp/pvp2/cmds.txt"))
-                {
-                    if (line == "plunder")
-                    {
-                        KKPlunderWindow.Create();
-                        continue;
-                    }
-                    if (line.StartsWith("comps "))
-                    {
-                        GameObject go = GameSession.Existing(line.Substring(6));
-                        log.WriteLine(go == null ? "none" : go.activeInHierarchy + " " + string.Join(",", Array.ConvertAll(go.GetComponents<Component>(), c => c.GetType().Name)));
-                        continue;
-                    }
-                    if (line == "dragon")
-                    {
-                        KKActivityMgr m = KKSingleton<KKUISystem>.Instance.m_KKActivityMgr;
-                        object q = typeof(KKQueryWindow).GetField("m_self", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(null);
-                        log.WriteLine("query " + (q == null ? "null" : ((KKQueryWindow)q).gameObject.name + " " + ((KKQueryWindow)q).gameObject.activeInHierarchy + " parent " + ((KKQueryWindow)q).transform.parent));
-                        log.WriteLine("drog " + m.m_DrogTimes + " free " + m.m_DragonfreeTimes + " battle " + m.m_DragonDate1.remainingBattleNum + " vip " + m.m_VipLv + " id " + m.m_VipId);
-                        continue;
-                    }
-                    if (line == "state")
-                    {
-                        log.WriteLine("state " + KKSceneDataMgr.playerState + " pos " + KKPlayerControllerEntity.SharedInstance().transform.position + " p2 " + KKSceneDataMgr.SharedInstance().Player.transform.position + " same " + (KKSceneDataMgr.SharedInstance().Player == KKPlayerControllerEntity.SharedInstance()) + " joy " + (GameSession.Existing("CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick") is GameObject j ? j.activeInHierarchy.ToString() : "none") + " scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " npcs " + string.Join(",", KKSceneMgr.Instance.NpcDict.Keys));
-                        continue;
-                    }
-                    if (line.StartsWith("where "))
-                    {
-                        GameObject go = GameSession.Existing(line.Substring(6));
-                        BoxCollider box = go == null ? null : go.GetComponent<BoxCollider>();
-                        log.WriteLine(go == null ? "none" : go.transform.position + " rot " + go.transform.eulerAngles + " tag " + go.tag + (box == null ? "" : " box " + box.center + " " + box.size + " trig " + box.isTrigger + " en " + box.enabled));
-                        continue;
-                    }
-                    if (line == "dialog")
-                    {
-                        System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-                        KKTopDialog d = KKTopDialog.Instance;
-                        object bm = typeof(KKBattleManager).GetField("m_self", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
-                        log.WriteLine("bm flash " + typeof(KKBattleManager).GetField("m_isStartFlashScreen", bf).GetValue(bm) + " cards " + typeof(KKBattleManager).GetField("m_playerCardList", bf).GetValue(bm) + " target " + typeof(KKBattleManager).GetField("m_championTargetInfo", bf).GetValue(bm));
-                        log.WriteLine("dialog index " + typeof(KKTopDialog).GetField("m_index", bf).GetValue(d) + " fin " + typeof(KKTopDialog).GetField("m_IsFinishEff", bf).GetValue(d) + " cont " + typeof(KKTopDialog).GetField("m_IsContinue", bf).GetValue(d) + " inter " + KKSceneDataMgr.currentInteraction);
-                        continue;
-                    }
-                    if (line == "roots")
-                    {
-                        log.WriteLine(string.Join(" | ", EngineHost.RootObjects().ConvertAll(r => r.name)));
-                        continue;
-                    }
-                    if (line.StartsWith("step "))
-                    {
-                        game.Step(float.Parse(line.Substring(5)));
-                        continue;
-                    }
-                    log.WriteLine("> " + line);
-                    log.WriteLine(game.Run(line));
-                }
-            }
-        }
-        finally
-        {
-            Console.SetError(oldErr);
-            Console.SetOut(oldOut);
-            File.WriteAllText("/tmp/pvp2/log.txt", log.ToString());
-        }
     }
 }

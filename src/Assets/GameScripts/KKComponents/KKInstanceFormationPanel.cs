@@ -273,7 +273,7 @@ public class KKInstanceFormationPanel : MonoBehaviour
 	
 	private void ShowFormation(Dictionary<int, long> heroList)
 	{
-		for(int i = 0; i < heroList.Count; i++)
+		for(int i = 0; i < m_teamSlots.Length; i++)
 		{
 			long serId = heroList[i+1];
 			if(serId != 0L)

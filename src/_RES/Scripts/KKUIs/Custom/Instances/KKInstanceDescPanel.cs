@@ -198,7 +198,7 @@ public class KKInstanceDescPanel : MonoBehaviour
 	void ShowFormation()
 	{
 		Dictionary<int, long> heroList = KKTeamsData.SharedInstance().GetPveTeamInfo().m_heroList;
-		for (int i = 0; i < heroList.Count; i ++)
+		for (int i = 0; i < m_teamSlots.Length; i ++)
 		{
 			long id = heroList[i + 1];
 			if (id != 0)
