@@ -46,8 +46,9 @@ public class RaidTests
         }
     }
 
+    // 掠夺战里逃跑不是认输: 可能逃不掉 (按速度), 每逃一次更容易逃掉; 逃掉算输
     [Fact]
-    public void GivingUpAPlunderUsesATimeWithoutLootAndEndsTheWinStreak()
+    public void EscapingFromAPlunderUsesATimeWithoutLootAndEndsTheWinStreak()
     {
         using (GameSession game = new GameSession())
         {
@@ -57,10 +58,14 @@ public class RaidTests
             Assert.Equal("1连胜", GameSession.Text(CST_PLUNDER + "m_winLabel"));
             game.Run("click " + CST_PLUNDER + "m_attackBtn");
             StartPlunder(game);
-            Until(() => Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
-
-            game.Run("click " + CST_BATTLE + "BattleUIRoot/m_pauseBtnGO");
-            Fight(game, CST_RESULT + "m_plunderPanel");
+            Until(() =>
+            {
+                if (!Active(CST_RESULT + "m_plunderPanel") && Active(CST_PANEL + "BottomRightBar/m_root"))
+                {
+                    game.Run("click " + CST_BATTLE + "BattleUIRoot/m_pauseBtnGO");
+                }
+                return Active(CST_RESULT + "m_plunderPanel");
+            }, "the escape");
             Assert.True(Active(CST_RESULT + "m_plunderPanel/m_losePanel"));
             game.Run("click " + CST_RESULT + "m_plunderPanel/m_backBtn");
 
