@@ -202,6 +202,19 @@ public static class PrefabTable
         RegisterHunt();
         RegisterPromo();
         RegisterPetExchange();
+        RegisterItemUse();
+    }
+
+    //背包里对精灵用药: 选技能的面板里的技能格模板只用在这里, 不连学技能窗口与精灵界面的技能页
+    private static void RegisterItemUse()
+    {
+        EngineHost.RegisterPrefabObject("Backpack/BackPackUseItemWindow_UIRoot", "m_showPetSkillPanel/m_skillItem", false, typeof(KKUICharacterReplaceSkillItem));
+        EngineHost.RegisterPrefabInit("Backpack/BackPackUseItemWindow_UIRoot", go =>
+        {
+            KKUICharacterReplaceSkillItem skill = go.transform.Find("m_showPetSkillPanel/m_skillItem").GetComponent<KKUICharacterReplaceSkillItem>();
+            Object.DestroyImmediate(skill.m_unLockSkillItem.gameObject);
+            Object.DestroyImmediate(skill.m_skillPanel.gameObject);
+        });
     }
 
     //掠夺战, 四天王, 冠军之路

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 背包: 主城右侧按钮打开, 列出服务器背包里的道具; 选中后在属性栏出售或使用 (开宝箱)
+/// 背包: 主城右侧按钮打开, 列出服务器背包里的道具; 选中后在属性栏出售或使用 (开宝箱, 对阵容里的精灵用药)
 /// </summary>
 public class ItemTests
 {
@@ -12,6 +12,8 @@ public class ItemTests
     private const string CST_ATTR = CST_BAG + "m_showAttrPanel/";
     private const string CST_SELL = CST_ATTR + "m_sellPanel/";
     private const string CST_CHEST = "DynamicChestView_UI Root(Clone)/";
+    private const string CST_USE = "BackPackUseItemWindow_UIRoot(Clone)/";
+    private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
 
     private const int CST_POTION = 100300001;
     private const int CST_CHEST_ID = 140100001;
@@ -86,6 +88,56 @@ public class ItemTests
             Assert.Equal(15, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_BALL));
             Assert.Equal(0, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_CHEST_ID));
             Assert.Null(GameHost.Find(CST_CHEST.TrimEnd('/')));
+        }
+    }
+
+    // 伤药: 属性栏的携带按钮列出阵容里的精灵, 点小火用掉一个, 生命加 20; 用完窗口关上
+    [Fact]
+    public void APotionUsedOnATeamPetHealsIt()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenBackpack(game);
+            NGUIHost.Click(Slot(CST_POTION));
+            game.Step(0.1f);
+            game.Run("click " + CST_ATTR + "m_useTakeBtn");
+            Assert.Equal(3, GameHost.Find(CST_USE + "m_cardNode").transform.childCount);
+            Assert.Equal("HP:127/225", GameSession.Text(CST_USE + "m_cardNode/m_cardItem(Clone)/m_hpLabel"));
+
+            game.Run("click " + CST_USE + "m_cardNode/m_cardItem(Clone)");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "使用伤药成功", "the potion used");
+            Assert.Equal(147, KKCharacterDataMgr.SharedInstance().GetPbCharacter(20001L).hp);
+            Assert.Equal("数量：4", GameSession.Text(CST_ATTR + "m_itemAmountLabel"));
+            game.Step(0.1f);
+            Assert.Null(GameSession.Existing(CST_USE.TrimEnd('/')));
+        }
+    }
+
+    // PP补剂: 点精灵后选一个技能才恢复 (没选时客户端拒绝), 小火的火花 PP 15 恢复到 25
+    [Fact]
+    public void APpRestoreNeedsASkillChosen()
+    {
+        const string CST_SKILLS = CST_USE + "m_showPetSkillPanel/";
+        using (GameSession game = new GameSession())
+        {
+            OpenBackpack(game);
+            NGUIHost.Click(Slot(100300002));
+            game.Step(0.1f);
+            game.Run("click " + CST_ATTR + "m_useTakeBtn");
+            game.Run("click " + CST_USE + "m_cardNode/m_cardItem(Clone)");
+            Transform spark = GameHost.Find(CST_SKILLS + "m_skillNode").transform.GetChild(1);
+            Assert.Equal("15/25", spark.Find("m_ppNumLabel").GetComponent<UILabel>().text);
+
+            game.Run("click " + CST_SKILLS + "m_confirmRecoverBtn");
+            Assert.Equal("请选择要恢复PP的技能", GameSession.Text(CST_POPUP));
+            game.Step(0.5f);
+            Assert.Equal(3, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100300002));
+
+            NGUIHost.Click(spark.gameObject);
+            game.Run("click " + CST_SKILLS + "m_confirmRecoverBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "使用PP补剂成功", "the pp restored");
+            Assert.Equal(25, KKCharacterDataMgr.SharedInstance().GetPbCharacter(20001L).skills.Find(s => s.skillId == 400100004).pp);
+            Assert.Equal(2, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100300002));
         }
     }
 
