@@ -33,6 +33,18 @@ public partial class KKGameService
             KKServerPetRule rule = null;
             UpgradeCard(p, cs.cardId, ProtocolId.E_CHARACTER_EVOLUTION_1409, rsp, card => rules.TryGetValue(card.cardId.ToString(), out rule) ? rule : null, card => card.cardId = rule.superiorId);
         };
+        // 交精灵的主线任务: 提交成功时交出的精灵 (usingIds) 离开
+        Handler submitTask = m_handlers[ProtocolId.E_SUBMIT_TASK_8002];
+        m_handlers[ProtocolId.E_SUBMIT_TASK_8002] = (a, p, cmd, rsp) =>
+        {
+            int reply = rsp.m_list.Count;
+            submitTask(a, p, cmd, rsp);
+            GetCardsSC cards = p.Get<GetCardsSC>();
+            if (rsp.m_list[reply].code == 0 && cards.cards.RemoveAll(c => Req<CompleteTaskCS>(cmd).usingIds.Contains(c.id)) > 0)
+            {
+                p.Put(cards);
+            }
+        };
     }
 
     // 经验药水: 精灵等级不超过训练家等级, 到顶时经验停在满格; 药水由客户端自己扣, 不推送 7002

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 精灵: 主城的精灵界面 (详情, 经验药水, 技能升级, 升星, 进阶, 进化), 阵容窗口, 精灵中心, 图鉴
+/// 精灵: 主城的精灵界面 (详情, 经验药水, 技能升级, 升星, 进阶, 进化), 阵容窗口, 精灵中心, 图鉴, 交精灵的任务
 /// </summary>
 public class PetTests
 {
@@ -287,6 +287,49 @@ public class PetTests
             Assert.Equal("[ffffff]叶芽兽[-]", GameSession.Text(CST_WIN + "m_abilityPanel/m_nameLabel"));
             Assert.Equal("Lv. 90", GameSession.Text(CST_WIN + "m_abilityPanel/m_lvLabel"));
             Assert.False(GameHost.Find(CST_WIN + "m_transferToggle").activeSelf);
+        }
+    }
+
+    // 交精灵的主线任务 (小刚: 把一只水泡龟交给青木博士): 任务栏带到博士跟前, 说完弹出提交窗口, 列出不在阵容里的两只水泡龟;
+    // 没选时不能确定, 选够后不能再选; 确定后提交 (8002) 领奖, 交出的那只离开
+    [Fact]
+    public void ASubmitPetTaskHandsOverTheChosenPet()
+    {
+        const string CST_BAR = "CityTaskWindow_UI Root(Clone)/m_mainTaskItem/";
+        const string CST_SUBMIT = "TaskSubmitWindow_UI Root(Clone)/";
+        const string CST_REWARD = "TaskRewardWindow_UI Root(Clone)";
+        using (GameSession game = new GameSession())
+        {
+            KKPlatformDataMgr.SharedInstance().ParseConfig(File.ReadAllText(Path.Combine(EngineHost.DataPath, "StreamingAssets", "KKPlatform.xml")));
+            game.Login("xiaogang", "123456");
+            game.WaitFor(() => KKPlayerControllerEntity.SharedInstance() != null && KKSceneMgr.Instance.NpcDict.Count > 0 && GameSession.Existing(CST_BAR.TrimEnd('/')) != null, "the task bar");
+            game.Step(0.5f);
+            game.Run("click \"" + CST_BAR + "m_taskBtn\"");
+            game.WaitFor(() => GameSession.Text("CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel") == "欢迎来到精灵的世界！我是青木博士。", "the professor");
+            for (int i = 0; i < 2; i++)
+            {
+                game.Step(2f);
+                game.Run("click Main/DilogTouchScreenUIRoot/m_bgCollider");
+            }
+            game.WaitFor(() => GameSession.Existing(CST_SUBMIT + "m_cardItemNode") != null, "the submit window");
+            game.Step(0.2f);
+            Transform cards = GameHost.Find(CST_SUBMIT + "m_cardItemNode").transform;
+            Assert.Equal(2, cards.childCount);
+            Assert.Equal("还需要交出1只精灵", GameSession.Text(CST_SUBMIT + "m_submitNumLabel"));
+
+            game.Run("click \"" + CST_SUBMIT + "m_confirmBtn\"");
+            Assert.Equal("请选择要交出的精灵", GameSession.Text(CST_POPUP));
+            NGUIHost.Click(cards.GetChild(0).gameObject);
+            Assert.Equal("还需要交出0只精灵", GameSession.Text(CST_SUBMIT + "m_submitNumLabel"));
+            NGUIHost.Click(cards.GetChild(1).gameObject);
+            Assert.Equal("已经选够要交出的精灵了", GameSession.Text(CST_POPUP));
+
+            game.Run("click \"" + CST_SUBMIT + "m_confirmBtn\"");
+            game.WaitFor(() => GameSession.Existing(CST_REWARD) != null, "the task reward");
+            game.Step(0.5f);
+            game.Run("click \"" + CST_REWARD + "/m_coverBackg\"");
+            game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetPbCardList(170100007).Count == 1, "the pet handed over");
+            Assert.True(KKTaskController.GetInstance().isCompleted(100003));
         }
     }
 
