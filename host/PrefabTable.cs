@@ -202,12 +202,13 @@ public static class PrefabTable
         RegisterHunt();
         RegisterPromo();
         RegisterPetExchange();
-        RegisterItemUse();
+        RegisterPetJobs();
     }
 
-    //背包里对精灵用药: 选技能的面板里的技能格模板只用在这里, 不连学技能窗口与精灵界面的技能页
-    private static void RegisterItemUse()
+    //背包里对精灵用药, 训练营
+    private static void RegisterPetJobs()
     {
+        //用药: 选技能的面板里的技能格模板只用在这里, 不连学技能窗口与精灵界面的技能页
         EngineHost.RegisterPrefabObject("Backpack/BackPackUseItemWindow_UIRoot", "m_showPetSkillPanel/m_skillItem", false, typeof(KKUICharacterReplaceSkillItem));
         EngineHost.RegisterPrefabInit("Backpack/BackPackUseItemWindow_UIRoot", go =>
         {
@@ -215,6 +216,8 @@ public static class PrefabTable
             Object.DestroyImmediate(skill.m_unLockSkillItem.gameObject);
             Object.DestroyImmediate(skill.m_skillPanel.gameObject);
         });
+        //训练营: 选去训练的精灵放在待训练格里 (点它放回列表)
+        EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
     }
 
     //掠夺战, 四天王, 冠军之路

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 精灵: 主城的精灵界面 (详情, 经验药水, 技能升级, 升星, 进阶, 进化), 阵容窗口, 精灵中心, 图鉴, 交精灵的任务
+/// 精灵: 主城的精灵界面 (详情, 经验药水, 技能升级, 升星, 进阶, 进化), 阵容窗口, 精灵中心, 图鉴, 交精灵的任务, 训练营
 /// </summary>
 public class PetTests
 {
@@ -330,6 +330,38 @@ public class PetTests
             game.Run("click \"" + CST_REWARD + "/m_coverBackg\"");
             game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetPbCardList(170100007).Count == 1, "the pet handed over");
             Assert.True(KKTaskController.GetInstance().isCompleted(100003));
+        }
+    }
+
+    // 训练营 (2 级, 一次 7200 经验): 选水泡龟 (6 级) 去训练, 预计等级不超过训练家等级 (8 级), 经验只算到那一级;
+    // 点待训练格放回列表; 关窗口时记下空着的训练位
+    [Fact]
+    public void TrainingSchoolPredictsUpToTheTrainersLevelAndPutsThePetBack()
+    {
+        const string CST_SCHOOL = "UIWindowRoot/Camera/ChildRoot/KKUISystem/TrainingSchoolWindow(Clone)/";
+        using (GameSession game = new GameSession())
+        {
+            EnterCity(game);
+            game.Run("click \"CityUIRoot/ChildRoot/CityMapPanel/BuidingPanel/Scroll View(Layer1)/Root/BuildingSet/TrainingSchoolItem/BuildingCollider\"");
+            game.Step(0.5f);
+            Assert.Equal("水泡龟", GameSession.Text(CST_SCHOOL + "m_heroesGrid/slot002/UICharacterIconSet(Clone)/m_nameLabel"));
+
+            game.Run("click " + CST_SCHOOL + "m_heroesGrid/slot002");
+            Assert.Equal("PM_007", Sprite(CST_SCHOOL + "m_readytrainingSlot/UICharacterIconSet(Clone)/m_iconSprite"));
+            Assert.Equal("40/520", GameSession.Text(CST_SCHOOL + "m_characterExpProgressLabel"));
+            Assert.Equal("预计从 Lv.6 升到 Lv.8", GameSession.Text(CST_SCHOOL + "m_predictLvLabel"));
+            Assert.Equal("1960", GameSession.Text(CST_SCHOOL + "m_trainingExperienceLabel"));
+            Assert.False(GameHost.Find(CST_SCHOOL + "m_nullHero").activeSelf);
+
+            game.Run("click " + CST_SCHOOL + "m_readytrainingSlot");
+            Assert.True(GameHost.Find(CST_SCHOOL + "m_readytrainingSlot").GetComponent<KKReadyTrainingSlot>().IsEmpty());
+            Assert.Equal("预计提升等级", GameSession.Text(CST_SCHOOL + "m_predictLvLabel"));
+            Assert.True(GameHost.Find(CST_SCHOOL + "m_nullHero").activeSelf);
+
+            game.Run("click " + CST_SCHOOL + "m_CloseTrainingBtn");
+            game.Step(0.5f);
+            Assert.Null(GameSession.Existing(CST_SCHOOL.TrimEnd('/')));
+            Assert.Equal(3, KKTrainingDataManager.GetInstance().m_nullTrainingItemNum);
         }
     }
 
