@@ -86,6 +86,24 @@ public class PetTests
         }
     }
 
+    // 能力页的属性问号: 打开属性说明图 (贴图包的 character_property.jpg), 点背景关上
+    [Fact]
+    public void PropertyHelpShowsItsPictureAndClosesOnTheBackground()
+    {
+        const string CST_HELP = "CharacterPropetyWindow_UI Root(Clone)";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_abilityPanel/m_PropetyQuestBtn");
+            game.Step(0.2f);
+            Assert.Equal(256, GameHost.Find(CST_HELP + "/m_setTexture").GetComponent<UITexture>().mainTexture.width);
+
+            game.Run("click \"" + CST_HELP + "/m_CloseBg\"");
+            game.Step(0.2f);
+            Assert.Null(GameSession.Existing(CST_HELP));
+        }
+    }
+
     // 喝药水: 点药水格若干次, 关面板时提交 (1402), 等级经验以回复为准; 精灵到训练家等级 (8 级) 后不能再喝
     [Fact]
     public void ExpPotionsLevelThePetUpUntilTheTrainersLevel()
