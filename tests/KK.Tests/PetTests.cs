@@ -104,6 +104,26 @@ public class PetTests
         }
     }
 
+    // 技能页的回溯: 列出还没解锁的成长技能 (水泡龟 12 级学会猛撞), 关上后回到技能页
+    [Fact]
+    public void RecallPanelListsTheGrowSkillsStillLocked()
+    {
+        const string CST_RECALL = CST_WIN + "m_skillPanel/m_recallSkillPanel/";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_pveCardNode/2");
+            game.Run("click " + CST_WIN + "m_skillToggle");
+            game.Run("click " + CST_WIN + "m_skillPanel/m_recallSkillBtn");
+            Assert.Equal("猛撞", GameSession.Text(CST_RECALL + "m_skillItemNode/m_unlockSkillItem(Clone)/m_skillNameLab"));
+            Assert.Equal("Lv.12 解锁", GameSession.Text(CST_RECALL + "m_skillItemNode/m_unlockSkillItem(Clone)/m_lockLabel"));
+
+            game.Step(0.2f);
+            game.Run("click " + CST_RECALL + "m_closeBtn");
+            Assert.False(GameHost.Find(CST_RECALL.TrimEnd('/')).activeSelf);
+        }
+    }
+
     // 喝药水: 点药水格若干次, 关面板时提交 (1402), 等级经验以回复为准; 精灵到训练家等级 (8 级) 后不能再喝
     [Fact]
     public void ExpPotionsLevelThePetUpUntilTheTrainersLevel()
