@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 精灵: 主城的精灵界面 (详情, 经验药水, 技能升级, 升星, 进阶, 进化), 阵容窗口, 精灵中心, 图鉴, 交精灵的任务, 训练营
+/// 精灵: 主城的精灵界面 (详情, 经验药水, 技能升级, 升星, 进阶, 进化), 阵容窗口, 精灵中心, 图鉴, 交精灵的任务, 训练营, 战斗中换精灵
 /// </summary>
 public class PetTests
 {
@@ -400,6 +400,35 @@ public class PetTests
             game.Step(0.5f);
             Assert.Null(GameSession.Existing(CST_SCHOOL.TrimEnd('/')));
             Assert.Equal(3, KKTrainingDataManager.GetInstance().m_nullTrainingItemNum);
+        }
+    }
+
+    // 战斗中点精灵栏换精灵: 正在战斗的不能点; 点电光鼠先看它的技能, 确定更换后它上场
+    [Fact]
+    public void SwitchingPetsInABattleShowsTheNewPetsSkillsFirst()
+    {
+        const string CST_LEVELS = "UIWindowRoot/Camera/ChildRoot/KKUISystem/InstancePrepareWindow(Clone)/";
+        const string CST_PETS = "KKBattleManager/m_root(Clone)/BattleUIRoot/Camera/BattlePanel/BottomRightBar/m_pmListPanel/m_gridCS/";
+        const string CST_SWITCH = "ShowSkillWindow_UI Root(Clone)/";
+        using (GameSession game = new GameSession())
+        {
+            EnterCity(game);
+            game.Run("click CityUIRoot/ChildRoot/MiniMap/npcListBtn");
+            game.Run("click \"UIWindowRoot/Camera/ChildRoot/KKUISystem/PvePrepareWindow(Clone)/m_preparePanel/m_chapter_01Node/m_chapterItem(Clone)/m_enterBtn\"");
+            game.WaitFor(() => Sprite(CST_LEVELS + "m_npcPortrait") == "PM_Npc_Youngster", "the youngster selected");
+            game.Run("click \"" + CST_LEVELS + "m_challengeNpcBtn\"");
+            game.WaitFor(() => GameSession.Existing(CST_PETS + "slot001") != null, "the battle");
+            BattleTests.UntilMyTurn(game);
+
+            game.Run("click " + CST_PETS + "slot000");
+            Assert.Equal("这只精灵正在战斗中", GameSession.Text(CST_POPUP));
+            game.Run("click " + CST_PETS + "slot001");
+            Assert.Equal("更换精灵", GameSession.Text(CST_SWITCH + "m_tipsLabel"));
+            Assert.Equal("电击", ChildText(CST_SWITCH + "m_skillItemNode", 1, "m_skillNameLab"));
+
+            game.Run("click \"" + CST_SWITCH + "m_rightBtn\"");
+            game.WaitFor(() => KKBattleEntityManager.GetCurrPlayerEntity().m_cardInfo.id == 20002, "the switch");
+            Assert.Null(GameSession.Existing(CST_SWITCH.TrimEnd('/')));
         }
     }
 
