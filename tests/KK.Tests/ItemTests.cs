@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 背包: 主城右侧按钮打开, 列出服务器背包里的道具; 选中后在属性栏出售或使用 (开宝箱, 对阵容里的精灵用药)
+/// 背包: 主城右侧按钮打开, 列出服务器背包里的道具 (按住一格看道具说明); 选中后在属性栏出售或使用 (开宝箱, 对阵容里的精灵用药)
 /// </summary>
 public class ItemTests
 {
@@ -44,6 +44,28 @@ public class ItemTests
             game.WaitFor(() => GameSession.Text(CST_GOLD) == "12020", "the sale");
             Assert.Equal("数量：4", GameSession.Text(CST_ATTR + "m_itemAmountLabel"));
             Assert.Equal(4, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(CST_POTION));
+        }
+    }
+
+    // 按住道具格一会儿弹出道具说明 (名字, 持有数量, 售价, 描述), 松开时收起
+    [Fact]
+    public void HoldingAnItemShowsItsShortcutWindowUntilReleased()
+    {
+        const string CST_TIP = "ItemShortcutShowWindow(Clone)/";
+        using (GameSession game = new GameSession())
+        {
+            OpenBackpack(game);
+            GameObject potion = Slot(CST_POTION);
+            potion.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            game.Step(0.5f);
+            Assert.Equal("[ffffff]伤药[-]", GameSession.Text(CST_TIP + "m_itemNameLabel"));
+            Assert.Equal("5", GameSession.Text(CST_TIP + "m_keepAmountLabel"));
+            Assert.Equal("20", GameSession.Text(CST_TIP + "m_itemPriceLabel"));
+            Assert.Equal("恢复一只精灵 20 点生命。", GameSession.Text(CST_TIP + "m_itemDescLabel"));
+
+            potion.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            game.Step(0.1f);
+            Assert.False(GameHost.Find(CST_TIP.TrimEnd('/')).activeSelf);
         }
     }
 
