@@ -163,6 +163,28 @@ public class ItemTests
         }
     }
 
+    // 掠夺战对手城里的宝箱: 没有钥匙时点它只看里面的奖励 (2 个进化石碎片), 不打开也拿不到
+    [Fact]
+    public void APlunderChestWithoutAKeyOnlyShowsItsReward()
+    {
+        const string CST_PLUNDER = "UIWindowRoot/Camera/ChildRoot/KKUISystem/PlunderWarWindow(Clone)/";
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_cityRightBtns/PlunderBtn");
+            game.WaitFor(() => GameSession.Text(CST_PLUNDER + "m_cityLevelLabel") == "Lv2", "the plunder targets");
+            game.Step(0.3f);
+            game.Run("click " + CST_PLUNDER + "m_plunderTargetNode/PlunderBox(Clone)");
+            game.Step(1.5f);
+            Assert.True(GameHost.Find(CST_PLUNDER + "m_notGetState").activeSelf);
+            Assert.False(GameHost.Find(CST_PLUNDER + "m_getState").activeSelf);
+            Assert.Equal("2", GameSession.Text(CST_PLUNDER + "m_rewardItemNode/slot000/UIItemIconSet(Clone)/m_amountLabel"));
+            Assert.Equal(130100001, GameHost.Find(CST_PLUNDER + "m_rewardItemNode/slot000").GetComponent<KKUIStartTradeSlot>().m_itemData.m_id);
+            Assert.NotNull(GameSession.Existing(CST_PLUNDER + "m_plunderTargetNode/PlunderBox(Clone)"));
+            Assert.Equal(6, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
+        }
+    }
+
     private static void OpenBackpack(GameSession game)
     {
         game.EnterCity();
