@@ -216,6 +216,13 @@ public static class PrefabTable
             Object.DestroyImmediate(skill.m_unLockSkillItem.gameObject);
             Object.DestroyImmediate(skill.m_skillPanel.gameObject);
         });
+        //精灵界面技能页的替换面板: 上阵技能格模板 (点它选要换下的技能) 指回替换面板, 不连学技能窗口
+        const string CST_SKILL = "m_skillPanel/m_replaceSkillPanel/m_usingSkillItem";
+        EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", "m_skillPanel", typeof(KKUICharacterSkillPanel));
+        EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", CST_SKILL, false, typeof(KKUICharacterReplaceSkillItem));
+        EngineHost.RegisterPrefabReference("UIWindows/CharacterWindow", CST_SKILL, "m_replacePanel", "m_skillPanel/m_replaceSkillPanel");
+        EngineHost.RegisterPrefabInit("UIWindows/CharacterWindow", go =>
+            Object.DestroyImmediate(go.transform.Find(CST_SKILL).GetComponent<KKUICharacterReplaceSkillItem>().m_unLockSkillItem.gameObject));
         //训练营: 选去训练的精灵放在待训练格里 (点它放回列表)
         EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
     }

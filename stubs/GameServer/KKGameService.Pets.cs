@@ -14,6 +14,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_RECHARGE_LIGHTTEMPLE_MSG_1406] = ReleaseCards;
         m_handlers[ProtocolId.E_CHARACTER_SUMMON_1408] = SummonCard;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407] = UpgradeSkills;
+        m_handlers[ProtocolId.E_STUDY_SKILL_1423] = RecallSkill;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_QUALITY_1404] = (a, p, cmd, rsp) =>
         {
             CardUpQualityCS cs = Req<CardUpQualityCS>(cmd);
@@ -103,6 +104,30 @@ public partial class KKGameService
         player.AddItems(used);
         player.Put(cards);
         rsp.Add(ProtocolId.E_CHARACTER_USING_EXP_POTION_1402, null);
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
+    }
+
+    // 回溯技能: 精灵身上被换下的技能 (不上阵) 换掉一个上阵技能, 占它的位置; 换下的留在精灵身上
+    private void RecallSkill(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CardStudySkillCS cs = Req<CardStudySkillCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Card card = cards.cards.Find(c => c.id == cs.cardId);
+        Skill recalled = card == null ? null : card.skills.Find(s => s.skillId == cs.studySkillId && !s.@using);
+        Skill replaced = card == null ? null : card.skills.Find(s => s.skillId == cs.replaceSkillId && s.@using);
+        if (recalled == null || replaced == null)
+        {
+            rsp.Error(ProtocolId.E_STUDY_SKILL_1423, "没有这个技能");
+            return;
+        }
+        recalled.@using = true;
+        recalled.order = replaced.order;
+        replaced.@using = false;
+        replaced.order = 0;
+        player.Put(cards);
+        GetCardsSC changed = new GetCardsSC();
+        changed.cards.Add(card);
+        rsp.Add(ProtocolId.E_STUDY_SKILL_1423, new CardStudySkillSC());
         rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
     }
 

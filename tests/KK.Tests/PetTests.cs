@@ -124,6 +124,35 @@ public class PetTests
         }
     }
 
+    // 回溯换下的技能 (电光鼠的猛撞): 回溯面板点它, 替换面板里选要换下的上阵技能 (没选时不能替换), 换下电击后猛撞上阵 (1423), 电击进回溯列表
+    [Fact]
+    public void RecallingAReplacedSkillSwapsItWithTheChosenOne()
+    {
+        const string CST_SKILLS = CST_WIN + "m_skillPanel/";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_pveCardNode/1");
+            game.Run("click " + CST_WIN + "m_skillToggle");
+            game.Run("click " + CST_SKILLS + "m_recallSkillBtn");
+            Assert.Equal("猛撞", GameSession.Text(CST_SKILLS + "m_recallSkillPanel/m_skillItemNode/m_recallSkillItem(Clone)/m_skillNameLab"));
+            game.Step(0.1f);
+            game.Run("click " + CST_SKILLS + "m_recallSkillPanel/m_skillItemNode/m_recallSkillItem(Clone)/m_recallBtn");
+            Assert.Equal("要让电光鼠学会猛撞，换掉哪个技能？", GameSession.Text(CST_SKILLS + "m_replaceSkillPanel/m_replaceLabel"));
+
+            game.Step(0.1f);
+            game.Run("click " + CST_SKILLS + "m_replaceSkillPanel/m_replaceBtn");
+            Assert.Equal("请选择要换掉的技能", GameSession.Text(CST_POPUP));
+            NGUIHost.Click(GameHost.Find(CST_SKILLS + "m_replaceSkillPanel/m_usingSkillNode").transform.GetChild(1).gameObject);
+            game.Run("click " + CST_SKILLS + "m_replaceSkillPanel/m_replaceBtn");
+            WaitPopup(game, "替换成功");
+            game.Step(0.3f);
+            Assert.False(Pet(20002).skills.Find(s => s.skillId == 400100002).@using);
+            Assert.Equal("猛撞", ChildText(CST_SKILLS + "m_skillItemGrid", 1, "m_skillNameLab"));
+            Assert.Equal("电击", GameSession.Text(CST_SKILLS + "m_recallSkillPanel/m_skillItemNode/m_recallSkillItem(Clone)/m_skillNameLab"));
+        }
+    }
+
     // 喝药水: 点药水格若干次, 关面板时提交 (1402), 等级经验以回复为准; 精灵到训练家等级 (8 级) 后不能再喝
     [Fact]
     public void ExpPotionsLevelThePetUpUntilTheTrainersLevel()
