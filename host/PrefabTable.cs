@@ -202,6 +202,21 @@ public static class PrefabTable
         RegisterHunt();
         RegisterPromo();
         RegisterPetExchange();
+        RegisterChapter();
+    }
+
+    //章节宝箱, 买金币
+    private static void RegisterChapter()
+    {
+        //章节窗口: 章节项 (模板) 的宝箱按钮打开同窗口里的奖励面板, 面板里每档奖励一项 (模板)
+        const string CST_PVE = "PvePrepareWindow/PvePrepareWindow";
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_preparePanel", typeof(KKPveChapterPanel));
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_preparePanel/m_chapterItem", false, typeof(KKPveChapterItem));
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_rewardPanel", false, typeof(KKPveRewardPanel));
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_rewardPanel/m_rewardItem", false, typeof(KKPveRewardItem));
+        EngineHost.RegisterPrefabReference(CST_PVE, "m_preparePanel/m_chapterItem", "m_rewardPanel", "m_rewardPanel");
+        EngineHost.RegisterPrefabReference(CST_PVE, "m_rewardPanel", "m_chapterPanel", "m_preparePanel");
+        EngineHost.RegisterPrefab("CommonWindows/BuyGoldWindow_UI Root", typeof(KKBuyGoldWindow));
     }
 
     //掠夺战, 四天王, 冠军之路

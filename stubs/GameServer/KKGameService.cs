@@ -119,6 +119,7 @@ public partial class KKGameService
         RegisterEquipmentHandlers();
         RegisterRaid();
         RegisterHuntHandlers();
+        RegisterChapter();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)
