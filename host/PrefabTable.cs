@@ -205,7 +205,7 @@ public static class PrefabTable
         RegisterChapter();
     }
 
-    //章节宝箱, 买金币
+    //章节宝箱, 扫荡结果, 买金币
     private static void RegisterChapter()
     {
         //章节窗口: 章节项 (模板) 的宝箱按钮打开同窗口里的奖励面板, 面板里每档奖励一项 (模板)
@@ -217,6 +217,13 @@ public static class PrefabTable
         EngineHost.RegisterPrefabReference(CST_PVE, "m_preparePanel/m_chapterItem", "m_rewardPanel", "m_rewardPanel");
         EngineHost.RegisterPrefabReference(CST_PVE, "m_rewardPanel", "m_chapterPanel", "m_preparePanel");
         EngineHost.RegisterPrefab("CommonWindows/BuyGoldWindow_UI Root", typeof(KKBuyGoldWindow));
+        //扫荡结果: 确定与再扫一次的按钮, 每次扫荡一行里的金币经验标记, 等结果逐个亮出后才显示
+        EngineHost.RegisterPrefabObject("Sweep/Sweep", "m_confirmBtn", false);
+        EngineHost.RegisterPrefabObject("Sweep/Sweep", "m_sweepAgainBtn", false);
+        EngineHost.RegisterPrefab("Sweep/SweepItem", typeof(KKSweepItem));
+        EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_addGold", false);
+        EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_addExp", false);
+        EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_nullItemSate", false);
     }
 
     //掠夺战, 四天王, 冠军之路

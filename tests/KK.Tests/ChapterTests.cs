@@ -7,7 +7,11 @@ using Xunit;
 public class ChapterTests
 {
     private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
-    private const string CST_PVE = "UIWindowRoot/Camera/ChildRoot/KKUISystem/PvePrepareWindow(Clone)/";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_PVE = CST_UI + "PvePrepareWindow(Clone)/";
+    private const string CST_LEVELS = CST_UI + "InstancePrepareWindow(Clone)/";
+    private const string CST_SWEEP = CST_LEVELS + "Sweep(Clone)/";
+    private const string CST_ROW = CST_SWEEP + "m_sweepGrid/SweepItem(Clone)/";
     private const string CST_CHESTS = CST_PVE + "m_rewardPanel/";
     private const string CST_FIRST_CHEST = CST_CHESTS + "m_rewardItemNode/m_rewardItem(Clone)/";
     private const string CST_RICHES = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/";
@@ -20,8 +24,7 @@ public class ChapterTests
     {
         using (GameSession game = new GameSession())
         {
-            game.Login("xiaogang", "123456");
-            game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+            EnterCityAsXiaogang(game);
             OpenChests(game);
             Assert.Equal("3", GameSession.Text(CST_CHESTS + "m_starNumLabel"));
             Assert.Equal("领取", ChestLabel(0));
@@ -70,6 +73,57 @@ public class ChapterTests
             Assert.Equal("290", GameSession.Text(CST_RICHES + "m_crystalLabel"));
             game.WaitFor(() => GameSession.Text(CST_BUY_GOLD + "m_content") == "花费20钻石购买10000金币？（今日还可购买7次）", "the next price");
         }
+    }
+
+    //扫荡的结果: 每次一行, 行里的奖励逐个亮出, 亮完才有确定与再扫一次; 点确定收起结果, 扫荡按钮又能点
+    [Fact]
+    public void SweepResultIsRevealedThenConfirmed()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAsXiaogang(game);
+            game.Run("click CityUIRoot/ChildRoot/MiniMap/npcListBtn");
+            game.Run("click \"" + CST_PVE + "m_preparePanel/m_chapter_01Node/m_chapterItem(Clone)/m_enterBtn\"");
+            game.WaitFor(() => GameSession.Text(CST_LEVELS + "m_expendApLabel") != "", "the youngster selected");
+            game.Run("click " + CST_LEVELS + "m_sweepBtn");
+            game.WaitFor(() => GameSession.Existing(CST_ROW.TrimEnd('/')) != null, "the sweep result");
+            Assert.False(GameSession.Existing(CST_ROW + "m_sweepRewardNode/slot001").activeSelf);
+            Assert.False(GameSession.Existing(CST_SWEEP + "m_confirmBtn").activeSelf);
+
+            game.WaitFor(() => GameSession.Existing(CST_SWEEP + "m_confirmBtn").activeSelf, "the confirm button");
+            Assert.Equal("第1次", GameSession.Text(CST_ROW + "m_sweepNumLabel"));
+            Assert.Equal("X 200", GameSession.Text(CST_ROW + "m_goldLabel"));
+            Assert.True(GameSession.Existing(CST_ROW + "m_sweepRewardNode/slot001").activeSelf);
+            Assert.True(GameSession.Existing(CST_ROW + "m_addGold").activeSelf);
+            Assert.True(GameSession.Existing(CST_SWEEP + "m_sweepAgainBtn").activeSelf);
+
+            game.Run("click " + CST_SWEEP + "m_confirmBtn");
+            game.Step(0.1f);
+            Assert.Null(GameSession.Existing(CST_SWEEP.TrimEnd('/')));
+            Assert.True(GameHost.Find(CST_LEVELS + "m_sweepBtn").GetComponent<BoxCollider>().enabled);
+        }
+    }
+
+    //精灵界面的获取途径: 点活动一项打开精彩活动
+    [Fact]
+    public void CharacterWindowGetWayOpensTheActivities()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_foldBtnNode/SpriteButton(Clone)");
+            game.WaitFor(() => GameSession.Existing(CST_UI + "CharacterWindow(Clone)/m_abilityPanel/m_selfGetWayGrid/WayItem1") != null, "the character window");
+            game.Run("click " + CST_UI + "CharacterWindow(Clone)/m_abilityPanel/m_selfGetWayGrid/WayItem1");
+            game.WaitFor(() => GameSession.Existing(CST_UI + "KKActivityIng/ActivityList/KKScrollViewVertical/Grid/180000001") != null, "the activities");
+            Assert.Equal("累计登录", GameSession.Text(CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/Name"));
+        }
+    }
+
+    private static void EnterCityAsXiaogang(GameSession game)
+    {
+        game.Login("xiaogang", "123456");
+        game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
     }
 
     //打开章节窗口, 点一号道路的宝箱
