@@ -14,6 +14,9 @@ public class ChapterTests
     private const string CST_ROW = CST_SWEEP + "m_sweepGrid/SweepItem(Clone)/";
     private const string CST_CHESTS = CST_PVE + "m_rewardPanel/";
     private const string CST_FIRST_CHEST = CST_CHESTS + "m_rewardItemNode/m_rewardItem(Clone)/";
+    private const string CST_BATTLE = "KKBattleManager/m_root(Clone)";
+    private const string CST_RESULT = CST_BATTLE + "/BattleUIRoot/m_battleResultPanel/m_pvePanel";
+    private const string CST_RECOVERY = CST_UI + "QuickRecoveryWindow(Clone)/";
     private const string CST_RICHES = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/";
     private const string CST_BUY_GOLD = "BuyGoldWindow_UI Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
@@ -101,6 +104,34 @@ public class ChapterTests
             game.Step(0.1f);
             Assert.Null(GameSession.Existing(CST_SWEEP.TrimEnd('/')));
             Assert.True(GameHost.Find(CST_LEVELS + "m_sweepBtn").GetComponent<BoxCollider>().enabled);
+        }
+    }
+
+    //小刚只剩 1 点血的精灵输给短裤小子, 全队倒下: 回来时弹出快速恢复, 点恢复后出战精灵回满血
+    [Fact]
+    public void LosingWithTheWholeTeamFaintedOffersQuickRecovery()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCityAsXiaogang(game);
+            game.Run("click CityUIRoot/ChildRoot/MiniMap/npcListBtn");
+            game.Run("click \"" + CST_PVE + "m_preparePanel/m_chapter_01Node/m_chapterItem(Clone)/m_enterBtn\"");
+            game.WaitFor(() => GameSession.Text(CST_LEVELS + "m_expendApLabel") != "", "the youngster selected");
+            game.Run("click " + CST_LEVELS + "m_challengeNpcBtn");
+            game.WaitFor(() => GameSession.Existing(CST_BATTLE) != null && GameSession.Existing(CST_BATTLE).activeInHierarchy, "the battle");
+            BattleTests.Fight(game, CST_RESULT);
+            Assert.True(GameSession.Existing(CST_RESULT + "/m_losePanel").activeSelf);
+            Assert.Null(GameSession.Existing(CST_RECOVERY.TrimEnd('/')));
+
+            game.Run("click " + CST_RESULT + "/m_backBtn");
+            game.WaitFor(() => GameSession.Existing(CST_RECOVERY.TrimEnd('/')) != null, "the quick recovery");
+            Assert.Equal("出战的精灵都倒下了，快速恢复可让它们恢复满状态（今日还可恢复3次）", GameSession.Text(CST_RECOVERY + "m_TipLabel"));
+            Assert.Equal(0, KKCharacterDataMgr.SharedInstance().GetPbCard(20101).hp);
+
+            game.Run("click " + CST_RECOVERY + "m_QuickRecovery");
+            game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetPbCard(20101).hp > 0, "the recovered team");
+            Assert.True(KKTeamsData.IsPveFormationUsable());
+            Assert.Null(GameSession.Existing(CST_RECOVERY.TrimEnd('/')));
         }
     }
 
