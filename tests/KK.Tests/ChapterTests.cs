@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 章节与体力金币补充: 章节窗口的星级宝箱 (KKPveRewardPanel), 货币栏的点金 (KKBuyGoldWindow)
+/// 章节与体力金币补充: 章节窗口的星级宝箱 (KKPveRewardPanel), 扫荡结果 (KKSweepItem), 全队倒下后的快速恢复 (KKQuickRecoveryWindow),
+/// 货币栏的点金 (KKBuyGoldWindow), 精灵界面的获取途径跳转 (KKFunctionJump)
 /// </summary>
 public class ChapterTests
 {
@@ -19,6 +20,7 @@ public class ChapterTests
     private const string CST_RECOVERY = CST_UI + "QuickRecoveryWindow(Clone)/";
     private const string CST_RICHES = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/";
     private const string CST_BUY_GOLD = "BuyGoldWindow_UI Root(Clone)/";
+    private const string CST_QUERY = "QueryWindow_UI Root(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
 
     //章节窗口一号道路的宝箱: 三档按星数领取, 小刚的短裤小子已三星通关, 第一档领到金币和伤药, 再点是已领取
@@ -61,20 +63,25 @@ public class ChapterTests
         }
     }
 
-    //货币栏金币旁的加号: 第一次花 10 钻石买 10000 金币, 窗口随即显示第二次的价钱
+    //货币栏金币旁的加号点金: VIP 0 的小刚一天只能买 3 次, 依次花 10, 20, 40 钻石各得 10000 金币, 第四次提示去充值提升 VIP
     [Fact]
-    public void GoldIsBoughtWithCrystalsFromTheCurrencyBar()
+    public void GoldPurchasesStopAtTheDailyVipLimit()
     {
         using (GameSession game = new GameSession())
         {
-            game.EnterCity();
+            EnterCityAsXiaogang(game);
             game.Run("click " + CST_RICHES + "m_addGoldBtn");
-            Assert.Equal("花费10钻石购买10000金币？（今日还可购买8次）", GameSession.Text(CST_BUY_GOLD + "m_content"));
+            for (int i = 2; i >= 0; i--)
+            {
+                game.Run("click \"" + CST_BUY_GOLD + "m_twoBtnRightGo\"");
+                game.WaitFor(() => GameSession.Text(CST_BUY_GOLD + "m_content").EndsWith("还可购买" + i + "次）"), "purchase " + (3 - i));
+            }
+            Assert.Equal("530", GameSession.Text(CST_RICHES + "m_crystalLabel"));
+            Assert.Equal("33000", GameSession.Text(CST_RICHES + "m_goldLabel"));
 
             game.Run("click \"" + CST_BUY_GOLD + "m_twoBtnRightGo\"");
-            game.WaitFor(() => GameSession.Text(CST_RICHES + "m_goldLabel") == "22000", "the bought gold");
-            Assert.Equal("290", GameSession.Text(CST_RICHES + "m_crystalLabel"));
-            game.WaitFor(() => GameSession.Text(CST_BUY_GOLD + "m_content") == "花费20钻石购买10000金币？（今日还可购买7次）", "the next price");
+            game.WaitFor(() => GameSession.Text(CST_QUERY + "m_content") == "今日购买次数已用完，提升VIP等级可购买更多次，是否前往充值？", "the recharge query");
+            Assert.Equal("530", GameSession.Text(CST_RICHES + "m_crystalLabel"));
         }
     }
 
@@ -84,10 +91,7 @@ public class ChapterTests
     {
         using (GameSession game = new GameSession())
         {
-            EnterCityAsXiaogang(game);
-            game.Run("click CityUIRoot/ChildRoot/MiniMap/npcListBtn");
-            game.Run("click \"" + CST_PVE + "m_preparePanel/m_chapter_01Node/m_chapterItem(Clone)/m_enterBtn\"");
-            game.WaitFor(() => GameSession.Text(CST_LEVELS + "m_expendApLabel") != "", "the youngster selected");
+            SelectYoungsterAsXiaogang(game);
             game.Run("click " + CST_LEVELS + "m_sweepBtn");
             game.WaitFor(() => GameSession.Existing(CST_ROW.TrimEnd('/')) != null, "the sweep result");
             Assert.False(GameSession.Existing(CST_ROW + "m_sweepRewardNode/slot001").activeSelf);
@@ -113,10 +117,7 @@ public class ChapterTests
     {
         using (GameSession game = new GameSession())
         {
-            EnterCityAsXiaogang(game);
-            game.Run("click CityUIRoot/ChildRoot/MiniMap/npcListBtn");
-            game.Run("click \"" + CST_PVE + "m_preparePanel/m_chapter_01Node/m_chapterItem(Clone)/m_enterBtn\"");
-            game.WaitFor(() => GameSession.Text(CST_LEVELS + "m_expendApLabel") != "", "the youngster selected");
+            SelectYoungsterAsXiaogang(game);
             game.Run("click " + CST_LEVELS + "m_challengeNpcBtn");
             game.WaitFor(() => GameSession.Existing(CST_BATTLE) != null && GameSession.Existing(CST_BATTLE).activeInHierarchy, "the battle");
             BattleTests.Fight(game, CST_RESULT);
@@ -155,6 +156,15 @@ public class ChapterTests
     {
         game.Login("xiaogang", "123456");
         game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_HUD + "m_nameLabel")), "the city");
+    }
+
+    //小刚打开章节窗口进一号道路, 选中短裤小子的关卡
+    private static void SelectYoungsterAsXiaogang(GameSession game)
+    {
+        EnterCityAsXiaogang(game);
+        game.Run("click CityUIRoot/ChildRoot/MiniMap/npcListBtn");
+        game.Run("click \"" + CST_PVE + "m_preparePanel/m_chapter_01Node/m_chapterItem(Clone)/m_enterBtn\"");
+        game.WaitFor(() => GameSession.Text(CST_LEVELS + "m_expendApLabel") != "", "the youngster selected");
     }
 
     //打开章节窗口, 点一号道路的宝箱
