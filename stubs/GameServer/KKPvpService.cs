@@ -10,8 +10,9 @@ public class KKPvpService
     // 战斗位置: 玩家 1, 对手 2
     private const int CST_SELF_INDEX = 1;
     private const int CST_OPPONENT_INDEX = 2;
-    // PVPAction.type: 使用技能, 回合结束 (KKBattleActionType)
+    // PVPAction.type: 使用技能, 更换精灵, 回合结束 (KKBattleActionType)
     private const int CST_ACTION_USE_SKILL = 1;
+    private const int CST_ACTION_CHANGE_PM = 2;
     private const int CST_ACTION_TURN_END = 4;
     // PVPBattleEndCS.result: 1 赢 2 输 3 平
     private const int CST_RESULT_WIN = 1;
@@ -129,7 +130,7 @@ public class KKPvpService
             self.modelName = scene[0].modelName;
         }
 
-        PVPPlayer robot = player.Get<PVPPlayer>();
+        PVPPlayer robot = player.m_pvpOpponent ?? player.Get<PVPPlayer>();
         robot.battleIndex = CST_OPPONENT_INDEX;
 
         PVPGetBattleSC sc = new PVPGetBattleSC();
@@ -161,7 +162,8 @@ public class KKPvpService
         return result;
     }
 
-    // 一回合: 回合结束原样回给客户端; 否则是玩家的行动加上机器人用首只精灵的第一个技能
+    // 一回合: 回合结束原样回给客户端; 否则是玩家的行动加上机器人场上精灵 (客户端报来的对方精灵) 的第一个技能;
+    // 它倒下后玩家换人时, 机器人换上下一只
     private PVPRoundActionsSC Round(KKServerPlayer player, PVPActionCS cs)
     {
         PVPRoundActionsSC sc = new PVPRoundActionsSC();
@@ -177,13 +179,21 @@ public class KKPvpService
         mine.skillId = cs.skillId;
         sc.actions.Add(mine);
 
-        List<Card> robotCards = player.Get<PVPPlayer>().defCards;
-        if (robotCards.Count > 0 && robotCards[0].skills.Count > 0)
+        List<Card> robotCards = (player.m_pvpOpponent ?? player.Get<PVPPlayer>()).defCards;
+        int current = cs.targetState == null ? 0 : robotCards.FindIndex(c => c.id == cs.targetState.cardId);
+        current = current < 0 ? 0 : current;
+        PVPAction robot = new PVPAction();
+        robot.actionBattleIndex = CST_OPPONENT_INDEX;
+        if (cs.type == CST_ACTION_CHANGE_PM && cs.targetState != null && cs.targetState.hp <= 0 && current + 1 < robotCards.Count)
         {
-            PVPAction robot = new PVPAction();
-            robot.actionBattleIndex = CST_OPPONENT_INDEX;
+            robot.type = CST_ACTION_CHANGE_PM;
+            robot.cardId = robotCards[current + 1].id;
+            sc.actions.Add(robot);
+        }
+        else if (current < robotCards.Count && robotCards[current].skills.Count > 0)
+        {
             robot.type = CST_ACTION_USE_SKILL;
-            robot.skillId = robotCards[0].skills[0].skillId;
+            robot.skillId = robotCards[current].skills[0].skillId;
             sc.actions.Add(robot);
         }
         return sc;
@@ -192,6 +202,7 @@ public class KKPvpService
     // 结算: 记入玩家的实时 PVP 数据, 结果 (1904) 随下一次 HTTP 回包推送
     private void EndBattle(KKServerPlayer player, int result)
     {
+        player.m_pvpOpponent = null;
         PVPBattleSC pvp = player.Get<PVPBattleSC>();
         if (result == CST_RESULT_WIN)
         {

@@ -17,6 +17,8 @@ public class KKServerPlayer
     public int m_id;
     // 下一次 HTTP 回包附带的推送 (如实时 PVP 结算)
     public List<KKProtocol.RspMsgCntx> m_pending = new List<KKProtocol.RspMsgCntx>();
+    // 好友切磋时实时 PVP 的对手 (为 null 时是共用节 PVPPlayer 里的机器人), 结算后清除
+    public PVPPlayer m_pvpOpponent;
 
     // 玩家自己的节, 改动只写这里
     private JsonObject m_sections;
