@@ -1,13 +1,16 @@
 // 游戏服务器替身 (非原服务器): 好友切磋 (邀请 5230, 邀请的状态推送 5231, 回应 5232); 没有账号的好友由替身代答:
-// 邀请在下一次心跳时被接受, 对方总是已准备好, 双方都准备好后像实时 PVP 一样给出对战服务器的令牌, 对手是这位好友
+// 玩家的邀请在下一次心跳时被接受, 好友发给玩家的邀请 (状态里的 FriendFightStatusSC 节) 随下一次心跳推送;
+// 好友总是已准备好, 玩家准备完毕后像实时 PVP 一样给出对战服务器的令牌, 对手是这位好友
 using System.Collections.Generic;
 using KKNetworkProtocol;
 using protocol;
 
 public partial class KKGameService
 {
-    // FriendFightMsg.status 与 FriendFightReplyCS.replyType: 等待回应, 取消, 进入对战, 准备完毕
+    // FriendFightMsg.status 与 FriendFightReplyCS.replyType: 等待回应, 拒绝, 接受, 取消, 进入对战, 准备完毕
     private const int CST_FIGHT_WAITING = 0;
+    private const int CST_FIGHT_REFUSE = 1;
+    private const int CST_FIGHT_ACCEPT = 2;
     private const int CST_FIGHT_CANCEL = 4;
     private const int CST_FIGHT_ENTER = 6;
     private const int CST_FIGHT_PREPARED = 7;
@@ -22,7 +25,11 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_HEART_BEAT_1000] = (a, p, cmd, rsp) =>
         {
             KKReplyTable.Answer(ProtocolId.E_HEART_BEAT_1000, p, rsp);
-            AcceptFriendFights(p, rsp);
+            if (p != null)
+            {
+                AcceptFriendFights(p, rsp);
+                PushFriendInvitations(p, rsp);
+            }
         };
     }
 
@@ -52,35 +59,67 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_FRIEND_FIGHT_STATES_5231, FightStatus(fight));
     }
 
-    // 好友接受玩家发出的, 还在等待回应的邀请: 进入对战, 附带好友的实时 PVP 信息
+    // 好友接受玩家发出的, 还在等待回应的邀请
     private void AcceptFriendFights(KKServerPlayer player, KKReplyList rsp)
     {
         foreach (FriendFightMsg fight in m_friendFights.Values)
         {
-            if (player != null && fight.attackeId == player.m_id && fight.status == CST_FIGHT_WAITING)
+            if (fight.attackeId == player.m_id && fight.status == CST_FIGHT_WAITING)
             {
-                PVPPlayer friend = FriendOpponent(fight.defendId);
-                fight.status = CST_FIGHT_ENTER;
-                fight.pvpInfo = new PvpInfo();
-                fight.pvpInfo.name = friend.name;
-                fight.pvpInfo.modelName = friend.modelName;
-                fight.pvpInfo.score = friend.score;
-                fight.pvpInfo.ranking = friend.ranking;
-                fight.pvpInfo.pvpLevel = friend.pvpLevel;
-                fight.pvpInfo.pvpWinStreak = friend.pvpWinStreak;
-                fight.pvpInfo.serverId = friend.serverId;
-                rsp.Add(ProtocolId.E_FRIEND_FIGHT_STATES_5231, FightStatus(fight));
+                EnterFriendFight(fight, fight.defendId, rsp);
             }
         }
     }
 
-    // 回应: 取消只对还在等待的邀请有效; 进入对战后玩家准备完毕即开战 (好友总是已准备好), 对手是这位好友
+    // 好友发给玩家的邀请: 推送一次, 之后等玩家回应
+    private void PushFriendInvitations(KKServerPlayer player, KKReplyList rsp)
+    {
+        FriendFightStatusSC invitations = player.Get<FriendFightStatusSC>();
+        if (invitations.askMsg.Count == 0)
+        {
+            return;
+        }
+        foreach (FriendFightMsg fight in invitations.askMsg)
+        {
+            m_friendFights[fight.indexId] = fight;
+        }
+        rsp.Add(ProtocolId.E_FRIEND_FIGHT_STATES_5231, invitations);
+        player.Put(new FriendFightStatusSC());
+    }
+
+    // 进入对战: 推送附带好友实时 PVP 信息的切磋
+    private void EnterFriendFight(FriendFightMsg fight, int friendId, KKReplyList rsp)
+    {
+        PVPPlayer friend = FriendOpponent(friendId);
+        fight.status = CST_FIGHT_ENTER;
+        fight.pvpInfo = new PvpInfo();
+        fight.pvpInfo.name = friend.name;
+        fight.pvpInfo.modelName = friend.modelName;
+        fight.pvpInfo.score = friend.score;
+        fight.pvpInfo.ranking = friend.ranking;
+        fight.pvpInfo.pvpLevel = friend.pvpLevel;
+        fight.pvpInfo.pvpWinStreak = friend.pvpWinStreak;
+        fight.pvpInfo.serverId = friend.serverId;
+        rsp.Add(ProtocolId.E_FRIEND_FIGHT_STATES_5231, FightStatus(fight));
+    }
+
+    // 回应: 接受, 拒绝好友的邀请 (推送新的状态), 取消只对还在等待的邀请有效; 进入对战后玩家准备完毕即开战 (好友总是已准备好), 对手是这位好友
     private void ReplyFriendFight(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         FriendFightReplyCS cs = Req<FriendFightReplyCS>(cmd);
         FriendFightMsg fight;
         m_friendFights.TryGetValue(cs.indexId, out fight);
         rsp.Add(ProtocolId.E_FRIEND_FIGHT_REPLY_5232, null);
+        bool invited = fight != null && fight.defendId == player.m_id && fight.status == CST_FIGHT_WAITING;
+        if (invited && cs.replyType == CST_FIGHT_ACCEPT)
+        {
+            EnterFriendFight(fight, fight.attackeId, rsp);
+        }
+        if (invited && cs.replyType == CST_FIGHT_REFUSE)
+        {
+            fight.status = CST_FIGHT_REFUSE;
+            rsp.Add(ProtocolId.E_FRIEND_FIGHT_STATES_5231, FightStatus(fight));
+        }
         if (fight != null && cs.replyType == CST_FIGHT_CANCEL && fight.status == CST_FIGHT_WAITING)
         {
             fight.status = CST_FIGHT_CANCEL;

@@ -8,9 +8,11 @@ public class PvpTests
 {
     private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
     private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+    private const string CST_TIPS = CST_HUD + "m_friendFight/";
     private const string CST_FRIEND_ROWS = CST_UI + "FriendPanel(Clone)/m_wrapContent";
     private const string CST_WAITING = "FriendFightWaittingWindow_UI Root(Clone)/";
     private const string CST_PRIVATE = CST_UI + "PrivatePvpWindow(Clone)/";
+    private const string CST_INVITATION = CST_UI + "FriendFightWindow(Clone)/friendFightGrid/FriendFightItem(Clone)/";
     private const string CST_BATTLE = "KKBattleManager/m_root(Clone)";
     private const string CST_RESULT = CST_BATTLE + "/BattleUIRoot/m_battleResultPanel/m_realPvpPanel";
 
@@ -42,10 +44,48 @@ public class PvpTests
         }
     }
 
-    // 主城 -> 好友 -> 小霞那一行的切磋按钮
+    // 对方回应前取消邀请: 等待窗口关闭, 下一次心跳 (10 秒一次) 时她不再接受, 不进入切磋
+    [Fact]
+    public void CancelledInvitationIsNotAccepted()
+    {
+        using (GameSession game = new GameSession())
+        {
+            InviteFriend(game);
+            game.WaitFor(() => GameSession.Existing(CST_WAITING + "m_twoBtnLeftGo") != null, "the waiting window");
+            Assert.StartsWith("clicked", game.Run("click \"" + CST_WAITING + "m_twoBtnLeftGo\""));
+            game.WaitFor(() => GameSession.Existing(CST_WAITING.TrimEnd('/')) == null, "the waiting window to close");
+
+            game.Step(11f);
+            Assert.Null(GameSession.Existing(CST_PRIVATE.TrimEnd('/')));
+        }
+    }
+
+    // 小霞的邀请随心跳到达: 主界面的切磋提示摇动, 点开邀请列表, 接受后进入和她的切磋窗口
+    [Fact]
+    public void FriendsInvitationShakesTipsAndAcceptingOpensPrivatePvp()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.WaitFor(() => GameHost.Find(CST_TIPS + "m_leftRotation").GetComponent<TweenRotation>().enabled, "the invitation");
+            game.Run("click " + CST_TIPS + "checkBtn");
+            Assert.False(GameHost.Find(CST_TIPS + "m_leftRotation").GetComponent<TweenRotation>().enabled);
+            Assert.Equal("小霞", GameSession.Text(CST_INVITATION + "nameLabel"));
+            Assert.Equal("邀请你切磋（60秒）", GameSession.Text(CST_INVITATION + "desLabel"));
+            Assert.True(GameHost.Find(CST_INVITATION + "btnGroupGo/State_0").activeSelf);
+
+            game.Run("click " + CST_INVITATION + "acceptBtn");
+            game.WaitFor(() => GameSession.Existing(CST_PRIVATE + "m_opponentNameLabel") != null, "the private PVP window");
+            Assert.Equal("小霞", GameSession.Text(CST_PRIVATE + "m_opponentNameLabel"));
+            Assert.Null(GameSession.Existing(CST_UI + "FriendFightWindow(Clone)"));
+        }
+    }
+
+    // 主城 -> 好友 -> 小霞那一行的切磋按钮; 在一次心跳 (带来她的邀请) 之后邀请, 她的回应在下一次心跳
     private static void InviteFriend(GameSession game)
     {
         game.EnterCity();
+        game.WaitFor(() => KKInteractionDataMgr.SharedInstance().HaveNewInvite() == 1, "a heartbeat");
         game.Run("click " + CST_HUD + "m_foldBtn");
         game.Run("click \"" + CST_HUD + "m_foldBtnNode/SocialButton(Clone)\"");
         game.WaitFor(() => GameSession.Existing(CST_FRIEND_ROWS + "/FriendItem(Clone)") != null, "the friend list");
