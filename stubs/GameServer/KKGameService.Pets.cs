@@ -249,4 +249,29 @@ public partial class KKGameService
         changed.cards.Add(card);
         rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
     }
+
+    // 得到精灵后: 两种精灵都有了的羁绊 (规则 fetters: 羁绊组 -> 两种精灵) 成为玩家的 1 级羁绊, 推送 1431 (客户端在窗口都关掉后弹出新羁绊)
+    private void PushNewFetters(KKServerPlayer player, KKReplyList rsp)
+    {
+        List<Card> cards = player.Get<GetCardsSC>().cards;
+        CombineSkillInfosSC fetters = player.Get<CombineSkillInfosSC>();
+        CombineSkillInfosSC added = new CombineSkillInfosSC();
+        foreach (KeyValuePair<string, List<int>> rule in m_state.Rule<Dictionary<string, List<int>>>("fetters"))
+        {
+            int groupId = int.Parse(rule.Key);
+            if (!fetters.csinfos.Exists(f => f.groupId == groupId) && rule.Value.TrueForAll(id => cards.Exists(c => c.cardId == id)))
+            {
+                CombineSkillInfo fetter = new CombineSkillInfo();
+                fetter.groupId = groupId;
+                fetter.level = 1;
+                added.csinfos.Add(fetter);
+            }
+        }
+        if (added.csinfos.Count > 0)
+        {
+            fetters.csinfos.AddRange(added.csinfos);
+            player.Put(fetters);
+            rsp.Add(ProtocolId.E_FETTER_INTIMACY_1431, added);
+        }
+    }
 }

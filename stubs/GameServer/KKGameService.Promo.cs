@@ -377,6 +377,7 @@ public partial class KKGameService
             player.Put(badges);
             rsp.Add(ProtocolId.E_GET_BADGE_INFO_2400, sync);
         }
+        PushNewFetters(player, rsp);
     }
 
     // 玩家用过的兑换码 (服务器自己的节)

@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 好友切磋: 好友列表里邀请在线的好友, 等待回应, 对方接受后进入切磋准备窗口, 准备完毕后经实时 PVP 服务器对战
+/// 好友切磋: 好友列表里邀请在线的好友, 等待回应, 对方接受后进入切磋准备窗口, 准备完毕后经实时 PVP 服务器对战;
+/// 好友的邀请在主界面的切磋提示与邀请列表里接受; 以及得到精灵后出现的新羁绊
 /// </summary>
 public class PvpTests
 {
@@ -13,6 +14,8 @@ public class PvpTests
     private const string CST_WAITING = "FriendFightWaittingWindow_UI Root(Clone)/";
     private const string CST_PRIVATE = CST_UI + "PrivatePvpWindow(Clone)/";
     private const string CST_INVITATION = CST_UI + "FriendFightWindow(Clone)/friendFightGrid/FriendFightItem(Clone)/";
+    private const string CST_SETTING = "SystemSetting_Root(Clone)/";
+    private const string CST_FETTER = "NewFetterWindow_UI Root(Clone)/";
     private const string CST_BATTLE = "KKBattleManager/m_root(Clone)";
     private const string CST_RESULT = CST_BATTLE + "/BattleUIRoot/m_battleResultPanel/m_realPvpPanel";
 
@@ -78,6 +81,39 @@ public class PvpTests
             game.WaitFor(() => GameSession.Existing(CST_PRIVATE + "m_opponentNameLabel") != null, "the private PVP window");
             Assert.Equal("小霞", GameSession.Text(CST_PRIVATE + "m_opponentNameLabel"));
             Assert.Null(GameSession.Existing(CST_UI + "FriendFightWindow(Clone)"));
+        }
+    }
+
+    // 兑换码得到叶芽兽, 和已有的火尾蜥成了羁绊: 关掉下一个窗口 (背包) 后弹出新羁绊, 查看它进精灵窗口的羁绊页
+    [Fact]
+    public void NewFetterPopsUpAfterTheLastWindowClosesAndLeadsToTheFetterPage()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_portraitBtn");
+            game.Step(0.2f);
+            game.Run("click \"" + CST_SETTING + "m_exchangeCDkeyBtn\"");
+            game.Run("type \"" + CST_SETTING + "m_CDkeyInput\" PIKAPIKA");
+            game.Run("click \"" + CST_SETTING + "m_confirmExchangeBtn\"");
+            game.WaitFor(() => KKCharacterDataMgr.SharedInstance().m_newFetterComingList.Count == 1, "the new fetter");
+            Assert.Null(GameSession.Existing(CST_FETTER.TrimEnd('/')));
+
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_rightBtnNode/BagButton(Clone)");
+            game.Step(0.2f);
+            game.Run("click " + CST_UI + "BackpackWindow(Clone)/m_closeBtn");
+            game.WaitFor(() => GameSession.Existing(CST_FETTER.TrimEnd('/')) != null, "the new fetter window");
+            Assert.Equal("叶芽兽", GameSession.Text(CST_FETTER + "m_slotsRoot/slot00/UICharacterIconSet(Clone)/m_nameLabel"));
+            Assert.Equal("火尾蜥", GameSession.Text(CST_FETTER + "m_slotsRoot/slot01/UICharacterIconSet(Clone)/m_nameLabel"));
+            Assert.True(GameHost.Find(CST_FETTER + "m_viewBtn").activeSelf);
+            Assert.False(GameHost.Find(CST_FETTER + "m_nextBtn").activeSelf);
+
+            game.Step(0.1f);
+            game.Run("click \"" + CST_FETTER + "m_viewBtn\"");
+            game.Step(0.2f);
+            Assert.Null(GameSession.Existing(CST_FETTER.TrimEnd('/')));
+            Assert.True(GameHost.Find(CST_UI + "HeroesWindow(Clone)").GetComponent<KKHeroesWindow>().m_fetterToggle.value);
         }
     }
 
