@@ -38,9 +38,9 @@ public partial class KKGameService
     {
         int targetId = Req<FriendFightCS>(cmd).targetId;
         KKServerPlayer friend = m_state.GetPlayer(targetId);
-        if (friend == null || !player.Get<GetFriendListSC>().friendList.Exists(f => f.friendId == targetId))
+        if (friend == null)
         {
-            rsp.Error(ProtocolId.E_FRIEND_FIGHT_5230, "对方不是你的好友");
+            rsp.Error(ProtocolId.E_FRIEND_FIGHT_5230, "没有这个玩家");
             return;
         }
         PlayerInfo card = Card(friend);

@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 实时 PVP 的 TCP 服务 (帧 = 4 字节大端长度 + 信封), 对手是共用节 PVPPlayer 里的机器人
+// 游戏服务器替身 (非原服务器): 实时 PVP 的 TCP 服务 (帧 = 4 字节大端长度 + 信封), 对手是共用节 PVPPlayer 里的机器人 (好友切磋时是那位好友)
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
