@@ -13,7 +13,6 @@ public class RaidTests
     private const string CST_BATTLE = "KKBattleManager/m_root(Clone)/";
     private const string CST_PANEL = CST_BATTLE + "BattleUIRoot/Camera/BattlePanel/";
     private const string CST_RESULT = CST_BATTLE + "BattleUIRoot/m_battleResultPanel/";
-    private const string CST_ILLUSTRATION = CST_BATTLE + "BattleEntityManager/m_npcIlluCS/";
     private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
     private const string CST_JOYSTICK = "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick";
 
@@ -31,7 +30,7 @@ public class RaidTests
             game.Run("click " + CST_PLUNDER + "m_attackBtn");
             Assert.Equal("1413", GameSession.Text(CST_UI + "InstanceDescWindow(Clone)/m_formationMgrPanel/m_combatPowerLabel"));
             StartPlunder(game);
-            Fight(game, CST_RESULT + "m_plunderPanel");
+            BattleTests.Fight(game, CST_RESULT + "m_plunderPanel");
 
             Assert.True(Active(CST_RESULT + "m_plunderPanel/m_winPanel"));
             game.WaitFor(() => GameSession.Text(CST_GOLD) == "12800", "the plundered gold");
@@ -98,7 +97,7 @@ public class RaidTests
             game.Run("click " + kings + "FourKings/One");
             Confirm(game);
             Until(() => Active(CST_BATTLE.TrimEnd('/')), "the king's battle");
-            Fight(game, CST_RESULT + "m_pvePanel");
+            BattleTests.Fight(game, CST_RESULT + "m_pvePanel");
 
             Assert.True(Active(CST_RESULT + "m_pvePanel/m_winPanel"));
             Assert.Equal(270, KKPlayer.sharedInstance().GetCrystal());
@@ -146,7 +145,7 @@ public class RaidTests
 
             game.Run("click " + levels + "m_challengeNpcBtn");
             Until(() => Active(CST_BATTLE.TrimEnd('/')), "the battle");
-            Fight(game, CST_RESULT + "m_pvePanel");
+            BattleTests.Fight(game, CST_RESULT + "m_pvePanel");
             game.Run("click " + CST_RESULT + "m_pvePanel/m_backBtn");
             game.Run("click " + levels + "m_sweepBtn");
 
@@ -173,7 +172,7 @@ public class RaidTests
             EngineHost.Run(2f);
             game.Run("click Main/DilogTouchScreenUIRoot/m_bgCollider");
             Until(() => Active(CST_BATTLE.TrimEnd('/')), "the champion battle");
-            Fight(game, CST_RESULT + "m_pvePanel");
+            BattleTests.Fight(game, CST_RESULT + "m_pvePanel");
 
             Assert.True(Active(CST_RESULT + "m_pvePanel/m_winPanel"));
             game.Run("click " + CST_RESULT + "m_pvePanel/m_backBtn");
@@ -204,42 +203,6 @@ public class RaidTests
     {
         game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_cityRightBtns/PlunderBtn");
         game.WaitFor(() => GameSession.Text(CST_PLUNDER + "m_cityLevelLabel") == "Lv2", "the plunder targets");
-    }
-
-    // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个技能 (只点一次)
-    private static void Fight(GameSession game, string resultPanel)
-    {
-        int prompts = 0;
-        int answered = 0;
-        Callback<string> onDialog = text => prompts += text.EndsWith("要做什么？") ? 1 : 0;
-        Messenger.AddListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
-        try
-        {
-            Until(() =>
-            {
-                if (!Active(resultPanel) && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
-                    && prompts > answered && Active(CST_PANEL + "BottomRightBar/m_root"))
-                {
-                    answered = prompts;
-                    Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
-                }
-                return Active(resultPanel);
-            }, "the battle result");
-        }
-        finally
-        {
-            Messenger.RemoveListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
-        }
-    }
-
-    private static bool Click(GameSession game, string path)
-    {
-        if (!Active(path))
-        {
-            return false;
-        }
-        game.Run("click " + path);
-        return true;
     }
 
     // 逐帧跑游戏时间 (不按真实时间等待), 网络回包在后台到达
