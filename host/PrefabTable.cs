@@ -202,6 +202,16 @@ public static class PrefabTable
         RegisterHunt();
         RegisterPromo();
         RegisterPetExchange();
+        RegisterCity3();
+    }
+
+    //训练家升级窗口; 好友已发申请的一行 (可撤回); 公会的申请与排行界面上自带的脚本
+    private static void RegisterCity3()
+    {
+        EngineHost.RegisterPrefab("CommonWindows/TeamUpgrade_UI Root", typeof(KKUserAccountUpgradeWindow));
+        EngineHost.RegisterPrefab("CityPrefab/Friends/WaitRequestItem", typeof(KKWaitRequestItem));
+        EngineHost.RegisterPrefab("Windows/KKGuildApplication", typeof(KKGuildApplicationRun));
+        EngineHost.RegisterPrefab("Windows/KKGuildRank", typeof(KKGuildRankRun));
     }
 
     //掠夺战, 四天王, 冠军之路

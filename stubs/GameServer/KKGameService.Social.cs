@@ -31,6 +31,14 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9006] = AnswerGuildApply;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9011] = SetGuildJoinLevel;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9012] = GuildRanking;
+        // 撤回已发的好友申请也是拒绝 (5206): 已发的与对方收到的这条申请一起删去
+        Handler reject = m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206];
+        m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206] = (a, p, cmd, rsp) =>
+        {
+            CancelFriendApply(p, Req<RejectFriendMsgCS>(cmd).msgId);
+            reject(a, p, cmd, rsp);
+        };
+        m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9013] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9013, GuildOf(p) == null ? new AllianceLogListSC() : GuildOf(p).Get<AllianceLogListSC>());
     }
 
     // 玩家的名片 (好友, 申请, 搜索结果, 聊天里显示的)
@@ -109,6 +117,23 @@ public partial class KKGameService
         ApplyFriendSC sc = new ApplyFriendSC();
         sc.sendMsg = msg;
         rsp.Add(ProtocolId.E_APPLY_FRIENDS_MSG_5203, sc);
+    }
+
+    // 撤回: 这条已发的申请不在时 (是别人发来的申请) 不做什么
+    private void CancelFriendApply(KKServerPlayer player, int msgId)
+    {
+        GetSendFriendMsgSC sent = player.Get<GetSendFriendMsgSC>();
+        FriendMsg msg = sent.msgList.Find(m => m.msgId == msgId);
+        if (msg == null)
+        {
+            return;
+        }
+        sent.msgList.Remove(msg);
+        player.Put(sent);
+        KKServerPlayer other = m_state.GetPlayer(msg.friendId);
+        GetFriendMsgSC inbox = other.Get<GetFriendMsgSC>();
+        inbox.msgList.RemoveAll(m => m.msgId == msgId);
+        other.Put(inbox);
     }
 
     private static FriendMsg FriendApplication(int msgId, KKServerPlayer who)

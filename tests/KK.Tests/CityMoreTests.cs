@@ -11,6 +11,7 @@ public class CityMoreTests
     private const string CST_BAR = "CityTaskWindow_UI Root(Clone)/m_mainTaskItem/";
     private const string CST_DIALOG = "CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel";
     private const string CST_REWARD = "TaskRewardWindow_UI Root(Clone)";
+    private const string CST_UPGRADE = "TeamUpgrade_UI Root(Clone)";
     private const string CST_BATTLE_RESULT = "KKBattleManager/m_root(Clone)/BattleUIRoot/m_battleResultPanel/m_pvePanel";
 
     //任务栏 -> 走到博士跟前, 对话时拜访记下 -> 说完提交领奖 -> 任务栏换成下一个主线: 打败一号道路的短裤小子
@@ -32,6 +33,34 @@ public class CityMoreTests
             game.WaitFor(() => GameSession.Existing(CST_REWARD) != null, "the second task reward");
             Assert.True(KKTaskController.GetInstance().isCompleted(100002));
             Assert.Null(GameSession.Existing(CST_BAR.TrimEnd('/')));
+        }
+    }
+
+    //第二个主线的奖励里有训练家经验: 关掉奖励窗口后弹出升级窗口 (8 级升到 9 级), 点背景关掉
+    [Fact]
+    public void TaskRewardExpLevelsTheTrainerUp()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            VisitProfessor(game);
+            MeetYoungster(game);
+            BattleTests.Fight(game, CST_BATTLE_RESULT);
+            game.Run("click " + CST_BATTLE_RESULT + "/m_backBtn");
+            game.WaitFor(() => GameSession.Existing(CST_REWARD) != null, "the second task reward");
+            game.Step(0.5f);
+            game.Run("click \"" + CST_REWARD + "/m_coverBackg\"");
+            game.WaitFor(() => GameSession.Existing(CST_UPGRADE) != null, "the level-up window");
+            Assert.Equal(9, KKPlayer.sharedInstance().GetLv());
+            Assert.Equal("训练家升到9级", GameSession.Text(CST_UPGRADE + "/m_titleLabel"));
+            Assert.Equal("8", GameSession.Text(CST_UPGRADE + "/m_oldCharacterLvLabel"));
+            Assert.Equal("74", GameSession.Text(CST_UPGRADE + "/m_oldMaxApLabel"));
+            Assert.Equal("76", GameSession.Text(CST_UPGRADE + "/m_newMaxApLabel"));
+            Assert.Equal("10级开放", GameSession.Text(CST_UPGRADE + "/m_nextUnLockLabel"));
+            game.Run("click \"" + CST_UPGRADE + "/m_bgCollider\"");
+            game.Step(0.5f);
+            Assert.Null(GameSession.Existing(CST_UPGRADE));
+            Assert.False(KKAccountUpgradeData.GetInstance().IsAccountUpgradeActive());
         }
     }
 

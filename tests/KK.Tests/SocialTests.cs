@@ -136,6 +136,39 @@ public class SocialTests
         }
     }
 
+    // 撤回已发的好友申请: 确认后这一行消失, 服务器也忘了它 (可以再申请)
+    [Fact]
+    public void SentFriendApplicationIsWithdrawnAndCanBeSentAgain()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_SENT = CST_ADD_FRIEND + "m_waitRequestPanel/m_waitRequestFriendGrid";
+            OpenFriends(game);
+            game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
+            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 1, "the pending application");
+            AskXiaojian(game);
+            game.WaitFor(() => ChildCount(CST_SENT) == 1, "the sent application");
+            game.Run("click " + CST_ADD_FRIEND + "m_waitRequestBtn");
+            Tap(game, CST_SENT + "/WaitRequestItem(Clone)/m_friendCancelBtn");
+            game.WaitFor(() => Active("QueryWindow_UI Root(Clone)"), "the withdraw query");
+            Assert.Equal("确定撤回这条好友申请吗？", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+            Confirm(game);
+            game.WaitFor(() => ChildCount(CST_SENT) == 0, "the withdrawn application to go");
+
+            AskXiaojian(game);
+            game.WaitFor(() => ChildCount(CST_SENT) == 1, "the application sent again");
+            Assert.Equal("已发送好友申请", Popup());
+        }
+    }
+
+    private static void AskXiaojian(GameSession game)
+    {
+        game.Run("type " + CST_ADD_FRIEND + "m_searchInput 小建");
+        game.Run("click " + CST_ADD_FRIEND + "m_searchBtn");
+        game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_searchFriendGrid") == 1, "the player found");
+        Tap(game, CST_ADD_FRIEND + "m_searchFriendGrid/RecommendItem(Clone)/m_friendAddBtn");
+    }
+
     [Fact]
     public void WorldMessageShowsInChatAndCityLastChatLine()
     {
@@ -201,6 +234,27 @@ public class SocialTests
             game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 3, "the new member");
             Assert.Equal("小建", GameSession.Text(CST_MEMBER_ROWS + "/3/Name"));
             Assert.Equal("人数: 3/30", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4"));
+        }
+    }
+
+    // 公会日志按天分组, 每条前面是时刻
+    [Fact]
+    public void GuildLogsAreGroupedByDay()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_LOGS = CST_GUILD + "YesGuild/KKGuildLogs/Body/NoGuild/KKScrollViewY(Clone)/Grid/KKGuildIcon5(Clone)";
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildDailyBtn");
+            game.WaitFor(() => ChildCount(CST_LOGS) == 4, "the logs");
+            string[] lines = { "01月02日", "09:30   小霞创建了公会", "01月03日", "20:15   小智加入了公会" };
+            for (int i = 0; i < lines.Length; i++)
+            {
+                Assert.Equal(lines[i], Label(Row(CST_LOGS, i), "Label"));
+            }
+            Assert.False(Active(CST_GUILD + "YesGuild/KKGuildLogs/Body/NoGuild/Label"));
         }
     }
 
