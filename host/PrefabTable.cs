@@ -205,13 +205,19 @@ public static class PrefabTable
         RegisterCity3();
     }
 
-    //训练家升级窗口; 好友已发申请的一行 (可撤回); 公会的申请与排行界面上自带的脚本
+    //训练家升级窗口; 好友已发申请的一行 (可撤回); 公会的申请与排行界面上自带的脚本; 跑马灯; 聊天表情
     private static void RegisterCity3()
     {
         EngineHost.RegisterPrefab("CommonWindows/TeamUpgrade_UI Root", typeof(KKUserAccountUpgradeWindow));
         EngineHost.RegisterPrefab("CityPrefab/Friends/WaitRequestItem", typeof(KKWaitRequestItem));
         EngineHost.RegisterPrefab("Windows/KKGuildApplication", typeof(KKGuildApplicationRun));
         EngineHost.RegisterPrefab("Windows/KKGuildRank", typeof(KKGuildRankRun));
+        //跑马灯的一条 (模板, 复制出的才激活并向左滚动)
+        EngineHost.RegisterPrefabObject("CommonWindows/MarqueeWindow_UI Root", "m_marqueeItem", false, typeof(KKMarqueeItem));
+        //聊天的表情格 (模板): 点选的表情写进当前频道的输入框
+        KKChatPanel chat = Load<KKChatPanel>("Windows/ChatPanel");
+        chat.m_spriteItem.SetActive(false);
+        chat.m_spriteItem.AddComponent<KKChatSpriteItem>().m_chatPanel = chat;
     }
 
     //掠夺战, 四天王, 冠军之路

@@ -127,6 +127,26 @@ public class CityMoreTests
         }
     }
 
+    //跑马灯公告从右向左滚过, 滚出去后没有下一条, 跑马灯的底条收起
+    [Fact]
+    public void MarqueeScrollsAcrossAndHides()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_MARQUEE = "MarqueeWindow_UI Root(Clone)/";
+            game.EnterCity();
+            game.WaitFor(() => GameSession.Text(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)") == "欢迎来到青叶镇！", "the marquee");
+            float x = GameHost.Find(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)").transform.localPosition.x;
+            game.Step(0.5f);
+            Assert.True(GameHost.Find(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)").transform.localPosition.x < x);
+            Assert.True(GameHost.Find(CST_MARQUEE + "m_marqueeBackGround").activeSelf);
+
+            game.WaitFor(() => GameSession.Existing(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)") == null, "the marquee to scroll out");
+            game.Step(0.2f);
+            Assert.False(GameHost.Find(CST_MARQUEE + "m_marqueeBackGround").activeSelf);
+        }
+    }
+
     //点任务栏走到博士跟前 (寻路提示的点依次亮起), 说完对话领了奖, 任务栏换成下一个主线
     private static void VisitProfessor(GameSession game)
     {

@@ -186,6 +186,26 @@ public class SocialTests
         }
     }
 
+    // 表情: 打开表情面板点一个, 它写进世界频道的输入框, 发出后在聊天里显示成表情图
+    [Fact]
+    public void ChosenFaceIsSentAndShownAsFace()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_chattingBtn");
+            game.WaitFor(() => Active(CST_CHAT + "m_worldInput"), "the chat panel");
+            game.Run("click " + CST_CHAT + "m_spriteBtn");
+            Assert.Equal(32, ChildCount(CST_CHAT + "m_spriteNode"));
+            game.Run("click \"" + CST_CHAT + "m_spriteNode/{3}\"");
+            Assert.Equal(Localization.Get("FACE_3"), GameHost.Find(CST_CHAT + "m_worldInput").GetComponent<UIInput>().value);
+
+            game.Run("click " + CST_CHAT + "m_worldButtonSend");
+            game.WaitFor(() => ChildCount(CST_CHAT + "m_grid") == 1, "the sent message");
+            Assert.Equal(Localization.Get("FACE_3"), GameHost.Find(CST_CHAT + "m_grid/m_chatCell(Clone)/FaceSprite(Clone)").GetComponent<UISprite>().spriteName);
+        }
+    }
+
     // 从好友列表私聊: 发出的话显示在私聊页; 空的话服务器不收
     [Fact]
     public void PrivateMessageToFriendShowsAndEmptyMessageIsRefused()
