@@ -38,6 +38,16 @@ public partial class KKGameService
             CancelFriendApply(p, Req<RejectFriendMsgCS>(cmd).msgId);
             reject(a, p, cmd, rsp);
         };
+        // 移出黑名单 (enable 0; 客户端没有拉黑的入口)
+        m_handlers[ProtocolId.E_SEND_BLACKLIST_MSG_5003] = (a, p, cmd, rsp) =>
+        {
+            SetBlacklistCS cs = Req<SetBlacklistCS>(cmd);
+            GetBlacklistListSC black = p.Get<GetBlacklistListSC>();
+            black.list.RemoveAll(b => cs.enable == 0 && b.id == cs.playerId);
+            p.Put(black);
+            rsp.Add(ProtocolId.E_SEND_BLACKLIST_MSG_5003, new SetBlacklistSC());
+        };
+        m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9009] = ChangeGuildIcon;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9013] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9013, GuildOf(p) == null ? new AllianceLogListSC() : GuildOf(p).Get<AllianceLogListSC>());
     }
 
@@ -369,7 +379,7 @@ public partial class KKGameService
         info.level = 1;
         info.applyLimit = 1;
         info.iconId = 1;
-        info.iconNum = 1;
+        info.iconNum = rule["icons"];
         info.annoucement = string.Empty;
         info.memberList.Add(Member(player, CST_GUILD_HEAD));
         info.currentPop = 1;
@@ -379,6 +389,22 @@ public partial class KKGameService
 
         rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9001, player.Get<AllianceInfo>());
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -rule["crystal"]) }));
+    }
+
+    // 换会徽: 会长才能换, 只能换成公会有的会徽 (1 到 iconNum)
+    private void ChangeGuildIcon(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int icon = Req<ChangeAllianceIconCS>(cmd).iconIndex;
+        KKServerPlayer guild = GuildOf(player);
+        AllianceInfoSC info = guild == null ? null : guild.Get<AllianceInfoSC>();
+        if (info == null || player.Get<AllianceInfo>().postion != CST_GUILD_HEAD || icon < 1 || icon > info.iconNum)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GUILD_MSG_9009, "没有权限");
+            return;
+        }
+        info.iconId = icon;
+        guild.Put(info);
+        rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9009, info);
     }
 
     private void GuildInfo(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)

@@ -169,6 +169,31 @@ public class SocialTests
         Tap(game, CST_ADD_FRIEND + "m_searchFriendGrid/RecommendItem(Clone)/m_friendAddBtn");
     }
 
+    // 设置窗口里的黑名单: 移出的人消失, 再打开黑名单时已经没有人
+    [Fact]
+    public void PlayerRemovedFromBlacklistIsGone()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_SETTING = "SystemSetting_Root(Clone)/";
+            const string CST_ROW = CST_SETTING + "m_blackListNode/BlcakListItem(Clone)/";
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_portraitBtn");
+            game.Step(0.2f);
+            game.Run("click " + CST_SETTING + "m_blackListBtn");
+            game.WaitFor(() => ChildCount(CST_SETTING + "m_blackListNode") == 1, "the blacklist");
+            game.Step(0.1f);
+            Assert.Equal("阿桔", GameSession.Text(CST_ROW + "m_blackListName"));
+            Assert.Equal("LV.20", GameSession.Text(CST_ROW + "m_blackListLevel"));
+
+            Tap(game, CST_ROW + "m_removeBtn");
+            game.WaitFor(() => ChildCount(CST_SETTING + "m_blackListNode") == 0, "the removed player to go");
+            game.Run("click " + CST_SETTING + "m_blackCoverBackground");
+            game.Run("click " + CST_SETTING + "m_blackListBtn");
+            game.WaitFor(() => Popup() == "黑名单里没有人", "the empty blacklist");
+        }
+    }
+
     [Fact]
     public void WorldMessageShowsInChatAndCityLastChatLine()
     {
@@ -347,6 +372,49 @@ public class SocialTests
             game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable2") == "公会: 常磐道馆", "the new guild");
             game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
             Assert.Equal("小刚", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
+        }
+    }
+
+    // 会长换会徽: 会徽列表里选一个, 确认后公会界面的会徽换上
+    [Fact]
+    public void GuildHeadChangesTheGuildIcon()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_ICONS = CST_GUILD + "YesGuild/KKGuildHeadPortrait/Body/NoGuild/";
+            EnterCityAs(game, "xiaogang");
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
+            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
+            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the new guild");
+            game.Run("click " + CST_GUILD + "CloseButton");
+            game.Step(0.5f);
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
+
+            game.Run("click " + CST_GUILD + "YesGuild/LDBtn/IconChangeBtn");
+            Assert.Equal(3, ChildCount(CST_ICONS + "KKScrollViewY(Clone)/Grid"));
+            Tap(game, CST_ICONS + "KKScrollViewY(Clone)/Grid/3");
+            game.Run("click " + CST_ICONS + "Button/YesBtn");
+            game.WaitFor(() => GameHost.Find(CST_GUILD + "YesGuild/Icon").GetComponent<UISprite>().spriteName == "3", "the new icon");
+            Assert.Null(GameSession.Existing(CST_GUILD + "YesGuild/KKGuildHeadPortrait"));
+        }
+    }
+
+    // 不是会长不能换会徽
+    [Fact]
+    public void OnlyTheGuildHeadMayChangeTheIcon()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/LDBtn/IconChangeBtn");
+            Assert.Equal("没有权限", Popup());
+            Assert.Null(GameSession.Existing(CST_GUILD + "YesGuild/KKGuildHeadPortrait"));
         }
     }
 
