@@ -218,6 +218,11 @@ public static class PrefabTable
         KKChatPanel chat = Load<KKChatPanel>("Windows/ChatPanel");
         chat.m_spriteItem.SetActive(false);
         chat.m_spriteItem.AddComponent<KKChatSpriteItem>().m_chatPanel = chat;
+        //背包属性栏的 "获取途径": 道具信息窗口 (左边的道具格) 带着合成面板, 面板的 "获取途径" 里是掉落该道具的关卡格
+        EngineHost.RegisterPrefab("CommonWindows/ShowItemInfoWindow_UI Root", typeof(KKShowItemInfoWindow));
+        KKShowItemInfoWindow info = Load<KKShowItemInfoWindow>("CommonWindows/ShowItemInfoWindow_UI Root");
+        info.m_leftItemSlot = Slot<KKUIItemReviewSlot>(info, "m_leftItemSlot");
+        EngineHost.RegisterPrefab("EquimentCompound/CompoundStageShortcutItem", typeof(KKShowInfoItem));
     }
 
     //掠夺战, 四天王, 冠军之路

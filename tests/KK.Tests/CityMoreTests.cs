@@ -147,6 +147,35 @@ public class CityMoreTests
         }
     }
 
+    //背包里选进化石碎片, 点 "获取途径": 道具信息窗口列出掉落它的关卡 (一号道路的短裤小子), 点它打开这一关的关卡窗口
+    [Fact]
+    public void ItemWayLeadsToTheLevelThatDropsIt()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_BAG = "UIWindowRoot/Camera/ChildRoot/KKUISystem/BackpackWindow(Clone)/";
+            const string CST_WAY = "ShowItemInfoWindow_UI Root(Clone)/EquipmentCompoundWindow_UI Root(Clone)/m_gotWayGrid/CompoundStageShortcutItem(Clone)/";
+            game.EnterCity();
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_foldBtn");
+            game.Run("click \"CityUIRoot/ChildRoot/CityMainUIController/m_rightBtnNode/BagButton(Clone)\"");
+            game.Step(0.2f);
+            game.Run("click " + CST_BAG + "m_otherToggle");
+            game.Step(0.2f);
+            KKUIBackpackSlot stone = System.Array.Find(GameHost.Find(CST_BAG + "m_allItemsGrid").GetComponentsInChildren<KKUIBackpackSlot>(), s => s.m_itemData != null && s.m_itemData.m_id == 130100001);
+            NGUIHost.Click(stone.gameObject);
+            game.Step(0.1f);
+            Assert.Equal("获取途径", GameSession.Text(CST_BAG + "m_showAttrPanel/m_detailBtn"));
+
+            game.Run("click " + CST_BAG + "m_showAttrPanel/m_detailBtn");
+            game.Step(0.2f);
+            Assert.Equal("一号道路 :", GameSession.Text(CST_WAY + "m_areaNameLabel"));
+            Assert.Equal("短裤小子", GameSession.Text(CST_WAY + "m_npcNameLabel"));
+            game.Run("click \"" + CST_WAY.TrimEnd('/') + "\"");
+            game.Step(0.5f);
+            Assert.Equal("短裤小子", GameSession.Text("UIWindowRoot/Camera/ChildRoot/KKUISystem/InstancePrepareWindow(Clone)/m_npcItemNode/m_enemySlot(Clone)/m_nameLabel"));
+        }
+    }
+
     //点任务栏走到博士跟前 (寻路提示的点依次亮起), 说完对话领了奖, 任务栏换成下一个主线
     private static void VisitProfessor(GameSession game)
     {
