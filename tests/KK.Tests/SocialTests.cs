@@ -145,7 +145,8 @@ public class SocialTests
             const string CST_SENT = CST_ADD_FRIEND + "m_waitRequestPanel/m_waitRequestFriendGrid";
             OpenFriends(game);
             game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
-            game.WaitFor(() => ChildCount(CST_RECEIVE_ROWS) == 1, "the pending application");
+            //先等推荐列表到 (它的回包晚到时会把搜索结果换成推荐的玩家)
+            game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_recommendFriendGrid") > 0, "the recommended players");
             AskXiaojian(game);
             game.WaitFor(() => ChildCount(CST_SENT) == 1, "the sent application");
             game.Run("click " + CST_ADD_FRIEND + "m_waitRequestBtn");
