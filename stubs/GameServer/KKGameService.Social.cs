@@ -38,7 +38,7 @@ public partial class KKGameService
             CancelFriendApply(p, Req<RejectFriendMsgCS>(cmd).msgId);
             reject(a, p, cmd, rsp);
         };
-        // 移出黑名单 (enable 0; 客户端没有拉黑的入口)
+        // 移出黑名单 (enable 0; 拉黑用的私聊面板 PrivateUI 没有代码打开它)
         m_handlers[ProtocolId.E_SEND_BLACKLIST_MSG_5003] = (a, p, cmd, rsp) =>
         {
             SetBlacklistCS cs = Req<SetBlacklistCS>(cmd);
