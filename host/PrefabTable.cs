@@ -203,6 +203,7 @@ public static class PrefabTable
         RegisterPromo();
         RegisterPetExchange();
         RegisterChapter();
+        RegisterCityWindows();
     }
 
     //章节宝箱, 扫荡结果, 买金币
@@ -224,6 +225,26 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_addGold", false);
         EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_addExp", false);
         EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_nullItemSate", false);
+    }
+
+    //训练家升级窗口; 好友已发申请的一行 (可撤回); 公会的申请与排行界面上自带的脚本; 跑马灯; 聊天表情
+    private static void RegisterCityWindows()
+    {
+        EngineHost.RegisterPrefab("CommonWindows/TeamUpgrade_UI Root", typeof(KKUserAccountUpgradeWindow));
+        EngineHost.RegisterPrefab("CityPrefab/Friends/WaitRequestItem", typeof(KKWaitRequestItem));
+        EngineHost.RegisterPrefab("Windows/KKGuildApplication", typeof(KKGuildApplicationRun));
+        EngineHost.RegisterPrefab("Windows/KKGuildRank", typeof(KKGuildRankRun));
+        //跑马灯的一条 (模板, 复制出的才激活并向左滚动)
+        EngineHost.RegisterPrefabObject("CommonWindows/MarqueeWindow_UI Root", "m_marqueeItem", false, typeof(KKMarqueeItem));
+        //聊天的表情格 (模板): 点选的表情写进当前频道的输入框
+        KKChatPanel chat = Load<KKChatPanel>("Windows/ChatPanel");
+        chat.m_spriteItem.SetActive(false);
+        chat.m_spriteItem.AddComponent<KKChatSpriteItem>().m_chatPanel = chat;
+        //背包属性栏的 "获取途径": 道具信息窗口 (左边的道具格) 带着合成面板, 面板的 "获取途径" 里是掉落该道具的关卡格
+        EngineHost.RegisterPrefab("CommonWindows/ShowItemInfoWindow_UI Root", typeof(KKShowItemInfoWindow));
+        KKShowItemInfoWindow info = Load<KKShowItemInfoWindow>("CommonWindows/ShowItemInfoWindow_UI Root");
+        info.m_leftItemSlot = Slot<KKUIItemReviewSlot>(info, "m_leftItemSlot");
+        EngineHost.RegisterPrefab("EquimentCompound/CompoundStageShortcutItem", typeof(KKShowInfoItem));
     }
 
     //掠夺战, 四天王, 冠军之路

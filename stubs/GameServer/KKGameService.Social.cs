@@ -31,6 +31,24 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9006] = AnswerGuildApply;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9011] = SetGuildJoinLevel;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9012] = GuildRanking;
+        // 撤回已发的好友申请也是拒绝 (5206): 已发的与对方收到的这条申请一起删去
+        Handler reject = m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206];
+        m_handlers[ProtocolId.E_REFUSE_FRIEND_MSG_5206] = (a, p, cmd, rsp) =>
+        {
+            CancelFriendApply(p, Req<RejectFriendMsgCS>(cmd).msgId);
+            reject(a, p, cmd, rsp);
+        };
+        // 移出黑名单 (enable 0; 拉黑用的私聊面板 PrivateUI 没有代码打开它)
+        m_handlers[ProtocolId.E_SEND_BLACKLIST_MSG_5003] = (a, p, cmd, rsp) =>
+        {
+            SetBlacklistCS cs = Req<SetBlacklistCS>(cmd);
+            GetBlacklistListSC black = p.Get<GetBlacklistListSC>();
+            black.list.RemoveAll(b => cs.enable == 0 && b.id == cs.playerId);
+            p.Put(black);
+            rsp.Add(ProtocolId.E_SEND_BLACKLIST_MSG_5003, new SetBlacklistSC());
+        };
+        m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9009] = ChangeGuildIcon;
+        m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9013] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9013, GuildOf(p) == null ? new AllianceLogListSC() : GuildOf(p).Get<AllianceLogListSC>());
     }
 
     // 玩家的名片 (好友, 申请, 搜索结果, 聊天里显示的)
@@ -109,6 +127,23 @@ public partial class KKGameService
         ApplyFriendSC sc = new ApplyFriendSC();
         sc.sendMsg = msg;
         rsp.Add(ProtocolId.E_APPLY_FRIENDS_MSG_5203, sc);
+    }
+
+    // 撤回: 这条已发的申请不在时 (是别人发来的申请) 不做什么
+    private void CancelFriendApply(KKServerPlayer player, int msgId)
+    {
+        GetSendFriendMsgSC sent = player.Get<GetSendFriendMsgSC>();
+        FriendMsg msg = sent.msgList.Find(m => m.msgId == msgId);
+        if (msg == null)
+        {
+            return;
+        }
+        sent.msgList.Remove(msg);
+        player.Put(sent);
+        KKServerPlayer other = m_state.GetPlayer(msg.friendId);
+        GetFriendMsgSC inbox = other.Get<GetFriendMsgSC>();
+        inbox.msgList.RemoveAll(m => m.msgId == msgId);
+        other.Put(inbox);
     }
 
     private static FriendMsg FriendApplication(int msgId, KKServerPlayer who)
@@ -344,7 +379,7 @@ public partial class KKGameService
         info.level = 1;
         info.applyLimit = 1;
         info.iconId = 1;
-        info.iconNum = 1;
+        info.iconNum = rule["icons"];
         info.annoucement = string.Empty;
         info.memberList.Add(Member(player, CST_GUILD_HEAD));
         info.currentPop = 1;
@@ -354,6 +389,22 @@ public partial class KKGameService
 
         rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9001, player.Get<AllianceInfo>());
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -rule["crystal"]) }));
+    }
+
+    // 换会徽: 会长才能换, 只能换成公会有的会徽 (1 到 iconNum)
+    private void ChangeGuildIcon(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int icon = Req<ChangeAllianceIconCS>(cmd).iconIndex;
+        KKServerPlayer guild = GuildOf(player);
+        AllianceInfoSC info = guild == null ? null : guild.Get<AllianceInfoSC>();
+        if (info == null || player.Get<AllianceInfo>().postion != CST_GUILD_HEAD || icon < 1 || icon > info.iconNum)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GUILD_MSG_9009, "没有权限");
+            return;
+        }
+        info.iconId = icon;
+        guild.Put(info);
+        rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9009, info);
     }
 
     private void GuildInfo(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)

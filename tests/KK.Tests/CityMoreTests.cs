@@ -11,6 +11,7 @@ public class CityMoreTests
     private const string CST_BAR = "CityTaskWindow_UI Root(Clone)/m_mainTaskItem/";
     private const string CST_DIALOG = "CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel";
     private const string CST_REWARD = "TaskRewardWindow_UI Root(Clone)";
+    private const string CST_UPGRADE = "TeamUpgrade_UI Root(Clone)";
     private const string CST_BATTLE_RESULT = "KKBattleManager/m_root(Clone)/BattleUIRoot/m_battleResultPanel/m_pvePanel";
 
     //任务栏 -> 走到博士跟前, 对话时拜访记下 -> 说完提交领奖 -> 任务栏换成下一个主线: 打败一号道路的短裤小子
@@ -32,6 +33,34 @@ public class CityMoreTests
             game.WaitFor(() => GameSession.Existing(CST_REWARD) != null, "the second task reward");
             Assert.True(KKTaskController.GetInstance().isCompleted(100002));
             Assert.Null(GameSession.Existing(CST_BAR.TrimEnd('/')));
+        }
+    }
+
+    //第二个主线的奖励里有训练家经验: 关掉奖励窗口后弹出升级窗口 (8 级升到 9 级), 点背景关掉
+    [Fact]
+    public void TaskRewardExpLevelsTheTrainerUp()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            VisitProfessor(game);
+            MeetYoungster(game);
+            BattleTests.Fight(game, CST_BATTLE_RESULT);
+            game.Run("click " + CST_BATTLE_RESULT + "/m_backBtn");
+            game.WaitFor(() => GameSession.Existing(CST_REWARD) != null, "the second task reward");
+            game.Step(0.5f);
+            game.Run("click \"" + CST_REWARD + "/m_coverBackg\"");
+            game.WaitFor(() => GameSession.Existing(CST_UPGRADE) != null, "the level-up window");
+            Assert.Equal(9, KKPlayer.sharedInstance().GetLv());
+            Assert.Equal("训练家升到9级", GameSession.Text(CST_UPGRADE + "/m_titleLabel"));
+            Assert.Equal("8", GameSession.Text(CST_UPGRADE + "/m_oldCharacterLvLabel"));
+            Assert.Equal("74", GameSession.Text(CST_UPGRADE + "/m_oldMaxApLabel"));
+            Assert.Equal("76", GameSession.Text(CST_UPGRADE + "/m_newMaxApLabel"));
+            Assert.Equal("10级开放", GameSession.Text(CST_UPGRADE + "/m_nextUnLockLabel"));
+            game.Run("click \"" + CST_UPGRADE + "/m_bgCollider\"");
+            game.Step(0.5f);
+            Assert.Null(GameSession.Existing(CST_UPGRADE));
+            Assert.False(KKAccountUpgradeData.GetInstance().IsAccountUpgradeActive());
         }
     }
 
@@ -95,6 +124,55 @@ public class CityMoreTests
             Assert.Equal("打败一号道路上的短裤小子。 (0 / 1)", GameSession.Text(CST_BAR + "m_taskText"));
             Assert.False(KKTaskController.GetInstance().IsCompleteTask(100002));
             Assert.Null(GameSession.Existing(CST_REWARD));
+        }
+    }
+
+    //跑马灯公告从右向左滚过, 滚出去后没有下一条, 跑马灯的底条收起
+    [Fact]
+    public void MarqueeScrollsAcrossAndHides()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_MARQUEE = "MarqueeWindow_UI Root(Clone)/";
+            game.EnterCity();
+            game.WaitFor(() => GameSession.Text(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)") == "欢迎来到青叶镇！", "the marquee");
+            float x = GameHost.Find(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)").transform.localPosition.x;
+            game.Step(0.5f);
+            Assert.True(GameHost.Find(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)").transform.localPosition.x < x);
+            Assert.True(GameHost.Find(CST_MARQUEE + "m_marqueeBackGround").activeSelf);
+
+            game.WaitFor(() => GameSession.Existing(CST_MARQUEE + "m_marqueeNode/m_marqueeItem(Clone)") == null, "the marquee to scroll out");
+            game.Step(0.2f);
+            Assert.False(GameHost.Find(CST_MARQUEE + "m_marqueeBackGround").activeSelf);
+        }
+    }
+
+    //背包里选进化石碎片, 点 "获取途径": 道具信息窗口列出掉落它的关卡 (一号道路的短裤小子), 点它打开这一关的关卡窗口
+    [Fact]
+    public void ItemWayLeadsToTheLevelThatDropsIt()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_BAG = "UIWindowRoot/Camera/ChildRoot/KKUISystem/BackpackWindow(Clone)/";
+            const string CST_WAY = "ShowItemInfoWindow_UI Root(Clone)/EquipmentCompoundWindow_UI Root(Clone)/m_gotWayGrid/CompoundStageShortcutItem(Clone)/";
+            game.EnterCity();
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_foldBtn");
+            game.Run("click \"CityUIRoot/ChildRoot/CityMainUIController/m_rightBtnNode/BagButton(Clone)\"");
+            game.Step(0.2f);
+            game.Run("click " + CST_BAG + "m_otherToggle");
+            game.Step(0.2f);
+            KKUIBackpackSlot stone = System.Array.Find(GameHost.Find(CST_BAG + "m_allItemsGrid").GetComponentsInChildren<KKUIBackpackSlot>(), s => s.m_itemData != null && s.m_itemData.m_id == 130100001);
+            NGUIHost.Click(stone.gameObject);
+            game.Step(0.1f);
+            Assert.Equal("获取途径", GameSession.Text(CST_BAG + "m_showAttrPanel/m_detailBtn"));
+
+            game.Run("click " + CST_BAG + "m_showAttrPanel/m_detailBtn");
+            game.Step(0.2f);
+            Assert.Equal("一号道路 :", GameSession.Text(CST_WAY + "m_areaNameLabel"));
+            Assert.Equal("短裤小子", GameSession.Text(CST_WAY + "m_npcNameLabel"));
+            game.Run("click \"" + CST_WAY.TrimEnd('/') + "\"");
+            game.Step(0.5f);
+            Assert.Equal("短裤小子", GameSession.Text("UIWindowRoot/Camera/ChildRoot/KKUISystem/InstancePrepareWindow(Clone)/m_npcItemNode/m_enemySlot(Clone)/m_nameLabel"));
         }
     }
 

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -136,6 +138,65 @@ public class SocialTests
         }
     }
 
+    // 撤回已发的好友申请: 确认后这一行消失, 服务器也忘了它 (可以再申请)
+    [Fact]
+    public void SentFriendApplicationIsWithdrawnAndCanBeSentAgain()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_SENT = CST_ADD_FRIEND + "m_waitRequestPanel/m_waitRequestFriendGrid";
+            OpenFriends(game);
+            game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
+            //先等推荐列表到 (它的回包晚到时会把搜索结果换成推荐的玩家)
+            game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_recommendFriendGrid") > 0, "the recommended players");
+            AskXiaojian(game);
+            game.WaitFor(() => ChildCount(CST_SENT) == 1, "the sent application");
+            game.Run("click " + CST_ADD_FRIEND + "m_waitRequestBtn");
+            Tap(game, CST_SENT + "/WaitRequestItem(Clone)/m_friendCancelBtn");
+            game.WaitFor(() => Active("QueryWindow_UI Root(Clone)"), "the withdraw query");
+            Assert.Equal("确定撤回这条好友申请吗？", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+            Confirm(game);
+            game.WaitFor(() => ChildCount(CST_SENT) == 0, "the withdrawn application to go");
+
+            AskXiaojian(game);
+            game.WaitFor(() => ChildCount(CST_SENT) == 1, "the application sent again");
+            Assert.Equal("已发送好友申请", Popup());
+        }
+    }
+
+    private static void AskXiaojian(GameSession game)
+    {
+        game.Run("type " + CST_ADD_FRIEND + "m_searchInput 小建");
+        game.Run("click " + CST_ADD_FRIEND + "m_searchBtn");
+        game.WaitFor(() => ChildCount(CST_ADD_FRIEND + "m_searchFriendGrid") == 1, "the player found");
+        Tap(game, CST_ADD_FRIEND + "m_searchFriendGrid/RecommendItem(Clone)/m_friendAddBtn");
+    }
+
+    // 设置窗口里的黑名单: 移出的人消失, 再打开黑名单时已经没有人
+    [Fact]
+    public void PlayerRemovedFromBlacklistIsGone()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_SETTING = "SystemSetting_Root(Clone)/";
+            const string CST_ROW = CST_SETTING + "m_blackListNode/BlcakListItem(Clone)/";
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_portraitBtn");
+            game.Step(0.2f);
+            game.Run("click " + CST_SETTING + "m_blackListBtn");
+            game.WaitFor(() => ChildCount(CST_SETTING + "m_blackListNode") == 1, "the blacklist");
+            game.Step(0.1f);
+            Assert.Equal("阿桔", GameSession.Text(CST_ROW + "m_blackListName"));
+            Assert.Equal("LV.20", GameSession.Text(CST_ROW + "m_blackListLevel"));
+
+            Tap(game, CST_ROW + "m_removeBtn");
+            game.WaitFor(() => ChildCount(CST_SETTING + "m_blackListNode") == 0, "the removed player to go");
+            game.Run("click " + CST_SETTING + "m_blackCoverBackground");
+            game.Run("click " + CST_SETTING + "m_blackListBtn");
+            game.WaitFor(() => Popup() == "黑名单里没有人", "the empty blacklist");
+        }
+    }
+
     [Fact]
     public void WorldMessageShowsInChatAndCityLastChatLine()
     {
@@ -150,6 +211,26 @@ public class SocialTests
             game.WaitFor(() => ChildCount(CST_CHAT + "m_grid") == 1, "the sent message");
             Assert.Equal("大家好", GameSession.Text(CST_CHAT + "m_grid/m_chatCell(Clone)/ContextLabel(Clone)"));
             Assert.Equal("[ffff00]小智[-]: 大家好", GameSession.Text(CST_HUD + "CityLastChat(Clone)/Label"));
+        }
+    }
+
+    // 表情: 打开表情面板点一个, 它写进世界频道的输入框, 发出后在聊天里显示成表情图
+    [Fact]
+    public void ChosenFaceIsSentAndShownAsFace()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_chattingBtn");
+            game.WaitFor(() => Active(CST_CHAT + "m_worldInput"), "the chat panel");
+            game.Run("click " + CST_CHAT + "m_spriteBtn");
+            Assert.Equal(32, ChildCount(CST_CHAT + "m_spriteNode"));
+            game.Run("click \"" + CST_CHAT + "m_spriteNode/{3}\"");
+            Assert.Equal(Localization.Get("FACE_3"), GameHost.Find(CST_CHAT + "m_worldInput").GetComponent<UIInput>().value);
+
+            game.Run("click " + CST_CHAT + "m_worldButtonSend");
+            game.WaitFor(() => ChildCount(CST_CHAT + "m_grid") == 1, "the sent message");
+            Assert.Equal(Localization.Get("FACE_3"), GameHost.Find(CST_CHAT + "m_grid/m_chatCell(Clone)/FaceSprite(Clone)").GetComponent<UISprite>().spriteName);
         }
     }
 
@@ -201,6 +282,31 @@ public class SocialTests
             game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 3, "the new member");
             Assert.Equal("小建", GameSession.Text(CST_MEMBER_ROWS + "/3/Name"));
             Assert.Equal("人数: 3/30", GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4"));
+        }
+    }
+
+    // 公会日志按天分组, 每条前面是时刻
+    [Fact]
+    public void GuildLogsAreGroupedByDay()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_LOGS = CST_GUILD + "YesGuild/KKGuildLogs/Body/NoGuild/KKScrollViewY(Clone)/Grid/KKGuildIcon5(Clone)";
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildDailyBtn");
+            game.WaitFor(() => ChildCount(CST_LOGS) == 4, "the logs");
+            //日志时间按本机时区显示 (state.json: 1735810200, 1735935300)
+            DateTime created = DateTimeOffset.FromUnixTimeSeconds(1735810200).LocalDateTime;
+            DateTime joined = DateTimeOffset.FromUnixTimeSeconds(1735935300).LocalDateTime;
+            string[] lines = { created.ToString("MM月dd日"), created.ToString("HH:mm") + "   小霞创建了公会", joined.ToString("MM月dd日"), joined.ToString("HH:mm") + "   小智加入了公会" };
+            for (int i = 0; i < lines.Length; i++)
+            {
+                Assert.Equal(lines[i], Label(Row(CST_LOGS, i), "Label"));
+            }
+            Assert.False(Active(CST_GUILD + "YesGuild/KKGuildLogs/Body/NoGuild/Label"));
         }
     }
 
@@ -273,6 +379,49 @@ public class SocialTests
             game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable2") == "公会: 常磐道馆", "the new guild");
             game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
             Assert.Equal("小刚", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
+        }
+    }
+
+    // 会长换会徽: 会徽列表里选一个, 确认后公会界面的会徽换上
+    [Fact]
+    public void GuildHeadChangesTheGuildIcon()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_ICONS = CST_GUILD + "YesGuild/KKGuildHeadPortrait/Body/NoGuild/";
+            EnterCityAs(game, "xiaogang");
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
+            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
+            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the new guild");
+            game.Run("click " + CST_GUILD + "CloseButton");
+            game.Step(0.5f);
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
+
+            game.Run("click " + CST_GUILD + "YesGuild/LDBtn/IconChangeBtn");
+            Assert.Equal(3, ChildCount(CST_ICONS + "KKScrollViewY(Clone)/Grid"));
+            Tap(game, CST_ICONS + "KKScrollViewY(Clone)/Grid/3");
+            game.Run("click " + CST_ICONS + "Button/YesBtn");
+            game.WaitFor(() => GameHost.Find(CST_GUILD + "YesGuild/Icon").GetComponent<UISprite>().spriteName == "3", "the new icon");
+            Assert.Null(GameSession.Existing(CST_GUILD + "YesGuild/KKGuildHeadPortrait"));
+        }
+    }
+
+    // 不是会长不能换会徽
+    [Fact]
+    public void OnlyTheGuildHeadMayChangeTheIcon()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/LDBtn/IconChangeBtn");
+            Assert.Equal("没有权限", Popup());
+            Assert.Null(GameSession.Existing(CST_GUILD + "YesGuild/KKGuildHeadPortrait"));
         }
     }
 
