@@ -202,10 +202,53 @@ public static class PrefabTable
         RegisterHunt();
         RegisterPromo();
         RegisterPetExchange();
+        RegisterChapter();
+        RegisterCityWindows();
         RegisterPetJobs();
     }
 
-    //背包里对精灵用药, 训练营
+    //章节宝箱, 扫荡结果, 买金币
+    private static void RegisterChapter()
+    {
+        //章节窗口: 章节项 (模板) 的宝箱按钮打开同窗口里的奖励面板, 面板里每档奖励一项 (模板)
+        const string CST_PVE = "PvePrepareWindow/PvePrepareWindow";
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_preparePanel", typeof(KKPveChapterPanel));
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_preparePanel/m_chapterItem", false, typeof(KKPveChapterItem));
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_rewardPanel", false, typeof(KKPveRewardPanel));
+        EngineHost.RegisterPrefabObject(CST_PVE, "m_rewardPanel/m_rewardItem", false, typeof(KKPveRewardItem));
+        EngineHost.RegisterPrefabReference(CST_PVE, "m_preparePanel/m_chapterItem", "m_rewardPanel", "m_rewardPanel");
+        EngineHost.RegisterPrefabReference(CST_PVE, "m_rewardPanel", "m_chapterPanel", "m_preparePanel");
+        EngineHost.RegisterPrefab("CommonWindows/BuyGoldWindow_UI Root", typeof(KKBuyGoldWindow));
+        //扫荡结果: 确定与再扫一次的按钮, 每次扫荡一行里的金币经验标记, 等结果逐个亮出后才显示
+        EngineHost.RegisterPrefabObject("Sweep/Sweep", "m_confirmBtn", false);
+        EngineHost.RegisterPrefabObject("Sweep/Sweep", "m_sweepAgainBtn", false);
+        EngineHost.RegisterPrefab("Sweep/SweepItem", typeof(KKSweepItem));
+        EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_addGold", false);
+        EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_addExp", false);
+        EngineHost.RegisterPrefabObject("Sweep/SweepItem", "m_nullItemSate", false);
+    }
+
+    //训练家升级窗口; 好友已发申请的一行 (可撤回); 公会的申请与排行界面上自带的脚本; 跑马灯; 聊天表情
+    private static void RegisterCityWindows()
+    {
+        EngineHost.RegisterPrefab("CommonWindows/TeamUpgrade_UI Root", typeof(KKUserAccountUpgradeWindow));
+        EngineHost.RegisterPrefab("CityPrefab/Friends/WaitRequestItem", typeof(KKWaitRequestItem));
+        EngineHost.RegisterPrefab("Windows/KKGuildApplication", typeof(KKGuildApplicationRun));
+        EngineHost.RegisterPrefab("Windows/KKGuildRank", typeof(KKGuildRankRun));
+        //跑马灯的一条 (模板, 复制出的才激活并向左滚动)
+        EngineHost.RegisterPrefabObject("CommonWindows/MarqueeWindow_UI Root", "m_marqueeItem", false, typeof(KKMarqueeItem));
+        //聊天的表情格 (模板): 点选的表情写进当前频道的输入框
+        KKChatPanel chat = Load<KKChatPanel>("Windows/ChatPanel");
+        chat.m_spriteItem.SetActive(false);
+        chat.m_spriteItem.AddComponent<KKChatSpriteItem>().m_chatPanel = chat;
+        //背包属性栏的 "获取途径": 道具信息窗口 (左边的道具格) 带着合成面板, 面板的 "获取途径" 里是掉落该道具的关卡格
+        EngineHost.RegisterPrefab("CommonWindows/ShowItemInfoWindow_UI Root", typeof(KKShowItemInfoWindow));
+        KKShowItemInfoWindow info = Load<KKShowItemInfoWindow>("CommonWindows/ShowItemInfoWindow_UI Root");
+        info.m_leftItemSlot = Slot<KKUIItemReviewSlot>(info, "m_leftItemSlot");
+        EngineHost.RegisterPrefab("EquimentCompound/CompoundStageShortcutItem", typeof(KKShowInfoItem));
+    }
+
+    //背包里对精灵用药, 精灵界面的技能替换, 训练营
     private static void RegisterPetJobs()
     {
         //用药: 选技能的面板里的技能格模板只用在这里, 不连学技能窗口与精灵界面的技能页
