@@ -122,6 +122,7 @@ public partial class KKGameService
         RegisterHuntHandlers();
         RegisterChapter();
         RegisterItems();
+        RegisterElfCenter();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)
