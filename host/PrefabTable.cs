@@ -198,6 +198,7 @@ public static class PrefabTable
         RegisterSocial();
         RegisterShops();
         RegisterEquipment();
+        RegisterElfCenter();
         RegisterRaids();
         RegisterHunt();
         RegisterPromo();
@@ -324,6 +325,16 @@ public static class PrefabTable
     }
 
     //装备与铁匠铺
+    private static void RegisterElfCenter()
+    {
+        //精灵升级解锁技能的窗口: 换技能的面板与其中的上阵技能格是模板 (复制出的才激活), 技能格点选时记到面板上
+        const string CST_UNLOCK = "Characters/UnLockSkillWindow_UI Root";
+        EngineHost.RegisterPrefab(CST_UNLOCK, typeof(KKCharacterUnLockSkillWindow));
+        EngineHost.RegisterPrefabObject(CST_UNLOCK, "m_replaceItem", false, typeof(KKCharacterSkillUnlockSkillItem));
+        EngineHost.RegisterPrefabObject(CST_UNLOCK, "m_replaceItem/m_skillItem", false, typeof(KKUICharacterReplaceSkillItem));
+        EngineHost.RegisterPrefabReference(CST_UNLOCK, "m_replaceItem/m_skillItem", "m_unLockSkillItem", "m_replaceItem");
+    }
+
     private static void RegisterEquipment()
     {
         //选携带道具的窗口: 道具格模板 (点格子选中) 与 "没有道具" 的提示开始时隐藏

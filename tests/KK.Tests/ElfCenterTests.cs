@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using protocol;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +38,39 @@ public class ElfCenterTests
             Assert.Equal("2+20002", GameSession.Text(CST_SLOTS + "2+0/Btn/Start/data"));
             game.Run("click " + CST_PETS + "1+20001");
             Assert.Equal(Localization.Get("ACTIVITY_TITLE_76"), GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+        }
+    }
+
+    // 精灵培训的结算 (小光 16 级): 1 号训练位的火尾蜥攒了 700 经验, 从 2 级升到 5 级学会火花; 它已带满 4 个技能, 弹出解锁技能窗口:
+    // 没选要换掉的技能不能确定; 选撞击后确定, 火花上阵, 撞击换下
+    [Fact]
+    public void SettlingATrainedPetWithFourSkillsOffersTheUnlockedSkill()
+    {
+        const string CST_UNLOCK = "UnLockSkillWindow_UI Root(Clone)/m_replaceNode/m_replaceItem(Clone)/";
+        using (GameSession game = new GameSession())
+        {
+            KKPlatformDataMgr.SharedInstance().ParseConfig(File.ReadAllText(Path.Combine(EngineHost.DataPath, "StreamingAssets", "KKPlatform.xml")));
+            game.Login("xiaoguang", "123456");
+            game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_CITY + "m_nameLabel")), "the city");
+            game.Run("click " + CST_CITY + "m_foldBtn");
+            game.Run("click " + CST_CITY + "m_rightBtnNode/SpriteCenterButton(Clone)");
+            game.WaitFor(() => KKSingleton<KKUIDataMgr>.Instance.m_ElfCenterTraining.Count == 3, "the training slots");
+            game.Run("click " + CST_BODY + "Button/ElfTrainingBtn");
+            game.Run("click " + CST_SLOTS + "1+0/Btn/Cancel/Billing");
+            game.WaitFor(() => GameSession.Existing(CST_UNLOCK.TrimEnd('/')) != null, "the unlock skill window");
+            game.Step(0.5f);
+            Assert.Equal("LV.5", GameSession.Text(CST_SLOTS + "1+0/PetNLv"));
+            Assert.Equal("要让火尾蜥学会火花，换掉哪个技能？", GameSession.Text(CST_UNLOCK + "m_replaceLabel"));
+            Transform skills = GameHost.Find(CST_UNLOCK + "m_skillNode").transform;
+            Assert.Equal(4, skills.childCount);
+
+            game.Run("click \"" + CST_UNLOCK + "m_confirmBtn\"");
+            Assert.Equal(Localization.Get("PLEASE_REPLACE_SKILL"), GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            NGUIHost.Click(skills.GetChild(0).gameObject);
+            game.Run("click \"" + CST_UNLOCK + "m_confirmBtn\"");
+            game.WaitFor(() => GameSession.Existing("UnLockSkillWindow_UI Root(Clone)") == null, "the window closed");
+            List<Skill> usingSkills = KKCharacterDataMgr.SortSkill(KKCharacterDataMgr.SharedInstance().GetPbCard(20601).skills);
+            Assert.Equal(new[] { 400100004, 400100002, 400100003, 400100005 }, usingSkills.ConvertAll(k => k.skillId));
         }
     }
 }
