@@ -329,6 +329,9 @@ public static class PrefabTable
     {
         //精灵升级解锁技能的窗口: 换技能的面板与其中的上阵技能格是模板 (复制出的才激活), 技能格点选时记到面板上
         const string CST_UNLOCK = "Characters/UnLockSkillWindow_UI Root";
+        //精灵头像的等级标签在预制体里叫 LvLabel (精灵中心按这个名字找)
+        EngineHost.RegisterPrefab("Characters/UICharacterIconSet", typeof(KKUICharacterIconSet));
+        EngineHost.RegisterPrefabReference("Characters/UICharacterIconSet", "", "m_lvLabel", "LvLabel");
         EngineHost.RegisterPrefab(CST_UNLOCK, typeof(KKCharacterUnLockSkillWindow));
         EngineHost.RegisterPrefabObject(CST_UNLOCK, "m_replaceItem", false, typeof(KKCharacterSkillUnlockSkillItem));
         EngineHost.RegisterPrefabObject(CST_UNLOCK, "m_replaceItem/m_skillItem", false, typeof(KKUICharacterReplaceSkillItem));

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using protocol;
 using UnityEngine;
 using Xunit;
@@ -14,13 +13,12 @@ public class ElfCenterTests
     private const string CST_PETS = CST_BODY + "Training/Right/ElfCenterMapScroll(Clone)/KKScrollViewY/Grid/";
     private const string CST_SLOTS = CST_BODY + "Training/Left/KKScrollViewY(Clone)/Grid/";
 
-    // 精灵培训 (训练家 8 级, 5 级开启): 水泡龟放进 1 号训练位开始训练; 电光鼠占 2 号位后, 3 号位未开启, 小火没有空位
+    // 精灵培训 (训练家 8 级, 5 级开启): 水泡龟放进 1 号训练位开始训练; 电光鼠占 2 号位后, 3 号位未开启, 小火没有空位; 结束培训让出训练位
     [Fact]
     public void ElfCenterTrainsAPetUntilNoOpenSlotIsLeft()
     {
         using (GameSession game = new GameSession())
         {
-            KKPlatformDataMgr.SharedInstance().ParseConfig(File.ReadAllText(Path.Combine(EngineHost.DataPath, "StreamingAssets", "KKPlatform.xml")));
             game.EnterCity();
             game.Run("click " + CST_CITY + "m_foldBtn");
             game.Run("click " + CST_CITY + "m_rightBtnNode/SpriteCenterButton(Clone)");
@@ -38,6 +36,11 @@ public class ElfCenterTests
             Assert.Equal("2+20002", GameSession.Text(CST_SLOTS + "2+0/Btn/Start/data"));
             game.Run("click " + CST_PETS + "1+20001");
             Assert.Equal(Localization.Get("ACTIVITY_TITLE_76"), GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+
+            //结束培训: 水泡龟离开 1 号训练位
+            game.Run("click " + CST_SLOTS + "1+0/Btn/Cancel");
+            game.WaitFor(() => KKSingleton<KKUIDataMgr>.Instance.m_ElfCenterTraining[1].petId == 0, "the training ended");
+            Assert.Equal("Lv.6", GameSession.Text(CST_PETS + "3+20003/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/LvLabel"));
         }
     }
 
@@ -49,7 +52,6 @@ public class ElfCenterTests
         const string CST_UNLOCK = "UnLockSkillWindow_UI Root(Clone)/m_replaceNode/m_replaceItem(Clone)/";
         using (GameSession game = new GameSession())
         {
-            KKPlatformDataMgr.SharedInstance().ParseConfig(File.ReadAllText(Path.Combine(EngineHost.DataPath, "StreamingAssets", "KKPlatform.xml")));
             game.Login("xiaoguang", "123456");
             game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_CITY + "m_nameLabel")), "the city");
             game.Run("click " + CST_CITY + "m_foldBtn");

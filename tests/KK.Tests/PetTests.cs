@@ -71,7 +71,7 @@ public class PetTests
             OpenCharacterWindow(game);
 
             Assert.Equal("电光鼠", GameSession.Text(CST_WIN + "m_pveCardNode/1/m_characterSlot/UICharacterIconSet(Clone)/m_nameLabel"));
-            Assert.Equal("Lv.6", GameSession.Text(CST_WIN + "m_pveCardNode/2/m_characterSlot/UICharacterIconSet(Clone)/m_lvLabel"));
+            Assert.Equal("Lv.6", GameSession.Text(CST_WIN + "m_pveCardNode/2/m_characterSlot/UICharacterIconSet(Clone)/LvLabel"));
             Assert.Equal("Lv.12", GameSession.Text(CST_SHOW + "m_lvLabel"));
             Assert.Equal("300/1700", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
             Assert.Equal("[ffffff]火尾蜥[-]", GameSession.Text(CST_WIN + "m_abilityPanel/m_nameLabel"));

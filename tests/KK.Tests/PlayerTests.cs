@@ -58,8 +58,8 @@ public class PlayerTests
             Assert.Equal("10", GameSession.Text(CST_INFO + "Lv/Label"));
             Assert.Equal("1", GameSession.Text(CST_INFO + "Vip/Label"));
             Assert.Equal("820", GameSession.Text(CST_INFO + "Fighting/Num"));
-            Assert.Equal("Lv.10", GameSession.Text(CST_INFO + "PetIcon/Pos1/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/m_lvLabel"));
-            Assert.Equal("Lv.9", GameSession.Text(CST_INFO + "PetIcon/Pos2/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/m_lvLabel"));
+            Assert.Equal("Lv.10", GameSession.Text(CST_INFO + "PetIcon/Pos1/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/LvLabel"));
+            Assert.Equal("Lv.9", GameSession.Text(CST_INFO + "PetIcon/Pos2/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/LvLabel"));
             Assert.False(Active(CST_INFO + "Ranking"));
 
             Tap(game, CST_UI + "KKArenaRoleDetailed(Clone)");

@@ -25,7 +25,7 @@ public class RaidTests
             OpenPlunder(game);
             Assert.Equal("5/5", GameSession.Text(CST_PLUNDER + "m_plunderNumLabel"));
             Assert.Equal("800", GameSession.Text(CST_PLUNDER + "m_goldRewardLabel"));
-            Assert.Equal("Lv.5", GameSession.Text(CST_PLUNDER + "TargetTeam/slot0/UICharacterIconSet(Clone)/m_lvLabel"));
+            Assert.Equal("Lv.5", GameSession.Text(CST_PLUNDER + "TargetTeam/slot0/UICharacterIconSet(Clone)/LvLabel"));
 
             game.Run("click " + CST_PLUNDER + "m_attackBtn");
             Assert.Equal("1413", GameSession.Text(CST_UI + "InstanceDescWindow(Clone)/m_formationMgrPanel/m_combatPowerLabel"));
@@ -164,7 +164,7 @@ public class RaidTests
             game.EnterCity();
             OpenActivity(game, "5");
             game.WaitFor(() => GameSession.Text("ChampionUIRoot/LbCurGuan") == "1", "the champion road");
-            Assert.Equal("Lv.12", GameSession.Text("ChampionUIRoot/PetItemGrid/item0/m_petSlot/UICharacterIconSet(Clone)/m_lvLabel"));
+            Assert.Equal("Lv.12", GameSession.Text("ChampionUIRoot/PetItemGrid/item0/m_petSlot/UICharacterIconSet(Clone)/LvLabel"));
             Assert.Equal("今天还能重置3次", GameSession.Text("ChampionUIRoot/LbCurResetTime"));
 
             game.Run("drag " + CST_JOYSTICK + " 0 80 1");
