@@ -1,0 +1,36 @@
+// 游戏服务器替身 (非原服务器): 竞技场排行榜 (1607): 第一条是玩家自己, 其后是有排名的玩家按排名先后
+using System.Collections.Generic;
+using KKNetworkProtocol;
+using protocol;
+
+public partial class KKGameService
+{
+    // 排行榜的种类: 竞技场
+    private const int CST_RANKING_ARENA = 1;
+
+    private void RegisterArena()
+    {
+        m_handlers[ProtocolId.E_RECHARGE_ARENAS_MSG_1607] = ArenaRankings;
+    }
+
+    private void ArenaRankings(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        List<KKServerPlayer> ranked = Players().FindAll(p => p.Get<ArenaInfoSC>().ranking > 0);
+        ranked.Sort((a, b) => a.Get<ArenaInfoSC>().ranking.CompareTo(b.Get<ArenaInfoSC>().ranking));
+        ranked.Insert(0, player);
+        RankingTypeItem arena = new RankingTypeItem();
+        arena.type = CST_RANKING_ARENA;
+        foreach (KKServerPlayer p in ranked)
+        {
+            RankingItem item = new RankingItem();
+            item.ranking = p.Get<ArenaInfoSC>().ranking;
+            item.arenaScore = p.Get<ArenaInfoSC>().arenaScore;
+            item.pinfo = Card(p);
+            arena.rankingItems.Add(item);
+        }
+        RankingsSC sc = new RankingsSC();
+        sc.openings = CST_RANKING_ARENA.ToString();
+        sc.typeItems.Add(arena);
+        rsp.Add(ProtocolId.E_RECHARGE_ARENAS_MSG_1607, sc);
+    }
+}
