@@ -1,9 +1,8 @@
-using System;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 竞技场挑战以外的部分: 防守阵容的编辑 (KKEnterGameUI, 1502), 竞技场排行榜 (KKArenaChart, 1607)
+/// 竞技场挑战以外的部分: 防守阵容的编辑 (KKEnterGameUI, 1502), 竞技场排行榜 (KKArenaChart, 1607), 战报 (1605), 段位奖励
 /// </summary>
 public class ArenaTests
 {
@@ -47,6 +46,38 @@ public class ArenaTests
             Assert.Equal("小刚", GameSession.Text(CST_CHART + "Pos/Pos3/Pos/Name"));
             Assert.Equal("120", GameSession.Text(CST_CHART + "Own/10001/Ranking"));
             Assert.Equal("560", GameSession.Text(CST_CHART + "Own/10001/Fighting"));
+        }
+    }
+
+    [Fact]
+    public void BattleRecordsShowMyChallengesAndScore()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenArena(game);
+            game.Run("click " + CST_RANK_TIME + "PvpRecord");
+
+            string record = CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid/KKArenaRecordSub(Clone)/";
+            Assert.Equal("训练家阿龙", GameSession.Text(record + "Name1"));
+            Assert.Equal("积分 560", GameSession.Text(record + "Name"));
+            Assert.Equal("[00FF00]( +20 )[-]", GameSession.Text(record + "Name2"));
+        }
+    }
+
+    [Fact]
+    public void RewardsListDailyAndMonthlyRewardsPerLevel()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenArena(game);
+            game.Run("click " + CST_RANK_TIME + "GetAwards");
+
+            string level = CST_UI + "KKArenaReward(Clone)/KKScrollViewVertical(Clone)/Grid/KKArenaBattleRecordSub(Clone)/";
+            string amount = level + "View/Grid/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel";
+            Assert.Equal("青铜段位", GameSession.Text(level + "Icon/Name"));
+            Assert.Equal("50", GameSession.Text(amount));
+            game.Run("click " + CST_UI + "KKArenaReward(Clone)/CrystalButton");
+            Assert.Equal("200", GameSession.Text(amount));
         }
     }
 
