@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 竞技场挑战以外的部分: 防守阵容的编辑 (KKEnterGameUI, 1502), 竞技场排行榜 (KKArenaChart, 1607), 战报 (1605), 段位奖励
+/// 竞技场挑战以外的部分: 防守阵容的编辑 (KKEnterGameUI, 1502), 竞技场排行榜 (KKArenaChart, 1607), 战报 (1605), 段位奖励, 对手详情
 /// </summary>
 public class ArenaTests
 {
@@ -78,6 +78,21 @@ public class ArenaTests
             Assert.Equal("50", GameSession.Text(amount));
             game.Run("click " + CST_UI + "KKArenaReward(Clone)/CrystalButton");
             Assert.Equal("200", GameSession.Text(amount));
+        }
+    }
+
+    [Fact]
+    public void RivalDetailsShowHisScoreAndDefenceTeam()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenArena(game);
+            game.Run("click " + CST_UI + "KKArena/ActivityList/RolePos/1/Icon");
+
+            string rival = CST_UI + "KKArenaRoleDetailed2(Clone)/Bg2/";
+            Assert.Equal("训练家阿龙", GameSession.Text(rival + "Name/Name"));
+            Assert.Equal("600", GameSession.Text(rival + "Integration/Num"));
+            Assert.Equal("Lv.6", GameSession.Text(rival + "PetIcon/Pos1/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/m_lvLabel"));
         }
     }
 
