@@ -92,7 +92,7 @@ public class ArenaTests
             string rival = CST_UI + "KKArenaRoleDetailed2(Clone)/Bg2/";
             Assert.Equal("训练家阿龙", GameSession.Text(rival + "Name/Name"));
             Assert.Equal("600", GameSession.Text(rival + "Integration/Num"));
-            Assert.Equal("Lv.6", GameSession.Text(rival + "PetIcon/Pos1/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/m_lvLabel"));
+            Assert.Equal("Lv.6", GameSession.Text(rival + "PetIcon/Pos1/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/LvLabel"));
         }
     }
 
