@@ -205,6 +205,7 @@ public static class PrefabTable
         RegisterChapter();
         RegisterCityWindows();
         RegisterPetJobs();
+        RegisterLottery();
     }
 
     //章节宝箱, 扫荡结果, 买金币
@@ -528,5 +529,12 @@ public static class PrefabTable
         {
             go.transform.Find(path).GetComponent<UILabel>().text = text;
         }
+    }
+
+    private static void RegisterLottery()
+    {
+        //抽取结果等处的道具格: 品质框是 BgSprite (结果窗口按它的图名放品质特效)
+        EngineHost.RegisterPrefab("Windows/KKItemIcon", typeof(KKRegnRun));
+        EngineHost.RegisterPrefabReference("Windows/KKItemIcon", "", "bg", "BgSprite");
     }
 }

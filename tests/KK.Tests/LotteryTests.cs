@@ -1,0 +1,31 @@
+using Xunit;
+
+/// <summary>
+/// 抽取: 神殿与铁匠铺的十连, 抽取结果窗口, 进行中的活动
+/// </summary>
+public class LotteryTests
+{
+    private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
+    private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+
+    [Fact]
+    public void LightTempleTenDrawShowsTenPrizes()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_rightBtnNode/EgeButton(Clone)");
+            game.Step(1.0f);
+
+            game.Run("click " + CST_UI + "KKLightTemple/Body/Left/TenBtn");
+            string result = CST_UI + "KKLotteryResult/Body/ShowLotteryTen/Pos/";
+            //十个道具一个个亮出后, 再来一次的按钮是金币十连
+            game.WaitFor(() => GameSession.Text(CST_UI + "KKLotteryResult/Body/AgainrButton/Num") == "9000", "the again button");
+            Assert.Equal("2", GameSession.Text(CST_UI + "KKLotteryResult/Body/AgainrButton/data"));
+            Assert.Equal("2", GameSession.Text(result + "Pos2/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
+            Assert.Equal(3000, KKPlayer.sharedInstance().GetGold());
+            Assert.Equal(10, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
+        }
+    }
+}
