@@ -6,6 +6,7 @@ using Xunit;
 public class LotteryTests
 {
     private const string CST_HUD = "CityUIRoot/ChildRoot/CityMainUIController/";
+    private const string CST_SET = "CityUIRoot/ChildRoot/CityMapPanel/BuidingPanel/Scroll View(Layer1)/Root/BuildingSet/";
     private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
 
     [Fact]
@@ -26,6 +27,30 @@ public class LotteryTests
             Assert.Equal("2", GameSession.Text(result + "Pos2/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
             Assert.Equal(3000, KKPlayer.sharedInstance().GetGold());
             Assert.Equal(10, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
+        }
+    }
+
+    [Fact]
+    public void BlacksmithTenExtractShowsTenItemsAndNeedsTheGold()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click \"" + CST_SET + "LightTempleItem/BuildingCollider\"");
+            game.Step(0.5f);
+            string window = CST_UI + "ExtractequipmentWindow(Clone)/";
+            game.Run("click " + window + "m_goldTenExtractBtn");
+            string last = window + "m_tenItemNode/UIMateralForgingSlot(Clone)";
+            game.WaitFor(() => GameSession.Existing(last) != null && GameSession.Existing(last).transform.parent.GetChild(9).gameObject.activeSelf, "the ten items");
+            Assert.Equal("[50ff48]进化石碎片[-]", GameSession.Text(last + "/m_MateralNameLabel"));
+            Assert.Equal("9000", GameSession.Text(window + "m_tenNeedNumAgainLabel"));
+            Assert.Equal(19, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100200001));
+
+            //再来十连: 只剩 3000 金币, 服务器不给抽
+            game.Step(2.0f);
+            game.Run("click " + window + "m_goldTenAgainExtractBtn");
+            game.WaitFor(() => GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") == "金币不足", "the refusal");
+            Assert.Equal(3000, KKPlayer.sharedInstance().GetGold());
         }
     }
 }
