@@ -53,4 +53,25 @@ public class LotteryTests
             Assert.Equal(3000, KKPlayer.sharedInstance().GetGold());
         }
     }
+
+    [Fact]
+    public void WealMonthCardGoesToTheShopWithoutACard()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_wealBtn");
+            string show = CST_UI + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/";
+            game.WaitFor(() => GameSession.Existing(show + "Name") != null, "the weal");
+            Assert.Equal("月卡福利", GameSession.Text(show + "Name"));
+            string button = show + "ActivityStyle/Activity2/GetButton";
+            Assert.Equal("60", GameSession.Text(button + "/Pos/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
+
+            //还没有月卡: 按钮去商城的月卡页
+            game.Run("click " + button);
+            game.Step(0.5f);
+            Assert.True(GameHost.Find(CST_UI + "KKShop/OtherButton").GetComponent<UIToggle>().value);
+            Assert.Null(GameSession.Existing(CST_UI + "KKActivityIng"));
+        }
+    }
 }
