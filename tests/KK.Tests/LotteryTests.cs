@@ -74,4 +74,23 @@ public class LotteryTests
             Assert.Null(GameSession.Existing(CST_UI + "KKActivityIng"));
         }
     }
+
+    [Fact]
+    public void BlacksmithPreviewListsWhatGoldCanExtract()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click \"" + CST_SET + "LightTempleItem/BuildingCollider\"");
+            game.Step(0.5f);
+            string window = CST_UI + "ExtractequipmentWindow(Clone)/";
+            game.Run("click " + window + "m_goldPreviewBtn");
+            Assert.Equal("[50ff48]进化石碎片[-]", GameSession.Text(window + "m_forgematerialGrid/slot000/m_MateralNameLabel"));
+
+            //其他页: 不是材料也不是图纸的
+            game.Run("click " + window + "m_otherBtn");
+            Assert.Null(GameSession.Existing(window + "m_forgematerialGrid/slot000"));
+            Assert.Equal("[50ff48]力量头带[-]", GameSession.Text(window + "m_otherGrid/slot000/m_MateralNameLabel"));
+        }
+    }
 }
