@@ -536,6 +536,9 @@ public static class PrefabTable
         //抽取结果等处的道具格: 品质框是 BgSprite (结果窗口按它的图名放品质特效)
         EngineHost.RegisterPrefab("Windows/KKItemIcon", typeof(KKRegnRun));
         EngineHost.RegisterPrefabReference("Windows/KKItemIcon", "", "bg", "BgSprite");
+        //抽取结果的再来一次按钮: 钻石/金币图标默认不显示, 按抽取方式打开一个
+        EngineHost.RegisterPrefabObject("Windows/KKLotteryResult", "Body/AgainrButton/Icon1", false);
+        EngineHost.RegisterPrefabObject("Windows/KKLotteryResult", "Body/AgainrButton/Icon2", false);
         //活动展示里单个奖励 (样式 2) 的领取按钮: 按钮下的活动类型标签默认 "0"
         EngineHost.RegisterPrefabInit("Windows/KKActivityIngShow", go =>
             go.transform.Find("ActivityStyle/Activity2/GetButton/ActivityStyle").GetComponent<UILabel>().text = "0");

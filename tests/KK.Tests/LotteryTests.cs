@@ -10,7 +10,7 @@ public class LotteryTests
     private const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
 
     [Fact]
-    public void LightTempleTenDrawShowsTenPrizes()
+    public void LightTempleTenDrawShowsTenPrizesAndAgainNeedsTheGold()
     {
         using (GameSession game = new GameSession())
         {
@@ -27,6 +27,11 @@ public class LotteryTests
             Assert.Equal("2", GameSession.Text(result + "Pos2/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
             Assert.Equal(3000, KKPlayer.sharedInstance().GetGold());
             Assert.Equal(10, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
+
+            //再来十连: 金币不够, 不抽而打开点金
+            game.Run("click " + CST_UI + "KKLotteryResult/Body/AgainrButton");
+            Assert.NotNull(GameSession.Existing("BuyGoldWindow_UI Root(Clone)"));
+            Assert.NotNull(GameSession.Existing(CST_UI + "KKLotteryResult"));
         }
     }
 
