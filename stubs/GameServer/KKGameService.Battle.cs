@@ -195,5 +195,21 @@ public partial class KKGameService
         sc.glory = player.CountItem(CST_HONOR);
         rsp.Add(ProtocolId.E_RECHARGE_ARENAS_MSG_1604, sc);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, update);
+
+        //战报: 这次挑战排在最前
+        PlayerSC me = player.Get<PlayerSC>();
+        BattleRecord record = new BattleRecord { attackerId = me.id, attackerName = me.name, attackerLevel = me.level, attackerIconUrl = me.iconId, isAttackerWin = cs.isWin, score = arena.arenaScore };
+        if (target != null)
+        {
+            record.defenderId = target.playerId;
+            record.defenderName = target.name;
+            record.defenderLevel = target.level;
+            record.defenderIconUrl = target.iconUrl;
+            record.defenderVipLevel = target.vipLevel;
+            record.addScore = cs.isWin ? target.winAddScore : -rule.loseScore;
+        }
+        BattleRecordsSC records = player.Get<BattleRecordsSC>();
+        records.records.Insert(0, record);
+        player.Put(records);
     }
 }

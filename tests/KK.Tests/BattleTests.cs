@@ -230,6 +230,11 @@ public class BattleTests
             Assert.Equal("荣誉 +30", GameSession.Text(CST_RESULT + "m_arenaPanel/m_honorLabel"));
             game.Run("click " + CST_RESULT + "m_arenaPanel/m_backBtn");
             game.WaitFor(() => GameSession.Text(CST_ARENA + "ActivityShow/ChallengeTime/ChallengeTime") == "3/5", "the challenges left");
+
+            //战报里多了这一次
+            game.Run("click " + CST_ARENA + "ActivityShow/Records/RankTime/PvpRecord");
+            game.WaitFor(() => GameSession.Existing(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid") != null, "the records");
+            Assert.Equal(2, GameSession.Existing(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid").transform.childCount);
         }
     }
 
