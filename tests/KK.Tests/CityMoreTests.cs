@@ -76,9 +76,15 @@ public class CityMoreTests
             game.Run("click CityUIRoot/ChildRoot/Interaction/IntercationBtn2");
             game.WaitFor(() => GameSession.Text(CST_DIALOG) == "欢迎来到精灵的世界！我是青木博士。", "the professor");
             game.WaitFor(() => KKTaskController.GetInstance().IsCompleteTask(100001), "the visit");
-            NextLine(game);
-            NextLine(game);
-            game.WaitFor(() => GameSession.Existing(CST_REWARD) != null, "the task reward");
+            //点完对话 (慢机器上一句可能要多点一次), 等任务奖励
+            game.WaitFor(() =>
+            {
+                if (GameSession.Existing(CST_REWARD) == null && GameHost.Find("Main/DilogTouchScreenUIRoot/m_bgCollider").activeInHierarchy)
+                {
+                    NextLine(game);
+                }
+                return GameSession.Existing(CST_REWARD) != null;
+            }, "the task reward");
             Assert.True(KKTaskController.GetInstance().isCompleted(100001));
         }
     }
