@@ -108,6 +108,7 @@ public partial class KKGameService
     }
 
     // 回溯技能: 精灵身上被换下的技能 (不上阵) 换掉一个上阵技能, 占它的位置; 换下的留在精灵身上
+    // 学习技能: 精灵还没有的技能, 用掉规则 studySkills 里它的学习机, 学会后同样换掉一个上阵技能
     private void RecallSkill(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         CardStudySkillCS cs = Req<CardStudySkillCS>(cmd);
@@ -115,6 +116,19 @@ public partial class KKGameService
         Card card = cards.cards.Find(c => c.id == cs.cardId);
         Skill recalled = card == null ? null : card.skills.Find(s => s.skillId == cs.studySkillId && !s.@using);
         Skill replaced = card == null ? null : card.skills.Find(s => s.skillId == cs.replaceSkillId && s.@using);
+        List<int> study;
+        List<ItemMsg> cost = new List<ItemMsg>();
+        if (card != null && replaced != null && !card.skills.Exists(s => s.skillId == cs.studySkillId)
+            && m_state.Rule<Dictionary<string, List<int>>>("studySkills").TryGetValue(cs.studySkillId.ToString(), out study))
+        {
+            cost.Add(KKServerPlayer.Item(study[0], 1));
+            if (!CanPay(player, cost, ProtocolId.E_STUDY_SKILL_1423, rsp))
+            {
+                return;
+            }
+            recalled = new Skill { skillId = cs.studySkillId, level = 1, pp = study[1] };
+            card.skills.Add(recalled);
+        }
         if (recalled == null || replaced == null)
         {
             rsp.Error(ProtocolId.E_STUDY_SKILL_1423, "没有这个技能");
@@ -128,6 +142,10 @@ public partial class KKGameService
         GetCardsSC changed = new GetCardsSC();
         changed.cards.Add(card);
         rsp.Add(ProtocolId.E_STUDY_SKILL_1423, new CardStudySkillSC());
+        if (cost.Count > 0)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(cost.ConvertAll(i => KKServerPlayer.Item(i.itemId, -i.itemCount))));
+        }
         rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
     }
 

@@ -153,6 +153,29 @@ public class PetTests
         }
     }
 
+    // 学习机学技能: 学习面板里点有学习机的猛撞, 替换面板里换下撞击 (1423), 学习机用掉, 猛撞上阵
+    [Fact]
+    public void LearningASkillFromItsMachineSpendsTheMachine()
+    {
+        const string CST_SKILLS = CST_WIN + "m_skillPanel/";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_skillToggle");
+            game.Run("click " + CST_SKILLS + "m_studySkillBtn");
+            game.Run("click " + CST_SKILLS + "m_studyBoxSkillNode/m_growSkillItemPrefab(Clone)");
+            Assert.Equal("要让火尾蜥学会猛撞，换掉哪个技能？", GameSession.Text(CST_SKILLS + "m_replaceSkillPanel/m_replaceLabel"));
+
+            game.Step(0.1f);
+            NGUIHost.Click(GameHost.Find(CST_SKILLS + "m_replaceSkillPanel/m_usingSkillNode").transform.GetChild(0).gameObject);
+            game.Run("click " + CST_SKILLS + "m_replaceSkillPanel/m_replaceBtn");
+            WaitPopup(game, "替换成功");
+            game.Step(0.3f);
+            Assert.Equal(0, Count(150100001));
+            Assert.Equal("猛撞", ChildText(CST_SKILLS + "m_skillItemGrid", 0, "m_skillNameLab"));
+        }
+    }
+
     // 喝药水: 点药水格若干次, 关面板时提交 (1402), 等级经验以回复为准; 精灵到训练家等级 (8 级) 后不能再喝
     [Fact]
     public void ExpPotionsLevelThePetUpUntilTheTrainersLevel()

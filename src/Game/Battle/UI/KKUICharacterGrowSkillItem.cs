@@ -14,9 +14,14 @@ public class KKUICharacterGrowSkillItem : MonoBehaviour
     public GameObject m_lockState;      // 未解锁
     public UILabel m_lockLabel;
 
+    private int m_skillId;
+    private bool m_canStudy;
+
     public void Create(int skillId, KKUICharacterSkillPanel.SKILLTYPE type)
     {
         ShowSkill(skillId);
+        m_skillId = skillId;
+        m_canStudy = type == KKUICharacterSkillPanel.SKILLTYPE.E_STUDY_SKILL;
         KKUtils.ActiveGameObject(m_studyFlag, type == KKUICharacterSkillPanel.SKILLTYPE.E_STUDY_SKILL);
         KKUtils.ActiveGameObject(m_lockState, type == KKUICharacterSkillPanel.SKILLTYPE.E_LOCK_STUDY_SKILL);
         if (m_lockLabel != null)
@@ -35,6 +40,19 @@ public class KKUICharacterGrowSkillItem : MonoBehaviour
         {
             m_lockLabel.text = string.Format(Localization.Get("LOCK_SKILL"), demandLevel);
         }
+    }
+
+    // 有技能书可学时: 关掉学习面板, 在替换面板里选要换掉的上阵技能 (替换面板发 1423)
+    void OnClick()
+    {
+        if (!m_canStudy)
+        {
+            return;
+        }
+        KKUICharacterSkillPanel skillPanel = GetComponentInParent<KKUICharacterSkillPanel>();
+        skillPanel.m_studyPanel.SetActive(false);
+        skillPanel.m_replaceSkillPanel.SetActive(true);
+        skillPanel.m_replaceSkillPanel.GetComponent<KKUICharacterReplacePanel>().CreateUsingSkill(m_skillId);
     }
 
     private void ShowSkill(int skillId)
