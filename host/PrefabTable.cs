@@ -266,8 +266,14 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", "m_skillPanel", typeof(KKUICharacterSkillPanel));
         EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", CST_SKILL, false, typeof(KKUICharacterReplaceSkillItem));
         EngineHost.RegisterPrefabReference("UIWindows/CharacterWindow", CST_SKILL, "m_replacePanel", "m_skillPanel/m_replaceSkillPanel");
+        //左边的出战精灵一列, 每格高 85 (关窗口时按 y = -85·j 找第 j 只)
         EngineHost.RegisterPrefabInit("UIWindows/CharacterWindow", go =>
-            Object.DestroyImmediate(go.transform.Find(CST_SKILL).GetComponent<KKUICharacterReplaceSkillItem>().m_unLockSkillItem.gameObject));
+        {
+            Object.DestroyImmediate(go.transform.Find(CST_SKILL).GetComponent<KKUICharacterReplaceSkillItem>().m_unLockSkillItem.gameObject);
+            UIGrid cards = go.GetComponent<KKCharacterWindow>().m_pveCardNode;
+            cards.maxPerLine = 1;
+            cards.cellHeight = 85;
+        });
         //训练营: 选去训练的精灵放在待训练格里 (点它放回列表)
         EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
     }

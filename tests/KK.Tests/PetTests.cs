@@ -299,6 +299,19 @@ public class PetTests
         }
     }
 
+    // 关上主城打开的精灵界面: 按出战列表 (每格高 85) 发送阵容 (1502) 与跟随精灵 (2008), 阵容的回包后窗口关上
+    [Fact]
+    public void ClosingTheCharacterWindowSendsTheTeamAndCloses()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_closeBtn");
+            game.WaitFor(() => GameSession.Existing(CST_WIN.TrimEnd('/')) == null, "the character window to close");
+            Assert.Equal("20001,20002,20003,0,0,0", KKSingleton<KKUIDataMgr>.Instance.GetFormationPVE().m_FormationInfo);
+        }
+    }
+
     // 阵容窗口 (主城据点): 点列表里的水泡龟让它下阵, 关窗口时发送阵容, 主城的队伍形象随之变化
     [Fact]
     public void TeamsWindowSendsTheChangedFormationAndTheCityTeamFollows()
