@@ -556,6 +556,10 @@ public static class PrefabTable
         //抽取结果等处的道具格: 品质框是 BgSprite (结果窗口按它的图名放品质特效)
         EngineHost.RegisterPrefab("Windows/KKItemIcon", typeof(KKRegnRun));
         EngineHost.RegisterPrefabReference("Windows/KKItemIcon", "", "bg", "BgSprite");
+        //抽到的精灵格: 品质底图是 BgSprite1, 品质框是 BgSprite (结果窗口按底图的图名放品质特效)
+        EngineHost.RegisterPrefab("Characters/UICharacterReviewSlot", typeof(KKUICharacterReviewSlot));
+        EngineHost.RegisterPrefabReference("Characters/UICharacterReviewSlot", "", "depthBg", "BgSprite1");
+        EngineHost.RegisterPrefabReference("Characters/UICharacterReviewSlot", "", "bg", "BgSprite");
         //抽取结果的再来一次按钮: 钻石/金币图标默认不显示, 按抽取方式打开一个
         EngineHost.RegisterPrefabObject("Windows/KKLotteryResult", "Body/AgainrButton/Icon1", false);
         EngineHost.RegisterPrefabObject("Windows/KKLotteryResult", "Body/AgainrButton/Icon2", false);

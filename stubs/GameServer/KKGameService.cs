@@ -54,7 +54,6 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_UPDATE_BUILDING_1102] = UpgradeBuilding;
         m_handlers[ProtocolId.E_START_TRADING_MSG_1172] = StartTrading;
         m_handlers[ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182] = SelectLight;
-        m_handlers[ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201] = SummonOne;
         m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = ClaimActivityAward;
         m_handlers[ProtocolId.E_RECHARGE_LUCKWHEEL_MSG_7123] = SpinWheel;
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
@@ -619,54 +618,6 @@ public partial class KKGameService
         tower.remainTime = m_state.Rule<int>("lightCooldown");
         player.Put(tower);
         rsp.Add(ProtocolId.E_RECHARGE_LIGHTTOWER_MSG_1182, tower);
-    }
-
-    // 神殿抽一次: mode 2 金币 (消耗项 0), mode 1 钻石 (消耗项 2); 有免费次数且冷却已过时免费, 否则付消耗;
-    // 奖品按 lastCount 轮流取规则 lotteryPrizes 里该方式的 (lastCount 每抽一次减一, 到 0 后回到 9)
-    private void SummonOne(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
-    {
-        int mode = Req<SummonHeroCS>(cmd).mode;
-        MallInfoSC mall = player.Get<MallInfoSC>();
-        int index = mode == 2 ? 0 : (mode == 1 ? 2 : -1);
-        List<ItemMsg> prizes;
-        if (index < 0 || index >= mall.expendList.Count || !m_state.Rule<Dictionary<string, List<ItemMsg>>>("lotteryPrizes").TryGetValue(mode.ToString(), out prizes))
-        {
-            rsp.Error(ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201, "不能这样抽取");
-            return;
-        }
-        MallExpend expend = mall.expendList[index];
-        long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-        bool free = expend.freeCount > 0 && now - expend.prevTime >= expend.cooldownTime * 1000L;
-        int payItem = expend.expendType == 1 ? KKServerPlayer.CST_GOLD : KKServerPlayer.CST_CRYSTAL;
-        if (!free && player.CountItem(payItem) < expend.expendCount)
-        {
-            rsp.Error(ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201, expend.expendType == 1 ? "金币不足" : "钻石不足");
-            return;
-        }
-        ItemMsg prize = prizes[expend.lastCount % prizes.Count];
-        expend.lastCount = expend.lastCount > 0 ? expend.lastCount - 1 : 9;
-        if (free)
-        {
-            expend.freeCount--;
-            expend.prevTime = now;
-        }
-        player.Put(mall);
-
-        SummonHeroSC sc = new SummonHeroSC();
-        sc.operationId = expend.operationId;
-        sc.freeCount = expend.freeCount;
-        sc.prevTime = expend.prevTime;
-        sc.lastCount = expend.lastCount;
-        sc.lottery = new LotteryMsg();
-        sc.lottery.itemId = prize.itemId;
-        sc.lottery.count = prize.itemCount;
-        rsp.Add(ProtocolId.E_RECHARGE_HERO_ONE_MSG_7201, sc);
-        List<ItemMsg> changes = new List<ItemMsg> { KKServerPlayer.Item(prize.itemId, prize.itemCount) };
-        if (!free)
-        {
-            changes.Add(KKServerPlayer.Item(payItem, -expend.expendCount));
-        }
-        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(changes));
     }
 
     // 出售: 道具换金币 (规则 sellPrice)
