@@ -59,6 +59,62 @@ public class LotteryTests
         }
     }
 
+    //钻石池的预览: 钻石能抽到的 (得到精灵的卡牌, 宝箱, 学习机) 都在其他页
+    [Fact]
+    public void BlacksmithPreviewListsWhatCrystalCanExtract()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click \"" + CST_SET + "LightTempleItem/BuildingCollider\"");
+            game.Step(0.5f);
+            string window = CST_UI + "ExtractequipmentWindow(Clone)/";
+            game.Run("click " + window + "m_crystalPreviewBtn");
+            game.Run("click " + window + "m_otherBtn");
+            Assert.Equal("[41d7fe]电光鼠[-]", GameSession.Text(window + "m_otherGrid/slot000/m_MateralNameLabel"));
+            Assert.Equal("[50ff48]新手宝箱[-]", GameSession.Text(window + "m_otherGrid/slot002/m_MateralNameLabel"));
+        }
+    }
+
+    //碎片抽取: 付 10 个物理型英雄碎片抽到力量头带; 魔法型碎片只有 5 个, 服务器不给抽
+    [Fact]
+    public void FragmentExtractPaysTheFragmentsAndIsRefusedWithoutThem()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click \"" + CST_SET + "LightTempleItem/BuildingCollider\"");
+            game.Step(0.5f);
+            string window = CST_UI + "ExtractequipmentWindow(Clone)/";
+            game.Run("click " + window + "m_friendOnceExtractBtn");
+            game.Run("click " + window + "m_pdBtn");
+            game.WaitFor(() => GameSession.Text(window + "m_itemNameLabel") == "[50ff48]力量头带[-]", "the extracted item");
+            Assert.Equal(0, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(110000015));
+
+            game.Run("click " + window + "m_mdBtn");
+            game.WaitFor(() => GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") == "碎片不足", "the refusal");
+            Assert.Equal(5, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(110000016));
+        }
+    }
+
+    //神殿免费的钻石抽一次抽到精灵: 精灵加到玩家的精灵里 (1401), 弹出得到精灵的窗口
+    [Fact]
+    public void APetPrizeJoinsThePetsAndShowsTheGetPetWindow()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_rightBtnNode/EgeButton(Clone)");
+            game.Step(1.0f);
+
+            game.Run("click " + CST_UI + "KKLightTemple/Body/Between/OneBtn");
+            game.WaitFor(() => GameSession.Existing("GetPetWindow_UI Root(Clone)") != null, "the get-pet window");
+            Assert.Equal("电光鼠", GameSession.Text("GetPetWindow_UI Root(Clone)/m_nameLabel"));
+            Assert.Equal(4, KKCharacterDataMgr.SharedInstance().GetPbCharacterList().Count);
+        }
+    }
+
     [Fact]
     public void WealMonthCardGoesToTheShopWithoutACard()
     {
