@@ -97,6 +97,9 @@ public partial class KKGameService
             }
         }
         player.Put(cards);
+        // 战斗中用掉的背包道具: num 为用后背包里剩下的数量 (携带的树果 cardId 不为 0, 不在背包里); 客户端已自己扣过, 不推送
+        player.AddItems(cs.usedItem.FindAll(u => u.cardId == 0 && player.CountItem(u.itemId) > u.num)
+            .ConvertAll(u => KKServerPlayer.Item(u.itemId, u.num - player.CountItem(u.itemId))));
         rsp.Add(ProtocolId.E_BATTLE_RESULT_1203, sc);
         if (win && start.levelId != 0)
         {
