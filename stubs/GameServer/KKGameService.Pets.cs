@@ -15,6 +15,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_CHARACTER_SUMMON_1408] = SummonCard;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407] = UpgradeSkills;
         m_handlers[ProtocolId.E_STUDY_SKILL_1423] = RecallSkill;
+        m_handlers[ProtocolId.E_SORT_SKILL_1425] = SortSkills;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_QUALITY_1404] = (a, p, cmd, rsp) =>
         {
             CardUpQualityCS cs = Req<CardUpQualityCS>(cmd);
@@ -146,6 +147,25 @@ public partial class KKGameService
         {
             rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(cost.ConvertAll(i => KKServerPlayer.Item(i.itemId, -i.itemCount))));
         }
+        rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
+    }
+
+    // 技能排序: 客户端按新顺序列出上阵技能, 依次为第 1, 2, ... 个
+    private void SortSkills(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        SwapSkillOrderCS cs = Req<SwapSkillOrderCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Card card = cards.cards.Find(c => c.id == cs.cardId);
+        if (card == null || !cs.skillId.TrueForAll(id => card.skills.Exists(s => s.skillId == id && s.@using)))
+        {
+            rsp.Error(ProtocolId.E_SORT_SKILL_1425, "没有这个技能");
+            return;
+        }
+        card.skills.ForEach(s => s.order = s.@using ? cs.skillId.IndexOf(s.skillId) + 1 : 0);
+        player.Put(cards);
+        GetCardsSC changed = new GetCardsSC();
+        changed.cards.Add(card);
+        rsp.Add(ProtocolId.E_SORT_SKILL_1425, new SwapSkillOrderSC());
         rsp.Add(ProtocolId.E_GET_CHARACTER_LIST_1401, changed);
     }
 
