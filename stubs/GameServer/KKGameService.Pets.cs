@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 精灵养成 (经验药水, 技能升级, 进阶, 升星, 进化, 召唤) 与精灵中心的锁定, 放生; 规则取自 state.json 的 m_rules
+// 游戏服务器替身 (非原服务器): 精灵养成 (经验药水, 技能升级, 进阶, 升星, 进化, 召唤, 个体值改造与备份, 羁绊技能升级), 精灵恢复与精灵中心的锁定, 放生; 规则取自 state.json 的 m_rules
 // 成功时回包之后推送扣除的道具 (7002) 与改动后的精灵 (1401, 只有这一只)
 using System;
 using System.Collections.Generic;
@@ -7,6 +7,29 @@ using protocol;
 
 public partial class KKGameService
 {
+    // 个体值改造第 n 次的花费 (规则 ivReset 第 n 行, 之后都按最后一行): 改造本身, 锁定 k 项时另加 lockCost 第 k 行
+    private class IvResetRule
+    {
+        public List<ItemMsg> cost = new List<ItemMsg>();
+        public List<List<ItemMsg>> lockCost = new List<List<ItemMsg>>();
+    }
+
+    // 精灵满血的算法所需的表 (规则 petHp): 各精灵的基础生命, 按品质 (0 起) 与星级 (1 起) 的生命系数
+    private class PetHpRule
+    {
+        public Dictionary<string, int> baseHp = new Dictionary<string, int>();
+        public List<float> quality = new List<float>();
+        public List<float> star = new List<float>();
+    }
+
+    // 精灵恢复 (规则 petRecover): 按 VIP 等级每天免费的次数与付费的额外次数, 第 n 次额外恢复的钻石; 在这些区域 (有精灵中心的城镇) 恢复不限次数也不计数
+    private class RecoverRule
+    {
+        public List<int[]> times = new List<int[]>();
+        public List<int> prices = new List<int>();
+        public List<int> centreAreas = new List<int>();
+    }
+
     private void RegisterPetHandlers()
     {
         m_handlers[ProtocolId.E_CHARACTER_USING_EXP_POTION_1402] = UseExpPotions;
@@ -15,6 +38,11 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_CHARACTER_SUMMON_1408] = SummonCard;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_SKILL_1407] = UpgradeSkills;
         m_handlers[ProtocolId.E_STUDY_SKILL_1423] = RecallSkill;
+        m_handlers[ProtocolId.E_CHARACTER_RESET_1410] = ResetAbilities;
+        m_handlers[ProtocolId.E_COPY_ABILITY_1426] = BackupAbilities;
+        m_handlers[ProtocolId.E_RESTORE_ABILITY_1427] = RestoreAbilities;
+        m_handlers[ProtocolId.E_UPGRADE_COMBINE_SKILL_1432] = UpgradeFetter;
+        m_handlers[ProtocolId.E_PET_RECOVER_1422] = HealCards;
         m_handlers[ProtocolId.E_CHARACTER_UPGRADE_QUALITY_1404] = (a, p, cmd, rsp) =>
         {
             CardUpQualityCS cs = Req<CardUpQualityCS>(cmd);
@@ -310,5 +338,166 @@ public partial class KKGameService
             player.Put(fetters);
             rsp.Add(ProtocolId.E_FETTER_INTIMACY_1431, added);
         }
+    }
+
+    // 个体值改造: 没锁定的各项 (类型 1..6) 重新随机为 0..31, 锁定的不变, 改造次数加一; 花费按规则 ivReset, 锁定太多项回 ErrSC
+    private void ResetAbilities(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CardResetIndividualAbilityCS cs = Req<CardResetIndividualAbilityCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Card card = cards.cards.Find(c => c.id == cs.cardId);
+        List<IvResetRule> rules = m_state.Rule<List<IvResetRule>>("ivReset");
+        IvResetRule rule = rules[Math.Min(card == null ? 0 : card.individualAbilityResetTimes, rules.Count - 1)];
+        if (card == null || cs.lockAttrs.Count > rule.lockCost.Count)
+        {
+            rsp.Error(ProtocolId.E_CHARACTER_RESET_1410, card == null ? "没有这只精灵" : "不能锁定这么多项");
+            return;
+        }
+        List<ItemMsg> cost = new List<ItemMsg>(rule.cost);
+        if (cs.lockAttrs.Count > 0)
+        {
+            cost.AddRange(rule.lockCost[cs.lockAttrs.Count - 1]);
+        }
+        if (!CanPay(player, cost, ProtocolId.E_CHARACTER_RESET_1410, rsp))
+        {
+            return;
+        }
+        List<Ability> abilities = new List<Ability>();
+        for (int type = 1; type <= 6; type++)
+        {
+            Ability old = card.individualAbility.Find(a => a.type == type);
+            abilities.Add(new Ability { type = type, value = cs.lockAttrs.Contains(type) && old != null ? old.value : m_random.Next(32) });
+        }
+        card.individualAbility = abilities;
+        card.individualAbilityResetTimes++;
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_CHARACTER_RESET_1410, new CardResetIndividualAbilitySC());
+        PushCardChange(player, card, cost, rsp);
+    }
+
+    // 个体值备份: 当前的个体值成为精灵唯一的一份备份 (individualAbilitiesHistory), 不花费
+    private void BackupAbilities(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Card card = cards.cards.Find(c => c.id == Req<BackupIndividualAbilitiesCS>(cmd).cardId);
+        if (card == null)
+        {
+            rsp.Error(ProtocolId.E_COPY_ABILITY_1426, "没有这只精灵");
+            return;
+        }
+        AbilitiesHistory backup = new AbilitiesHistory();
+        backup.ability.AddRange(card.individualAbility);
+        card.individualAbilitiesHistory = new List<AbilitiesHistory> { backup };
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_COPY_ABILITY_1426, new BackupIndividualAbilitiesSC());
+        PushCardChange(player, card, new List<ItemMsg>(), rsp);
+    }
+
+    // 个体值还原: 备份的个体值成为当前的 (备份留着); 没有备份回 ErrSC
+    private void RestoreAbilities(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        Card card = cards.cards.Find(c => c.id == Req<RestoreIndividualAbilitiesCS>(cmd).cardId);
+        if (card == null || card.individualAbilitiesHistory.Count == 0)
+        {
+            rsp.Error(ProtocolId.E_RESTORE_ABILITY_1427, card == null ? "没有这只精灵" : "还没有备份");
+            return;
+        }
+        card.individualAbility = new List<Ability>(card.individualAbilitiesHistory[0].ability);
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_RESTORE_ABILITY_1427, new RestoreIndividualAbilitiesSC());
+        PushCardChange(player, card, new List<ItemMsg>(), rsp);
+    }
+
+    // 羁绊技能升级: 玩家有这个羁绊, 技能等级低于训练家等级且未到顶 (规则 fetterUpgradeCost 的行数); 花费按当前等级取一行, 推送扣除与升级后的羁绊 (1431)
+    private void UpgradeFetter(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int groupId = Req<UpCombineSkillCS>(cmd).groupId;
+        List<List<ItemMsg>> costs = m_state.Rule<List<List<ItemMsg>>>("fetterUpgradeCost");
+        CombineSkillInfosSC fetters = player.Get<CombineSkillInfosSC>();
+        CombineSkillInfo fetter = fetters.csinfos.Find(f => f.groupId == groupId);
+        if (fetter == null || fetter.level >= player.Get<PlayerSC>().level || fetter.level >= costs.Count)
+        {
+            rsp.Error(ProtocolId.E_UPGRADE_COMBINE_SKILL_1432, fetter == null ? "还没有这个羁绊" : "羁绊技能等级已满");
+            return;
+        }
+        List<ItemMsg> cost = costs[fetter.level - 1];
+        if (!CanPay(player, cost, ProtocolId.E_UPGRADE_COMBINE_SKILL_1432, rsp))
+        {
+            return;
+        }
+        fetter.level++;
+        player.Put(fetters);
+        CombineSkillInfosSC changed = new CombineSkillInfosSC();
+        changed.csinfos.Add(fetter);
+        rsp.Add(ProtocolId.E_UPGRADE_COMBINE_SKILL_1432, null);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(cost.ConvertAll(i => KKServerPlayer.Item(i.itemId, -i.itemCount))));
+        rsp.Add(ProtocolId.E_FETTER_INTIMACY_1431, changed);
+    }
+
+    // 精灵恢复: 所列精灵回满血 (MaxHp), 上阵技能回满 PP (规则 skillPp), 清除异常状态; 客户端自己算同样的满值, 不推送精灵
+    // 在有精灵中心的城镇里免费且不计数; 别处先用今天的免费次数, 用完后按价付钻石用额外次数, 都用完回 ErrSC; 计数推送 1400
+    private void HealCards(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        CardResumeCS cs = Req<CardResumeCS>(cmd);
+        GetCardsSC cards = player.Get<GetCardsSC>();
+        List<Card> healed = cards.cards.FindAll(c => cs.cardId.Contains(c.id));
+        if (healed.Count != cs.cardId.Count)
+        {
+            rsp.Error(ProtocolId.E_PET_RECOVER_1422, "没有这只精灵");
+            return;
+        }
+        RecoverRule rule = m_state.Rule<RecoverRule>("petRecover");
+        CardDataSC times = player.Get<CardDataSC>();
+        bool counted = !rule.centreAreas.Contains(player.Get<SceneSC>().sceneId);
+        int[] vipTimes = rule.times[Math.Min(player.Get<GetVipInfoSC>().vipLv, rule.times.Count - 1)];
+        int extra = times.resumeTimes - vipTimes[0];
+        List<ItemMsg> cost = new List<ItemMsg>();
+        if (counted && extra >= 0)
+        {
+            if (extra >= vipTimes[1] || extra >= rule.prices.Count)
+            {
+                rsp.Error(ProtocolId.E_PET_RECOVER_1422, "今天的恢复次数已用完");
+                return;
+            }
+            cost.Add(KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, rule.prices[extra]));
+            if (!CanPay(player, cost, ProtocolId.E_PET_RECOVER_1422, rsp))
+            {
+                return;
+            }
+        }
+        Dictionary<string, int> pp = m_state.Rule<Dictionary<string, int>>("skillPp");
+        foreach (Card card in healed)
+        {
+            card.hp = MaxHp(card);
+            card.buff.Clear();
+            card.skills.FindAll(s => s.@using && pp.ContainsKey(s.skillId.ToString())).ForEach(s => s.pp = pp[s.skillId.ToString()]);
+        }
+        player.Put(cards);
+        rsp.Add(ProtocolId.E_PET_RECOVER_1422, new CardResumeSC());
+        if (cost.Count > 0)
+        {
+            rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(cost.ConvertAll(i => KKServerPlayer.Item(i.itemId, -i.itemCount))));
+        }
+        if (counted)
+        {
+            times.resumeTimes++;
+            player.Put(times);
+            rsp.Add(ProtocolId.E_CHARACTER_DATA_1400, times);
+        }
+    }
+
+    // 满血, 与客户端 KKCharacterDataMgr.GetCharacterAbility 同一算法 (单精度):
+    // (基础生命 * (品质系数 + 星级系数) + 个体值 (v + v^6 / 8.875037e8 * 300) + 2 * 努力值) * 等级 * 0.01 + 100 + 等级 * 10
+    private int MaxHp(Card card)
+    {
+        PetHpRule rule = m_state.Rule<PetHpRule>("petHp");
+        Ability iv = card.individualAbility.Find(a => a.type == 1);
+        Ability hard = card.hardAbility.Find(a => a.type == 1);
+        float personal = iv == null ? 0 : iv.value;
+        personal += (float)Math.Pow(personal, 6) / 8.875037e8f * 300;
+        int baseHp = rule.baseHp[card.cardId.ToString()];
+        float hp = (baseHp * (rule.quality[card.quality] + rule.star[card.star - 1]) + personal + (hard == null ? 0 : hard.value) * 2) * card.level * 0.01f + 100 + card.level * 10;
+        return (int)hp;
     }
 }

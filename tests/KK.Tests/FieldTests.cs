@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// 野外: 摇杆走动与小地图, 传送点与地图窗口传送 (2005 -> 区域场景), 和 NPC 对话, 草丛遇敌
+/// 野外: 摇杆走动与小地图, 传送点与地图窗口传送 (2005 -> 区域场景), 和 NPC 对话, 草丛遇敌, 野外的精灵恢复
 /// </summary>
 public class FieldTests
 {
@@ -113,6 +113,29 @@ public class FieldTests
             }, "an encounter");
             game.WaitFor(() => KKBattleDataMgr.SharedInstance().m_currInstanceInfo != null, "the battle");
             Assert.Equal(180100001, KKBattleDataMgr.SharedInstance().m_currInstanceInfo.m_localLevelInfo.m_waveList[0].m_enemyList[0].m_id);
+        }
+    }
+
+    //一号道路上点恢复按钮: 出战的火尾蜥回满血 (1422), 用掉一次免费恢复; 回到登录窗口再进游戏, 满血与次数都是服务器记下的
+    [Fact]
+    public void HealOnTheRouteIsKeptByTheServer()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            ToRoute(game);
+            Assert.Equal(127, KKCharacterDataMgr.SharedInstance().GetPbCard(20001).hp);
+            game.Run("click \"CityUIRoot/ChildRoot/CityMainUIController/m_fieldRightBtns/m_undragableItemsRoot/RecoverButton(Clone)\"");
+            game.WaitFor(() => KKCharacterRecoverData.GetInstance().m_useRecoverTimes == 1, "the heal");
+            Assert.Equal(225, KKCharacterDataMgr.SharedInstance().GetPbCard(20001).hp);
+
+            KKAppManager.GobackToLoginWindow();
+            game.WaitFor(() => GameHost.Find("KKLoginWindow") != null && GameHost.Find("CityUIRoot") == null, "the login window");
+            KKLoginWindow.m_currSelectedServerInfo = null;
+            game.EnterCity();
+            game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetPbCard(20001) != null, "the pets");
+            Assert.Equal(225, KKCharacterDataMgr.SharedInstance().GetPbCard(20001).hp);
+            Assert.Equal(1, KKCharacterRecoverData.GetInstance().m_useRecoverTimes);
         }
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using protocol;
 using UnityEngine;
@@ -13,6 +14,7 @@ public class PetTests
     private const string CST_SHOW = CST_WIN + "CharacterShowPanel(Clone)/";
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
     private const string CST_GOLD = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_goldLabel";
+    private const string CST_CRYSTAL = "CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_crystalLabel";
     private const int CST_STONE = 130100001;
     private const string CST_TEAM = "UIWindowRoot/Camera/ChildRoot/KKUISystem/TeamsWindow(Clone)/";
     private const string CST_ELF = "UIWindowRoot/Camera/ChildRoot/KKUISystem/ElfCenter/Body/MyComputer/";
@@ -56,6 +58,12 @@ public class PetTests
     private static string Sprite(string path)
     {
         return GameHost.Find(path).GetComponent<UISprite>().spriteName;
+    }
+
+    // 个体值 (类型 1..6 依次) 连成一行
+    private static string Values(List<Ability> abilities)
+    {
+        return string.Join(",", abilities.ConvertAll(a => a.value));
     }
 
     private static void WaitPopup(GameSession game, string text)
@@ -458,6 +466,94 @@ public class PetTests
             game.Run("click \"" + CST_SWITCH + "m_rightBtn\"");
             game.WaitFor(() => KKBattleEntityManager.GetCurrPlayerEntity().m_cardInfo.id == 20002, "the switch");
             Assert.Null(GameSession.Existing(CST_SWITCH.TrimEnd('/')));
+        }
+    }
+
+    // 个体值改造 (1410): 第一次付 20 钻石, 六项重新随机; 锁定生命再改造, 付第二次的 40 加锁定一项的 20, 生命不变
+    [Fact]
+    public void IvResetPaysTheResetRowAndKeepsTheLockedValue()
+    {
+        const string CST_RESET = CST_WIN + "m_resetPanel/";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_RESET + "m_resetBtn");
+            game.WaitFor(() => Pet(20001).individualAbilityResetTimes == 1, "the reset");
+            Assert.Equal("280", GameSession.Text(CST_CRYSTAL));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, Pet(20001).individualAbility.ConvertAll(a => a.type));
+            Assert.True(Pet(20001).individualAbility.TrueForAll(a => a.value >= 0 && a.value <= 31));
+            int hp = Pet(20001).individualAbility[0].value;
+
+            game.Step(0.5f);
+            game.Run("click " + CST_RESET + "m_hpLabel");
+            game.Run("click " + CST_RESET + "m_resetBtn");
+            game.WaitFor(() => Pet(20001).individualAbilityResetTimes == 2, "the second reset");
+            Assert.Equal("220", GameSession.Text(CST_CRYSTAL));
+            Assert.Equal(hp, Pet(20001).individualAbility[0].value);
+        }
+    }
+
+    // 个体值备份 (1426) 与还原 (1427): 改造过的个体值备份到精灵上, 再改造一次后还原回备份的值
+    [Fact]
+    public void BackedUpValuesAreRestoredAfterAnotherReset()
+    {
+        const string CST_RESET = CST_WIN + "m_resetPanel/";
+        const string CST_QUERY = "\"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_RESET + "m_resetBtn");
+            game.WaitFor(() => Pet(20001).individualAbilityResetTimes == 1, "the reset");
+            game.Step(0.5f);
+            game.Run("click " + CST_RESET + "m_copyBtn");
+            game.Run("click " + CST_RESET + "m_copyValue/m_copyValueBtn");
+            game.Step(0.5f);
+            game.Run("click " + CST_QUERY);
+            game.WaitFor(() => Pet(20001).individualAbilitiesHistory.Count == 1, "the backup");
+            string backup = Values(Pet(20001).individualAbilitiesHistory[0].ability);
+            Assert.Equal(backup, Values(Pet(20001).individualAbility));
+
+            game.Run("click " + CST_RESET + "m_resetBtn");
+            game.WaitFor(() => Pet(20001).individualAbilityResetTimes == 2, "the second reset");
+            game.Step(0.5f);
+            game.Run("click " + CST_RESET + "m_copyBtn");
+            game.Run("click " + CST_RESET + "m_copyValue/m_restoreValueBtn");
+            game.Step(0.5f);
+            game.Run("click " + CST_QUERY);
+            game.WaitFor(() => Values(Pet(20001).individualAbility) == backup, "the restore");
+            Assert.Equal(1, Pet(20001).individualAbilitiesHistory.Count);
+        }
+    }
+
+    // 羁绊技能升级 (1432): 兑换码得到叶芽兽成了羁绊, 从新羁绊窗口进羁绊页升到 2 级, 付 1000 金币与 5 个进阶石, 等级记在羁绊上
+    [Fact]
+    public void FetterSkillUpgradePaysTheLevelRowAndKeepsTheLevel()
+    {
+        const string CST_FETTER = "NewFetterWindow_UI Root(Clone)/";
+        const string CST_UI = "UIWindowRoot/Camera/ChildRoot/KKUISystem/";
+        using (GameSession game = new GameSession())
+        {
+            EnterCity(game);
+            game.Run("click " + CST_CITY + "m_portraitBtn");
+            game.Step(0.2f);
+            game.Run("click \"SystemSetting_Root(Clone)/m_exchangeCDkeyBtn\"");
+            game.Run("type \"SystemSetting_Root(Clone)/m_CDkeyInput\" PIKAPIKA");
+            game.Run("click \"SystemSetting_Root(Clone)/m_confirmExchangeBtn\"");
+            game.WaitFor(() => KKCharacterDataMgr.SharedInstance().m_newFetterComingList.Count == 1, "the new fetter");
+            game.Run("click " + CST_CITY + "m_foldBtn");
+            game.Run("click " + CST_CITY + "m_rightBtnNode/BagButton(Clone)");
+            game.Step(0.2f);
+            game.Run("click " + CST_UI + "BackpackWindow(Clone)/m_closeBtn");
+            game.WaitFor(() => GameSession.Existing(CST_FETTER.TrimEnd('/')) != null, "the new fetter window");
+            game.Step(0.1f);
+            game.Run("click \"" + CST_FETTER + "m_viewBtn\"");
+            game.Step(0.2f);
+
+            game.Run("click " + CST_UI + "HeroesWindow(Clone)/m_fetterPanelCS/m_itemGrid/NewFetterCollectedItem_000/m_upgradeBtn");
+            game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetFetterIntimacyList()[0].level == 2, "the upgrade");
+            Assert.Equal("11000", GameSession.Text(CST_GOLD));
+            Assert.Equal(1, Count(CST_STONE));
+            Assert.Equal("森林之火 Lv.2", GameSession.Text(CST_UI + "HeroesWindow(Clone)/m_fetterPanelCS/m_itemGrid/NewFetterCollectedItem_000/m_skillNameLabel"));
         }
     }
 
