@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 精灵中心: 精灵培训 (训练位)
+/// 精灵中心: 精灵培训 (训练位), 重生池, 大自然 (图鉴), 仓库扩容
 /// </summary>
 public class ElfCenterTests
 {
@@ -73,6 +73,74 @@ public class ElfCenterTests
             game.WaitFor(() => GameSession.Existing("UnLockSkillWindow_UI Root(Clone)") == null, "the window closed");
             List<Skill> usingSkills = KKCharacterDataMgr.SortSkill(KKCharacterDataMgr.SharedInstance().GetPbCard(20601).skills);
             Assert.Equal(new[] { 400100004, 400100002, 400100003, 400100005 }, usingSkills.ConvertAll(k => k.skillId));
+        }
+    }
+
+    // 重生池 (小刚): 点不在阵容里的 3 级叶芽兽预览返还 (1 瓶经验药水), 确认后付 20 钻石, 它回到 1 级, 药水进背包
+    [Fact]
+    public void RebirthPaysCrystalsAndTakesThePetBackToLevelOne()
+    {
+        const string CST_RESET = CST_BODY + "Reset/";
+        using (GameSession game = new GameSession())
+        {
+            game.Login("xiaogang", "123456");
+            game.WaitFor(() => !string.IsNullOrEmpty(GameSession.Text(CST_CITY + "m_nameLabel")), "the city");
+            game.Run("click " + CST_CITY + "m_foldBtn");
+            game.Run("click " + CST_CITY + "m_rightBtnNode/SpriteCenterButton(Clone)");
+            game.WaitFor(() => GameSession.Existing(CST_BODY + "Button/ElfResetBtn") != null, "the elf center");
+            game.Run("click " + CST_BODY + "Button/ElfResetBtn");
+            Assert.Equal("20103", GameSession.Text(CST_RESET + "Right/ElfCenterMapScroll(Clone)/KKScrollViewY/Grid/1/data"));
+
+            game.Run("click " + CST_RESET + "Right/ElfCenterMapScroll(Clone)/KKScrollViewY/Grid/1");
+            game.WaitFor(() => GameSession.Existing(CST_RESET + "Left/KKScrollViewY_TX(Clone)/Grid/0") != null, "the returned items");
+            Assert.Equal("1", GameSession.Text(CST_RESET + "Left/KKScrollViewY_TX(Clone)/Grid/0/UIItemIconSet(Clone)/AmountLabel"));
+            game.Run("click " + CST_RESET + "Left/Btn/ResetBtn");
+            game.Step(0.2f);
+            game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
+            game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetPbCard(20103).level == 1, "the rebirth");
+            Assert.Equal(580, KKPlayer.sharedInstance().GetCrystal());
+            Assert.Equal(1, KKItemDataMgr.SharedInstance().GetPbItemInfo(100400001).itemCount);
+        }
+    }
+
+    // 大自然: 图鉴 (1660) 按玩家拥有的精灵点亮, 小智有的电光鼠显示名字, 没有的叶芽兽是问号
+    [Fact]
+    public void ElfHomeNamesThePetsThePlayerOwns()
+    {
+        const string CST_HOME = CST_BODY + "Home/Right/";
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_CITY + "m_foldBtn");
+            game.Run("click " + CST_CITY + "m_rightBtnNode/SpriteCenterButton(Clone)");
+            game.WaitFor(() => GameSession.Existing(CST_BODY + "Button/ElfHomeBtn") != null, "the elf center");
+            //图鉴 (1660) 与训练位 (1681) 同时请求: 回包到了以后点开的大自然才按它点亮
+            game.WaitFor(() =>
+            {
+                game.Run("click " + CST_BODY + "Button/ElfHomeBtn");
+                return GameSession.Text(CST_HOME + "HaveGetNum") == "3";
+            }, "the handbook");
+            Assert.Equal("电光鼠", GameSession.Text(CST_HOME + "ElfCenterMapScroll_Home(Clone)/KKScrollViewY/Grid/2/Name"));
+            Assert.Equal("？ ？ ？", GameSession.Text(CST_HOME + "ElfCenterMapScroll_Home(Clone)/KKScrollViewY/Grid/1/Name"));
+        }
+    }
+
+    // 仓库扩容 (7006): 点锁住的格子, 付金币扩到下一档 (pmStore: 30 格, 5000 金币), 容量与金币随推送 (7002) 更新
+    [Fact]
+    public void ExpandingThePetStorePaysGoldForTheNextTier()
+    {
+        const string CST_COMPUTER = CST_BODY + "MyComputer/";
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_CITY + "m_foldBtn");
+            game.Run("click " + CST_CITY + "m_rightBtnNode/SpriteCenterButton(Clone)");
+            game.WaitFor(() => GameSession.Text(CST_COMPUTER + "Right/MapHome") == "ACTIVITY_TITLE_44 0/20", "the pet store");
+            game.Run("click " + CST_COMPUTER + "Right/KKScrollViewY_TX(Clone)/Grid/ElfCenterIcon(Clone)");
+            game.Run("click \"" + CST_COMPUTER + "OpenBackPack/Body/QueryWindow_UI Root/CommonUI_Frame_03/Anchor-Bottom/TwoButtonPanel/YesBtn1\"");
+            game.WaitFor(() => GameSession.Text(CST_COMPUTER + "Right/MapHome") == "ACTIVITY_TITLE_44 0/30", "the larger store");
+            Assert.Equal(30, KKPlayer.sharedInstance().GetCharacterCapacity());
+            Assert.Equal(7000, KKPlayer.sharedInstance().GetGold());
         }
     }
 }
