@@ -125,6 +125,7 @@ public partial class KKGameService
         RegisterChapter();
         RegisterItems();
         RegisterElfCenter();
+        RegisterBuilding();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)

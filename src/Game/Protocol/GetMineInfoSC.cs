@@ -7,5 +7,7 @@ namespace protocol
     {
         [ProtoMember(1)]
         public int boughtMineralTimes;
+        [ProtoMember(2)]
+        public int mineralNum;
     }
 }

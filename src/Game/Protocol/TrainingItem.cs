@@ -13,5 +13,7 @@ namespace protocol
         public int level;
         [ProtoMember(4)]
         public long petId;
+        [ProtoMember(5)]
+        public int remainTime;
     }
 }

@@ -22,6 +22,7 @@ public class KKMineralData
 
 	public void SetMineralNum(int num)
 	{
+		m_num = num;
 	}
 
 	public int GetMineralNum()

@@ -55,6 +55,14 @@ public class KKTrainingDataManager
 
 	public void AddCityTrainingList( List<TrainingItem> instance )
 	{
+		for (int i = 0; i < instance.Count; i++)
+		{
+			KKTrainingDataManager tradingItemList = new KKTrainingDataManager();
+			tradingItemList.m_lastTrainingTime = Time.realtimeSinceStartup;
+			tradingItemList.m_remainprogressTime = instance[i].remainTime;
+			tradingItemList.m_trainingCardId = instance[i].petId;
+			m_trainingItemList.Add( tradingItemList );
+		}
 	}
 
 	/// <summary>

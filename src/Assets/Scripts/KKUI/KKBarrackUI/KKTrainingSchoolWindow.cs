@@ -234,6 +234,19 @@ public class KKTrainingSchoolWindow : KKUIWindow
     //显示训练列表
     void SetTrainingItem(GetTrainingsSC instance)
     {
+        KKTrainingSchoolBuildingDataMgr.ShareInstance().ClearPbTrainingList();
+        KKTrainingSchoolBuildingDataMgr.ShareInstance().SetPbTrainingList(instance.items);
+        for (int i = 0; i < instance.items.Count; i++)
+        {
+            KKTrainingSortData data = new KKTrainingSortData();
+            data.m_remainTrainingTime = instance.items[i].remainTime;
+            data.m_trainingCardId = instance.items[i].petId;
+            data.m_trainingBuildLv = instance.items[i].level;
+            data.m_trainingSn = instance.items[i].itemId;
+            m_trainingSortList.Add(data);
+        }
+        CleanTraining();
+        SetSortTrainingItem(m_trainingSortList);
     }
 
     void AddStartTrainingBtnEffect()
@@ -413,6 +426,10 @@ public class KKTrainingSchoolWindow : KKUIWindow
 
 	void StartTrainingListen(GameObject go)
 	{
+		StartTrainingPetCS cs = new StartTrainingPetCS();
+		cs.petId = m_readytrainingSlot.GetItemSerId();
+		cs.type = 1;
+		HttpMgr.HttpCmdRequest<StartTrainingPetCS>(ProtocolId.E_START_TRAINING_MSG_1132, cs);
 	}
 
     IEnumerator DelayRefreshCard()

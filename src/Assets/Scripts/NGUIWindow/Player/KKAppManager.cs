@@ -1137,6 +1137,7 @@ public class KKAppManager : MonoBehaviour
                         GetMineInfoSC min = new GetMineInfoSC();
                         KKProtocol.PBDeserialize(min, msgCntx.cmd);
                         KKMineralData.ShareInstance().m_buyedOreTimes = min.boughtMineralTimes;
+                        KKMineralData.ShareInstance().SetMineralNum(min.mineralNum);
                     }
                 }
                 break;
