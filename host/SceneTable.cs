@@ -134,6 +134,8 @@ public static class SceneTable
         //矿场的"收矿"提示 (矿场 Init 里按名字找到并显示)
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/CollectOre", true);
         RegisterBuildingItems((child, type) => EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMapPanel/" + child, true, type));
+        //建筑头上的升级标志由代码建出 (KKBuildUpgradePrompt), 场景里空着
+        RegisterBuildingItems((child, type) => EngineHost.RegisterSceneValue(name, "CityUIRoot/ChildRoot/CityMapPanel/" + child, type, "m_buildUpgradeSign", null));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/RewardBtn", true, typeof(KKCityRewardBtn));
         //主界面上的好友切磋提示 (m_friendFight): 收到邀请时摇动, 点它打开切磋邀请列表
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/m_friendFight", true, typeof(KKFriendFightTips));

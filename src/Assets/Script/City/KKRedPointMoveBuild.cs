@@ -85,5 +85,28 @@ public class KKRedPointMoveBuild
     }
     public void SetBuildMoveState(KKCityBuildingDataMgr.BuildingId type, int state)
     {
+        switch (type)
+        {
+            case KKCityBuildingDataMgr.BuildingId.E_MINE:
+                m_mineState = state;
+                break;
+            case KKCityBuildingDataMgr.BuildingId.E_BLACK_SMITH:
+                m_smithState = state;
+                break;
+            case KKCityBuildingDataMgr.BuildingId.E_TRANING_SCHOOL:
+                m_schoolState = state;
+                break;
+            case KKCityBuildingDataMgr.BuildingId.E_TRADE_STATION:
+                m_tradeState = state;
+                break;
+            case KKCityBuildingDataMgr.BuildingId.E_ARENA:
+                m_arenaState = state;
+                break;
+            case KKCityBuildingDataMgr.BuildingId.E_LIGHT_TEMPLE:
+                m_lightTempleState = state;
+                break;
+            default:
+                break;
+        }
     }
 }

@@ -57,6 +57,16 @@ public class KKBuildUpgradePrompt
     }
     public void SetBuildingUpgradeSign()
     {
+        GameObject buildingSet = GameObject.Find("BuildingSet");
+        if (buildingSet == null)
+        {
+            return;
+        }
+        KKBuildingBaseItem[] buildItems = buildingSet.GetComponentsInChildren<KKBuildingBaseItem>();
+        for (int i = 0; i < buildItems.Length; i++)
+        {
+            AddBuildingUpgradeSign(buildItems[i].m_buildId, buildItems[i], buildItems[i].gameObject, BuildingUpgradeSignPos(buildItems[i].m_buildingLogo));
+        }
     }
     /// <summary>
     ///  建筑UpgradeSign的位置

@@ -708,7 +708,7 @@ public class KKCityMainUICtrl : MonoBehaviour
 
     void UpdateBuildingSign(int currLv)
     {
-
+        KKBuildUpgradePrompt.GetInstance().SetBuildingUpgradeSign();
     }
 
     void HideCurrencyPanel(bool hide)
