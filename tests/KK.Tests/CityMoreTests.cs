@@ -13,6 +13,9 @@ public class CityMoreTests
     private const string CST_REWARD = "TaskRewardWindow_UI Root(Clone)";
     private const string CST_UPGRADE = "TeamUpgrade_UI Root(Clone)";
     private const string CST_BATTLE_RESULT = "KKBattleManager/m_root(Clone)/BattleUIRoot/m_battleResultPanel/m_pvePanel";
+    private const string CST_SET = "CityUIRoot/ChildRoot/CityMapPanel/BuidingPanel/Scroll View(Layer1)/Root/BuildingSet/";
+    private const string CST_SIGN = "BuildingUpgradeSign(Clone)";
+    private const string CST_UPDATE_PANEL = "UIWindowRoot/Camera/ChildRoot/KKUISystem/BuildingUpdatePanel(Clone)/";
 
     //任务栏 -> 走到博士跟前, 对话时拜访记下 -> 说完提交领奖 -> 任务栏换成下一个主线: 打败一号道路的短裤小子
     //-> 任务栏带着走进一号道路, 小子拦住挑战 -> 打赢回来即提交, 主线做完任务栏收起
@@ -36,13 +39,15 @@ public class CityMoreTests
         }
     }
 
-    //第二个主线的奖励里有训练家经验: 关掉奖励窗口后弹出升级窗口 (8 级升到 9 级), 点背景关掉
+    //第二个主线的奖励里有训练家经验: 关掉奖励窗口后弹出升级窗口 (8 级升到 9 级), 点背景关掉;
+    //升级后能升级的建筑头上出现升级标志 (矿场有, 据点要 10 级没有): 点矿场的标志打开升级窗口, 升到 2 级后标志收起
     [Fact]
-    public void TaskRewardExpLevelsTheTrainerUp()
+    public void TaskRewardExpLevelsTheTrainerUpAndBuildingsShowUpgradeSigns()
     {
         using (GameSession game = new GameSession())
         {
             EnterTown(game);
+            Assert.Null(GameSession.Existing(CST_SET + "MineItem/" + CST_SIGN));
             VisitProfessor(game);
             MeetYoungster(game);
             BattleTests.Fight(game, CST_BATTLE_RESULT);
@@ -61,6 +66,15 @@ public class CityMoreTests
             game.Step(0.5f);
             Assert.Null(GameSession.Existing(CST_UPGRADE));
             Assert.False(KKAccountUpgradeData.GetInstance().IsAccountUpgradeActive());
+
+            Assert.NotNull(GameSession.Existing(CST_SET + "MineItem/" + CST_SIGN));
+            Assert.Null(GameSession.Existing(CST_SET + "BastionItem/" + CST_SIGN));
+            game.Run("click \"" + CST_SET + "MineItem/" + CST_SIGN + "\"");
+            game.Step(0.5f);
+            Assert.Equal("把矿场从1级升到2级？", GameSession.Text(CST_UPDATE_PANEL + "m_updateBuildingLabel"));
+            game.Run("click " + CST_UPDATE_PANEL + "m_confirmUpdateBtn");
+            game.WaitFor(() => GameSession.Text(CST_SET + "MineItem/m_buildLvLabel") == "Lv.2", "the mine at level 2");
+            game.WaitFor(() => GameSession.Existing(CST_SET + "MineItem/" + CST_SIGN) == null, "the mine's sign gone");
         }
     }
 

@@ -91,8 +91,9 @@ public class CityTests
         }
     }
 
+    //训练营: 选一只精灵开始训练 (1132), 推送的训练列表 (1131) 里它在第一个训练位倒计时; 训练中的精灵不能再训练
     [Fact]
-    public void TrainingSchoolOpensFromItsBuilding()
+    public void TrainingSchoolOpensFromItsBuildingAndStartsATraining()
     {
         using (GameSession game = new GameSession())
         {
@@ -102,6 +103,33 @@ public class CityTests
             Assert.Equal("2", GameSession.Text(window + "m_trainingSchoolLvLabel"));
             Assert.Equal("01:00:00", GameSession.Text(window + "m_trainingNeedTimeLabel"));
             Assert.Equal("小火", GameSession.Text(window + "m_heroesGrid/slot000/UICharacterIconSet(Clone)/m_nameLabel"));
+
+            game.Run("click " + window + "m_heroesGrid/slot001");
+            game.Run("click " + window + "m_StartTrainingBtn");
+            game.WaitFor(() => KKTrainingSchoolBuildingDataMgr.ShareInstance().GetPbTrainingList().Count == 1, "the training list");
+            game.Step(0.5f);
+            string item = window + "m_trainingItemGrid/TrainingItem00/";
+            Assert.Equal("PM_025", GameHost.Find(item + "m_characterSlot/UICharacterIconSet(Clone)/m_iconSprite").GetComponent<UISprite>().spriteName);
+            Assert.StartsWith("00:59:", GameSession.Text(item + "m_startTrainingTimeLabel"));
+
+            game.Run("click " + window + "m_StartTrainingBtn");
+            game.WaitFor(() => GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") == "不能训练这只精灵", "the refusal");
+            Assert.Single(KKTrainingSchoolBuildingDataMgr.ShareInstance().GetPbTrainingList());
+        }
+    }
+
+    //矿场攒下的矿 (登录时推送 1164) 显示在矿场上; 点矿场收矿 (1162), 矿进矿石数, 矿场清零
+    [Fact]
+    public void MineShowsTheMinedOreAndTappingItCollectsIt()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.WaitFor(() => GameSession.Text(CST_SET + "MineItem/m_showCollectNum") == "120", "the mined ore");
+            Assert.Equal("300", GameSession.Text(CST_RICHES + "m_oreLabel"));
+            OpenBuilding(game, "MineItem");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetCityOre() == 420, "the ore collected");
+            game.WaitFor(() => GameSession.Text(CST_RICHES + "m_oreLabel") == "420" && GameSession.Text(CST_SET + "MineItem/m_showCollectNum") == "0", "the ore count and the empty mine");
         }
     }
 
