@@ -201,4 +201,20 @@ public class CityTests
             Assert.Equal(1, PlayerPrefs.GetInt("m_soundOpenOrClose"));
         }
     }
+
+    //矿石的 "+" 问要不要买矿石: 标题是 "购买矿石", 内容是填好价钱和数量的一句话 (不是键, 也没有没填的 {0})
+    [Fact]
+    public void OrePlusAsksToBuyOreInWords()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_RICHES + "m_addOreBtn");
+            game.Step(0.5f);
+            Assert.Equal("购买矿石", GameSession.Text("QueryWindow_UI Root(Clone)/m_title"));
+            string content = GameSession.Text("QueryWindow_UI Root(Clone)/m_content");
+            Assert.Contains("矿石", content);
+            Assert.DoesNotContain("{", content);
+        }
+    }
 }

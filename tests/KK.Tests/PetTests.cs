@@ -305,7 +305,7 @@ public class PetTests
         using (GameSession game = new GameSession())
         {
             StorePet(game);
-            Assert.Equal("ACTIVITY_TITLE_44 1/20", GameSession.Text(CST_ELF + "Right/MapHome"));
+            Assert.Equal("电脑容量 1/20", GameSession.Text(CST_ELF + "Right/MapHome"));
             game.WaitFor(() => GameHost.Find(CST_AVATARS).transform.childCount == 2, "the city team");
             Assert.Equal("20001,20002,0,0,0,0", KKSingleton<KKUIDataMgr>.Instance.GetFormationPVE().m_FormationInfo);
 
