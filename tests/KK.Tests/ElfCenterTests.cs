@@ -135,10 +135,10 @@ public class ElfCenterTests
             game.EnterCity();
             game.Run("click " + CST_CITY + "m_foldBtn");
             game.Run("click " + CST_CITY + "m_rightBtnNode/SpriteCenterButton(Clone)");
-            game.WaitFor(() => GameSession.Text(CST_COMPUTER + "Right/MapHome") == "ACTIVITY_TITLE_44 0/20", "the pet store");
+            game.WaitFor(() => GameSession.Text(CST_COMPUTER + "Right/MapHome") == Localization.Get("ACTIVITY_TITLE_44") + " 0/20", "the pet store");
             game.Run("click " + CST_COMPUTER + "Right/KKScrollViewY_TX(Clone)/Grid/ElfCenterIcon(Clone)");
             game.Run("click \"" + CST_COMPUTER + "OpenBackPack/Body/QueryWindow_UI Root/CommonUI_Frame_03/Anchor-Bottom/TwoButtonPanel/YesBtn1\"");
-            game.WaitFor(() => GameSession.Text(CST_COMPUTER + "Right/MapHome") == "ACTIVITY_TITLE_44 0/30", "the larger store");
+            game.WaitFor(() => GameSession.Text(CST_COMPUTER + "Right/MapHome") == Localization.Get("ACTIVITY_TITLE_44") + " 0/30", "the larger store");
             Assert.Equal(30, KKPlayer.sharedInstance().GetCharacterCapacity());
             Assert.Equal(7000, KKPlayer.sharedInstance().GetGold());
         }
