@@ -19,6 +19,7 @@ public class GameServerHost
     private HttpListener m_gameListener;
     private TcpListener m_pvpListener;
     private List<TcpClient> m_pvpClients = new List<TcpClient>();
+    private KKServerState m_state;
     private KKGameService m_game;
     private KKPvpService m_pvp;
 
@@ -26,6 +27,7 @@ public class GameServerHost
     public int[] Start(string statePath)
     {
         KKServerState state = KKServerState.Load(statePath);
+        m_state = state;
         m_pvpListener = new TcpListener(IPAddress.Loopback, m_pvpPort);
         m_pvpListener.Start();
         m_pvpPort = ((IPEndPoint)m_pvpListener.LocalEndpoint).Port;
@@ -52,6 +54,18 @@ public class GameServerHost
         {
             m_pvpClients.ForEach(c => c.Close());
             m_pvpClients.Clear();
+        }
+    }
+
+    // 测试自己设下的付费状态 (如 VIP 等级, 累计充值): 替身从不确认付款, 只有进程内的测试这样改玩家的一节 (节名为消息的类型名)
+    public void SetPaid<T>(int playerId, Action<T> pay) where T : new()
+    {
+        lock (m_state)
+        {
+            KKServerPlayer player = m_state.GetPlayer(playerId);
+            T section = player.Get<T>();
+            pay(section);
+            player.Put(section);
         }
     }
 

@@ -52,6 +52,12 @@ public sealed class GameSession : IDisposable
         }
     }
 
+    //测试自己设的付费状态 (替身从不确认付款): 改进程内服务器上玩家的一节, 如小智的 GetVipInfoSC; 在登录之前设
+    public void SetPaid<T>(int playerId, Action<T> pay) where T : new()
+    {
+        m_server.SetPaid(playerId, pay);
+    }
+
     //按真实时间跑帧, 直到条件成立 (网络回包在后台到达)
     public void WaitFor(Func<bool> done, string what)
     {

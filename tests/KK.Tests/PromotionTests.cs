@@ -24,13 +24,19 @@ public class PromotionTests
     private const string CST_POPUP = "PopupWindow_UI Root(Clone)/m_contentLabel";
 
     private const int CST_POTION = 100300001;
+    private const int CST_TESTER = 10001;
 
-    // 累计 30 元: 10 元档领一次, 领过的按钮不再发请求; 50 元档还差 20 元, 点了去商城
+    // 累计 30 元 (测试自己设的付费状态, 替身从不确认付款): 10 元档领一次, 领过的按钮不再发请求; 50 元档还差 20 元, 点了去商城
     [Fact]
     public void AccumulatedPayTierIsClaimedOnceAndAnUnreachedTierLeadsToTheMall()
     {
         using (GameSession game = new GameSession())
         {
+            game.SetPaid<AccPaGetEventSC>(CST_TESTER, acc =>
+            {
+                acc.accpayMoney = 30;
+                acc.accpay[0] = 0;
+            });
             OpenFlicker(game);
             Assert.Equal("再充值70元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
             Assert.StartsWith("1天23:59:", GameSession.Text(CST_FLICKER + "LbTimeOver"));
@@ -55,29 +61,35 @@ public class PromotionTests
         }
     }
 
-    // 服务器只认状态里的累计金额: 直接要 50 元档被拒, 窗口弹出错误, 按钮不变
+    // 服务器只认状态里的累计金额: 没有充值过, 直接要 10 元档被拒, 窗口弹出错误, 按钮不变
     [Fact]
     public void ServerRefusesAnAccumulatedPayTierNotReached()
     {
         using (GameSession game = new GameSession())
         {
             OpenFlicker(game);
-            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn1");
+            game.Run("click " + CST_FLICKER + "TypeBtnGrid/typeBtn0");
             AccPayGetAwardCS cs = new AccPayGetAwardCS();
-            cs.index = 1;
+            cs.index = 0;
             HttpMgr.HttpCmdRequest<AccPayGetAwardCS>(ProtocolId.E_FLICKER_ACTIVITY_CHOOSE_7111, cs, true);
             game.WaitFor(() => GameSession.Text(CST_POPUP) == "累计充值还没有达到", "the refusal");
-            Assert.Equal("再充值20元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
-            Assert.Equal(300, KKPlayer.sharedInstance().GetCrystal());
+            Assert.Equal("再充值10元即可领取", GameSession.Text(CST_FLICKER + "LbBtn"));
+            Assert.Equal(12000, KKPlayer.sharedInstance().GetGold());
         }
     }
 
-    // 每日充值礼包: 充值 1 天, 第一档领一次后按钮变灰; 3 天档未达到, 按钮不可点
+    // 每日充值礼包: 充值 1 天 (测试自己设的付费状态, 替身从不确认付款), 第一档领一次后按钮变灰; 3 天档未达到, 按钮不可点
     [Fact]
     public void DailyPackOfTheReachedDayIsCollectedOnce()
     {
         using (GameSession game = new GameSession())
         {
+            game.SetPaid<DdGiftPackSC>(CST_TESTER, packs =>
+            {
+                packs.rechargeCount = 1;
+                packs.rechargeDays.Add(1);
+                packs.packInfo[0].collectState = 1;
+            });
             game.EnterCity();
             game.Run("click " + CST_HUD + "m_everyGiftBtn");
             game.WaitFor(() => GameSession.Existing(CST_EVERY + "OneDay/Pos4/UIReviewSlot(Clone)") != null, "the packs");
@@ -141,12 +153,13 @@ public class PromotionTests
         }
     }
 
-    // 收集窗口的角色页: 樱花形象花 100 钻石买下 (不换上), 再点换上, 场景里的角色也换形象
+    // 收集窗口的角色页: 樱花形象 (要 VIP 1: 测试自己设的付费状态, 替身从不确认付款) 花 100 钻石买下 (不换上), 再点换上, 场景里的角色也换形象
     [Fact]
     public void SkinIsBoughtForDiamondsThenWorn()
     {
         using (GameSession game = new GameSession())
         {
+            game.SetPaid<GetVipInfoSC>(CST_TESTER, vip => vip.vipLv = 1);
             game.EnterCity();
             OpenCollection(game);
             Assert.Equal("使用中", GameSession.Text(CST_SKINS + "Player/Players/Players/1/Tip1/Label"));

@@ -102,11 +102,12 @@ public class RaidTests
             Assert.True(Active(CST_RESULT + "m_pvePanel/m_winPanel"));
             Assert.Equal(270, KKPlayer.sharedInstance().GetCrystal());
             game.Run("click " + CST_RESULT + "m_pvePanel/m_backBtn");
-            game.WaitFor(() => GameSession.Text(kings + "Up/UpTimes/Tip") == "剩余次数：  2", "the challenges left");
+            game.WaitFor(() => GameSession.Text(kings + "Up/UpTimes/Tip") == "剩余次数：  0", "the challenges left");
 
-            //第二次挑战的门票更贵
+            //VIP 0 一天只能挑战一次: 再点只询问去充值提升 VIP
             game.Run("click " + kings + "FourKings/Two");
-            Assert.Equal("这次挑战要花费60钻石（今天还能挑战2次），确定挑战吗？", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+            Assert.Equal("今天的挑战次数已用完，提升VIP等级可以挑战更多次。", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+            Assert.Equal(270, KKPlayer.sharedInstance().GetCrystal());
         }
     }
 
@@ -118,7 +119,7 @@ public class RaidTests
             game.EnterCity();
             OpenActivity(game, "2");
             string kings = CST_UI + "KKFourkings/Body/";
-            Assert.Equal("剩余次数：  3", GameSession.Text(kings + "Up/UpTimes/Tip"));
+            Assert.Equal("剩余次数：  1", GameSession.Text(kings + "Up/UpTimes/Tip"));
 
             game.Run("click " + kings + "FourKings/Three");
             Assert.Equal("冰雪天王今天不接受挑战", GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
@@ -165,7 +166,7 @@ public class RaidTests
             OpenActivity(game, "5");
             game.WaitFor(() => GameSession.Text("ChampionUIRoot/LbCurGuan") == "1", "the champion road");
             Assert.Equal("Lv.12", GameSession.Text("ChampionUIRoot/PetItemGrid/item0/m_petSlot/UICharacterIconSet(Clone)/LvLabel"));
-            Assert.Equal("今天还能重置3次", GameSession.Text("ChampionUIRoot/LbCurResetTime"));
+            Assert.Equal("今天还能重置1次", GameSession.Text("ChampionUIRoot/LbCurResetTime"));
 
             game.Run("drag " + CST_JOYSTICK + " 0 80 1");
             Until(() => GameSession.Text("CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel") == "喂！你也是训练家吧？和我比试一下！", "the challenger's words");

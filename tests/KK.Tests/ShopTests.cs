@@ -1,3 +1,4 @@
+using protocol;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,7 @@ public class ShopTests
     private const string CST_FIRST_RECHARGE = "FirstRechargeWindow_UI Root(Clone)/";
 
     private const int CST_POTION = 100300001;
+    private const int CST_TESTER = 10001;
 
     [Fact]
     public void RiskerShopListsServerRowsAndBuyingSpendsGold()
@@ -88,11 +90,13 @@ public class ShopTests
         }
     }
 
+    // VIP 商店的行都要 VIP: 测试自己把小智设为 VIP 1 (付费状态, 替身从不确认付款)
     [Fact]
     public void VipShopOpensFromRiskerShopBuysAndClosesBackToIt()
     {
         using (GameSession game = new GameSession())
         {
+            game.SetPaid<GetVipInfoSC>(CST_TESTER, vip => vip.vipLv = 1);
             OpenRiskerShop(game);
             game.Run("click " + CST_RISKER + "m_vipEnterBtn");
             game.WaitFor(() => Row(CST_VIP_PAGE, 7) != null, "the vip shop rows");
@@ -117,7 +121,7 @@ public class ShopTests
             game.Run("click " + CST_RISKER + "m_vipEnterBtn");
             game.WaitFor(() => Row(CST_VIP_PAGE, 7) != null, "the vip shop rows");
 
-            // 最后一行要 VIP5, 玩家 VIP2: 询问去充值, 确认后打开商城
+            // 最后一行要 VIP5, 玩家 VIP0: 询问去充值, 确认后打开商城
             Confirm(game, Row(CST_VIP_PAGE, 7));
             game.WaitFor(() => GameHost.Find(CST_MALL.TrimEnd('/')) != null, "the mall");
             Assert.Equal("300", GameSession.Text(CST_CRYSTAL));
