@@ -1,4 +1,4 @@
-// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 收集类徽章的进度 (2400), 收集窗口的角色形象 (2301) 与坐骑 (1440), 精灵交换 (2101), 精灵重置 (2102, 2103)
+// 游戏服务器替身 (非原服务器): 主城的推广与收集窗口 (累计充值 7111, 每日充值礼包 7113, 兑换码 6101), 限时领精灵 (6505), 成长基金 (6509), 收集类徽章的进度 (2400), 收集窗口的角色形象 (2301) 与坐骑 (1440), 精灵交换 (2101), 精灵重置 (2102, 2103)
 using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
@@ -17,6 +17,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_RESET_EXCHANGE_2102] = ResetPet;
         m_handlers[ProtocolId.E_REFRESH_EXCHANGE_2103] = RefreshReset;
         m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6506, ActivityStates(p));
+        m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6509] = BuyGrowthFund;
         // 限时领精灵的活动 (规则 freePets) 另行处理, 其余活动照常
         Handler claimActivity = m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505];
         m_handlers[ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6505] = (a, p, cmd, rsp) =>
@@ -127,7 +128,45 @@ public partial class KKGameService
                 state.awardState[0] = time == 0 ? 1 : (time < 0 ? 2 : 0);
             }
         }
+        // 成长基金: 进度是训练家等级, 买下后到了等级的档可领
+        int level = player.Get<PlayerSC>().level;
+        foreach (string id in m_state.Rule<Dictionary<string, int>>("growthFund").Keys)
+        {
+            ActivityState state = states.activityState.Find(a => a.activityId.ToString() == id);
+            ActivityInfo info = player.Get<GetActivityListSC>().activityList.Find(a => a.activityId.ToString() == id);
+            if (state != null && info != null)
+            {
+                state.progress = level;
+                for (int i = 0; i < state.awardState.Count && i < info.rewardRequire.Count; i++)
+                {
+                    state.awardState[i] = state.awardState[i] == 2 ? 2 : (state.ext != 0 && level >= info.rewardRequire[i] ? 1 : 0);
+                }
+            }
+        }
         return states;
+    }
+
+    // 买成长基金: VIP 等级够 (规则 growthFund), 还没买过且钻石够 activitySpeArgs 时扣钻石, 记为已买 (ext 1); 回包是请求本身
+    private void BuyGrowthFund(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        ActivityExtActionCS cs = Req<ActivityExtActionCS>(cmd);
+        int needVip;
+        GetActivityStateSC states = ActivityStates(player);
+        ActivityState state = states.activityState.Find(a => a.activityId == cs.activityId);
+        ActivityInfo info = player.Get<GetActivityListSC>().activityList.Find(a => a.activityId == cs.activityId);
+        string error = state == null || info == null || !m_state.Rule<Dictionary<string, int>>("growthFund").TryGetValue(cs.activityId.ToString(), out needVip) ? "没有这个活动"
+            : state.ext != 0 ? "已经购买过了"
+            : player.Get<GetVipInfoSC>().vipLv < needVip ? "VIP等级不足"
+            : player.CountItem(KKServerPlayer.CST_CRYSTAL) < info.activitySpeArgs ? "钻石不足" : null;
+        if (error != null)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6509, error);
+            return;
+        }
+        state.ext = 1;
+        player.Put(states);
+        rsp.Add(ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6509, cs);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -info.activitySpeArgs) }));
     }
 
     // 限时领精灵: 计时结束 (playerGetTime 0) 时得到精灵 (推送 1401), 之后为 -1 (已领, 主城的领奖按钮藏起)

@@ -1,6 +1,7 @@
 // 游戏服务器替身 (非原服务器): 账号服务器与游戏服务器的请求处理; 改变状态的协议各有一个处理函数, 其余按回包表 (KKReplyTable) 回答
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using KKNetworkProtocol;
 using protocol;
 
@@ -60,6 +61,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_SELL_ITEM_7003] = SellItem;
         m_handlers[ProtocolId.E_OPEN_DYNAMIC_CHEST_7004] = OpenChest;
         m_handlers[ProtocolId.E_RECHARGE_GOLD_MSG_7102] = BuyGold;
+        m_handlers[ProtocolId.E_SHOP_VIP_BUYPACKAGE_7402] = BuyVipGift;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5103] = DeleteMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5104] = ClaimMail;
         m_handlers[ProtocolId.E_RECHARGE_MAILBOX_MSG_5105] = ClaimAllMails;
@@ -93,8 +95,33 @@ public partial class KKGameService
             BuyItemCS cs = Req<BuyItemCS>(cmd);
             BuyFromShop(p, typeof(AdventurerShopSC), cs.id, 0, cs.num, ProtocolId.E_BUY_RISKER_ITEM_MSG_1122, rsp);
         };
+        // VIP 商店的一行要玩家的 VIP 等级够
         m_handlers[ProtocolId.E_BUY_VIP_ITEM_1232] = (a, p, cmd, rsp) =>
-            BuyFromShop(p, typeof(VipShopSC), Req<VipShopBuyCS>(cmd).id, 0, 0, ProtocolId.E_BUY_VIP_ITEM_1232, rsp);
+        {
+            int id = Req<VipShopBuyCS>(cmd).id;
+            ShopItem row = p.Get<VipShopSC>().itmes.Find(r => r.id == id);
+            if (row != null && row.vipLevelRequire > p.Get<GetVipInfoSC>().vipLv)
+            {
+                rsp.Error(ProtocolId.E_BUY_VIP_ITEM_1232, "VIP等级不足");
+                return;
+            }
+            BuyFromShop(p, typeof(VipShopSC), id, 0, 0, ProtocolId.E_BUY_VIP_ITEM_1232, rsp);
+        };
+        // 刷新货架 (荣誉商店, VIP 商店): 客户端清空货架, 等服务器推送新的货架
+        m_handlers[ProtocolId.E_REFRESH_SHOP_MSG_1609] = (a, p, cmd, rsp) =>
+        {
+            if (RefreshShop(p, typeof(ArenaShopSC), ProtocolId.E_REFRESH_SHOP_MSG_1609, rsp))
+            {
+                rsp.Add(ProtocolId.E_GET_HONOR_SHOP_MSG_1608, p.Get<ArenaShopSC>());
+            }
+        };
+        m_handlers[ProtocolId.E_UPDATE_VIP_SHOP_1233] = (a, p, cmd, rsp) =>
+        {
+            if (RefreshShop(p, typeof(VipShopSC), ProtocolId.E_UPDATE_VIP_SHOP_1233, rsp))
+            {
+                rsp.Add(ProtocolId.E_VIP_SHOP_MSG_1231, p.Get<VipShopSC>());
+            }
+        };
         // 黑市买下后客户端清空货架, 等服务器推送新的货架
         m_handlers[ProtocolId.E_MYSTICAL_SHOP_BUY_MSG_1223] = (a, p, cmd, rsp) =>
         {
@@ -720,6 +747,32 @@ public partial class KKGameService
         return true;
     }
 
+    // 刷新货架: 今天的刷新次数 (规则 shopRefresh, 按 VIP 等级) 没用完且付得起这一次的价格时, 货架换成共用节里的一份 (卖完的补满), 刷新次数加一;
+    // 刷新了返回 true
+    private bool RefreshShop(KKServerPlayer player, Type shopType, ProtocolId msgType, KKReplyList rsp)
+    {
+        KKServerShopRefresh rule = m_state.Rule<Dictionary<string, KKServerShopRefresh>>("shopRefresh")[shopType.Name];
+        FieldInfo refreshTimes = shopType.GetField("refreshTimes");
+        int used = (int)refreshTimes.GetValue(player.Get(shopType));
+        int price = rule.prices[Math.Min(used, rule.prices.Count - 1)];
+        if (used >= rule.times[Math.Min(player.Get<GetVipInfoSC>().vipLv, rule.times.Count - 1)])
+        {
+            rsp.Error(msgType, "今日刷新次数已用完");
+            return false;
+        }
+        if (player.CountItem(rule.payItem) < price)
+        {
+            rsp.Error(msgType, rule.payItem == KKServerPlayer.CST_PVP_BOOK ? "荣誉不足" : "钻石不足");
+            return false;
+        }
+        object shop = m_state.Guest().Get(shopType);
+        refreshTimes.SetValue(shop, used + 1);
+        player.Put(shop);
+        rsp.Add(msgType, null);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(rule.payItem, -price) }));
+        return true;
+    }
+
     // 开宝箱 (ChestListSC 里的宝箱): 可选宝箱给选中的几样, 其余给前 itemNum 样, 各乘开启个数
     private void OpenChest(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
@@ -759,6 +812,28 @@ public partial class KKGameService
             KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -page.costCount),
             KKServerPlayer.Item(KKServerPlayer.CST_GOLD, gold),
         }));
+    }
+
+    // 商城的 VIP 礼包 (MallInfoSC 的 vipGift, giftId 为 vipGiftOrder): VIP 等级够, 还能买且钻石够 giftAfterPrice 时买下, 礼包里的东西进背包
+    private void BuyVipGift(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int giftId = Req<BuyVipGiftCS>(cmd).giftId;
+        MallInfoSC mall = player.Get<MallInfoSC>();
+        MallVipGiftModel gift = mall.vipGift.Find(g => g.vipGiftOrder == giftId);
+        string error = gift == null || gift.lastBuyTimes <= 0 ? "礼包已售完"
+            : gift.vipLvRequire > player.Get<GetVipInfoSC>().vipLv ? "VIP等级不足"
+            : player.CountItem(KKServerPlayer.CST_CRYSTAL) < gift.giftAfterPrice ? "钻石不足" : null;
+        if (error != null)
+        {
+            rsp.Error(ProtocolId.E_SHOP_VIP_BUYPACKAGE_7402, error);
+            return;
+        }
+        gift.lastBuyTimes--;
+        player.Put(mall);
+        List<ItemMsg> changes = new List<ItemMsg>(gift.dropItems.rewardItems);
+        changes.Add(KKServerPlayer.Item(KKServerPlayer.CST_CRYSTAL, -gift.giftAfterPrice));
+        rsp.Add(ProtocolId.E_SHOP_VIP_BUYPACKAGE_7402, new BuyVipGiftSC());
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(changes));
     }
 
     #endregion
@@ -881,7 +956,7 @@ public partial class KKGameService
     private void ClaimActivityAward(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         GetActivityAwardCS cs = Req<GetActivityAwardCS>(cmd);
-        GetActivityStateSC states = player.Get<GetActivityStateSC>();
+        GetActivityStateSC states = ActivityStates(player);
         ActivityState state = states.activityState.Find(a => a.activityId == cs.activityId);
         ActivityInfo info = player.Get<GetActivityListSC>().activityList.Find(a => a.activityId == cs.activityId);
         int index = cs.awardIndex - 1;
