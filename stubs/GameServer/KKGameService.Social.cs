@@ -11,6 +11,7 @@ public partial class KKGameService
     private const int CST_CHAT_KEEP = 30;
     // 公会职位: 会长, 副会长, 成员
     private const int CST_GUILD_HEAD = 2;
+    private const int CST_GUILD_VICE = 1;
     private const int CST_GUILD_MEMBER = 0;
 
     private void RegisterSocial()
@@ -48,6 +49,8 @@ public partial class KKGameService
             rsp.Add(ProtocolId.E_SEND_BLACKLIST_MSG_5003, new SetBlacklistSC());
         };
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9009] = ChangeGuildIcon;
+        m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9008] = GuildOperation;
+        m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9010] = SetGuildNotice;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9013] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9013, GuildOf(p) == null ? new AllianceLogListSC() : GuildOf(p).Get<AllianceLogListSC>());
     }
 
@@ -405,6 +408,101 @@ public partial class KKGameService
         info.iconId = icon;
         guild.Put(info);
         rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9009, info);
+    }
+
+    // 公会管理 (operType 1 转让会长, 2 升副会长, 3 退出, 4 降为成员, 5 开除): 会长转让, 升降职位, 会长与副会长开除职位比自己低的;
+    // 会长只有一个人时才能退出 (公会解散); 退出的玩家推送 9000 (不在公会里了)
+    private void GuildOperation(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        AllianceOperationCS cs = Req<AllianceOperationCS>(cmd);
+        KKServerPlayer guild = GuildOf(player);
+        AllianceInfoSC info = guild == null ? null : guild.Get<AllianceInfoSC>();
+        AllianceMember self = info == null ? null : info.memberList.Find(m => m.id == player.m_id);
+        AllianceMember target = cs.operType == 3 ? self : (info == null ? null : info.memberList.Find(m => m.id == cs.targetId));
+        string error = self == null ? "你还没有加入公会"
+            : target == null ? "对方不在公会里"
+            : cs.operType == 3 ? (self.postion == CST_GUILD_HEAD && info.memberList.Count > 1 ? "会长要先转让会长才能退出" : null)
+            : cs.operType == 5 ? (self.postion <= target.postion ? "没有权限" : null)
+            : self.postion != CST_GUILD_HEAD || target == self ? "没有权限"
+            : cs.operType == 2 ? (target.postion != CST_GUILD_MEMBER ? "只能提升成员" : null)
+            : cs.operType == 4 ? (target.postion != CST_GUILD_VICE ? "只能降职副会长" : null)
+            : cs.operType != 1 ? "没有这个操作" : null;
+        if (error != null)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GUILD_MSG_9008, error);
+            return;
+        }
+        if (cs.operType == 3 || cs.operType == 5)
+        {
+            info.memberList.Remove(target);
+            info.currentPop = info.memberList.Count;
+            LeaveGuild(target.id);
+        }
+        else
+        {
+            target.postion = cs.operType == 1 ? CST_GUILD_HEAD : (cs.operType == 2 ? CST_GUILD_VICE : CST_GUILD_MEMBER);
+            SetGuildPostion(target.id, target.postion);
+            if (cs.operType == 1)
+            {
+                self.postion = CST_GUILD_MEMBER;
+                SetGuildPostion(self.id, self.postion);
+            }
+        }
+        if (info.memberList.Count == 0)
+        {
+            m_state.m_guilds.Remove(info.id.ToString());
+        }
+        else
+        {
+            guild.Put(info);
+        }
+        rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9008, null);
+        if (cs.operType == 3)
+        {
+            rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9000, player.Get<AllianceInfo>());
+        }
+    }
+
+    // 离开公会的玩家 (没有这个玩家时不用改): AllianceInfo 与角色数据里的公会名清空
+    private void LeaveGuild(int playerId)
+    {
+        KKServerPlayer p = m_state.GetPlayer(playerId);
+        if (p != null)
+        {
+            AllianceInfo none = new AllianceInfo();
+            none.allianceName = string.Empty;
+            p.Put(none);
+            PlayerSC info = p.Get<PlayerSC>();
+            info.allianceName = string.Empty;
+            p.Put(info);
+        }
+    }
+
+    private void SetGuildPostion(int playerId, int postion)
+    {
+        KKServerPlayer p = m_state.GetPlayer(playerId);
+        if (p != null)
+        {
+            AllianceInfo mine = p.Get<AllianceInfo>();
+            mine.postion = postion;
+            p.Put(mine);
+        }
+    }
+
+    // 公会公告: 会长才能改, 不能为空
+    private void SetGuildNotice(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        string notice = Trim(Req<SetAllianceNoticeCS>(cmd).notice);
+        KKServerPlayer guild = GuildOf(player);
+        if (guild == null || player.Get<AllianceInfo>().postion != CST_GUILD_HEAD || notice.Length == 0)
+        {
+            rsp.Error(ProtocolId.E_RECHARGE_GUILD_MSG_9010, notice.Length == 0 ? "公告不能为空" : "没有权限");
+            return;
+        }
+        AllianceInfoSC info = guild.Get<AllianceInfoSC>();
+        info.annoucement = notice;
+        guild.Put(info);
+        rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9010, info);
     }
 
     private void GuildInfo(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
