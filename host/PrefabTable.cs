@@ -28,6 +28,17 @@ public static class PrefabTable
 
         //实例化后不取脚本的弹窗: 脚本自己在 Awake/Start 里显示
         EngineHost.RegisterPrefab("Windows/SystemSetting_Root", typeof(KKSystemSettingWindow));
+        //设置窗口的开关: 开关在按钮的点击监听之前 (先切换, 再由窗口按设置定下); 滑动条的 onChange 交给窗口
+        foreach (string toggle in new[] { "m_musicBtn", "m_soundBtn", "m_haemalSwtichBtn", "m_activityPushBtn", "m_routinePushBtn" })
+        {
+            EngineHost.RegisterPrefabObject("Windows/SystemSetting_Root", toggle, typeof(UIToggle));
+        }
+        foreach (string slider in new[] { "m_musicRegulation", "m_soundRegulation", "Anchor-Center/SettingPanel/Scroll View/BaseSettingPanel/OtherSet/Slider" })
+        {
+            EngineHost.RegisterPrefabObject("Windows/SystemSetting_Root", slider, typeof(UISlider), typeof(SettingSliderEvents));
+        }
+        //登录公告 (账号登录回包里有公告时弹出)
+        EngineHost.RegisterPrefab("CommonWindows/LoginNoticeWindow_UI Root", typeof(KKLoginNotice));
         EngineHost.RegisterPrefab("Characters/CharacterPropetyWindow_UI Root", typeof(KKPropetyShowWindow));
         EngineHost.RegisterPrefab("Characters/CharacterSetShowWindow_UI Root", typeof(KKCharacterSetShowWindow));
         EngineHost.RegisterPrefab("RiskerShop/MysticalShopWindow_UI Root", typeof(KKMysticalEnterWindow));

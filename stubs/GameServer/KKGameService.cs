@@ -296,11 +296,11 @@ public partial class KKGameService
         return account;
     }
 
-    // 登录回包带服务器列表, 并发放会话
+    // 登录回包带服务器列表, 登录公告与客服信息 (共用节 LoginWSC), 并发放会话
     private void AccountLoginReply(KKServerAccount account, KKReplyList rsp)
     {
         ServerListWSC servers = ServerList();
-        LoginWSC sc = new LoginWSC();
+        LoginWSC sc = m_state.Guest().Get<LoginWSC>();
         sc.accountId = account.m_accountId;
         sc.accountName = account.m_account;
         sc.code = account.m_account;
