@@ -159,6 +159,26 @@ public class LoginTests
         return GameHost.Find(path).GetComponent<UIInput>().value;
     }
 
+    //账号登录回包里的公告: 登录公告窗口弹出服务器的公告, 点关闭按钮关掉
+    [Fact]
+    public void AccountLoginShowsTheServersNotice()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_LOGIN_NOTICE = "LoginNoticeWindow_UI Root(Clone)";
+            game.Run("type KKLoginWindow/m_loginUserNameInput tester");
+            game.Run("type KKLoginWindow/m_loginPasswordInput 123456");
+            game.Run("click KKLoginWindow/m_loginConfirmBtn");
+            game.WaitFor(() => GameSession.Existing(CST_LOGIN_NOTICE + "/m_noticeLabel") != null, "the login notice");
+            game.Step(0.1f);
+            Assert.Equal("青叶镇服务器今日 10:00 例行维护完毕，祝各位训练家游戏愉快！", GameSession.Text(CST_LOGIN_NOTICE + "/m_noticeLabel"));
+
+            game.Run("click \"" + CST_LOGIN_NOTICE + "/m_closeBtn\"");
+            game.Step(0.1f);
+            Assert.Null(GameSession.Existing(CST_LOGIN_NOTICE));
+        }
+    }
+
     //另一台设备用同一账号登录账号服务器 (10002)
     private static void LoginElsewhere(string account, string password)
     {

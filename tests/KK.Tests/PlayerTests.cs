@@ -192,6 +192,56 @@ public class PlayerTests
         }
     }
 
+    // 设置页的音乐, 音效, 连携动画与活动推送开关: 点一下就显示关
+    [Fact]
+    public void SettingSwitchesShowOffOnceTurnedOff()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenSetting(game);
+            game.Run("click " + CST_SETTING + "m_settingBtn");
+            foreach (string button in new[] { "m_musicBtn", "m_soundBtn", "m_haemalSwtichBtn", "m_activityPushBtn" })
+            {
+                Assert.True(GameHost.Find(CST_SETTING + button).GetComponent<UIToggle>().value);
+                game.Run("click " + CST_SETTING + button);
+                Assert.False(GameHost.Find(CST_SETTING + button).GetComponent<UIToggle>().value);
+            }
+            Assert.Equal(1, KKAppManager.m_musicSwitch);
+            Assert.Equal(1, KKAppManager.m_actPushNum);
+        }
+    }
+
+    // 设置页的滑动条: 音乐音量向左拖到头 (最小 0.01), 同屏人数拖到 0
+    [Fact]
+    public void DraggedSlidersSetMusicVolumeAndPlayerCount()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_OTHER_SET = CST_SETTING + "Anchor-Center/SettingPanel/Scroll View/BaseSettingPanel/OtherSet/";
+            OpenSetting(game);
+            game.Run("click " + CST_SETTING + "m_settingBtn");
+            game.Run("drag " + CST_SETTING + "m_musicRegulation -100 0 0.5");
+            Assert.Equal(0.01f, KKAppManager.m_musicVolumeSize);
+
+            game.Run("drag \"" + CST_OTHER_SET + "Slider\" -100 0 0.5");
+            Assert.Equal("同屏人数：0", GameSession.Text(CST_OTHER_SET + "PlayerAmountLabel"));
+            Assert.Equal(0, KKSceneDataMgr.playerDisplayCount);
+        }
+    }
+
+    // 设置的其他页的客服按钮: 显示账号登录时服务器给的客服信息
+    [Fact]
+    public void CustomerServiceShowsTheTextFromTheLogin()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenSetting(game);
+            game.Run("click " + CST_SETTING + "m_otherBtn");
+            game.Run("click " + CST_SETTING + "m_serviceBtn");
+            Assert.Equal("客服 QQ：800012345（每天 9:00-21:00）", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+        }
+    }
+
     private static void OpenFriends(GameSession game)
     {
         game.EnterCity();

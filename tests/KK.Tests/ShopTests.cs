@@ -147,6 +147,127 @@ public class ShopTests
         }
     }
 
+    // 荣誉商店刷新: VIP 0 一天能刷新 2 次, 第一次花 10 荣誉; 新货架上买完的一行又补满
+    [Fact]
+    public void HonorShopRefreshSpendsHonorAndRestocksTheShelf()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenRiskerShop(game);
+            game.WaitFor(() => Row(CST_HONOR_PAGE, 7) != null, "the honor shop rows");
+            Assert.Equal("今日还可刷新2次", GameSession.Text(CST_RISKER + "m_arenaShopPanel/m_refreshTimesLabel"));
+            Confirm(game, Row(CST_HONOR_PAGE, 0));
+            game.WaitFor(() => GameSession.Text(CST_PVP_BOOK) == "450", "the honor spent");
+
+            Confirm(game, GameHost.Find(CST_RISKER + "m_arenaShopPanel/m_refreshBtn"));
+            game.WaitFor(() => GameSession.Text(CST_PVP_BOOK) == "440", "the refresh paid");
+            game.WaitFor(() => Row(CST_HONOR_PAGE, 0) != null && Label(Row(CST_HONOR_PAGE, 0), "m_itemAmountLabel") == "5", "the restocked shelf");
+            Assert.Equal("今日还可刷新1次", GameSession.Text(CST_RISKER + "m_arenaShopPanel/m_refreshTimesLabel"));
+        }
+    }
+
+    // VIP 商店刷新: VIP 0 一天能刷新 1 次 (10 钻石); 用完后再点询问去充值, 确认后打开商城
+    [Fact]
+    public void VipShopRefreshesOnceAtVipZeroThenOffersRecharge()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_VIP_SHOP = CST_WINDOWS + "VipShopPanel(Clone)/";
+            OpenRiskerShop(game);
+            game.Run("click " + CST_RISKER + "m_vipEnterBtn");
+            game.WaitFor(() => Row(CST_VIP_PAGE, 7) != null, "the vip shop rows");
+            Assert.Equal("今日还可刷新1次", GameSession.Text(CST_VIP_SHOP + "m_refreshTimesLabel"));
+
+            Confirm(game, GameHost.Find(CST_VIP_SHOP + "m_updateBtn"));
+            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "290", "the refresh paid");
+            game.WaitFor(() => GameSession.Text(CST_VIP_SHOP + "m_refreshTimesLabel") == "今日还可刷新0次", "the refreshed shelf");
+
+            Confirm(game, GameHost.Find(CST_VIP_SHOP + "m_updateBtn"));
+            game.WaitFor(() => GameHost.Find(CST_MALL.TrimEnd('/')) != null, "the mall");
+            Assert.Equal("290", GameSession.Text(CST_CRYSTAL));
+        }
+    }
+
+    // 商城的 VIP 礼包页: 三个礼包都要 VIP, VIP 0 的购买按钮是灰的, 点了不买; 服务器也不卖
+    [Fact]
+    public void MallVipGiftsAreListedButNotSoldAtVipZero()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenMall(game);
+            game.Run("click " + CST_MALL + "VipPackage");
+            game.WaitFor(() => Row(CST_MALL_ROWS, 2) != null, "the vip gifts");
+            Assert.StartsWith("VIP1礼包", Label(Row(CST_MALL_ROWS, 0), "Move/NoUnfold/Title/Name"));
+            Assert.Equal("X100", Label(Row(CST_MALL_ROWS, 0), "Move/NoUnfold/Title/Num2"));
+
+            Click(game, Row(CST_MALL_ROWS, 0).transform.Find("Move/NoUnfold/BuyButton").gameObject);
+            Assert.Null(GameSession.Existing(CST_QUERY.TrimEnd('/')));
+            BuyVipGiftCS cs = new BuyVipGiftCS();
+            cs.giftId = 1;
+            HttpMgr.HttpCmdRequest<BuyVipGiftCS>(KKNetworkProtocol.ProtocolId.E_SHOP_VIP_BUYPACKAGE_7402, cs, true);
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "VIP等级不足", "the refusal");
+            Assert.Equal("300", GameSession.Text(CST_CRYSTAL));
+        }
+    }
+
+    // 商城的 VIP 特权页: VIP 1 到 15 各一页, 向右翻到 VIP2
+    [Fact]
+    public void VipPrivilegePagesListVipOneToFifteen()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_TIP = CST_MALL + "KKShopVipTip/";
+            OpenMall(game);
+            game.Run("click " + CST_MALL + "Vip/VipPrivilegeButton");
+            Assert.Equal(15, GameHost.Find(CST_TIP + "KKScrollViewHorizontal/Grid").transform.childCount);
+            Assert.Equal("VIP1", GameSession.Text(CST_TIP + "Bg/Name"));
+            Assert.Equal("每日多 2 次体力购买", GameSession.Text(CST_TIP + "KKScrollViewHorizontal/Grid/0/Name"));
+
+            game.Run("click " + CST_TIP + "RightButton");
+            Assert.Equal("VIP2", GameSession.Text(CST_TIP + "Bg/Name"));
+        }
+    }
+
+    // 商城的月卡页: 月卡每天的钻石与福利里的月卡福利一样是 60
+    [Fact]
+    public void MonthCardRowShowsSixtyDiamondsADay()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenMall(game);
+            game.Run("click " + CST_MALL + "OtherButton");
+            game.WaitFor(() => Row(CST_MALL_ROWS, 0) != null, "the month card");
+            Assert.Equal(60, KKUISystem.Instance.m_MouthDayNum);
+            Assert.Equal(string.Format(Localization.Get("SHOP_TITLE_24"), 60), Label(Row(CST_MALL_ROWS, 0), "Move/NoUnfold/Explanation/Name1"));
+        }
+    }
+
+    // 福利的成长基金: 1000 钻石买, 钻石不够时询问去充值; 服务器还要 VIP 2, 直接买被拒
+    [Fact]
+    public void GrowthFundIsShownButNotSoldUnpaid()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_FUND = CST_WINDOWS + "KKActivityIng/ActivityShow/KKScrollViewVertical/Grid/KKActivityIngShow(Clone)/";
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_wealBtn");
+            string item = CST_WINDOWS + "KKActivityIng/ActivityList/KKScrollViewVertical/Grid/180000004";
+            game.WaitFor(() => GameSession.Existing(item) != null, "the welfare list");
+            game.Run("click " + item);
+            Assert.Equal("成长基金", GameSession.Text(CST_FUND + "Name"));
+            Assert.Equal("1000", GameSession.Text(CST_FUND + "Tip5/Num"));
+            Assert.Equal("训练家达到10级", GameSession.Text(CST_FUND + "0/Tip"));
+
+            Confirm(game, GameHost.Find(CST_FUND + "Tip5"));
+            game.WaitFor(() => GameSession.Text(CST_QUERY + "m_content") == "钻石不足，是否前往充值？", "the recharge query");
+            ActivityExtActionCS cs = new ActivityExtActionCS();
+            cs.activityId = 180000004;
+            HttpMgr.HttpCmdRequest<ActivityExtActionCS>(KKNetworkProtocol.ProtocolId.E_RECHARGE_ACTIVITYING_MSG_6509, cs, true);
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "VIP等级不足", "the refusal");
+            Assert.Equal("300", GameSession.Text(CST_CRYSTAL));
+        }
+    }
+
     [Fact]
     public void MallListsDiamondRowsAndBuysGoldWithDiamonds()
     {

@@ -425,6 +425,88 @@ public class SocialTests
         }
     }
 
+    // 副会长退出公会: 确认后是没有公会的界面, 关掉再打开仍是公会列表, 公会里只剩会长
+    [Fact]
+    public void MemberWhoLeavesTheGuildSeesTheGuildListOnReopening()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildQuitBtn");
+            Confirm(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            game.Run("click " + CST_GUILD + "CloseButton");
+            game.Step(0.5f);
+
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list again");
+            Assert.False(Active(CST_GUILD + "YesGuild"));
+            Assert.Equal("已申请：0", GameSession.Text(CST_GUILD + "NoGuild/Tip/Lable3"));
+            Assert.Equal(0, KKSingleton<KKUIDataMgr>.Instance.m_AllianceInfo.allianceId);
+        }
+    }
+
+    // 会长改公会公告: 空的不行; 改好的公告再打开公会界面还在
+    [Fact]
+    public void GuildHeadChangesTheNoticeButNotToAnEmptyOne()
+    {
+        using (GameSession game = new GameSession())
+        {
+            const string CST_NOTICE = CST_GUILD + "YesGuild/KKGuildChangXY/Body/NoGuild/";
+            EnterCityAs(game, "xiaogang");
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
+            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
+            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the new guild");
+            game.Run("click " + CST_GUILD + "CloseButton");
+            game.Step(0.5f);
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
+
+            game.Run("click " + CST_GUILD + "YesGuild/LDBtn/GGChangeBtn");
+            game.Run("type " + CST_NOTICE + "Name  ");
+            game.Run("click " + CST_NOTICE + "Button/YesBtn");
+            Assert.NotNull(Popup());
+            game.Run("type " + CST_NOTICE + "Name 欢迎常磐的训练家");
+            game.Run("click " + CST_NOTICE + "Button/YesBtn");
+            game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable1") == "欢迎常磐的训练家", "the new notice");
+
+            game.Run("click " + CST_GUILD + "CloseButton");
+            game.Step(0.5f);
+            KKSingleton<KKUIDataMgr>.Instance.m_AllianceInfoSC.annoucement = string.Empty;
+            OpenGuild(game);
+            game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable1") == "欢迎常磐的训练家", "the notice from the server");
+        }
+    }
+
+    // 副会长开除成员: 收下小建后在成员窗口里开除他, 确认后人数 3 -> 2
+    [Fact]
+    public void ViceHeadExpelsAMember()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenGuild(game);
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 2, "the members");
+            game.Run("click " + CST_GUILD + "YesGuild/Button/GuildApplicationBtn");
+            game.WaitFor(() => ChildCount(CST_APPLY_ROWS) == 1, "the applications");
+            Tap(game, CST_APPLY_ROWS + "/1/YesBtn");
+            game.WaitFor(() => ChildCount(CST_APPLY_ROWS) == 0, "the accepted application to go");
+            game.Run("click " + CST_UI + "KKGuildApplication/Body/CloseButton");
+            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 3, "the new member");
+
+            Tap(game, CST_MEMBER_ROWS + "/3");
+            game.Run("click " + CST_GUILD + "YesGuild/KKGuildTransfer/Body/NoGuild/Button/OutBtnFu");
+            Confirm(game);
+            game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4") == "人数: 2/30", "the member expelled");
+            Assert.Equal("小霞", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
+        }
+    }
+
     private static void OpenGuild(GameSession game)
     {
         game.Run("click " + CST_HUD + "m_foldBtn");
