@@ -59,6 +59,24 @@ public class LotteryTests
         }
     }
 
+    //神殿右栏的 VIP 抽取 (mode 3): 要 VIP 1 (测试自己设的付费状态); 付 200 钻石, 抽到的精灵显示在结果里
+    [Fact]
+    public void VipDrawPaysItsDiamonds()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.SetPaid<protocol.GetVipInfoSC>(10001, vip => vip.vipLv = 1);
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_rightBtnNode/EgeButton(Clone)");
+            game.Step(1.0f);
+
+            game.Run("click " + CST_UI + "KKLightTemple/Body/Right/OneBtn");
+            game.WaitFor(() => KKPlayer.sharedInstance().GetCrystal() == 100, "the VIP draw");
+            game.WaitFor(() => GameSession.Existing(CST_UI + "KKLotteryResult/Body/ShowLotteryOne/Pos/UICharacterReviewSlot(Clone)") != null, "the result");
+        }
+    }
+
     //钻石池的预览: 钻石能抽到的 (得到精灵的卡牌, 宝箱, 学习机) 都在其他页
     [Fact]
     public void BlacksmithPreviewListsWhatCrystalCanExtract()
