@@ -76,8 +76,12 @@ public static class GameHost
             }
             case "drag":
             {
-                //按住, 拖动 (dx, dy), 保持 seconds 秒 (游戏时间), 松开: 如虚拟摇杆
                 GameObject go = FindPath(words, 1);
+                if (go != null && words.Count == 3)
+                {
+                    return DragOnto(go, words[1], words[2]);
+                }
+                //按住, 拖动 (dx, dy), 保持 seconds 秒 (游戏时间), 松开: 如虚拟摇杆
                 float dx, dy, seconds;
                 if (go == null || !TryFloat(Arg(words, 2), out dx) || !TryFloat(Arg(words, 3), out dy) || !TryFloat(Arg(words, 4), out seconds))
                 {
@@ -105,8 +109,35 @@ public static class GameHost
             case "quit":
                 return null;
             default:
-                return "commands: click <path>, type <path> <text>, drag <path> <dx> <dy> <seconds>, show [path], wait <seconds>, quit";
+                return "commands: click <path>, type <path> <text>, drag <path> <dx> <dy> <seconds>, drag <path> <targetPath>, show [path], wait <seconds>, quit";
         }
+    }
+
+    //拖到另一个对象上松开, 如 NGUI: 按下, 开始拖动, 指针移到目标中心稍过一点 (拖动物占目标的位置), 目标为指针下的对象时松开
+    private static string DragOnto(GameObject go, string path, string targetPath)
+    {
+        GameObject target = Find(targetPath);
+        if (target == null)
+        {
+            return "not found: " + targetPath;
+        }
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+        Vector3 to = go.transform.parent != null ? go.transform.parent.InverseTransformPoint(target.transform.position) : target.transform.position;
+        Vector2 delta = new Vector2(to.x - go.transform.localPosition.x, to.y - go.transform.localPosition.y);
+        if (delta.magnitude > 0f)
+        {
+            delta += delta / delta.magnitude;
+        }
+        go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+        EngineHost.Frame(CST_FRAME_TIME);
+        UICamera.hoveredObject = target;
+        go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        target.SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
+        UICamera.hoveredObject = null;
+        EngineHost.Frame(CST_FRAME_TIME);
+        return "dragged " + path + " onto " + targetPath;
     }
 
     //按真实时间逐帧运行, 直到条件成立或过了 seconds 秒 (网络回复在后台到达)
@@ -150,14 +181,26 @@ public static class GameHost
     }
 
     //按路径找已有的子对象 (不像占位对象的 Transform.Find 那样补出缺的节点, 查看不改变画面)
+    //Name[n] 为同名子对象中的第 n 个 (从 1 数, 按父对象的子对象顺序), Name 即第一个
     private static Transform FindChild(Transform t, string path)
     {
-        foreach (string name in path.Split('/'))
+        foreach (string part in path.Split('/'))
         {
+            string name = part;
+            int n = 1;
+            int open = part.LastIndexOf('[');
+            if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n) && n >= 1)
+            {
+                name = part.Substring(0, open);
+            }
+            else
+            {
+                n = 1;
+            }
             Transform next = null;
             for (int i = 0; i < t.childCount && next == null; i++)
             {
-                if (t.GetChild(i).name == name)
+                if (t.GetChild(i).name == name && --n == 0)
                 {
                     next = t.GetChild(i);
                 }

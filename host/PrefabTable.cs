@@ -267,7 +267,11 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", CST_SKILL, false, typeof(KKUICharacterReplaceSkillItem));
         EngineHost.RegisterPrefabReference("UIWindows/CharacterWindow", CST_SKILL, "m_replacePanel", "m_skillPanel/m_replaceSkillPanel");
         EngineHost.RegisterPrefabInit("UIWindows/CharacterWindow", go =>
-            Object.DestroyImmediate(go.transform.Find(CST_SKILL).GetComponent<KKUICharacterReplaceSkillItem>().m_unLockSkillItem.gameObject));
+        {
+            Object.DestroyImmediate(go.transform.Find(CST_SKILL).GetComponent<KKUICharacterReplaceSkillItem>().m_unLockSkillItem.gameObject);
+            //技能页的技能格排成一列 (拖动排序按上下位置排)
+            go.transform.Find("m_skillPanel/m_skillItemGrid").GetComponent<UIGrid>().maxPerLine = 1;
+        });
         //训练营: 选去训练的精灵放在待训练格里 (点它放回列表)
         EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
     }

@@ -153,6 +153,8 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog", true, typeof(KKTopDialog));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/TopDialog/TopDialog/DialogLabel", true, typeof(TopDialogEvents));
         EngineHost.RegisterSceneObject(name, champion ? "CityUIRoot/ChildRoot/MiniMapAnchor/MiniMap" : "CityUIRoot/ChildRoot/MiniMap", true, typeof(KKMiniMapMgr));
+        //小地图的滚动区挂着面板 (自己的图标 KKOnMapCenter 按它居中)
+        EngineHost.RegisterSceneObject(name, (champion ? "CityUIRoot/ChildRoot/MiniMapAnchor/MiniMap" : "CityUIRoot/ChildRoot/MiniMap") + "/Scroll View", true, typeof(UIPanel));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/NavMeshTip", true, typeof(KKNavMeshTipPanel));
         //寻路提示的三个点 (依次亮起)
         for (int i = 0; i < 3; i++)

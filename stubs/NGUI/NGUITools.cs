@@ -56,8 +56,7 @@ public static class NGUITools
                 return comp;
             }
         }
-        // 占位对象（没有预制体）由引擎替身补上
-        return trans == null ? null : trans.gameObject.GetComponentInParent<T>();
+        return null;
     }
 
     // 小部件不缓存父面板，父节点变化后没有要刷新的

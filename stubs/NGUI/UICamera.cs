@@ -3,4 +3,6 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
+    // 指针下的对象 (宿主拖到目标上松开时设它)
+    public static GameObject hoveredObject;
 }

@@ -67,13 +67,13 @@ public class UIDragDropItem : MonoBehaviour
         }
     }
 
-    // 宿主没有指针，松手处没有容器：放回原父节点
+    // 松手：指针下的对象为落点
     protected virtual void OnDragEnd()
     {
         if (interactable && enabled && mDragging)
         {
             mDragging = false;
-            OnDragDropRelease(null);
+            OnDragDropRelease(UICamera.hoveredObject);
         }
     }
 

@@ -269,16 +269,7 @@ namespace UnityEngine
                     }
                 }
             }
-            // 占位对象：缺的组件补在最上层的占位祖先上（预制体的根会挂着它）
-            if (m_placeholder && EngineHost.CanAddToPlaceholder(typeof(T)))
-            {
-                Transform top = m_transform;
-                while (top.m_parent != null && top.m_parent.gameObject.m_placeholder)
-                {
-                    top = top.m_parent;
-                }
-                return (T)(object)top.gameObject.AddComponent(typeof(T));
-            }
+            // 没有祖先挂着它时为 null (如 Unity; 占位对象也不补)
             return default(T);
         }
 

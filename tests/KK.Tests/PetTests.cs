@@ -212,6 +212,24 @@ public class PetTests
         }
     }
 
+    // 技能排序: 把第一个技能 (撞击) 拖到第二个 (火花, 路径 Name[2]) 上松开, 格子按位置排成 火花, 撞击, 关窗时要发的顺序随之记下
+    [Fact]
+    public void DraggingASkillOntoAnotherReordersTheGrid()
+    {
+        const string CST_GRID = CST_WIN + "m_skillPanel/m_skillItemGrid";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_skillToggle");
+            Assert.Contains("label \"火花\"", game.Run("show " + CST_GRID + "/m_skillItemPrefab(Clone)[2]/m_skillNameLab"));
+
+            game.Run("drag " + CST_GRID + "/m_skillItemPrefab(Clone) " + CST_GRID + "/m_skillItemPrefab(Clone)[2]");
+            game.Step(0.5f);
+            Assert.Equal(new[] { "火花", "撞击" }, GameHost.Find(CST_GRID).GetComponent<UIGrid>().GetChildList().ConvertAll(t => t.Find("m_skillNameLab").GetComponent<UILabel>().text));
+            Assert.Equal(new[] { 400100004, 400100001 }, GameHost.Find(CST_WIN.TrimEnd('/')).GetComponent<KKCharacterWindow>().m_skillPanel.m_sortSkillIdList);
+        }
+    }
+
     // 升星: 花费按星级取升星表的一行, 客户端不查, 服务器查; 材料不够时回错误, 星级不变
     [Fact]
     public void StarUpPaysTheStarRowAndIsRefusedWhenMaterialIsShort()
