@@ -12,6 +12,8 @@ public static class Program
     public static int Main(string[] args)
     {
         GameHost.Boot(GameHost.FindDataPath(args));
+        //第一个场景的开场帧: 跑到登录窗口载入 (最多 10 秒), 再读第一条命令
+        GameHost.RunUntil(() => GameHost.Find("KKLoginWindow") != null, 10.0f);
 
         BlockingCollection<string> lines = new BlockingCollection<string>();
         Thread reader = new Thread(() =>
