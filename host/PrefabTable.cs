@@ -68,7 +68,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Windows/BackpackWindow", typeof(KKBackpackWindow));
         EngineHost.RegisterPrefab("Windows/BugFeedBackPanel", typeof(KKBugSubmitPanel));
         EngineHost.RegisterPrefab("Windows/ChatPanel", typeof(KKChatPanel));
-        EngineHost.RegisterPrefab("Windows/MapWindow", typeof(KKMapWindow));
+        //地图窗口的根挂着面板 (区域图上自己的图标 KKOnMapCenter 按它居中)
+        EngineHost.RegisterPrefab("Windows/MapWindow", typeof(KKMapWindow), typeof(UIPanel));
         EngineHost.RegisterPrefab("CityPrefab/Friends/FriendPanel", typeof(KKFriendListWindow));
         EngineHost.RegisterPrefab("CityPrefab/FriendFight/FriendFightWindow", typeof(KKFriendFightWindow));
 
