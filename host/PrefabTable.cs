@@ -79,7 +79,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Windows/BackpackWindow", typeof(KKBackpackWindow));
         EngineHost.RegisterPrefab("Windows/BugFeedBackPanel", typeof(KKBugSubmitPanel));
         EngineHost.RegisterPrefab("Windows/ChatPanel", typeof(KKChatPanel));
-        EngineHost.RegisterPrefab("Windows/MapWindow", typeof(KKMapWindow));
+        //地图窗口的根挂着面板 (区域图上自己的图标 KKOnMapCenter 按它居中)
+        EngineHost.RegisterPrefab("Windows/MapWindow", typeof(KKMapWindow), typeof(UIPanel));
         EngineHost.RegisterPrefab("CityPrefab/Friends/FriendPanel", typeof(KKFriendListWindow));
         EngineHost.RegisterPrefab("CityPrefab/FriendFight/FriendFightWindow", typeof(KKFriendFightWindow));
 
@@ -284,6 +285,8 @@ public static class PrefabTable
             UIGrid cards = go.GetComponent<KKCharacterWindow>().m_pveCardNode;
             cards.maxPerLine = 1;
             cards.cellHeight = 85;
+            //技能页的技能格排成一列 (拖动排序按上下位置排)
+            go.transform.Find("m_skillPanel/m_skillItemGrid").GetComponent<UIGrid>().maxPerLine = 1;
         });
         //训练营: 选去训练的精灵放在待训练格里 (点它放回列表)
         EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
