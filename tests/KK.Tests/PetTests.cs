@@ -338,6 +338,27 @@ public class PetTests
         }
     }
 
+    // 技能页里把第一个技能拖到第二个上: 关窗口时发送新的顺序 (1425), 再打开时火花排在撞击前面
+    [Fact]
+    public void SkillsReorderedByDragAreSavedOnClose()
+    {
+        const string CST_GRID = CST_WIN + "m_skillPanel/m_skillItemGrid/";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_skillToggle");
+            game.Run("drag " + CST_GRID + "m_skillItemPrefab(Clone)[1] " + CST_GRID + "m_skillItemPrefab(Clone)[2]");
+            game.Run("click " + CST_WIN + "m_closeBtn");
+            game.WaitFor(() => GameSession.Existing(CST_WIN.TrimEnd('/')) == null, "the character window to close");
+            Assert.Equal(400100004, KKCharacterDataMgr.SortSkill(Pet(20001).skills)[0].skillId);
+
+            game.Run("click " + CST_CITY + "m_foldBtnNode/SpriteButton(Clone)");
+            game.WaitFor(() => GameSession.Text(CST_SHOW + "m_nameLabel") == "小火", "the character window");
+            game.Run("click " + CST_WIN + "m_skillToggle");
+            Assert.Equal("火花", ChildText(CST_WIN + "m_skillPanel/m_skillItemGrid", 0, "m_skillNameLab"));
+        }
+    }
+
     // 阵容窗口 (主城据点): 点列表里的水泡龟让它下阵, 关窗口时发送阵容, 主城的队伍形象随之变化
     [Fact]
     public void TeamsWindowSendsTheChangedFormationAndTheCityTeamFollows()
