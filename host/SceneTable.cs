@@ -139,7 +139,11 @@ public static class SceneTable
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/m_friendFight", true, typeof(KKFriendFightTips));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/Anchor-BottomLeft/JoystickPanel/NguiJoystick", true, typeof(Joystick));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FlickerBtn", true, typeof(KKFlickerBtn));
+        //疲劳条旁的 + (买疲劳)
+        EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/AddTiredBtn", true, typeof(KKAddTiredBtn));
         EngineHost.RegisterSceneObject(name, "CityUIRoot/ChildRoot/CityMainUIController/FoldBtn", true, typeof(KKUIButtonFold));
+        //左侧折叠按钮展开的一组 (m_dynamicBtnList): 礼包按钮
+        EngineHost.RegisterSceneReference(name, "CityUIRoot/ChildRoot/CityMainUIController", "m_dynamicBtnList", "CityUIRoot/ChildRoot/CityMainUIController/m_giftBagBtn");
         //主城右侧的掠夺战按钮: 预制体里把点击发给主界面的 GoPlunderWindow
         const string CST_PLUNDER_BTN = "CityUIRoot/ChildRoot/CityMainUIController/m_cityRightBtns/PlunderBtn";
         EngineHost.RegisterSceneObject(name, CST_PLUNDER_BTN, true, typeof(UIButtonMessage));

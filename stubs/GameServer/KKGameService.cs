@@ -125,6 +125,7 @@ public partial class KKGameService
         RegisterChapter();
         RegisterItems();
         RegisterElfCenter();
+        RegisterCity();
     }
 
     // 一个 HTTP 请求体 (ReqMsgCntx) -> 响应体 (RspMsgCntx 列表)
@@ -593,6 +594,7 @@ public partial class KKGameService
         trade.remainTime = level[1];
         trade.tradingPostLevel = building == null ? 1 : building.level;
         post.trades.Add(trade);
+        m_tradeEnds[trade.id] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + trade.remainTime * 1000L;
         post.tradeNum++;
         player.Put(post);
 
