@@ -28,12 +28,14 @@ public class AreaMap : MonoBehaviour
 
     private static readonly Dictionary<string, Area> m_staAreas = new Dictionary<string, Area>
     {
-        //青叶镇: 北边去一号道路; 精灵中心的屋里
-        { "110000002", new Area { m_portals = { { "Portal_Route01", new Vector3(0f, 0f, 22f) } }, m_pmCenter = true } },
+        //青叶镇: 北边去一号道路, 南边去雕像广场; 精灵中心的屋里
+        { "110000002", new Area { m_portals = { { "Portal_Route01", new Vector3(0f, 0f, 22f) }, { "Portal_Plaza01", new Vector3(0f, 0f, -24f) } }, m_pmCenter = true } },
         //一号道路: 南边回镇上, 路中间一片草丛; 东边去青叶湖畔
         { "110000003", new Area { m_portals = { { "Portal_Town01", new Vector3(0f, 0f, -24f) }, { "Portal_Lake01", new Vector3(18f, 0f, -18f) } }, m_grass = { new Vector3(0f, 0f, 0f) } } },
         //青叶湖畔: 南边回一号道路, 落点北边是面朝湖面 (北) 的钓鱼台
         { "110000004", new Area { m_portals = { { "Portal_Route02", new Vector3(0f, 0f, -24f) } }, m_fishing = { new Vector3(0f, 0f, -12f) } } },
+        //雕像广场: 南边回镇上
+        { "110000005", new Area { m_portals = { { "Portal_Town02", new Vector3(0f, 0f, -24f) } } } },
         //狩猎场: 召出的精灵站在场地中央 (狩猎面板的 Point), 主角走到那里开战
         { "110001099", new Area { m_hunting = { new Vector3(0f, 0f, 0f) } } },
     };

@@ -161,7 +161,12 @@ public static class PrefabTable
         //地图窗口: 世界地图上各区域的传送点 (以区域 id 命名的碰撞盒), 图鉴面板 (点图鉴按钮才打开)
         EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000002", typeof(BoxCollider));
         EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000003", typeof(BoxCollider));
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_WorldMap/110000005", typeof(BoxCollider));
         EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_HandBookPanel", false, typeof(KKHandBookPanel));
+        //图鉴的奖励面板 (点奖励按钮才打开): 领取按钮与奖励格在面板里
+        EngineHost.RegisterPrefabObject("Windows/MapWindow", "m_HandBookPanel/m_RewardPanel", false);
+        EngineHost.RegisterPrefabReference("Windows/MapWindow", "m_HandBookPanel", "m_ReceiveRewardBtn", "m_HandBookPanel/m_RewardPanel/m_ReceiveRewardBtn");
+        EngineHost.RegisterPrefabReference("Windows/MapWindow", "m_HandBookPanel", "itemGrid", "m_HandBookPanel/m_RewardPanel/itemGrid");
         //区域名在标题栏里 (切到 NPC 导航时整栏隐藏)
         EngineHost.RegisterPrefabReference("Windows/MapWindow", "", "m_AreaNameLabel", "AreaTitle/AreaNameLabel");
 
@@ -300,6 +305,14 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Windows/KKHunt", "CanDetectModel", false);
         EngineHost.RegisterPrefabObject("Windows/KKHunt", CST_DETECT, false);
         EngineHost.RegisterPrefabObject("Windows/KKHunt", CST_DETECT + "/CanDetectPetModel", false, typeof(HuntDetectItemSolt));
+        //地上的拾取物: 主角走进它的触发盒时出现拾取按钮
+        EngineHost.RegisterPrefabInit("Prefabs/PickUpItem/PickUp_PokeBall", go =>
+        {
+            go.tag = KKSceneDataMgr.Tag_PickUp;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.size = new Vector3(2f, 2f, 2f);
+            box.isTrigger = true;
+        });
         //精灵中心的房子: 西墙上的门 (走进去到屋里出口门的 point 处), 门前的 point 是从屋里出来时的落点
         EngineHost.RegisterPrefabInit("Prefabs/Building/PMCenter", go =>
         {

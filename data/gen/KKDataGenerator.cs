@@ -35,6 +35,7 @@ public static class KKDataGenerator
         ("PmMap/110000002.json", "Xml/RC2/PmMap/110000002.pb", typeof(PmMapInfo)),
         ("PmMap/110000003.json", "Xml/RC2/PmMap/110000003.pb", typeof(PmMapInfo)),
         ("PmMap/110000004.json", "Xml/RC2/PmMap/110000004.pb", typeof(PmMapInfo)),
+        ("PmMap/110000005.json", "Xml/RC2/PmMap/110000005.pb", typeof(PmMapInfo)),
         ("PmMap/110001098.json", "Xml/RC2/PmMap/110001098.pb", typeof(PmMapInfo)),
         ("PM_Monster_Common.json", "Xml/Characters/ProfilesPb/PM_Monster_Common.pb", typeof(KKCharacterProfile)),
     };

@@ -26,6 +26,26 @@ public partial class KKGameService
     // 疲劳 (道具)
     private const int CST_FATIGUE = 100000007;
 
+    // 区域图鉴奖励 (规则 areaRewards, 按区域 id): 区域里的精灵 (pets.pb 的 m_AttributeAreaIdList), 集齐后领的奖励 (scene.pb 的 m_AtlasRewardId 掉落组)
+    private class AreaRewardRule
+    {
+        public List<int> pets = new List<int>();
+        public List<ItemMsg> items = new List<ItemMsg>();
+    }
+
+    // 区域里可拾取的道具 (规则 pickups, 按区域 id): 拾取物的 id 与位置, 拾到的道具
+    private class PickupRule
+    {
+        public int id;
+        public float x;
+        public float y;
+        public float z;
+        public ItemMsg item;
+    }
+
+    // 玩家 id -> 拾取过的拾取物 id
+    private Dictionary<int, List<int>> m_pickedUp = new Dictionary<int, List<int>>();
+
     // 交易 id -> 交易结束的时刻 (毫秒), 第一次读到该交易时按它的剩余秒数记下
     private Dictionary<int, long> m_tradeEnds = new Dictionary<int, long>();
 
@@ -40,6 +60,8 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_RECEIVE_TRADE_MSG_1171] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECEIVE_TRADE_MSG_1171, TradePost(p));
         m_handlers[ProtocolId.E_SPEED_TRADING_MSG_1173] = SpeedupTrade;
         m_handlers[ProtocolId.E_FINISH_TRADING_MSG_1175] = FinishTrade;
+        m_handlers[ProtocolId.E_ReceiveAreaRewardCS_2011] = ReceiveAreaReward;
+        m_handlers[ProtocolId.E_PickupItemCS_2009] = PickUp;
     }
 
     // 买矿石: 今天的次数 (规则 oreBuy, 已买的次数记在 GetMineInfoSC) 用完或钻石不够回 ErrSC; 推送背包变化与新的已买次数 (1164)
@@ -201,5 +223,68 @@ public partial class KKGameService
         sc.increasePercent = post.increasePercent;
         rsp.Add(ProtocolId.E_FINISH_TRADING_MSG_1175, sc);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { KKServerPlayer.Item(KKServerPlayer.CST_GOLD, (int)Math.Round(gold * (1 + post.increasePercent))) }));
+    }
+
+    // 领区域图鉴奖励: 区域的精灵都有了才能领, 每个区域一次; 领过的区域以 '_' 记在 SceneSC.areaReceivedRewards
+    private void ReceiveAreaReward(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int sceneId = Req<ReceiveAreaRewardCS>(cmd).sceneId;
+        SceneSC scene = player.Get<SceneSC>();
+        List<Card> cards = player.Get<GetCardsSC>().cards;
+        bool received = ("_" + scene.areaReceivedRewards + "_").Contains("_" + sceneId + "_");
+        AreaRewardRule rule;
+        if (!m_state.Rule<Dictionary<string, AreaRewardRule>>("areaRewards").TryGetValue(sceneId.ToString(), out rule)
+            || received || !rule.pets.TrueForAll(id => cards.Exists(c => c.cardId == id)))
+        {
+            rsp.Error(ProtocolId.E_ReceiveAreaRewardCS_2011, rule == null ? "这个区域没有图鉴奖励" : (received ? "奖励已领取" : "图鉴还没有集齐"));
+            return;
+        }
+        scene.areaReceivedRewards = string.IsNullOrEmpty(scene.areaReceivedRewards) ? sceneId.ToString() : scene.areaReceivedRewards + "_" + sceneId;
+        player.Put(scene);
+        ReceiveAreaRewardSC sc = new ReceiveAreaRewardSC();
+        sc.areaReceivedRewards = scene.areaReceivedRewards;
+        rsp.Add(ProtocolId.E_ReceiveAreaRewardCS_2011, sc);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(rule.items));
+    }
+
+    // 进入区域时 (SceneSC.pickupItem) 地上还有的拾取物: 规则 pickups 里该区域的, 去掉这个玩家拾取过的
+    private List<PickupItem> Pickups(KKServerPlayer player, int sceneId)
+    {
+        List<PickupRule> rules;
+        List<int> picked;
+        m_pickedUp.TryGetValue(player.m_id, out picked);
+        List<PickupItem> items = new List<PickupItem>();
+        if (m_state.Rule<Dictionary<string, List<PickupRule>>>("pickups").TryGetValue(sceneId.ToString(), out rules))
+        {
+            rules.FindAll(r => picked == null || !picked.Contains(r.id)).ForEach(r => items.Add(new PickupItem { id = r.id, x = r.x, y = r.y, z = r.z }));
+        }
+        return items;
+    }
+
+    // 拾取 (2009): 所在区域地上的拾取物进背包, 不再出现; 没有这个拾取物回 ErrSC
+    private void PickUp(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        int id = Req<PickupItemCS>(cmd).id;
+        SceneSC scene = player.Get<SceneSC>();
+        List<PickupRule> rules;
+        PickupRule rule = null;
+        if (m_state.Rule<Dictionary<string, List<PickupRule>>>("pickups").TryGetValue(scene.sceneId.ToString(), out rules))
+        {
+            rule = rules.Find(r => r.id == id);
+        }
+        if (rule == null || !Pickups(player, scene.sceneId).Exists(p => p.id == id))
+        {
+            rsp.Error(ProtocolId.E_PickupItemCS_2009, "这里没有这个物品");
+            return;
+        }
+        if (!m_pickedUp.ContainsKey(player.m_id))
+        {
+            m_pickedUp[player.m_id] = new List<int>();
+        }
+        m_pickedUp[player.m_id].Add(id);
+        scene.pickupItem = Pickups(player, scene.sceneId);
+        player.Put(scene);
+        rsp.Add(ProtocolId.E_PickupItemCS_2009, null);
+        rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { rule.item }));
     }
 }

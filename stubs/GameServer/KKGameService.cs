@@ -472,6 +472,7 @@ public partial class KKGameService
         {
             scene.recordSceneIds = string.IsNullOrEmpty(scene.recordSceneIds) ? cs.sceneId.ToString() : scene.recordSceneIds + "_" + cs.sceneId;
         }
+        scene.pickupItem = Pickups(player, cs.sceneId);
         player.Put(scene);
         rsp.Add(ProtocolId.E_EnterSceneCS_2005, null);
         rsp.Add(ProtocolId.E_GetSceneCS_2001, scene);
