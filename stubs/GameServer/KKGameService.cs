@@ -817,7 +817,7 @@ public partial class KKGameService
         }
     }
 
-    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送更新的任务列表 (8003: 主城任务栏换成新的主线任务)
+    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 得到成就点 (规则 achievementPoints), 接上下一个主线任务 (规则 nextTasks), 推送更新的任务列表 (8003: 主城任务栏换成新的主线任务)
     private void SubmitTask(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int id = Req<CompleteTaskCS>(cmd).id;
@@ -833,6 +833,11 @@ public partial class KKGameService
         if (task.type == 2)
         {
             tasks.taskCount++;
+        }
+        int points;
+        if (m_state.Rule<Dictionary<string, int>>("achievementPoints").TryGetValue(task.taskId.ToString(), out points))
+        {
+            tasks.achCount += points;
         }
         TaskData next;
         if (m_state.Rule<Dictionary<string, TaskData>>("nextTasks").TryGetValue(task.taskId.ToString(), out next))

@@ -57,8 +57,10 @@ public class TutorialTests
             game.WaitFor(() => GameHost.Find(CST_UI + "KKMailbox") != null, "the mailbox");
             Assert.False(GameHost.Find("Tutorial UI Root(Weak)(Clone)").activeSelf);
 
-            //见面礼里的经验升到 2 级开放好友: 关了邮箱, 菜单里的好友按钮上出现下一个弱引导
+            //见面礼里的经验升到 2 级开放好友: 先弹出功能开启的提示, 点掉它; 关了邮箱, 菜单里的好友按钮上出现下一个弱引导
             ClaimWelcomeGift(game);
+            game.WaitFor(() => GameSession.Text("FunctionOpenRoot(Clone)/m_openNameLabel") == "好友", "the function-open notice");
+            game.Run("click FunctionOpenRoot(Clone)/m_coverBg");
             game.Run("click " + CST_UI + "KKMailbox/CloseButton");
             game.Run("click " + CST_CITY + "m_foldBtn");
             Highlighted(game, CST_WEAK, "可以加好友了");

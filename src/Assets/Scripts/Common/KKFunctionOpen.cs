@@ -302,6 +302,11 @@ public class KKFunctionOpen
     public void StartFunctionOpen(protocol.OpenModuleSC instance)
     {
         OpenFunctionListen(instance.moduleId);
+        if (KKCityMainUICtrl.GetInstance() != null)
+        {
+            instance.moduleId.ForEach(KKFunctionOpenWindow.Create);
+            KKCityMainUICtrl.GetInstance().StartCreateOpenWindow();
+        }
     }
 
     void ClearList(int moduleId)
