@@ -94,6 +94,24 @@ public class ActivityTests
             Assert.Contains("KKHunt", KKSingleton<KKUISystem>.Instance.openingUI);
         }
     }
+    //活动大厅按 systemActive 的开启等级上锁: 1 级的新训练家点四天王, 弹出开启等级, 不打开四天王
+    [Fact]
+    public void LockedHallActivityTellsItsOpeningLevel()
+    {
+        using (GameSession game = new GameSession())
+        {
+            TutorialTests.NewPlayerInCity(game, "gate1");
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
+            string grid = CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/";
+            Assert.Equal("四天王", GameSession.Text(grid + "2/TitleName"));
+
+            game.Run("click " + grid + "2");
+            Assert.Equal(string.Format(Localization.Get("ACTIVITY_TITLE_221"), 5), GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            Assert.DoesNotContain("KKFourkings", KKSingleton<KKUISystem>.Instance.openingUI);
+        }
+    }
+
     [Fact]
     public void LuckWheelSpinCostsCrystalAndGivesThePrize()
     {

@@ -69,6 +69,13 @@ public class CityTests
         game.Step(0.5f);
     }
 
+    //询问窗口出现的动画放完后点确认
+    private static void Confirm(GameSession game)
+    {
+        game.Step(1f);
+        game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
+    }
+
     [Fact]
     public void TradePostSendsGoodsAwayAndRefusesWhenEveryPostIsBusy()
     {
@@ -88,6 +95,114 @@ public class CityTests
             game.Run("click " + window + "m_startTradeBtn");
             game.WaitFor(() => GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel") == "没有空的交易位", "the refusal");
             Assert.Equal(3, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(160200001));
+        }
+    }
+
+    //运着的货花钻石加速 (1173) 即刻运完, 收取 (1175) 得到金币; 关了再开, 交易位空着
+    [Fact]
+    public void TradeSpeedUpCostsCrystalsAndCollectingPaysGold()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            OpenBuilding(game, "TradePostItem");
+            string window = CST_UI + "TradePostWindow(Clone)/";
+            string trading = window + "m_startTradeGrid/Trading(Clone)/";
+            game.Run("click " + window + "m_tradeItemGrid/slot000");
+            game.Run("click " + window + "m_startTradeBtn");
+            game.WaitFor(() => GameSession.Text(trading + "m_tradingNameLabel") == "青叶蜂蜜", "the goods on their way");
+
+            game.Run("click " + trading + "m_tradingSpeedBtn");
+            Confirm(game);
+            game.WaitFor(() => GameSession.Text(trading + "m_remainTimeLabel") == "0", "the speed-up");
+            Assert.Equal("290", GameSession.Text(CST_RICHES + "m_crystalLabel"));
+
+            game.Step(0.5f);
+            game.Run("click " + trading + "m_finishTradeBtn");
+            game.WaitFor(() => GameSession.Text(CST_RICHES + "m_goldLabel") == "12088", "the trade's gold");
+            game.Run("click " + window + "m_closeTradePostPannelBtn");
+            OpenBuilding(game, "TradePostItem");
+            game.WaitFor(() => GameHost.Find(trading + "m_waitTradeUI").activeSelf, "an empty trade post");
+        }
+    }
+
+    //货币栏的矿石 +: 确认后花钻石买到矿石 (1163)
+    [Fact]
+    public void OreIsBoughtForCrystals()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_RICHES + "m_addOreBtn");
+            Confirm(game);
+            game.WaitFor(() => GameSession.Text(CST_RICHES + "m_oreLabel") == "400", "the ore");
+            Assert.Equal("280", GameSession.Text(CST_RICHES + "m_crystalLabel"));
+        }
+    }
+
+    //货币栏的体力 +: 询问窗口给出价格 (7104), 确认后花钻石加体力 (7103), 下一次的价格翻倍
+    [Fact]
+    public void ApIsBoughtForCrystals()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.WaitFor(() => GameSession.Text(CST_RICHES + "m_apLabel") == "52/74", "the AP");
+            game.Run("click " + CST_RICHES + "m_addApBtn");
+            Assert.StartsWith("花费20钻石购买20点体力", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+            Confirm(game);
+            game.WaitFor(() => GameSession.Text(CST_RICHES + "m_apLabel") == "72/74", "the bought AP");
+            Assert.Equal("280", GameSession.Text(CST_RICHES + "m_crystalLabel"));
+
+            game.Run("click " + CST_RICHES + "m_addApBtn");
+            Assert.StartsWith("花费40钻石", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
+        }
+    }
+
+    //疲劳条旁的 + (KKAddTiredBtn): 取购买信息 (9103), 确认后花钻石加疲劳 (9104)
+    [Fact]
+    public void FatigueIsBoughtFromTheHud()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            Assert.Equal("60/100", GameSession.Text(CST_HUD + "m_tiredLabel"));
+            game.Run("click " + CST_HUD + "AddTiredBtn");
+            game.WaitFor(() => GameSession.Existing("QueryWindow_UI Root(Clone)") != null, "the price");
+            Confirm(game);
+            game.WaitFor(() => GameSession.Text(CST_HUD + "m_tiredLabel") == "80/100", "the fatigue");
+            Assert.Equal("290", GameSession.Text(CST_RICHES + "m_crystalLabel"));
+        }
+    }
+
+    //疲劳不满时主界面倒数下一点的恢复 (登录时 9102 给出); 倒数完发 9102, 疲劳加一, 开始下一次倒数
+    [Fact]
+    public void FatigueRecoversWhenTheCountdownEnds()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Step(0.5f);
+            Assert.Matches("^00:0[0-9]$", GameSession.Text(CST_HUD + "m_remainTiredLabel"));
+            game.WaitFor(() => GameSession.Text(CST_HUD + "m_tiredLabel") == "61/100", "a fatigue point");
+            game.Step(0.5f);
+            Assert.Matches("^0[56]:[0-5][0-9]$", GameSession.Text(CST_HUD + "m_remainTiredLabel"));
+        }
+    }
+
+    //左下的折叠按钮展开礼包按钮, 点它打开收集窗口
+    [Fact]
+    public void LeftFoldShowsTheGiftBagButton()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            Assert.False(GameHost.Find(CST_HUD + "m_giftBagBtn").activeSelf);
+            game.Run("click " + CST_HUD + "m_leftFoldbtn");
+            Assert.True(GameHost.Find(CST_HUD + "m_giftBagBtn").activeSelf);
+            game.Run("click " + CST_HUD + "m_giftBagBtn");
+            game.Step(0.5f);
+            Assert.NotNull(GameSession.Existing(CST_UI + "KKFunCollect(Clone)"));
         }
     }
 

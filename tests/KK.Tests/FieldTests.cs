@@ -116,6 +116,61 @@ public class FieldTests
         }
     }
 
+    //雕像广场: 从世界地图传送过去, 广场上立起排行榜第一的训练家的雕像 (2014)
+    [Fact]
+    public void StatuePlazaShowsLeaderboardStatues()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_MapBtn");
+            game.Run("click " + CST_MAP_WINDOW + "m_WorldMapToggle");
+            game.Run("click " + CST_MAP_WINDOW + "m_WorldMap/110000005");
+            Assert.Equal("雕像广场", GameSession.Text("CityUIRoot/ChildRoot/TransmitTips/areaName"));
+            game.Run("click CityUIRoot/ChildRoot/TransmitTips/transmitBtn");
+            game.WaitFor(() => SceneManager.GetActiveScene().name == "110000005" && KKSceneDataMgr.SharedInstance().Temps.Count == 2, "the statues");
+            Assert.Equal("小霞", KKSceneDataMgr.SharedInstance().Temps[0].playerInfo.name);
+            Assert.Equal("阿桔", KKSceneDataMgr.SharedInstance().Temps[1].playerInfo.name);
+            Assert.Equal(new Vector3(-4f, 0f, 10f), KKSceneDataMgr.SharedInstance().Temps[0].transform.parent.parent.position);
+        }
+    }
+
+    //地图窗口的 NPC 导航列出雕像广场的功能 NPC; 点 "前往" 走出镇南的传送点, 到广场上的孵蛋屋奶奶跟前
+    [Fact]
+    public void NpcNavigationLeadsToThePlazaNpc()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_MapBtn");
+            game.Run("click " + CST_MAP_WINDOW + "m_NpcNavigationToggle");
+            Assert.Equal("孵蛋屋奶奶", GameSession.Text(CST_MAP_WINDOW + "m_NpcGrid/NpcNavigationItem(Clone)/npcName"));
+            Assert.Equal("800300013_icon", GameHost.Find(CST_MAP_WINDOW + "m_NpcGrid/NpcNavigationItem(Clone)/funcIcon").GetComponent<UISprite>().spriteName);
+
+            game.Run("click " + CST_MAP_WINDOW + "m_NpcGrid/NpcNavigationItem(Clone)/m_GoBtn");
+            game.WaitFor(() => SceneManager.GetActiveScene().name == "110000005" && KKSceneDataMgr.currentInteraction != null && KKSceneDataMgr.currentInteraction.NpcId == 119900011, "the egg-house granny");
+        }
+    }
+
+    //一号道路地上的拾取物 (进区域时 2001 带来): 走上去点拾取 (2009), 伤药进背包, 拾取物不见了
+    [Fact]
+    public void PickUpOnTheRouteGoesToTheBag()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            ToRoute(game);
+            Assert.Equal(1, GameHost.Find("PickUpItem").transform.childCount);
+            int potions = KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100300001);
+
+            game.Run("drag " + CST_JOYSTICK + " 80 0 1");
+            Assert.Equal("pickup_bg", GameHost.Find("CityUIRoot/ChildRoot/Interaction/IntercationBtn2").GetComponent<UISprite>().spriteName);
+            game.Run("click CityUIRoot/ChildRoot/Interaction/IntercationBtn2");
+            game.WaitFor(() => KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100300001) == potions + 1, "the potion");
+            Assert.Equal(0, GameHost.Find("PickUpItem").transform.childCount);
+        }
+    }
+
     //进主城, 等主角与 NPC 进场 (KKSceneMgr 开场后稍晚建出)
     private static void EnterTown(GameSession game)
     {

@@ -161,7 +161,7 @@ public class TutorialTests
     }
 
     //新账号: 开场对话, 创建角色, 选初始精灵, 进主城
-    private static void NewPlayerInCity(GameSession game, string account)
+    internal static void NewPlayerInCity(GameSession game, string account)
     {
         game.Login(account, "pw1");
         game.WaitFor(() =>
