@@ -28,6 +28,17 @@ public static class PrefabTable
 
         //实例化后不取脚本的弹窗: 脚本自己在 Awake/Start 里显示
         EngineHost.RegisterPrefab("Windows/SystemSetting_Root", typeof(KKSystemSettingWindow));
+        //设置窗口的开关: 开关在按钮的点击监听之前 (先切换, 再由窗口按设置定下); 滑动条的 onChange 交给窗口
+        foreach (string toggle in new[] { "m_musicBtn", "m_soundBtn", "m_haemalSwtichBtn", "m_activityPushBtn", "m_routinePushBtn" })
+        {
+            EngineHost.RegisterPrefabObject("Windows/SystemSetting_Root", toggle, typeof(UIToggle));
+        }
+        foreach (string slider in new[] { "m_musicRegulation", "m_soundRegulation", "Anchor-Center/SettingPanel/Scroll View/BaseSettingPanel/OtherSet/Slider" })
+        {
+            EngineHost.RegisterPrefabObject("Windows/SystemSetting_Root", slider, typeof(UISlider), typeof(SettingSliderEvents));
+        }
+        //登录公告 (账号登录回包里有公告时弹出)
+        EngineHost.RegisterPrefab("CommonWindows/LoginNoticeWindow_UI Root", typeof(KKLoginNotice));
         EngineHost.RegisterPrefab("Characters/CharacterPropetyWindow_UI Root", typeof(KKPropetyShowWindow));
         EngineHost.RegisterPrefab("Characters/CharacterSetShowWindow_UI Root", typeof(KKCharacterSetShowWindow));
         EngineHost.RegisterPrefab("RiskerShop/MysticalShopWindow_UI Root", typeof(KKMysticalEnterWindow));
@@ -68,7 +79,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("Windows/BackpackWindow", typeof(KKBackpackWindow));
         EngineHost.RegisterPrefab("Windows/BugFeedBackPanel", typeof(KKBugSubmitPanel));
         EngineHost.RegisterPrefab("Windows/ChatPanel", typeof(KKChatPanel));
-        EngineHost.RegisterPrefab("Windows/MapWindow", typeof(KKMapWindow));
+        //地图窗口的根挂着面板 (区域图上自己的图标 KKOnMapCenter 按它居中)
+        EngineHost.RegisterPrefab("Windows/MapWindow", typeof(KKMapWindow), typeof(UIPanel));
         EngineHost.RegisterPrefab("CityPrefab/Friends/FriendPanel", typeof(KKFriendListWindow));
         EngineHost.RegisterPrefab("CityPrefab/FriendFight/FriendFightWindow", typeof(KKFriendFightWindow));
 
@@ -272,7 +284,11 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", CST_SKILL, false, typeof(KKUICharacterReplaceSkillItem));
         EngineHost.RegisterPrefabReference("UIWindows/CharacterWindow", CST_SKILL, "m_replacePanel", "m_skillPanel/m_replaceSkillPanel");
         EngineHost.RegisterPrefabInit("UIWindows/CharacterWindow", go =>
-            Object.DestroyImmediate(go.transform.Find(CST_SKILL).GetComponent<KKUICharacterReplaceSkillItem>().m_unLockSkillItem.gameObject));
+        {
+            Object.DestroyImmediate(go.transform.Find(CST_SKILL).GetComponent<KKUICharacterReplaceSkillItem>().m_unLockSkillItem.gameObject);
+            //技能页的技能格排成一列 (拖动排序按上下位置排)
+            go.transform.Find("m_skillPanel/m_skillItemGrid").GetComponent<UIGrid>().maxPerLine = 1;
+        });
         //训练营: 选去训练的精灵放在待训练格里 (点它放回列表)
         EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
     }
