@@ -152,6 +152,25 @@ public class FieldTests
         }
     }
 
+    //一号道路的区域图鉴: 五种精灵里有的三种亮着 (1660); 没集齐时奖励面板列出奖励, 领取按钮按不了
+    [Fact]
+    public void AreaHandbookShowsOwnedPetsAndHoldsTheRewardUntilComplete()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            ToRoute(game);
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_MapBtn");
+            game.Run("click " + CST_MAP_WINDOW + "m_AreaHandbookBtn");
+            game.WaitFor(() => GameSession.Text(CST_MAP_WINDOW + "m_HandBookPanel/m_CollectionNum") == "3/5", "the handbook");
+
+            game.Run("click " + CST_MAP_WINDOW + "m_HandBookPanel/m_RewardBtn");
+            string reward = CST_MAP_WINDOW + "m_HandBookPanel/m_RewardPanel/";
+            Assert.Equal("100000001", GameHost.Find(reward + "itemGrid/slot000/UIItemIconSet(Clone)/m_iconSprite").GetComponent<UISprite>().spriteName);
+            Assert.False(GameHost.Find(reward + "m_ReceiveRewardBtn").GetComponent<Collider>().enabled);
+        }
+    }
+
     //一号道路地上的拾取物 (进区域时 2001 带来): 走上去点拾取 (2009), 伤药进背包, 拾取物不见了
     [Fact]
     public void PickUpOnTheRouteGoesToTheBag()
