@@ -161,8 +161,9 @@ public class FieldTests
             EnterTown(game);
             ToRoute(game);
             game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_MapBtn");
+            game.WaitFor(() => KKMapWindow.Instance.AreaPetIdList.Count == 3, "the handbook's pets");
             game.Run("click " + CST_MAP_WINDOW + "m_AreaHandbookBtn");
-            game.WaitFor(() => GameSession.Text(CST_MAP_WINDOW + "m_HandBookPanel/m_CollectionNum") == "3/5", "the handbook");
+            Assert.Equal("3/5", GameSession.Text(CST_MAP_WINDOW + "m_HandBookPanel/m_CollectionNum"));
 
             game.Run("click " + CST_MAP_WINDOW + "m_HandBookPanel/m_RewardBtn");
             string reward = CST_MAP_WINDOW + "m_HandBookPanel/m_RewardPanel/";
