@@ -151,6 +151,7 @@ public partial class KKGameService
         RegisterChapter();
         RegisterItems();
         RegisterElfCenter();
+        RegisterCity();
         RegisterBuilding();
     }
 
@@ -498,6 +499,7 @@ public partial class KKGameService
         {
             scene.recordSceneIds = string.IsNullOrEmpty(scene.recordSceneIds) ? cs.sceneId.ToString() : scene.recordSceneIds + "_" + cs.sceneId;
         }
+        scene.pickupItem = Pickups(player, cs.sceneId);
         player.Put(scene);
         rsp.Add(ProtocolId.E_EnterSceneCS_2005, null);
         rsp.Add(ProtocolId.E_GetSceneCS_2001, scene);
@@ -620,6 +622,7 @@ public partial class KKGameService
         trade.remainTime = level[1];
         trade.tradingPostLevel = building == null ? 1 : building.level;
         post.trades.Add(trade);
+        m_tradeEnds[trade.id] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + trade.remainTime * 1000L;
         post.tradeNum++;
         player.Put(post);
 
@@ -841,7 +844,7 @@ public partial class KKGameService
         }
     }
 
-    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 接上下一个主线任务 (规则 nextTasks), 推送更新的任务列表 (8003: 主城任务栏换成新的主线任务)
+    // 提交任务: 任务记为已提交, 奖励进背包 (规则 taskRewards), 得到成就点 (规则 achievementPoints), 接上下一个主线任务 (规则 nextTasks), 推送更新的任务列表 (8003: 主城任务栏换成新的主线任务)
     private void SubmitTask(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         int id = Req<CompleteTaskCS>(cmd).id;
@@ -857,6 +860,11 @@ public partial class KKGameService
         if (task.type == 2)
         {
             tasks.taskCount++;
+        }
+        int points;
+        if (m_state.Rule<Dictionary<string, int>>("achievementPoints").TryGetValue(task.taskId.ToString(), out points))
+        {
+            tasks.achCount += points;
         }
         TaskData next;
         if (m_state.Rule<Dictionary<string, TaskData>>("nextTasks").TryGetValue(task.taskId.ToString(), out next))
