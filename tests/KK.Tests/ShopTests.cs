@@ -210,7 +210,7 @@ public class ShopTests
         }
     }
 
-    // 商城的 VIP 特权页: VIP 1 到 15 各一页, 向右翻到 VIP2
+    // 商城的 VIP 特权页: VIP 1 到 15 各一页, 礼包先是玩家自己的 VIP 0, 向右翻到 VIP2
     [Fact]
     public void VipPrivilegePagesListVipOneToFifteen()
     {
@@ -220,7 +220,7 @@ public class ShopTests
             OpenMall(game);
             game.Run("click " + CST_MALL + "Vip/VipPrivilegeButton");
             Assert.Equal(15, GameHost.Find(CST_TIP + "KKScrollViewHorizontal/Grid").transform.childCount);
-            Assert.Equal("VIP1", GameSession.Text(CST_TIP + "Bg/Name"));
+            Assert.Equal("VIP0", GameSession.Text(CST_TIP + "Bg/Name"));
             Assert.Equal("每日多 2 次体力购买", GameSession.Text(CST_TIP + "KKScrollViewHorizontal/Grid/0/Name"));
 
             game.Run("click " + CST_TIP + "RightButton");
