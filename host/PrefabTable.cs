@@ -166,6 +166,13 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("CommonWindows/MarqueeWindow_UI Root", "Camera", typeof(Camera));
         //头顶名字: 称号图开始时隐藏, 戴着称号的玩家才显示
         EngineHost.RegisterPrefabObject("Prefabs/Player/PlayerName", "TitleTexture", false, typeof(UITexture));
+        //场景里的角色 (自己, 别的玩家, 雕像): 角色下的交互范围是标为 OtherPlayer 的触发胶囊 (雕像把半径放大), 主角走进别人的就出现交互按钮
+        EngineHost.RegisterPrefabInit("Prefabs/Player/SelfPlayer", go =>
+        {
+            GameObject area = go.transform.Find("Player/InteractionArea").gameObject;
+            area.tag = KKSceneDataMgr.Tag_OtherPlayer;
+            area.AddComponent<CapsuleCollider>().isTrigger = true;
+        });
 
         //野外队伍栏的精灵卡: 血条的前景是精灵图
         EngineHost.RegisterPrefab("Characters/Field/fieldCardItem", typeof(KKFieldCardItem));

@@ -62,6 +62,7 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_FINISH_TRADING_MSG_1175] = FinishTrade;
         m_handlers[ProtocolId.E_ReceiveAreaRewardCS_2011] = ReceiveAreaReward;
         m_handlers[ProtocolId.E_PickupItemCS_2009] = PickUp;
+        m_handlers[ProtocolId.E_STATUE_INFO_2014] = Statues;
     }
 
     // 买矿石: 今天的次数 (规则 oreBuy, 已买的次数记在 GetMineInfoSC) 用完或钻石不够回 ErrSC; 推送背包变化与新的已买次数 (1164)
@@ -286,5 +287,30 @@ public partial class KKGameService
         player.Put(scene);
         rsp.Add(ProtocolId.E_PickupItemCS_2009, null);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, player.AddItems(new List<ItemMsg> { rule.item }));
+    }
+
+    // 雕像广场的雕像 (2014): 状态里的雕像 (排行种类, 朝向, 位置, 场景里的形象); 点 "查看" 时显示的 target 取自雕像玩家的状态:
+    // 名片, 公会, 防守阵容 (类型 3) 的精灵, 收到的鲜花 (点赞 1626 记在他的 PlayerInfo.loveNum)
+    private void Statues(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    {
+        GetStatuesSC sc = player.Get<GetStatuesSC>();
+        foreach (StatueInfo statue in sc.infos)
+        {
+            KKServerPlayer other = m_state.GetPlayer(statue.playerSceneInfo.id);
+            PlayerInfo card = Card(other);
+            ChallengeTarget target = new ChallengeTarget();
+            target.id = other.m_id;
+            target.playerId = other.m_id;
+            target.name = card.name;
+            target.level = card.lv;
+            target.vipLevel = card.vipLv;
+            target.iconUrl = card.iconUrl;
+            target.fightingCapacity = card.fightingCapacity;
+            target.allianceName = other.Get<PlayerSC>().allianceName;
+            target.loveNum = card.loveNum;
+            target.defCards = TeamCards(other, TeamOf(other, 3));
+            statue.target = target;
+        }
+        rsp.Add(ProtocolId.E_STATUE_INFO_2014, sc);
     }
 }

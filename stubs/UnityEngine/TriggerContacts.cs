@@ -35,7 +35,8 @@ namespace UnityEngine
                 }
                 foreach (Collider other in m_staColliders.ToArray())
                 {
-                    if (other == mover || !other.isTrigger || !Live(other) || !Overlap(mover, other))
+                    // 角色控制器不碰自己身下带着的触发器 (如角色的交互范围)
+                    if (other == mover || !other.isTrigger || !Live(other) || Carried(mover, other) || !Overlap(mover, other))
                     {
                         continue;
                     }
@@ -59,6 +60,16 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        private static bool Carried(Collider mover, Collider other)
+        {
+            Transform t = other.transform.parent;
+            while (t != null && t != mover.transform)
+            {
+                t = t.parent;
+            }
+            return t != null;
         }
 
         private static bool Live(Collider c)

@@ -135,6 +135,35 @@ public class FieldTests
         }
     }
 
+    //走到小霞的雕像跟前: 出现点赞与查看按钮; 点赞 (1626) 送出鲜花, 走开再回来点查看, 信息窗口显示她的状态 (2014 的 target)
+    [Fact]
+    public void StatueIsLikedAndShowsItsPlayersInfo()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterTown(game);
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_MapBtn");
+            game.Run("click " + CST_MAP_WINDOW + "m_WorldMapToggle");
+            game.Run("click " + CST_MAP_WINDOW + "m_WorldMap/110000005");
+            game.Run("click CityUIRoot/ChildRoot/TransmitTips/transmitBtn");
+            game.WaitFor(() => SceneManager.GetActiveScene().name == "110000005" && KKSceneDataMgr.SharedInstance().Temps.Count == 2, "the statues");
+
+            game.Run("drag " + CST_JOYSTICK + " -11 80 4.6");
+            Assert.Equal("make_point", GameHost.Find("CityUIRoot/ChildRoot/Interaction/IntercationBtn2").GetComponent<UISprite>().spriteName);
+            game.Run("click CityUIRoot/ChildRoot/Interaction/IntercationBtn2");
+            game.WaitFor(() => GameSession.Existing("PopupWindow_UI Root(Clone)/m_contentLabel") != null, "the flower");
+            Assert.Equal(Localization.Get("ACTIVITY_TITLE_170"), GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+
+            game.Run("drag " + CST_JOYSTICK + " 0 -80 0.5");
+            game.Run("drag " + CST_JOYSTICK + " 0 80 0.5");
+            game.Run("click CityUIRoot/ChildRoot/Interaction/IntercationBtn1");
+            string info = "UIWindowRoot/Camera/ChildRoot/KKUISystem/ShowPlayerInfoWindow(Clone)/";
+            Assert.Equal("小霞", GameSession.Text(info + "nameLabel"));
+            Assert.Equal("820", GameSession.Text(info + "fightingLabel"));
+            Assert.Equal("PM_007", GameHost.Find(info + "petIcon/Pos1/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/m_iconSprite").GetComponent<UISprite>().spriteName);
+        }
+    }
+
     //地图窗口的 NPC 导航列出雕像广场的功能 NPC; 点 "前往" 走出镇南的传送点, 到广场上的孵蛋屋奶奶跟前
     [Fact]
     public void NpcNavigationLeadsToThePlazaNpc()
