@@ -12,6 +12,7 @@ public partial class KKGameService
         public int loseScore;
         public int winHonor;
         public int loseHonor;
+        public int cooldown;
     }
 
     // 关卡规则 (规则 levels, 按关卡 id): 消耗的体力与通关奖励
@@ -176,14 +177,16 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_RECHARGE_ARENAS_MSG_1603, null);
     }
 
-    // 挑战结算: 用掉一次挑战, 胜利加对手的 winAddScore, 失败扣积分 (不低于 0), 胜负各得荣誉; 回包为结算后的积分, 段位与荣誉总数
+    // 挑战结算: 用掉一次挑战 (开始挑战冷却), 胜利加对手的 winAddScore, 失败扣积分 (不低于 0), 胜负各得荣誉; 回包为结算后的积分, 段位与荣誉总数
     private void EndChallenge(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         EndChallengeCS cs = Req<EndChallengeCS>(cmd);
         ChallengeTarget target = player.Get<ChallengeTargetsSC>().targets.Find(t => t.id == player.Get<StartChallengeCS>().targetId);
         ArenaRule rule = m_state.Rule<ArenaRule>("arenaResult");
         ArenaInfoSC arena = player.Get<ArenaInfoSC>();
+        int before = arena.arenaScore;
         arena.remainingChallengeTimes = Math.Max(0, arena.remainingChallengeTimes - 1);
+        arena.remainingChallengeTime = rule.cooldown;
         arena.arenaScore = cs.isWin ? arena.arenaScore + (target == null ? 0 : target.winAddScore) : Math.Max(0, arena.arenaScore - rule.loseScore);
         player.Put(arena);
 
@@ -196,9 +199,9 @@ public partial class KKGameService
         rsp.Add(ProtocolId.E_RECHARGE_ARENAS_MSG_1604, sc);
         rsp.Add(ProtocolId.E_UPDATE_BACKPACK_7002, update);
 
-        //战报: 这次挑战排在最前
+        //战报: 这次挑战排在最前, 积分记挑战前的 (客户端显示积分加变化)
         PlayerSC me = player.Get<PlayerSC>();
-        BattleRecord record = new BattleRecord { attackerId = me.id, attackerName = me.name, attackerLevel = me.level, attackerIconUrl = me.iconId, isAttackerWin = cs.isWin, score = arena.arenaScore };
+        BattleRecord record = new BattleRecord { attackerId = me.id, attackerName = me.name, attackerLevel = me.level, attackerIconUrl = me.iconId, isAttackerWin = cs.isWin, score = before };
         if (target != null)
         {
             record.defenderId = target.playerId;
