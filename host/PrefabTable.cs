@@ -272,7 +272,7 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
     }
 
-    //掠夺战, 四天王, 冠军之路
+    //掠夺战, 四天王, 冠军之路, 竞技场排行榜
     private static void RegisterRaids()
     {
         //掠夺战: 对手防守阵容的五个精灵格
@@ -289,6 +289,23 @@ public static class PrefabTable
             {
                 go.transform.Find("Body/FourKings/" + kings[i] + "/data").GetComponent<UILabel>().text = "0";
                 go.transform.Find("Body/Lv/" + (i + 1) + "/data").GetComponent<UILabel>().text = "1";
+            }
+        });
+        //排行榜: 各页签下 Mark 标签记着页签的排行种类; 前三名的送花按钮下 data1 记着名次, data2 是玩家 id (默认 "0"), 查看按钮下 data3 记着名次
+        EngineHost.RegisterPrefabInit("Windows/KKArenaChart", go =>
+        {
+            string[] tabs = { "ArenaButton", "PreWarButton", "FightingButton", "GetCardsButton", "LvButton", "ShopingButton", "RealPvpButton" };
+            string[] marks = { "0", "1", "2", "3", "4", "5", "8" };
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                go.transform.Find("Frame/List/" + tabs[i] + "/Mark").GetComponent<UILabel>().text = marks[i];
+            }
+            for (int i = 1; i <= 3; i++)
+            {
+                Transform pos = go.transform.Find("Texture/Pos/Pos" + i + "/Pos");
+                pos.Find("GetZanBtn/data1").GetComponent<UILabel>().text = i.ToString();
+                pos.Find("GetZanBtn/data2").GetComponent<UILabel>().text = "0";
+                pos.Find("LookData/data3").GetComponent<UILabel>().text = i.ToString();
             }
         });
     }
