@@ -55,6 +55,9 @@ public static class PrefabTable
         EngineHost.RegisterPrefab("UIWindows/RealPvpWindow", typeof(KKRealPvpWindow));
         //实时 PVP: 匹配中的转圈图在自己的一组里 (匹配时整组显示)
         EngineHost.RegisterPrefabObject("UIWindows/RealPvpWindow", "SearchPanel/m_searchTex");
+        //实时 PVP 的开始匹配与好友切磋的准备: 按钮
+        EngineHost.RegisterPrefabObject("UIWindows/RealPvpWindow", "m_startMatchBtn", typeof(UIButton));
+        EngineHost.RegisterPrefabObject("UIWindows/PrivatePvpWindow", "m_prepareBtn", typeof(UIButton));
         EngineHost.RegisterPrefab("UIWindows/QuickRecoveryWindow", typeof(KKQuickRecoveryWindow));
         EngineHost.RegisterPrefab("UIWindows/WorldMapWindow", typeof(KKWorldMapWindow));
         EngineHost.RegisterPrefab("UIWindows/ShowPlayerInfoWindow", typeof(KKShowPlayerInfoWindow));

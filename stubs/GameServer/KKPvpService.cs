@@ -163,7 +163,7 @@ public class KKPvpService
     }
 
     // 一回合: 回合结束原样回给客户端; 否则是玩家的行动加上机器人场上精灵 (客户端报来的对方精灵) 的第一个技能;
-    // 它倒下后玩家换人时, 机器人换上下一只
+    // 它倒下后 (不论玩家这回合做什么) 机器人换上下一只
     private PVPRoundActionsSC Round(KKServerPlayer player, PVPActionCS cs)
     {
         PVPRoundActionsSC sc = new PVPRoundActionsSC();
@@ -184,7 +184,7 @@ public class KKPvpService
         current = current < 0 ? 0 : current;
         PVPAction robot = new PVPAction();
         robot.actionBattleIndex = CST_OPPONENT_INDEX;
-        if (cs.type == CST_ACTION_CHANGE_PM && cs.targetState != null && cs.targetState.hp <= 0 && current + 1 < robotCards.Count)
+        if (cs.targetState != null && cs.targetState.hp <= 0 && current + 1 < robotCards.Count)
         {
             robot.type = CST_ACTION_CHANGE_PM;
             robot.cardId = robotCards[current + 1].id;
