@@ -1,6 +1,8 @@
 // 游戏服务器替身 (非原服务器): 好友切磋 (邀请 5230, 邀请的状态推送 5231, 回应 5232); 没有账号的好友由替身代答:
 // 玩家的邀请在下一次心跳时被接受, 好友发给玩家的邀请 (状态里的 FriendFightStatusSC 节) 随下一次心跳推送;
-// 好友总是已准备好, 玩家准备完毕后像实时 PVP 一样给出对战服务器的令牌, 对手是这位好友
+// 好友总是已准备好, 玩家准备完毕后像实时 PVP 一样给出对战服务器的令牌, 对手是这位好友;
+// 实时 PVP 的匹配 (1901) 过一会儿才匹配到对手, 之前可以取消 (1903)
+using System;
 using System.Collections.Generic;
 using KKNetworkProtocol;
 using protocol;
@@ -17,11 +19,23 @@ public partial class KKGameService
 
     // 切磋编号 -> 切磋
     private Dictionary<int, FriendFightMsg> m_friendFights = new Dictionary<int, FriendFightMsg>();
+    // 实时 PVP 匹配中的玩家 -> 匹配到对手的时刻
+    private Dictionary<int, DateTime> m_pvpMatching = new Dictionary<int, DateTime>();
 
     private void RegisterPvp()
     {
         m_handlers[ProtocolId.E_FRIEND_FIGHT_5230] = InviteFriendFight;
         m_handlers[ProtocolId.E_FRIEND_FIGHT_REPLY_5232] = ReplyFriendFight;
+        m_handlers[ProtocolId.E_REAL_PVP_MATCH_1901] = (a, p, cmd, rsp) =>
+        {
+            m_pvpMatching[p.m_id] = DateTime.UtcNow.AddSeconds(m_state.Rule<double>("pvpMatchSeconds"));
+            rsp.Add(ProtocolId.E_REAL_PVP_MATCH_1901, null);
+        };
+        m_handlers[ProtocolId.E_REAL_PVP_CANCEL_MATCH_1903] = (a, p, cmd, rsp) =>
+        {
+            m_pvpMatching.Remove(p.m_id);
+            rsp.Add(ProtocolId.E_REAL_PVP_CANCEL_MATCH_1903, null);
+        };
         m_handlers[ProtocolId.E_HEART_BEAT_1000] = (a, p, cmd, rsp) =>
         {
             KKReplyTable.Answer(ProtocolId.E_HEART_BEAT_1000, p, rsp);
@@ -156,5 +170,18 @@ public partial class KKGameService
         FriendFightStatusSC sc = new FriendFightStatusSC();
         sc.askMsg.Add(fight);
         return sc;
+    }
+
+    // 匹配中的玩家到了匹配到对手的时刻: 随这次回包推送匹配结果 (1902)
+    private void PushPvpMatch(KKServerPlayer player, KKReplyList rsp)
+    {
+        DateTime due;
+        if (m_pvpMatching.TryGetValue(player.m_id, out due) && DateTime.UtcNow >= due)
+        {
+            m_pvpMatching.Remove(player.m_id);
+            KKReplyList match = new KKReplyList();
+            MatchPvp(null, player, null, match);
+            rsp.m_list.Add(match.m_list[1]);
+        }
     }
 }

@@ -82,7 +82,6 @@ public partial class KKGameService
         RegisterPvp();
         RegisterArena();
         RegisterLottery();
-        m_handlers[ProtocolId.E_REAL_PVP_MATCH_1901] = MatchPvp;
         m_handlers[ProtocolId.E_CHARGING_GET_ORDER_ID_1801] = CreateOrder;
         m_handlers[ProtocolId.E_CHARGING_AUTH_REQ_1803] = (a, p, cmd, rsp) => rsp.Error(ProtocolId.E_CHARGING_AUTH_REQ_1803, "订单未支付");
         m_handlers[ProtocolId.E_RECHARGE_MONTHCARD_MSG_7105] = (a, p, cmd, rsp) => rsp.Error(ProtocolId.E_RECHARGE_MONTHCARD_MSG_7105, "订单未支付");
@@ -194,6 +193,7 @@ public partial class KKGameService
         if (player != null)
         {
             PlayerLevelUp(player, rsp);
+            PushPvpMatch(player, rsp);
         }
 
         if (player != null && player.m_pending.Count > 0)
@@ -979,7 +979,7 @@ public partial class KKGameService
 
     #region 实时 PVP 匹配, 充值
 
-    // 匹配: 推送 1902, 客户端用其中的地址与令牌连 TCP (KKPvpService), 对手是机器人
+    // 匹配到对手: 推送 1902, 客户端用其中的地址与令牌连 TCP (KKPvpService), 对手是机器人
     private void MatchPvp(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
     {
         string token = Guid.NewGuid().ToString("N");
