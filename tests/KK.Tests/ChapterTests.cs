@@ -85,6 +85,20 @@ public class ChapterTests
         }
     }
 
+    //关卡准备窗口里短裤小子的精灵: 等级取自敌人表 (火尾蜥 5 级, 电光鼠 4 级)
+    [Fact]
+    public void PrepareWindowShowsTheNpcsPetsWithTheirLevels()
+    {
+        using (GameSession game = new GameSession())
+        {
+            SelectYoungsterAsXiaogang(game);
+            Transform enemies = GameHost.Find(CST_LEVELS + "m_enemyNode").transform;
+            Assert.Equal(2, enemies.childCount);
+            Assert.Equal("Lv.5", enemies.GetChild(0).Find("UICharacterIconSet(Clone)/LvLabel").GetComponent<UILabel>().text);
+            Assert.Equal("Lv.4", enemies.GetChild(1).Find("UICharacterIconSet(Clone)/LvLabel").GetComponent<UILabel>().text);
+        }
+    }
+
     //扫荡的结果: 每次一行, 行里的奖励逐个亮出, 亮完才有确定与再扫一次; 点确定收起结果, 扫荡按钮又能点
     [Fact]
     public void SweepResultIsRevealedThenConfirmed()

@@ -362,6 +362,7 @@ public class KKUICharacterBaseSlot : KKUIBaseSlot
 
         Card card = new Card();
         card.quality = enemyInfo.m_quality;
+        card.level = enemyInfo.m_lv;
         m_itemData.m_pbCharacter = card;
 
         CreateIconSet();
