@@ -64,6 +64,37 @@ public class BattleTests
         }
     }
 
+    // 水泡龟喝两瓶经验药水到 7 级 (630/660), 章节战斗里换它上场, 水枪打倒短裤小子的火尾蜥, 得到的经验让它升级: 弹出升级窗口
+    [Fact]
+    public void PetLevelsUpByWinningAChapterBattle()
+    {
+        const string CST_PETS = CST_UI + "CharacterWindow(Clone)/";
+        const string CST_POTIONS = CST_PETS + "Node/EatExpPotionPanel(Clone)/";
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_foldBtnNode/SpriteButton(Clone)");
+            game.WaitFor(() => Active(CST_PETS + "m_pveCardNode/2"), "the pets window");
+            game.Run("click " + CST_PETS + "m_pveCardNode/2");
+            game.Run("click " + CST_PETS + "CharacterShowPanel(Clone)/m_eatExpPotionBtn");
+            game.Run("click " + CST_POTIONS + "m_grid/UIExpPotionSlot(Clone)");
+            game.Run("click " + CST_POTIONS + "m_grid/UIExpPotionSlot(Clone)");
+            game.Run("click " + CST_POTIONS + "m_closeBtn");
+            game.WaitFor(() => GameSession.Text(CST_PETS + "CharacterShowPanel(Clone)/m_lvExpLabel") == "630/660", "level 7");
+            game.Run("click " + CST_PETS + "m_closeBtn");
+
+            ChallengeYoungster(game);
+            UntilMyTurn(game);
+            game.Run("click " + CST_PANEL + "BottomRightBar/m_pmListPanel/m_gridCS/slot002");
+            game.Run("click \"ShowSkillWindow_UI Root(Clone)/m_rightBtn\"");
+            Fight(game, "CharacterLevelUpUIRoot(Clone)", "skillBtn01");
+
+            Assert.Equal("水泡龟", GameSession.Text(CST_PANEL + "PlayerHpBar/m_nameLabel"));
+            Assert.Equal("Lv.8", GameSession.Text(CST_PANEL + "PlayerHpBar/m_lvLabel"));
+        }
+    }
+
     [Fact]
     public void WildPetMetInTheFieldIsCaughtWithAMasterBall()
     {
@@ -278,8 +309,8 @@ public class BattleTests
         Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
     }
 
-    // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个技能 (只点一次)
-    internal static void Fight(GameSession game, string resultPanel)
+    // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个 (或所给的) 技能 (只点一次)
+    internal static void Fight(GameSession game, string resultPanel, string skill = "skillBtn00")
     {
         int prompts = 0;
         int answered = 0;
@@ -293,7 +324,7 @@ public class BattleTests
                     && prompts > answered && Active(CST_PANEL + "BottomRightBar/m_root"))
                 {
                     answered = prompts;
-                    Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
+                    Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/" + skill);
                 }
                 return Active(resultPanel);
             }, "the battle result");

@@ -82,7 +82,7 @@ public class PetTests
             // 点第三只: 详情换成它
             game.Run("click " + CST_WIN + "m_pveCardNode/2");
             Assert.Equal("水泡龟", GameSession.Text(CST_SHOW + "m_nameLabel"));
-            Assert.Equal("40/520", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
+            Assert.Equal("150/520", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
         }
     }
 
@@ -164,12 +164,12 @@ public class PetTests
 
             Feed(game, 2);
             game.WaitFor(() => GameSession.Text(CST_SHOW + "m_lvLabel") == "Lv.7", "level 7");
-            Assert.Equal("520/660", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
+            Assert.Equal("630/660", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
             Assert.Equal(3, Count(100400001));
 
             Feed(game, 3);
             game.WaitFor(() => GameSession.Text(CST_SHOW + "m_lvLabel") == "Lv.8", "level 8");
-            Assert.Equal("360/820", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
+            Assert.Equal("470/820", GameSession.Text(CST_SHOW + "m_lvExpLabel"));
             Assert.Equal(2, Count(100400001));
 
             game.Run("click " + CST_SHOW + "m_eatExpPotionBtn");
@@ -415,9 +415,9 @@ public class PetTests
 
             game.Run("click " + CST_SCHOOL + "m_heroesGrid/slot002");
             Assert.Equal("PM_007", Sprite(CST_SCHOOL + "m_readytrainingSlot/UICharacterIconSet(Clone)/m_iconSprite"));
-            Assert.Equal("40/520", GameSession.Text(CST_SCHOOL + "m_characterExpProgressLabel"));
+            Assert.Equal("150/520", GameSession.Text(CST_SCHOOL + "m_characterExpProgressLabel"));
             Assert.Equal("预计从 Lv.6 升到 Lv.8", GameSession.Text(CST_SCHOOL + "m_predictLvLabel"));
-            Assert.Equal("1960", GameSession.Text(CST_SCHOOL + "m_trainingExperienceLabel"));
+            Assert.Equal("1850", GameSession.Text(CST_SCHOOL + "m_trainingExperienceLabel"));
             Assert.False(GameHost.Find(CST_SCHOOL + "m_nullHero").activeSelf);
 
             game.Run("click " + CST_SCHOOL + "m_readytrainingSlot");
