@@ -88,10 +88,38 @@ public class BattleTests
             UntilMyTurn(game);
             game.Run("click " + CST_PANEL + "BottomRightBar/m_pmListPanel/m_gridCS/slot002");
             game.Run("click \"ShowSkillWindow_UI Root(Clone)/m_rightBtn\"");
+            Until(() => KKBattleEntityManager.GetCurrPlayerEntity().m_cardInfo.id == 20003, "the switch");
             Fight(game, "CharacterLevelUpUIRoot(Clone)", "skillBtn01");
 
             Assert.Equal("水泡龟", GameSession.Text(CST_PANEL + "PlayerHpBar/m_nameLabel"));
             Assert.Equal("Lv.8", GameSession.Text(CST_PANEL + "PlayerHpBar/m_lvLabel"));
+        }
+    }
+
+    // 电光鼠的沙暴: 换它上场后用出, 战场是沙暴天气, 对话框里说起沙暴
+    [Fact]
+    public void SandstormSkillTurnsTheBattleWeatherToSandstorm()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            ChallengeYoungster(game);
+            UntilMyTurn(game);
+            string said = null;
+            Callback<string> onDialog = text => said = text == Localization.Get("WEATHER_MSG_TIPS3") ? text : said;
+            Messenger.AddListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
+            try
+            {
+                game.Run("click " + CST_PANEL + "BottomRightBar/m_pmListPanel/m_gridCS/slot001");
+                game.Run("click \"ShowSkillWindow_UI Root(Clone)/m_rightBtn\"");
+                Until(() => KKBattleEntityManager.GetCurrPlayerEntity().m_cardInfo.id == 20002, "the switch");
+                Fight(game, () => WeatherMgr.Instance.CurBattleWeather == WeatherMgr.BattleWeatherType.BWSandstorm, "skillBtn02");
+            }
+            finally
+            {
+                Messenger.RemoveListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
+            }
+            Assert.NotNull(said);
         }
     }
 
@@ -312,6 +340,12 @@ public class BattleTests
     // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个 (或所给的) 技能 (只点一次)
     internal static void Fight(GameSession game, string resultPanel, string skill = "skillBtn00")
     {
+        Fight(game, () => Active(resultPanel), skill);
+    }
+
+    // 同上, 打到 done 成立
+    internal static void Fight(GameSession game, Func<bool> done, string skill)
+    {
         int prompts = 0;
         int answered = 0;
         Callback<string> onDialog = text => prompts += text.EndsWith("要做什么？") ? 1 : 0;
@@ -320,13 +354,13 @@ public class BattleTests
         {
             Until(() =>
             {
-                if (!Active(resultPanel) && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
+                if (!done() && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
                     && prompts > answered && Active(CST_PANEL + "BottomRightBar/m_root"))
                 {
                     answered = prompts;
                     Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/" + skill);
                 }
-                return Active(resultPanel);
+                return done();
             }, "the battle result");
         }
         finally
