@@ -47,6 +47,25 @@ public class PvpTests
         }
     }
 
+    // 她的水泡龟倒下后, 玩家不回答换不换精灵的询问而直接用技能: 她照样换上电光鼠 (不等询问超时)
+    [Fact]
+    public void FriendReplacesAFaintedPetWhateverThePlayerDoesThatRound()
+    {
+        const string CST_BARS = CST_BATTLE + "/BattleUIRoot/Camera/BattlePanel/";
+        using (GameSession game = new GameSession())
+        {
+            InviteFriend(game);
+            game.WaitFor(() => GameSession.Existing(CST_PRIVATE + "m_opponentNameLabel") != null, "the accepted invitation");
+            game.Run("click " + CST_PRIVATE + "m_prepareBtn");
+            game.WaitFor(() => GameSession.Existing(CST_BATTLE) != null, "the battle");
+            BattleTests.Fight(game, () => GameSession.Text(CST_BARS + "EnemyHpBar/m_hpLabel") == "0/204", "skillBtn00");
+
+            game.WaitFor(() => GameSession.Existing("QueryWindow_UI Root(Clone)") != null, "the change question");
+            game.Run("click " + CST_BARS + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
+            Assert.True(GameHost.RunUntil(() => GameSession.Text(CST_BARS + "EnemyHpBar/m_nameLabel") == "电光鼠", 6f), "her next pet");
+        }
+    }
+
     // 对方回应前取消邀请: 等待窗口关闭, 下一次心跳 (10 秒一次) 时她不再接受, 不进入切磋
     [Fact]
     public void CancelledInvitationIsNotAccepted()
