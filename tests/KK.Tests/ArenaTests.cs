@@ -49,6 +49,45 @@ public class ArenaTests
         }
     }
 
+    // 排行榜的页签: 战斗力榜小智第一; 回到竞技场榜给第一名小霞送花, 她的鲜花数变成 1
+    [Fact]
+    public void RankingTabsShowEachRankingAndAFlowerIsCounted()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenArena(game);
+            game.Run("click " + CST_RANK_TIME + "Charts");
+            game.WaitFor(() => GameSession.Existing(CST_CHART + "Own/10001") != null, "the ranking chart");
+
+            game.Run("click " + CST_UI + "KKArenaChart/Frame/List/FightingButton");
+            Assert.Equal("小智", GameSession.Text(CST_CHART + "Pos/Pos1/Pos/Name"));
+            Assert.Equal("900", GameSession.Text(CST_CHART + "Pos/Pos1/Pos/Num1"));
+            Assert.Equal("1", GameSession.Text(CST_CHART + "Own/10001/Ranking"));
+
+            game.Run("click " + CST_UI + "KKArenaChart/Frame/List/ArenaButton");
+            Assert.Equal("鲜花：0", GameSession.Text(CST_CHART + "Pos/Pos1/Pos/Num"));
+            game.Run("click " + CST_CHART + "Pos/Pos1/Pos/GetZanBtn");
+            game.WaitFor(() => GameSession.Text(CST_CHART + "Pos/Pos1/Pos/Num") == "鲜花：1", "the flower counted");
+            Assert.Equal("小霞", GameSession.Text(CST_CHART + "Pos/Pos1/Pos/Name"));
+        }
+    }
+
+    // 排行榜第一名的查看: 她的信息 (8100) 打开对手详情
+    [Fact]
+    public void RankingChartLooksAtTheTopPlayer()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenArena(game);
+            game.Run("click " + CST_RANK_TIME + "Charts");
+            game.WaitFor(() => GameSession.Existing(CST_CHART + "Own/10001") != null, "the ranking chart");
+            game.Run("click " + CST_CHART + "Pos/Pos1/Pos/LookData");
+            game.WaitFor(() => GameSession.Existing(CST_UI + "KKArenaRoleDetailed(Clone)/Bg2/Name/Name") != null, "her details");
+            Assert.Equal("小霞", GameSession.Text(CST_UI + "KKArenaRoleDetailed(Clone)/Bg2/Name/Name"));
+            Assert.Equal("820", GameSession.Text(CST_UI + "KKArenaRoleDetailed(Clone)/Bg2/Fighting/Num"));
+        }
+    }
+
     [Fact]
     public void BattleRecordsShowMyChallengesAndScore()
     {
@@ -93,6 +132,38 @@ public class ArenaTests
             Assert.Equal("训练家阿龙", GameSession.Text(rival + "Name/Name"));
             Assert.Equal("600", GameSession.Text(rival + "Integration/Num"));
             Assert.Equal("Lv.6", GameSession.Text(rival + "PetIcon/Pos1/UICharacterReviewSlot(Clone)/UICharacterIconSet(Clone)/LvLabel"));
+        }
+    }
+
+    // 挑战过后进入冷却: 再点挑战问要不要花钻石清除冷却 (从活动大厅进竞技场时读到了 VIP 特权的次数); 确定后扣 50 钻石, 又能挑战
+    [Fact]
+    public void ChallengeCooldownIsClearedWithCrystals()
+    {
+        const string CST_ARENA = CST_UI + "KKArena/";
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_foldBtn");
+            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_foldBtnNode/PvpButton(Clone)");
+            game.WaitFor(() => GameSession.Existing(CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/3") != null, "the activity hall");
+            game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/3");
+            game.WaitFor(() => GameSession.Existing(CST_ARENA + "ActivityList/RolePos/1/Challenge") != null, "the arena");
+            game.Run("click " + CST_ARENA + "ActivityList/RolePos/1/Challenge");
+            game.Run("click " + CST_ARENA + "KKArenaGoGame/Bg2/KKScrollViewY(Clone)/Grid/20001");
+            game.Run("click " + CST_ARENA + "KKArenaGoGame/Bg2/Challenge");
+            game.WaitFor(() => GameSession.Existing("KKBattleManager/m_root(Clone)") != null, "the arena battle");
+            BattleTests.Fight(game, "KKBattleManager/m_root(Clone)/BattleUIRoot/m_battleResultPanel/m_arenaPanel");
+            game.Run("click KKBattleManager/m_root(Clone)/BattleUIRoot/m_battleResultPanel/m_arenaPanel/m_backBtn");
+            game.WaitFor(() => GameSession.Text(CST_ARENA + "ActivityShow/ChallengeTime/ChallengeTime") == "3/5", "the arena again");
+
+            game.Run("click " + CST_ARENA + "ActivityList/RolePos/1/Challenge");
+            game.WaitFor(() => GameSession.Existing("QueryWindow_UI Root(Clone)/m_twoBtnRightGo") != null, "the cooldown question");
+            game.Step(1f);
+            game.Run("click \"QueryWindow_UI Root(Clone)/m_twoBtnRightGo\"");
+            game.WaitFor(() => GameSession.Text("CurrencyUIRoot/Camera/Anchor-Top/RichesPanel/m_crystalLabel") == "250", "the crystals paid");
+            Assert.False(GameHost.Find(CST_ARENA + "KKArenaGoGame").activeInHierarchy);
+            game.Run("click " + CST_ARENA + "ActivityList/RolePos/1/Challenge");
+            Assert.True(GameHost.Find(CST_ARENA + "KKArenaGoGame").activeInHierarchy);
         }
     }
 

@@ -294,6 +294,7 @@ public class BattleTests
             game.Run("click " + CST_ARENA + "ActivityShow/Records/RankTime/PvpRecord");
             game.WaitFor(() => GameSession.Existing(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid") != null, "the records");
             Assert.Equal(2, GameSession.Existing(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid").transform.childCount);
+            Assert.Equal("积分 580", GameSession.Text(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid/KKArenaRecordSub(Clone)/Name"));
         }
     }
 
@@ -302,13 +303,7 @@ public class BattleTests
     {
         using (GameSession game = new GameSession())
         {
-            game.EnterCity();
-            game.Run("click " + CST_HUD + "m_foldBtn");
-            game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
-            game.WaitFor(() => Active(CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4"), "the activity list");
-            game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4");
-            game.WaitFor(() => GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_selfNameLabel") == "小智", "the real-time PVP window");
-
+            OpenRealPvp(game);
             game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn");
             Until(() => Active(CST_BATTLE.TrimEnd('/')), "the matched battle");
             Assert.Equal("训练家阿龙", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_opponentNameLabel"));
@@ -319,6 +314,47 @@ public class BattleTests
             Assert.Null(Existing(CST_BATTLE.TrimEnd('/')));
             Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn"));
         }
+    }
+
+    // 实时 PVP 的规则面板列出 8 个段位和各自的起始积分
+    [Fact]
+    public void RealTimePvpRulesListTheEightTiers()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenRealPvp(game);
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_ruleBtn");
+            Assert.Equal("新人训练家", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_rulePanel/m_levelLabel1"));
+            Assert.Equal("冠军训练家", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_rulePanel/m_levelLabel8"));
+            Assert.Equal("2200", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_rulePanel/m_NumlLabel8"));
+        }
+    }
+
+    // 匹配要等一会儿: 匹配到对手之前取消, 之后也不会开战
+    [Fact]
+    public void RealTimePvpMatchCancelledBeforeAnOpponentIsFound()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenRealPvp(game);
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn");
+            Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_cancelMatchBtn"));
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_cancelMatchBtn");
+            game.Step(4f);
+            Assert.Null(Existing(CST_BATTLE.TrimEnd('/')));
+            Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn"));
+        }
+    }
+
+    // 主城折叠按钮里的活动大厅 -> 实时对战
+    private static void OpenRealPvp(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
+        game.WaitFor(() => Active(CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4"), "the activity list");
+        game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4");
+        game.WaitFor(() => GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_selfNameLabel") == "小智", "the real-time PVP window");
     }
 
     // 主城小地图的关卡按钮 -> 章节 (一号道路) -> 短裤小子 -> 挑战
