@@ -64,6 +64,65 @@ public class BattleTests
         }
     }
 
+    // 水泡龟喝两瓶经验药水到 7 级 (630/660), 章节战斗里换它上场, 水枪打倒短裤小子的火尾蜥, 得到的经验让它升级: 弹出升级窗口
+    [Fact]
+    public void PetLevelsUpByWinningAChapterBattle()
+    {
+        const string CST_PETS = CST_UI + "CharacterWindow(Clone)/";
+        const string CST_POTIONS = CST_PETS + "Node/EatExpPotionPanel(Clone)/";
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click " + CST_HUD + "m_foldBtnNode/SpriteButton(Clone)");
+            game.WaitFor(() => Active(CST_PETS + "m_pveCardNode/2"), "the pets window");
+            game.Run("click " + CST_PETS + "m_pveCardNode/2");
+            game.Run("click " + CST_PETS + "CharacterShowPanel(Clone)/m_eatExpPotionBtn");
+            game.Run("click " + CST_POTIONS + "m_grid/UIExpPotionSlot(Clone)");
+            game.Run("click " + CST_POTIONS + "m_grid/UIExpPotionSlot(Clone)");
+            game.Run("click " + CST_POTIONS + "m_closeBtn");
+            game.WaitFor(() => GameSession.Text(CST_PETS + "CharacterShowPanel(Clone)/m_lvExpLabel") == "630/660", "level 7");
+            game.Run("click " + CST_PETS + "m_closeBtn");
+
+            ChallengeYoungster(game);
+            UntilMyTurn(game);
+            game.Run("click " + CST_PANEL + "BottomRightBar/m_pmListPanel/m_gridCS/slot002");
+            game.Run("click \"ShowSkillWindow_UI Root(Clone)/m_rightBtn\"");
+            Until(() => KKBattleEntityManager.GetCurrPlayerEntity().m_cardInfo.id == 20003, "the switch");
+            Fight(game, "CharacterLevelUpUIRoot(Clone)", "skillBtn01");
+
+            Assert.Equal("水泡龟", GameSession.Text(CST_PANEL + "PlayerHpBar/m_nameLabel"));
+            Assert.Equal("Lv.8", GameSession.Text(CST_PANEL + "PlayerHpBar/m_lvLabel"));
+        }
+    }
+
+    // 电光鼠的沙暴: 换它上场后用出, 战场是沙暴天气, 对话框里说起沙暴
+    [Fact]
+    public void SandstormSkillTurnsTheBattleWeatherToSandstorm()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            ChallengeYoungster(game);
+            UntilMyTurn(game);
+            string said = null;
+            Callback<string> onDialog = text => said = text == Localization.Get("WEATHER_MSG_TIPS3") ? text : said;
+            Messenger.AddListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
+            try
+            {
+                game.Run("click " + CST_PANEL + "BottomRightBar/m_pmListPanel/m_gridCS/slot001");
+                game.Run("click \"ShowSkillWindow_UI Root(Clone)/m_rightBtn\"");
+                Until(() => KKBattleEntityManager.GetCurrPlayerEntity().m_cardInfo.id == 20002, "the switch");
+                Fight(game, () => WeatherMgr.Instance.CurBattleWeather == WeatherMgr.BattleWeatherType.BWSandstorm, "skillBtn02");
+            }
+            finally
+            {
+                Messenger.RemoveListener(KKMacro.CST_BATTLE_UPDATE_DIALOG, onDialog);
+            }
+            Assert.NotNull(said);
+        }
+    }
+
     [Fact]
     public void WildPetMetInTheFieldIsCaughtWithAMasterBall()
     {
@@ -235,6 +294,7 @@ public class BattleTests
             game.Run("click " + CST_ARENA + "ActivityShow/Records/RankTime/PvpRecord");
             game.WaitFor(() => GameSession.Existing(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid") != null, "the records");
             Assert.Equal(2, GameSession.Existing(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid").transform.childCount);
+            Assert.Equal("积分 580", GameSession.Text(CST_UI + "KKArenaRecord(Clone)/KKScrollViewVertical/Grid/KKArenaRecordSub(Clone)/Name"));
         }
     }
 
@@ -243,13 +303,7 @@ public class BattleTests
     {
         using (GameSession game = new GameSession())
         {
-            game.EnterCity();
-            game.Run("click " + CST_HUD + "m_foldBtn");
-            game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
-            game.WaitFor(() => Active(CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4"), "the activity list");
-            game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4");
-            game.WaitFor(() => GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_selfNameLabel") == "小智", "the real-time PVP window");
-
+            OpenRealPvp(game);
             game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn");
             Until(() => Active(CST_BATTLE.TrimEnd('/')), "the matched battle");
             Assert.Equal("训练家阿龙", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_opponentNameLabel"));
@@ -260,6 +314,47 @@ public class BattleTests
             Assert.Null(Existing(CST_BATTLE.TrimEnd('/')));
             Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn"));
         }
+    }
+
+    // 实时 PVP 的规则面板列出 8 个段位和各自的起始积分
+    [Fact]
+    public void RealTimePvpRulesListTheEightTiers()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenRealPvp(game);
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_ruleBtn");
+            Assert.Equal("新人训练家", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_rulePanel/m_levelLabel1"));
+            Assert.Equal("冠军训练家", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_rulePanel/m_levelLabel8"));
+            Assert.Equal("2200", GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_rulePanel/m_NumlLabel8"));
+        }
+    }
+
+    // 匹配要等一会儿: 匹配到对手之前取消, 之后也不会开战
+    [Fact]
+    public void RealTimePvpMatchCancelledBeforeAnOpponentIsFound()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenRealPvp(game);
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn");
+            Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_cancelMatchBtn"));
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_cancelMatchBtn");
+            game.Step(4f);
+            Assert.Null(Existing(CST_BATTLE.TrimEnd('/')));
+            Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn"));
+        }
+    }
+
+    // 主城折叠按钮里的活动大厅 -> 实时对战
+    private static void OpenRealPvp(GameSession game)
+    {
+        game.EnterCity();
+        game.Run("click " + CST_HUD + "m_foldBtn");
+        game.Run("click " + CST_HUD + "m_foldBtnNode/PvpButton(Clone)");
+        game.WaitFor(() => Active(CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4"), "the activity list");
+        game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/4");
+        game.WaitFor(() => GameSession.Text(CST_UI + "RealPvpWindow(Clone)/m_selfNameLabel") == "小智", "the real-time PVP window");
     }
 
     // 主城小地图的关卡按钮 -> 章节 (一号道路) -> 短裤小子 -> 挑战
@@ -278,8 +373,14 @@ public class BattleTests
         Until(() => Click(game, CST_ILLUSTRATION + "m_arrowGo") ? false : Active(CST_PANEL + "BottomRightBar/m_root"), "the skill panel");
     }
 
-    // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个技能 (只点一次)
-    internal static void Fight(GameSession game, string resultPanel)
+    // 打到出现结算面板: 点开场与结束的对话, 换下倒下的精灵, 每次问到 "要做什么" 时用第一个 (或所给的) 技能 (只点一次)
+    internal static void Fight(GameSession game, string resultPanel, string skill = "skillBtn00")
+    {
+        Fight(game, () => Active(resultPanel), skill);
+    }
+
+    // 同上, 打到 done 成立
+    internal static void Fight(GameSession game, Func<bool> done, string skill)
     {
         int prompts = 0;
         int answered = 0;
@@ -289,13 +390,13 @@ public class BattleTests
         {
             Until(() =>
             {
-                if (!Active(resultPanel) && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
+                if (!done() && !Click(game, CST_ILLUSTRATION + "m_arrowGo") && !Click(game, "CharacterChangeWindow_UIRoot(Clone)/m_closeBtn")
                     && prompts > answered && Active(CST_PANEL + "BottomRightBar/m_root"))
                 {
                     answered = prompts;
-                    Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/skillBtn00");
+                    Click(game, CST_PANEL + "BottomRightBar/m_skillPanel/m_gridCS/" + skill);
                 }
-                return Active(resultPanel);
+                return done();
             }, "the battle result");
         }
         finally
