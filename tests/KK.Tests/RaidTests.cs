@@ -54,7 +54,7 @@ public class RaidTests
             game.EnterCity();
             OpenPlunder(game);
             game.Run("click " + CST_PLUNDER + "m_plunderResultBtn");
-            Assert.Equal("1连胜", GameSession.Text(CST_PLUNDER + "m_winLabel"));
+            game.WaitFor(() => GameSession.Text(CST_PLUNDER + "m_winLabel") == "1连胜", "the win streak");
             game.Run("click " + CST_PLUNDER + "m_attackBtn");
             StartPlunder(game);
             Until(() =>
