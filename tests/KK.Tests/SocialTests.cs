@@ -389,17 +389,7 @@ public class SocialTests
         using (GameSession game = new GameSession())
         {
             const string CST_ICONS = CST_GUILD + "YesGuild/KKGuildHeadPortrait/Body/NoGuild/";
-            EnterCityAs(game, "xiaogang");
-            OpenGuild(game);
-            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
-            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
-            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
-            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
-            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the new guild");
-            game.Run("click " + CST_GUILD + "CloseButton");
-            game.Step(0.5f);
-            OpenGuild(game);
-            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
+            CreateGuildAsXiaogang(game);
 
             game.Run("click " + CST_GUILD + "YesGuild/LDBtn/IconChangeBtn");
             Assert.Equal(3, ChildCount(CST_ICONS + "KKScrollViewY(Clone)/Grid"));
@@ -455,17 +445,7 @@ public class SocialTests
         using (GameSession game = new GameSession())
         {
             const string CST_NOTICE = CST_GUILD + "YesGuild/KKGuildChangXY/Body/NoGuild/";
-            EnterCityAs(game, "xiaogang");
-            OpenGuild(game);
-            game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
-            game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
-            game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
-            game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
-            game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the new guild");
-            game.Run("click " + CST_GUILD + "CloseButton");
-            game.Step(0.5f);
-            OpenGuild(game);
-            game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
+            CreateGuildAsXiaogang(game);
 
             game.Run("click " + CST_GUILD + "YesGuild/LDBtn/GGChangeBtn");
             game.Run("type " + CST_NOTICE + "Name  ");
@@ -505,6 +485,22 @@ public class SocialTests
             game.WaitFor(() => GameSession.Text(CST_GUILD + "YesGuild/Tip/Lable4") == "人数: 2/30", "the member expelled");
             Assert.Equal("小霞", GameSession.Text(CST_MEMBER_ROWS + "/1/Name"));
         }
+    }
+
+    //小刚 (没有公会) 建起常磐道馆, 重新打开公会界面, 他是唯一的成员 (会长)
+    private static void CreateGuildAsXiaogang(GameSession game)
+    {
+        EnterCityAs(game, "xiaogang");
+        OpenGuild(game);
+        game.WaitFor(() => ChildCount(CST_JOIN_ROWS) == 2, "the guild list");
+        game.Run("click " + CST_GUILD + "NoGuild/Button/GuildMakeBtn");
+        game.Run("type " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Name 常磐道馆");
+        game.Run("click " + CST_GUILD + "NoGuild/KKGuildMake/Body/NoGuild/Button/YesBtn");
+        game.WaitFor(() => GameSession.Text(CST_CRYSTAL) == "100", "the new guild");
+        game.Run("click " + CST_GUILD + "CloseButton");
+        game.Step(0.5f);
+        OpenGuild(game);
+        game.WaitFor(() => ChildCount(CST_MEMBER_ROWS) == 1, "the members");
     }
 
     private static void OpenGuild(GameSession game)
