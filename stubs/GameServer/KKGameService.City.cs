@@ -298,15 +298,7 @@ public partial class KKGameService
         {
             KKServerPlayer other = m_state.GetPlayer(statue.playerSceneInfo.id);
             PlayerInfo card = Card(other);
-            ChallengeTarget target = new ChallengeTarget();
-            target.id = other.m_id;
-            target.playerId = other.m_id;
-            target.name = card.name;
-            target.level = card.lv;
-            target.vipLevel = card.vipLv;
-            target.iconUrl = card.iconUrl;
-            target.fightingCapacity = card.fightingCapacity;
-            target.allianceName = other.Get<PlayerSC>().allianceName;
+            ChallengeTarget target = Target(other, card);
             target.loveNum = card.loveNum;
             target.defCards = TeamCards(other, TeamOf(other, 3));
             statue.target = target;

@@ -40,16 +40,8 @@ public partial class KKGameService
         }
         PlayerInfo card = Card(other);
         ArenaInfoSC arena = other.Get<ArenaInfoSC>();
-        ChallengeTarget info = new ChallengeTarget();
-        info.id = other.m_id;
-        info.playerId = other.m_id;
-        info.name = card.name;
-        info.level = card.lv;
-        info.vipLevel = card.vipLv;
-        info.iconUrl = card.iconUrl;
+        ChallengeTarget info = Target(other, card);
         info.iconFrame = card.iconFrame;
-        info.fightingCapacity = card.fightingCapacity;
-        info.allianceName = other.Get<PlayerSC>().allianceName;
         info.arenaScore = arena.arenaScore;
         info.ranking = arena.ranking;
         info.formation = TeamOf(other, 3);
@@ -57,6 +49,21 @@ public partial class KKGameService
         HPSeeOtherPlayerInfoSC sc = new HPSeeOtherPlayerInfoSC();
         sc.playerInfo = info;
         rsp.Add(ProtocolId.E_PLAYER_INFO_8100, sc);
+    }
+
+    // 他的名片与公会 (查看他的信息与雕像广场的 "查看" 共用)
+    private static ChallengeTarget Target(KKServerPlayer other, PlayerInfo card)
+    {
+        ChallengeTarget target = new ChallengeTarget();
+        target.id = other.m_id;
+        target.playerId = other.m_id;
+        target.name = card.name;
+        target.level = card.lv;
+        target.vipLevel = card.vipLv;
+        target.iconUrl = card.iconUrl;
+        target.fightingCapacity = card.fightingCapacity;
+        target.allianceName = other.Get<PlayerSC>().allianceName;
+        return target;
     }
 
     // 该类型的阵容, 没有时为空阵容
