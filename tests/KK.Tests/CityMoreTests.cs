@@ -179,7 +179,7 @@ public class CityMoreTests
             game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_foldBtn");
             game.Run("click \"CityUIRoot/ChildRoot/CityMainUIController/m_rightBtnNode/BagButton(Clone)\"");
             game.Step(0.2f);
-            game.Run("click " + CST_BAG + "m_otherToggle");
+            game.Run("click " + CST_BAG + "m_materialToggle");
             game.Step(0.2f);
             KKUIBackpackSlot stone = System.Array.Find(GameHost.Find(CST_BAG + "m_allItemsGrid").GetComponentsInChildren<KKUIBackpackSlot>(), s => s.m_itemData != null && s.m_itemData.m_id == 130100001);
             NGUIHost.Click(stone.gameObject);

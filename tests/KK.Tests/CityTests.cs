@@ -301,7 +301,7 @@ public class CityTests
             //免费次数在冷却: 这次付 1000 金币
             game.Run("click " + window + "m_goldOnceExtractBtn");
             game.WaitFor(() => KKPlayer.sharedInstance().GetGold() == 11000, "the paid extract");
-            Assert.Equal(13, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100200001));
+            Assert.Equal(1, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100002));
         }
     }
 

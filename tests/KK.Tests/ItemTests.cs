@@ -47,6 +47,25 @@ public class ItemTests
         }
     }
 
+    // 材料页: 只列出培养材料 (进化石碎片), 选中看它的名字和数量
+    [Fact]
+    public void MaterialsTabListsTheEvolutionStoneShards()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenBackpack(game);
+            game.Run("click " + CST_BAG + "m_materialToggle");
+            game.Step(0.2f);
+            Assert.True(Slot(130100001).activeInHierarchy);
+            Assert.False(Slot(CST_POTION).activeInHierarchy);
+
+            NGUIHost.Click(Slot(130100001));
+            game.Step(0.1f);
+            Assert.Equal("[50ff48]进化石碎片[-]", GameSession.Text(CST_ATTR + "m_itemNameLabel"));
+            Assert.Equal("数量：6", GameSession.Text(CST_ATTR + "m_itemAmountLabel"));
+        }
+    }
+
     // 按住道具格一会儿弹出道具说明 (名字, 持有数量, 售价, 描述), 松开时收起
     [Fact]
     public void HoldingAnItemShowsItsShortcutWindowUntilReleased()

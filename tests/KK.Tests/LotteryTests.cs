@@ -24,9 +24,9 @@ public class LotteryTests
             //十个道具一个个亮出后, 再来一次的按钮是金币十连
             game.WaitFor(() => GameSession.Text(CST_UI + "KKLotteryResult/Body/AgainrButton/Num") == "9000", "the again button");
             Assert.Equal("2", GameSession.Text(CST_UI + "KKLotteryResult/Body/AgainrButton/data"));
-            Assert.Equal("2", GameSession.Text(result + "Pos2/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
+            Assert.Equal("1", GameSession.Text(result + "Pos2/KKItemIcon(Clone)/UIItemIconSet(Clone)/AmountLabel"));
             Assert.Equal(3000, KKPlayer.sharedInstance().GetGold());
-            Assert.Equal(10, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
+            Assert.Equal(9, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(130100001));
 
             //再来十连: 金币不够, 不抽而打开点金
             game.Run("click " + CST_UI + "KKLotteryResult/Body/AgainrButton");
@@ -47,9 +47,9 @@ public class LotteryTests
             game.Run("click " + window + "m_goldTenExtractBtn");
             string last = window + "m_tenItemNode/UIMateralForgingSlot(Clone)";
             game.WaitFor(() => GameSession.Existing(last) != null && GameSession.Existing(last).transform.parent.GetChild(9).gameObject.activeSelf, "the ten items");
-            Assert.Equal("[50ff48]进化石碎片[-]", GameSession.Text(last + "/m_MateralNameLabel"));
+            Assert.Equal("[50ff48]精铁[-]", GameSession.Text(last + "/m_MateralNameLabel"));
             Assert.Equal("9000", GameSession.Text(window + "m_tenNeedNumAgainLabel"));
-            Assert.Equal(19, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100200001));
+            Assert.Equal(16, KKItemDataMgr.SharedInstance().GetBackpackItemAmount(100200001));
 
             //再来十连: 只剩 3000 金币, 服务器不给抽
             game.Step(2.0f);
@@ -164,7 +164,7 @@ public class LotteryTests
             game.Step(0.5f);
             string window = CST_UI + "ExtractequipmentWindow(Clone)/";
             game.Run("click " + window + "m_goldPreviewBtn");
-            Assert.Equal("[50ff48]进化石碎片[-]", GameSession.Text(window + "m_forgematerialGrid/slot000/m_MateralNameLabel"));
+            Assert.Equal("[50ff48]精铁[-]", GameSession.Text(window + "m_forgematerialGrid/slot000/m_MateralNameLabel"));
 
             //其他页: 不是材料也不是图纸的
             game.Run("click " + window + "m_otherBtn");
