@@ -603,12 +603,13 @@ public class KKSystemSettingWindow : MonoBehaviour
             frame.transform.parent = m_frameNode.transform;
             frame.transform.localPosition = Vector3.zero;
             frame.transform.localScale = Vector3.one;
+            frame.GetComponent<KKModifyFrame>().m_frameNum = i + 1;
             m_frameList.Add(frame);
             m_frameNode.repositionNow = true;
         }
     }
 
-    void ConfirmModifyFrameListen( GameObject go )
+    public void ConfirmModifyFrameListen( GameObject go )
     {
         ResetIconFrameCS cs = new ResetIconFrameCS();
         cs.iconFrame = m_frameUrl;

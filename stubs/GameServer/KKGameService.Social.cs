@@ -52,6 +52,14 @@ public partial class KKGameService
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9008] = GuildOperation;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9010] = SetGuildNotice;
         m_handlers[ProtocolId.E_RECHARGE_GUILD_MSG_9013] = (a, p, cmd, rsp) => rsp.Add(ProtocolId.E_RECHARGE_GUILD_MSG_9013, GuildOf(p) == null ? new AllianceLogListSC() : GuildOf(p).Get<AllianceLogListSC>());
+        // 换头像框: 记在名片 (PlayerInfo 节) 上
+        m_handlers[ProtocolId.E_MODIFY_FRAME_MSG_6004] = (a, p, cmd, rsp) =>
+        {
+            PlayerInfo card = p.Get<PlayerInfo>();
+            card.iconFrame = Req<ResetIconFrameCS>(cmd).iconFrame;
+            p.Put(card);
+            rsp.Add(ProtocolId.E_MODIFY_FRAME_MSG_6004, new ResetIconFrameSC());
+        };
     }
 
     // 玩家的名片 (好友, 申请, 搜索结果, 聊天里显示的)

@@ -1535,6 +1535,7 @@ public class KKCityMainUICtrl : MonoBehaviour
                     {
                         ResetIconFrameSC upGradeInfo = new ResetIconFrameSC();
                         KKNetworkProtocol.KKProtocol.PBDeserialize<ResetIconFrameSC>(upGradeInfo, msgCntx.cmd);
+                        KKPopupWindow.ShowPopupWindow(Localization.Get("MODIFY_FRAME_SUCC"));
                     }
                     break;
             case KKNetworkProtocol.ProtocolId.E_RECHARGE_DIAMOND_MSG_7101:

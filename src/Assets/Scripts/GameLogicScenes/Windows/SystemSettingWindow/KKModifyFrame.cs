@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class KKModifyFrame : MonoBehaviour 
 {
+	public int m_frameNum;
 
 	void Start () 
 	{
@@ -15,6 +16,7 @@ public class KKModifyFrame : MonoBehaviour
 	
 	void OnClick() 
 	{
-		
+		KKSystemSettingWindow.GetInstance().m_frameUrl = m_frameNum;
+		KKSystemSettingWindow.GetInstance().ConfirmModifyFrameListen(gameObject);
 	}
 }
