@@ -173,6 +173,33 @@ public class PlayerTests
         }
     }
 
+    // 换头像框: 点第二个, 提示修改成功; 服务器记在小智的名片上, 小刚搜到小智时名片带着这个头像框
+    [Fact]
+    public void ChosenFrameIsKeptOnThePlayersCard()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenSetting(game);
+            game.Run("click " + CST_SETTING + "m_modifyFrameBtn");
+            Tap(game, CST_SETTING + "m_frameNode/HeroPortrait(Clone)[2]");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "头像框修改成功", "the changed frame");
+
+            KKAppManager.GobackToLoginWindow();
+            game.WaitFor(() => GameHost.Find("KKLoginWindow") != null && GameHost.Find("CityUIRoot") == null, "the login window");
+            KKLoginWindow.m_currSelectedServerInfo = null;
+            game.Login("xiaogang", "123456");
+            game.WaitFor(() => GameSession.Text(CST_HUD + "m_nameLabel") == "小刚", "his city");
+            game.Run("click " + CST_HUD + "m_foldBtn");
+            game.Run("click \"" + CST_HUD + "m_foldBtnNode/SocialButton(Clone)\"");
+            game.WaitFor(() => Active(CST_FRIENDS + "m_addFriendBtn"), "the friend panel");
+            game.Run("click " + CST_FRIENDS + "m_addFriendBtn");
+            game.Run("type " + CST_FRIENDS + "AddFriendPanel/m_searchInput 小智");
+            game.Run("click " + CST_FRIENDS + "AddFriendPanel/m_searchBtn");
+            game.WaitFor(() => GameHost.Find(CST_FRIENDS + "AddFriendPanel/m_searchFriendGrid/RecommendItem(Clone)") != null, "小智's card");
+            Assert.Equal(2, GameHost.Find(CST_FRIENDS + "AddFriendPanel/m_searchFriendGrid/RecommendItem(Clone)").GetComponent<KKRecommendItem>().m_iconFrame);
+        }
+    }
+
     // 设置里的问题反馈: 空的不发, 写了的提交成功
     [Fact]
     public void BugReportIsSentButEmptyReportIsNot()
