@@ -148,6 +148,7 @@ public class ArenaTests
             game.WaitFor(() => GameSession.Existing(CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/3") != null, "the activity hall");
             game.Run("click " + CST_UI + "KKActivity/Body/KKScrollViewX(Clone)/Grid/3");
             game.WaitFor(() => GameSession.Existing(CST_ARENA + "ActivityList/RolePos/1/Challenge") != null, "the arena");
+            game.WaitForReplies();
             game.Run("click " + CST_ARENA + "ActivityList/RolePos/1/Challenge");
             game.Run("click " + CST_ARENA + "KKArenaGoGame/Bg2/KKScrollViewY(Clone)/Grid/20001");
             game.Run("click " + CST_ARENA + "KKArenaGoGame/Bg2/Challenge");
@@ -155,6 +156,7 @@ public class ArenaTests
             BattleTests.Fight(game, "KKBattleManager/m_root(Clone)/BattleUIRoot/m_battleResultPanel/m_arenaPanel");
             game.Run("click KKBattleManager/m_root(Clone)/BattleUIRoot/m_battleResultPanel/m_arenaPanel/m_backBtn");
             game.WaitFor(() => GameSession.Text(CST_ARENA + "ActivityShow/ChallengeTime/ChallengeTime") == "3/5", "the arena again");
+            game.WaitForReplies();
 
             game.Run("click " + CST_ARENA + "ActivityList/RolePos/1/Challenge");
             game.WaitFor(() => GameSession.Existing("QueryWindow_UI Root(Clone)/m_twoBtnRightGo") != null, "the cooldown question");

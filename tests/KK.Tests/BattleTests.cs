@@ -277,6 +277,7 @@ public class BattleTests
             game.EnterCity();
             game.Run("click \"" + CST_ARENA_BUILDING + "\"");
             game.WaitFor(() => Active(CST_ARENA + "ActivityList/RolePos/1/Challenge"), "the challenge list");
+            game.WaitForReplies();
             Assert.Equal("训练家阿龙", GameSession.Text(CST_ARENA + "ActivityList/RolePos/1/Name"));
 
             game.Run("click " + CST_ARENA + "ActivityList/RolePos/1/Challenge");

@@ -64,6 +64,12 @@ public sealed class GameSession : IDisposable
         Assert.True(GameHost.RunUntil(done, CST_WAIT), "timed out waiting for " + what);
     }
 
+    //等所有请求都回来 (等待窗口遮住界面时玩家点不了); 几个请求同时发出时回包的先后不定
+    public void WaitForReplies()
+    {
+        WaitFor(() => Existing("WaitingWindow_UI Root(Clone)") == null || !Existing("WaitingWindow_UI Root(Clone)").activeSelf, "the replies");
+    }
+
     public void Step(float seconds)
     {
         GameHost.RunUntil(() => false, seconds);
