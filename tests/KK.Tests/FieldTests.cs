@@ -233,9 +233,7 @@ public class FieldTests
             game.WaitFor(() => KKCharacterRecoverData.GetInstance().m_useRecoverTimes == 1, "the heal");
             Assert.Equal(225, KKCharacterDataMgr.SharedInstance().GetPbCard(20001).hp);
 
-            KKAppManager.GobackToLoginWindow();
-            game.WaitFor(() => GameHost.Find("KKLoginWindow") != null && GameHost.Find("CityUIRoot") == null, "the login window");
-            KKLoginWindow.m_currSelectedServerInfo = null;
+            game.BackToLogin();
             game.EnterCity();
             game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetPbCard(20001) != null, "the pets");
             Assert.Equal(225, KKCharacterDataMgr.SharedInstance().GetPbCard(20001).hp);

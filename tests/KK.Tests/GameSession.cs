@@ -120,6 +120,14 @@ public sealed class GameSession : IDisposable
         Run("click KKLoginWindow/m_startGameBtn");
     }
 
+    //退回登录窗口 (同一进程里的第二次登录), 再选服务器
+    public void BackToLogin()
+    {
+        KKAppManager.GobackToLoginWindow();
+        WaitFor(() => GameHost.Find("KKLoginWindow") != null && GameHost.Find("CityUIRoot") == null, "the login window");
+        KKLoginWindow.m_currSelectedServerInfo = null;
+    }
+
     //已有账号登录, 一直走到主城
     public void EnterCity()
     {

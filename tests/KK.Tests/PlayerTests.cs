@@ -184,9 +184,7 @@ public class PlayerTests
             Tap(game, CST_SETTING + "m_frameNode/HeroPortrait(Clone)[2]");
             game.WaitFor(() => GameSession.Text(CST_POPUP) == "头像框修改成功", "the changed frame");
 
-            KKAppManager.GobackToLoginWindow();
-            game.WaitFor(() => GameHost.Find("KKLoginWindow") != null && GameHost.Find("CityUIRoot") == null, "the login window");
-            KKLoginWindow.m_currSelectedServerInfo = null;
+            game.BackToLogin();
             game.Login("xiaogang", "123456");
             game.WaitFor(() => GameSession.Text(CST_HUD + "m_nameLabel") == "小刚", "his city");
             game.Run("click " + CST_HUD + "m_foldBtn");

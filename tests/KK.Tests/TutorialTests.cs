@@ -153,9 +153,7 @@ public class TutorialTests
     //回到登录窗口, 同一账号再进主城
     private static void Relogin(GameSession game, string account)
     {
-        KKAppManager.GobackToLoginWindow();
-        game.WaitFor(() => GameHost.Find("KKLoginWindow") != null && GameHost.Find("CityUIRoot") == null, "the login window");
-        KKLoginWindow.m_currSelectedServerInfo = null;
+        game.BackToLogin();
         game.Login(account, "pw1");
         game.WaitFor(() => GameSession.Text(CST_CITY + "m_lvLabel") == "1", "the city");
     }
