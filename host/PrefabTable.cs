@@ -293,6 +293,8 @@ public static class PrefabTable
         EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", "m_skillPanel", typeof(KKUICharacterSkillPanel));
         EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", CST_SKILL, false, typeof(KKUICharacterReplaceSkillItem));
         EngineHost.RegisterPrefabReference("UIWindows/CharacterWindow", CST_SKILL, "m_replacePanel", "m_skillPanel/m_replaceSkillPanel");
+        //改造页的个体值六边形图: 画线脚本在预制体上 (复制值窗口关闭时经它的全局实例画回当前值)
+        EngineHost.RegisterPrefabObject("UIWindows/CharacterWindow", "m_resetPanel/m_meshNode", typeof(KKUICharacterDrawAblityLine));
         //左边的出战精灵一列, 每格高 85 (关窗口时按 y = -85·j 找第 j 只)
         EngineHost.RegisterPrefabInit("UIWindows/CharacterWindow", go =>
         {
@@ -303,6 +305,13 @@ public static class PrefabTable
             //技能页的技能格排成一列 (拖动排序按上下位置排)
             go.transform.Find("m_skillPanel/m_skillItemGrid").GetComponent<UIGrid>().maxPerLine = 1;
         });
+        //精灵个体值弹窗: 六个个体值标签
+        KKCharacterShowAbilityWindow ability = Load<KKCharacterShowAbilityWindow>("Characters/CharacterShowAbilityWindow_UI Root");
+        ability.m_valueLabels = new UILabel[6];
+        for (int i = 0; i < ability.m_valueLabels.Length; i++)
+        {
+            ability.m_valueLabels[i] = Slot<UILabel>(ability, "m_valueLabel" + (i + 1));
+        }
         //训练营: 选去训练的精灵放在待训练格里 (点它放回列表)
         EngineHost.RegisterPrefabObject("Buildings/TrainingSchool/TrainingSchoolWindow", "m_readytrainingSlot", typeof(KKReadyTrainingSlot));
     }

@@ -600,6 +600,26 @@ public class PetTests
         }
     }
 
+    // 能力页的 "?": 个体值弹窗按生命, 特攻, 特防, 速度, 物防, 物攻显示精灵改造出的六项个体值
+    [Fact]
+    public void AbilityHelpShowsThePetsSixIndividualValues()
+    {
+        const string CST_VALUE = "CharacterShowAbilityWindow_UI Root(Clone)/m_valueLabel";
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            game.Run("click " + CST_WIN + "m_resetPanel/m_resetBtn");
+            game.WaitFor(() => Pet(20001).individualAbilityResetTimes == 1, "the reset");
+            game.Step(0.5f);
+            game.Run("click " + CST_WIN + "m_abilityPanel/m_abilityQuestBtn");
+            int[] types = { 1, 4, 5, 6, 3, 2 };
+            for (int i = 0; i < types.Length; i++)
+            {
+                Assert.Equal(Pet(20001).individualAbility.Find(a => a.type == types[i]).value.ToString(), GameSession.Text(CST_VALUE + (i + 1)));
+            }
+        }
+    }
+
     // 羁绊技能升级 (1432): 兑换码得到叶芽兽成了羁绊, 从新羁绊窗口进羁绊页升到 2 级, 付 1000 金币与 5 个进阶石, 等级记在羁绊上
     [Fact]
     public void FetterSkillUpgradePaysTheLevelRowAndKeepsTheLevel()
