@@ -600,7 +600,7 @@ public class PetTests
         }
     }
 
-    // 羁绊技能升级 (1432): 兑换码得到叶芽兽成了羁绊, 从新羁绊窗口进羁绊页升到 2 级, 付 1000 金币与 5 个进阶石, 等级记在羁绊上
+    // 羁绊技能升级 (1432): 兑换码得到叶芽兽成了羁绊, 从新羁绊窗口进羁绊页升到 2 级, 付 1000 金币与 5 本 S技能书 (8 本剩 3), 等级记在羁绊上
     [Fact]
     public void FetterSkillUpgradePaysTheLevelRowAndKeepsTheLevel()
     {
@@ -627,7 +627,7 @@ public class PetTests
             game.Run("click " + CST_UI + "HeroesWindow(Clone)/m_fetterPanelCS/m_itemGrid/NewFetterCollectedItem_000/m_upgradeBtn");
             game.WaitFor(() => KKCharacterDataMgr.SharedInstance().GetFetterIntimacyList()[0].level == 2, "the upgrade");
             Assert.Equal("11000", GameSession.Text(CST_GOLD));
-            Assert.Equal(1, Count(CST_STONE));
+            Assert.Equal("x3", GameSession.Text(CST_UI + "HeroesWindow(Clone)/m_fetterPanelCS/m_upgradeMatTotalLabel"));
             Assert.Equal("森林之火 Lv.2", GameSession.Text(CST_UI + "HeroesWindow(Clone)/m_fetterPanelCS/m_itemGrid/NewFetterCollectedItem_000/m_skillNameLabel"));
         }
     }
