@@ -126,7 +126,7 @@ public class CityTests
         }
     }
 
-    //货币栏的矿石 +: 确认后花钻石买到矿石 (1163)
+    //货币栏的矿石 +: 询问窗口给出买矿石表 (buyOre.rc2) 的价格, 确认后花钻石买到矿石 (1163); VIP 0 一天只能买一次
     [Fact]
     public void OreIsBoughtForCrystals()
     {
@@ -134,9 +134,14 @@ public class CityTests
         {
             game.EnterCity();
             game.Run("click " + CST_RICHES + "m_addOreBtn");
+            Assert.Equal("购买矿石", GameSession.Text("QueryWindow_UI Root(Clone)/m_title"));
+            Assert.Equal("花费20钻石购买100矿石？（今日还可购买1次）", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
             Confirm(game);
             game.WaitFor(() => GameSession.Text(CST_RICHES + "m_oreLabel") == "400", "the ore");
             Assert.Equal("280", GameSession.Text(CST_RICHES + "m_crystalLabel"));
+
+            game.Run("click " + CST_RICHES + "m_addOreBtn");
+            Assert.StartsWith("今日购买次数已用完", GameSession.Text("QueryWindow_UI Root(Clone)/m_content"));
         }
     }
 
@@ -342,22 +347,6 @@ public class CityTests
             game.Run("click " + CST_SETTING + "m_musicBtn");
             Assert.Equal(0, PlayerPrefs.GetInt("m_musicOpenOrClose"));
             Assert.Equal(1, PlayerPrefs.GetInt("m_soundOpenOrClose"));
-        }
-    }
-
-    //矿石的 "+" 问要不要买矿石: 标题是 "购买矿石", 内容是填好价钱和数量的一句话 (不是键, 也没有没填的 {0})
-    [Fact]
-    public void OrePlusAsksToBuyOreInWords()
-    {
-        using (GameSession game = new GameSession())
-        {
-            game.EnterCity();
-            game.Run("click " + CST_RICHES + "m_addOreBtn");
-            game.Step(0.5f);
-            Assert.Equal("购买矿石", GameSession.Text("QueryWindow_UI Root(Clone)/m_title"));
-            string content = GameSession.Text("QueryWindow_UI Root(Clone)/m_content");
-            Assert.Contains("矿石", content);
-            Assert.DoesNotContain("{", content);
         }
     }
 }

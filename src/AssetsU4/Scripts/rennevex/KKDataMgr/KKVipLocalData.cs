@@ -56,6 +56,7 @@ public class KKVipLocalDataMgr
 	public void LoadLocalData()
 	{
 		LoadLocalVipExpData();
+		LoadLocalBuyOreData();
 
 		KKlocalVipdataInfo vipPrivilege = new KKlocalVipdataInfo();
 		KKFileUtils.ReadPbFile("/Xml/RC2/vipPrivilege.pb", vipPrivilege);
@@ -108,6 +109,35 @@ public class KKVipLocalDataMgr
 			m_vipExpDataList.Add(vipExpData);
 			TBXML.TBXMLElement nextElement = element.nextSibling;
 			element = nextElement;
+		} while (element != null);
+	}
+
+	// 买矿石表：第几次购买，得到的矿石与花费的水晶
+	public void LoadLocalBuyOreData()
+	{
+		m_buyOreDataList.Clear();
+		string str = KKFileUtils.ReadXmlFile("/Xml/RC2/buyOre.rc2");
+		TBXML tbxml = new TBXML(str);
+
+		TBXML.TBXMLElement rootElement = tbxml.GetRootXMLElement();
+		TBXML.TBXMLElement element = tbxml.childElement("buyOre", rootElement);
+		do
+		{
+			KKBuyOreLocalData buyOreData = new KKBuyOreLocalData();
+			TBXML.TBXMLElement backElement = tbxml.childElement("oreExtendCount", element);
+			if (backElement != null)
+				buyOreData.m_oreExtendCount = KKUtils.ParseInt(tbxml.textForElement(backElement));
+
+			backElement = tbxml.childElement("oreIncreaseNum", element);
+			if (backElement != null)
+				buyOreData.m_oreIncreaseNum = KKUtils.ParseInt(tbxml.textForElement(backElement));
+
+			backElement = tbxml.childElement("oreCost", element);
+			if (backElement != null)
+				buyOreData.m_oreCost = KKUtils.ParseInt(tbxml.textForElement(backElement));
+
+			m_buyOreDataList.Add(buyOreData);
+			element = element.nextSibling;
 		} while (element != null);
 	}
 
