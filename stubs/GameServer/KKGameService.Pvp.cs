@@ -141,9 +141,7 @@ public partial class KKGameService
         if (fight != null && cs.replyType == CST_FIGHT_PREPARED && fight.status == CST_FIGHT_ENTER)
         {
             player.m_pvpOpponent = FriendOpponent(cs.targetId);
-            KKReplyList match = new KKReplyList();
-            MatchPvp(account, player, cmd, match);
-            rsp.m_list.Add(match.m_list[1]);
+            MatchPvp(player, rsp);
         }
     }
 
@@ -179,9 +177,7 @@ public partial class KKGameService
         if (m_pvpMatching.TryGetValue(player.m_id, out due) && DateTime.UtcNow >= due)
         {
             m_pvpMatching.Remove(player.m_id);
-            KKReplyList match = new KKReplyList();
-            MatchPvp(null, player, null, match);
-            rsp.m_list.Add(match.m_list[1]);
+            MatchPvp(player, rsp);
         }
     }
 }

@@ -1015,7 +1015,7 @@ public partial class KKGameService
     #region 实时 PVP 匹配, 充值
 
     // 匹配到对手: 推送 1902, 客户端用其中的地址与令牌连 TCP (KKPvpService), 对手是机器人
-    private void MatchPvp(KKServerAccount account, KKServerPlayer player, byte[] cmd, KKReplyList rsp)
+    private void MatchPvp(KKServerPlayer player, KKReplyList rsp)
     {
         string token = Guid.NewGuid().ToString("N");
         m_pvpTokens[token] = player.m_id;
@@ -1023,7 +1023,6 @@ public partial class KKGameService
         sc.host = GameServerHost.CST_HOST;
         sc.port = m_pvpPort;
         sc.token = token;
-        rsp.Add(ProtocolId.E_REAL_PVP_MATCH_1901, null);
         rsp.Add(ProtocolId.E_REAL_PVP_MATCH_RESULT_1902, sc);
     }
 

@@ -116,9 +116,9 @@ public class FieldTests
         }
     }
 
-    //雕像广场: 从世界地图传送过去, 广场上立起排行榜第一的训练家的雕像 (2014)
+    //雕像广场: 从世界地图传送过去, 广场上立起排行榜第一的训练家的雕像 (2014); 走到小霞的雕像跟前: 出现点赞与查看按钮; 点赞 (1626) 送出鲜花, 走开再回来点查看, 信息窗口显示她的状态 (2014 的 target)
     [Fact]
-    public void StatuePlazaShowsLeaderboardStatues()
+    public void StatueIsLikedAndShowsItsPlayersInfo()
     {
         using (GameSession game = new GameSession())
         {
@@ -132,21 +132,6 @@ public class FieldTests
             Assert.Equal("小霞", KKSceneDataMgr.SharedInstance().Temps[0].playerInfo.name);
             Assert.Equal("阿桔", KKSceneDataMgr.SharedInstance().Temps[1].playerInfo.name);
             Assert.Equal(new Vector3(-4f, 0f, 10f), KKSceneDataMgr.SharedInstance().Temps[0].transform.parent.parent.position);
-        }
-    }
-
-    //走到小霞的雕像跟前: 出现点赞与查看按钮; 点赞 (1626) 送出鲜花, 走开再回来点查看, 信息窗口显示她的状态 (2014 的 target)
-    [Fact]
-    public void StatueIsLikedAndShowsItsPlayersInfo()
-    {
-        using (GameSession game = new GameSession())
-        {
-            EnterTown(game);
-            game.Run("click CityUIRoot/ChildRoot/CityMainUIController/m_MapBtn");
-            game.Run("click " + CST_MAP_WINDOW + "m_WorldMapToggle");
-            game.Run("click " + CST_MAP_WINDOW + "m_WorldMap/110000005");
-            game.Run("click CityUIRoot/ChildRoot/TransmitTips/transmitBtn");
-            game.WaitFor(() => SceneManager.GetActiveScene().name == "110000005" && KKSceneDataMgr.SharedInstance().Temps.Count == 2, "the statues");
 
             game.Run("drag " + CST_JOYSTICK + " -11 80 4.6");
             Assert.Equal("make_point", GameHost.Find("CityUIRoot/ChildRoot/Interaction/IntercationBtn2").GetComponent<UISprite>().spriteName);

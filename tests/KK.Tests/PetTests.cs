@@ -243,24 +243,6 @@ public class PetTests
         }
     }
 
-    // 技能排序: 把第一个技能 (撞击) 拖到第二个 (火花, 路径 Name[2]) 上松开, 格子按位置排成 火花, 撞击, 关窗时要发的顺序随之记下
-    [Fact]
-    public void DraggingASkillOntoAnotherReordersTheGrid()
-    {
-        const string CST_GRID = CST_WIN + "m_skillPanel/m_skillItemGrid";
-        using (GameSession game = new GameSession())
-        {
-            OpenCharacterWindow(game);
-            game.Run("click " + CST_WIN + "m_skillToggle");
-            Assert.Contains("label \"火花\"", game.Run("show " + CST_GRID + "/m_skillItemPrefab(Clone)[2]/m_skillNameLab"));
-
-            game.Run("drag " + CST_GRID + "/m_skillItemPrefab(Clone) " + CST_GRID + "/m_skillItemPrefab(Clone)[2]");
-            game.Step(0.5f);
-            Assert.Equal(new[] { "火花", "撞击" }, GameHost.Find(CST_GRID).GetComponent<UIGrid>().GetChildList().ConvertAll(t => t.Find("m_skillNameLab").GetComponent<UILabel>().text));
-            Assert.Equal(new[] { 400100004, 400100001 }, GameHost.Find(CST_WIN.TrimEnd('/')).GetComponent<KKCharacterWindow>().m_skillPanel.m_sortSkillIdList);
-        }
-    }
-
     // 升星: 花费按星级取升星表的一行, 客户端不查, 服务器查; 材料不够时回错误, 星级不变
     [Fact]
     public void StarUpPaysTheStarRowAndIsRefusedWhenMaterialIsShort()
@@ -325,7 +307,7 @@ public class PetTests
         }
     }
 
-    // 关上主城打开的精灵界面: 按出战列表 (每格高 85) 发送阵容 (1502) 与跟随精灵 (2008), 阵容的回包后窗口关上
+    // 关上主城打开的精灵界面: 按出战列表 (每格高 85) 发送阵容 (1502) 与跟随精灵 (2008), 阵容的回包后窗口关上; 客户端的阵容是服务器收下后随回包推回的 (1501)
     [Fact]
     public void ClosingTheCharacterWindowSendsTheTeamAndCloses()
     {
@@ -338,7 +320,7 @@ public class PetTests
         }
     }
 
-    // 技能页里把第一个技能拖到第二个上: 关窗口时发送新的顺序 (1425), 再打开时火花排在撞击前面
+    // 技能页里把第一个技能 (撞击) 拖到第二个 (火花, 路径 Name[2]) 上松开: 格子按位置排成 火花, 撞击, 关窗口时发送新的顺序 (1425), 再打开时火花排在撞击前面
     [Fact]
     public void SkillsReorderedByDragAreSavedOnClose()
     {
@@ -347,7 +329,11 @@ public class PetTests
         {
             OpenCharacterWindow(game);
             game.Run("click " + CST_WIN + "m_skillToggle");
+            Assert.Contains("label \"火花\"", game.Run("show " + CST_GRID + "m_skillItemPrefab(Clone)[2]/m_skillNameLab"));
             game.Run("drag " + CST_GRID + "m_skillItemPrefab(Clone)[1] " + CST_GRID + "m_skillItemPrefab(Clone)[2]");
+            game.Step(0.5f);
+            Assert.Equal(new[] { "火花", "撞击" }, GameHost.Find(CST_WIN + "m_skillPanel/m_skillItemGrid").GetComponent<UIGrid>().GetChildList().ConvertAll(t => t.Find("m_skillNameLab").GetComponent<UILabel>().text));
+            Assert.Equal(new[] { 400100004, 400100001 }, GameHost.Find(CST_WIN.TrimEnd('/')).GetComponent<KKCharacterWindow>().m_skillPanel.m_sortSkillIdList);
             game.Run("click " + CST_WIN + "m_closeBtn");
             game.WaitFor(() => GameSession.Existing(CST_WIN.TrimEnd('/')) == null, "the character window to close");
             Assert.Equal(400100004, KKCharacterDataMgr.SortSkill(Pet(20001).skills)[0].skillId);
