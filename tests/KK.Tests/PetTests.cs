@@ -307,13 +307,14 @@ public class PetTests
         }
     }
 
-    // 关上主城打开的精灵界面: 按出战列表 (每格高 85) 发送阵容 (1502) 与跟随精灵 (2008), 阵容的回包后窗口关上; 客户端的阵容是服务器收下后随回包推回的 (1501)
+    // 关上主城打开的精灵界面: 按出战列表 (每格高 85) 发送阵容 (1502) 与跟随精灵 (2008), 阵容的回包后窗口关上; 客户端先清掉登录时的阵容, 关窗后的阵容是服务器收下后随回包推回的 (1501)
     [Fact]
     public void ClosingTheCharacterWindowSendsTheTeamAndCloses()
     {
         using (GameSession game = new GameSession())
         {
             OpenCharacterWindow(game);
+            KKSingleton<KKUIDataMgr>.Instance.SetFormationPVE("");
             game.Run("click " + CST_WIN + "m_closeBtn");
             game.WaitFor(() => GameSession.Existing(CST_WIN.TrimEnd('/')) == null, "the character window to close");
             Assert.Equal("20001,20002,20003,0,0,0", KKSingleton<KKUIDataMgr>.Instance.GetFormationPVE().m_FormationInfo);
