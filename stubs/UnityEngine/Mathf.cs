@@ -90,6 +90,12 @@ namespace UnityEngine
             return Clamp(value, 0f, 1f);
         }
 
+        // 两个浮点数在其大小的百万分之一内视为相等
+        public static bool Approximately(float a, float b)
+        {
+            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
+        }
+
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);

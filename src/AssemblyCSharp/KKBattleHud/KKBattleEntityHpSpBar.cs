@@ -144,7 +144,8 @@ public class KKBattleEntityHpSpBar : MonoBehaviour
                 m_spBarSprite.fillAmount = Mathf.Lerp(m_spBarSprite.fillAmount, m_owner.GetFuryPercent(), Time.deltaTime * 20);
                 yield return null;
             }
-            while (m_spBarSprite.fillAmount < m_owner.GetFuryPercent());
+            while (!Mathf.Approximately(m_spBarSprite.fillAmount, m_owner.GetFuryPercent()));
+            m_spBarSprite.fillAmount = m_owner.GetFuryPercent();
 
             if (m_spBarSprite.fillAmount >= 1)
             {
