@@ -104,13 +104,13 @@ public class KKHandBookPanel : MonoBehaviour {
         for (int i = 0; i < petList.Count; i++)
         {
             KKLocalCharacterInfo item = petList[i];
-            for (int m = 1; m < petList.Count; m++)
+            for (int m = i + 1; m < petList.Count; m++)
             {
                 if (item.m_pokeIndexId > petList[m].m_pokeIndexId)
                 {
                     petList[i] = petList[m];
                     petList[m] = item;
-                    break;
+                    item = petList[i];
                 }
             }
         }
