@@ -152,7 +152,7 @@ public class KKMysticalShopPanel : KKUIWindow
     void SetShopInfo(List<ShopItem> items)
     {
 
-        int pageNum = items.Count / 8;
+        int pageNum = (items.Count + 7) / 8;
         for (int i = 0; i < pageNum; i++)
         {
             GameObject perPageObj = ((GameObject)Instantiate(Resources.Load("ArenaShop/Pages")));
@@ -165,11 +165,11 @@ public class KKMysticalShopPanel : KKUIWindow
             perPageObj.GetComponent<UIGrid>().cellWidth = 220f;
             perPageObj.GetComponent<UIGrid>().cellHeight = 230f;
         }
-        if (items.Count % 8 == 0)
+        if (pageNum > 0)
         {
             for (int j = 0; j < pageNum; j++)
             {
-                for (int k = 8 * j; k < (8 + 8 * j); k++)
+                for (int k = 8 * j; k < (8 + 8 * j) && k < items.Count; k++)
                 {
                     GameObject itemObj = ((GameObject)Instantiate(Resources.Load("RiskerShop/MysticalItem")));
                     KKMysticalItem itemData = itemObj.GetComponent<KKMysticalItem>();
