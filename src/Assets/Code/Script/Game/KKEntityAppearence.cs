@@ -211,10 +211,11 @@ public class KKEntityAppearence : MonoBehaviour
     private void MoveToBindingPoint(string binding, GameObject go)
     {
         Transform bone = GetBindingPoint(binding);
-        if (bone != null)
+        if (bone == null)
         {
-            go.transform.parent = bone;
+            bone = transform;
         }
+        go.transform.SetParent(bone, false);
     }
 
     private GameObject GetModle(AppearencePartInfo part)
