@@ -1441,7 +1441,7 @@ public class KKArenaChartMgr : KKBaseUIMgr
                             string[] str1 = str.Split(',');
                             for (int k = 1; k <= str1.Length; k++)
                             {
-                                if (str1[k - 1] == "6")
+                                if (str1[k - 1] == "6" && !m_KKArenaChart.m_ArenaObj[14].activeSelf)
                                 {
                                     m_KKArenaChart.m_ArenaObj[14].SetActive(true);
                                     SetResp(1, 6,0);
