@@ -108,10 +108,11 @@ public class KKBattleResultCharacterItem : MonoBehaviour {
 
             m_expSlider.value = temp2;
 
-            if (m_expSlider.value == 1)
+            if (temp >= count)
             {
                 isLvUp = true;
-                m_expSlider.value = 0;
+                count++;
+                m_expSlider.value = temp - (int)temp;
             }
 
             if(isLvUp && m_oldLv<KKCharacterDataMgr.SharedInstance().m_maxLv)
