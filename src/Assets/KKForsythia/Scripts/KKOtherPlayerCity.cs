@@ -110,6 +110,7 @@ public class KKOtherPlayerCity : MonoBehaviour
 		KKOtherPlayer.SharedInstance().SetCardList(cardList);
 		KKOtherPlayer.SharedInstance().SetBuildingList(buildList);
 		KKOtherPlayer.SharedInstance().SetPlayerInfo(playerInfo);
+		IsplayAnimation = false;
 		AsyncLoadingScene.LoadingScene("OtherCity");
 	}
 
