@@ -17,6 +17,7 @@ public class KKUpgradedFuncOpenPanel : KKUIWindow
 
 	void Start () 
 	{
+		m_self = this;
 		UIEventListener.Get(m_closeBtn).onClick = CloseBtnListen;
 
 		m_buildIcon.mainTexture = Resources.Load(string.Format("Texture/FunctionOpen/function_{0}", m_buildingId)) as Texture;
