@@ -788,6 +788,7 @@ public class KKUICharacterAbilityPanel : MonoBehaviour
                 m_fetterSkillIcon.spriteName = KKSkillDataMgr.GetCombinationSkillIcon(skillInfo.m_groupId);
                 List<CombineSkillInfo> fetterIntimacyList = KKCharacterDataMgr.SharedInstance().GetFetterIntimacyList();
                 CombineSkillInfo combineInfo = null;
+                m_skillLevel = 1;
                 if (fetterIntimacyList.Count > 0)
                 {
                     bool isFind = false;
