@@ -279,6 +279,9 @@ public class KKTwelveStartShopWindow : KKUIWindow
 			RefreshZodiacShopSC instance3 = new RefreshZodiacShopSC();
 			KKProtocol.PBDeserialize<RefreshZodiacShopSC>(instance3, msgCntx.cmd);
 			this.CleanData();
+			this.count = 0;
+			base.CancelInvoke("RemainTimeCount");
+			this.InitItemInfo();
 			return;
 		}
 		default:
