@@ -11,7 +11,7 @@ public class KKParabolaMove : MonoBehaviour {
 
         path[0] = srcPos;
         path[2] = destPos;
-        path[1] = new Vector3(destPos.x / 2, hight, destPos.z / 2);
+        path[1] = new Vector3((srcPos.x + destPos.x) / 2, (srcPos.y + destPos.y) / 2 + hight, (srcPos.z + destPos.z) / 2);
         iTween.MoveTo(gameObject, iTween.Hash("path", path, "movetopath", true, "orienttopath", true, "time", 1.0f/speedTemp, "easetype", easeType));
 
     }
