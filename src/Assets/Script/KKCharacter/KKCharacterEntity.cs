@@ -1042,12 +1042,12 @@ public partial class KKCharacterEntity : BaseGameEntity
                 {
                     int damage = 0;
                     KKCharacterEntity owner = skill.m_owner;
-                    Injury injury = owner.InjuryList[owner.InjuryList.Count - 1];
+                    Injury injury = owner.InjuryList.Count > 0 ? owner.InjuryList[owner.InjuryList.Count - 1] : null;
                     if (elementFactor == 0)
                     {
                         return 0;
                     }
-                    if (injury.Type == 1 && injury.CardId == m_cardInfo.id)
+                    if (injury != null && injury.Type == 1 && injury.CardId == m_cardInfo.id)
                     {
                         damage = (int)injury.InjuryValue;
                         damage = damage * 2;
@@ -1058,12 +1058,12 @@ public partial class KKCharacterEntity : BaseGameEntity
                 {
                     int damage = 0;
                     KKCharacterEntity owner = skill.m_owner;
-                    Injury injury = owner.InjuryList[owner.InjuryList.Count - 1];
+                    Injury injury = owner.InjuryList.Count > 0 ? owner.InjuryList[owner.InjuryList.Count - 1] : null;
                     if (elementFactor == 0)
                     {
                         return 0;
                     }
-                    if (injury.Type == 2 && injury.CardId == m_cardInfo.id)
+                    if (injury != null && injury.Type == 2 && injury.CardId == m_cardInfo.id)
                     {
                         damage = (int)injury.InjuryValue;
                         damage = damage * 2;
