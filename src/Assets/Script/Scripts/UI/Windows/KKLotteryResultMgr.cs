@@ -534,7 +534,7 @@ public class KKLotteryResultMgr : KKBaseUIMgr
                 {
                     foreach (long i in KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.m_DicCardTen.Keys)
                     {
-                        if (i == int.Parse(obj.name))
+                        if (i == long.Parse(obj.name))
                         {
                             m_TenPetId = i;
                             string characterName = KKCharacterDataMgr.SharedInstance().GetLocalCharacter(i).m_name;
@@ -782,10 +782,10 @@ public class KKLotteryResultMgr : KKBaseUIMgr
                 break;
 
             case 6:
-                SummonHeroCS req6 = new SummonHeroCS();
+                SummonHeroTenCS req6 = new SummonHeroTenCS();
 
                 req6.mode = 3;
-                HttpMgr.HttpCmdRequest<SummonHeroCS>(KKNetworkProtocol.ProtocolId.E_RECHARGE_HERO_TEN_MSG_7202, req6, true);
+                HttpMgr.HttpCmdRequest<SummonHeroTenCS>(KKNetworkProtocol.ProtocolId.E_RECHARGE_HERO_TEN_MSG_7202, req6, true);
                 KKSingleton<KKUIDataMgr>.Instance.m_LotteryResultStyle = LotteryResultStyle.SHOW_VIP_TEN;
                 KKSingleton<KKUIDataMgr>.Instance.m_bLotteryResultAgain = true;
                 break;
