@@ -115,7 +115,7 @@ public class KKEquipmentCompoundPanel : MonoBehaviour {
 					Invoke("CompoundEquipment", 2.0f);
 					Invoke("ClickCurrrEquipment", 3.5f);
 					Invoke("CompoundEquipment", 3.7f);
-					break;
+					return;
 				}
 			}
 		}
