@@ -14,6 +14,7 @@ public class ActiveAfterTime : MonoBehaviour
 
     void OnDisable()
     {
+        CancelInvoke("Active");
         m_whichOne.SetActive(false);
     }
 
