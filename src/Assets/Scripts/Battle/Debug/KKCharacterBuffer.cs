@@ -355,6 +355,7 @@ public class KKCharacterBuffer : MonoBehaviour
 			m_owner.AccuracyLevelValue -= m_propertyValue;
 			break;
 		case Property.E_CRITICAL_RATE:
+		case Property.E_HIT_HEART_RATE:
 			m_owner.VitalLevel -= m_propertyValue;
 			break;
 		case Property.E_SPE_ATTACK:
@@ -1054,6 +1055,8 @@ public class KKCharacterBuffer : MonoBehaviour
 		default:
 			break;
 		}
+
+		m_bufferProperty = bufferProperty;
     }
 
 	/// <summary>
