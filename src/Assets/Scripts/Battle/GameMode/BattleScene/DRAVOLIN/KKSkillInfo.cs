@@ -187,6 +187,7 @@ public class KKSkillInfo: KKCharacterProfSkillInfo {
         newSkill.m_preAnimName = this.m_preAnimName;
         newSkill.m_skillPower = this.m_skillPower;
         newSkill.m_hitRate = this.m_hitRate;
+        newSkill.m_skillPriority = this.m_skillPriority;
         newSkill.m_scaleCoefficient = this.m_scaleCoefficient;
 
         for (int i = 0, length = this.m_modeList.Count; i < length; ++i) {
@@ -360,6 +361,7 @@ public class KKSkillInfo: KKCharacterProfSkillInfo {
                         {
                             if (localInfo.m_buffContext.m_buffList[j].m_info.m_buffEffectType == 2 || localInfo.m_buffContext.m_buffList[j].m_info.m_buffEffectType == 4)
                             {
+                                if (Amount >= profSkill.m_bulletList[i].m_buffInfoList.Count) break;
                                 profSkill.m_bulletList[i].m_buffInfoList[Amount].m_buffType = localInfo.m_buffContext.m_buffList[j].m_info.m_buffType;
                                 profSkill.m_bulletList[i].m_buffInfoList[Amount].m_buffValue = localInfo.m_buffContext.m_buffList[j].m_info.m_propertyValue;
                                 profSkill.m_bulletList[i].m_buffInfoList[Amount].m_hitRate = localInfo.m_buffContext.m_buffList[j].m_trigRate;
@@ -590,6 +592,7 @@ public class KKSkillInfo: KKCharacterProfSkillInfo {
                 {
                     for (int i = 2; i < buffList.Count; ++i)
                     {
+                        if (amount >= profSkill.m_buffInfoList.Count) break;
                         var buff = buffList[i];
                         if (buff.m_info != null && buff.m_info.m_id > 0)
                         {
@@ -654,6 +657,7 @@ public class KKSkillInfo: KKCharacterProfSkillInfo {
 
                     for (int j = 2; j < buffList.Count; ++j)
                     {
+                        if (amount >= bulletBuffList.Count) break;
                         var buff = buffList[j];
                         if (buff.m_info != null && buff.m_info.m_id > 0)
                         {
