@@ -318,6 +318,7 @@ public class KKBattleManager:MonoBehaviour
                 {
                     ErrSC errInfo = KKNetworkProtocol.KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(errInfo.msg);
+                    m_currHuntingPmInfo = null;
                 }
                 break;
             case KKNetworkProtocol.ProtocolId.E_CHAMPION_BATTLE_START_2502://冠军赛战斗开始
@@ -336,6 +337,8 @@ public class KKBattleManager:MonoBehaviour
                 {
                     ErrSC errInfo = KKNetworkProtocol.KKProtocol.GetErrorMsg(msgCntx.cmd);
                     KKPopupWindow.ShowPopupWindow(errInfo.msg);
+                    m_playerCardList = null;
+                    m_championTargetInfo = null;
                 }
                 break;
             default:
