@@ -184,7 +184,7 @@ public partial class KKCharacterEntity : BaseGameEntity
         float accuracy = KKGameUtils.Accuracy(info.m_owner.AccuracyLevelValue, realbulett);
         if (info.m_bulletSkillInfo.m_modeList.Contains((int)SkillMode.Mode_NetAttack))
         {
-            if (info.m_owner.GetLv() > GetLv())
+            if (info.m_owner.GetLv() >= GetLv())
             {
                 canHit = KKGameUtils.ProbabilityHappend((30 + info.m_owner.GetLv() - GetLv()) / 100f);
                 return canHit;
@@ -776,7 +776,7 @@ public partial class KKCharacterEntity : BaseGameEntity
         switch (skill.m_id)
         {
             case 400100188:
-                KKSkillInfo beUsedSkillInfo = GetSkillInfoById( UsedSkillList[UsedSkillList.Count - 1].UseSkillId );				
+                KKSkillInfo beUsedSkillInfo = UsedSkillList.Count > 0 ? GetSkillInfoById( UsedSkillList[UsedSkillList.Count - 1].UseSkillId ) : null;
                 if( beUsedSkillInfo != null )
                 {
                     beUsedSkillInfo.m_currPPVal -= 4;
