@@ -190,6 +190,10 @@ public class KKTradePostWindow : KKUIWindow
 
         
         //显示交易列表
+        foreach (GameObject slotGo in m_tradeslotList) Destroy(slotGo);
+        m_tradeslotList.Clear();
+        foreach (GameObject slotGo in m_emptySlotList) Destroy(slotGo);
+        m_emptySlotList.Clear();
         ShowTradeItem();
         //交易剩余次数
         m_residueTradeNum = instance.tradeNum;
@@ -202,6 +206,7 @@ public class KKTradePostWindow : KKUIWindow
         m_remainTradeTime = instance.remainTime;
 
         KKTradePostBuildingDataMgr.ShareInstance().SetPbTradePostList(instance.trades);
+        m_tradingItemList.Clear();
         for (int i = 0; i < m_tradPostNum; i++)
         {
             //生成交易平台组件
@@ -452,6 +457,7 @@ public class KKTradePostWindow : KKUIWindow
             Destroy(m_tradingList[i]);
         }
         m_tradingList.Clear();
+        m_tradingItemList.Clear();
         //生成交易物品
         SetTradItemSort(m_tradItemSortList);
     }
@@ -549,7 +555,6 @@ public class KKTradePostWindow : KKUIWindow
         }
 
         m_tradItemSortList.Clear();
-        m_tradingItemList.Clear();
         m_startTradeGrid.repositionNow = true;
     }
 
