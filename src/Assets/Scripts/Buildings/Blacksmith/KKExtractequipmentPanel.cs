@@ -1618,6 +1618,8 @@ public class KKExtractequipmentPanel : KKUIWindow
 	void DelayCharacterDropWindow()
 	{
 		m_isPlayDelay = false;
+
+		StartCoroutine("DelayItemDescribePannel");
 	}
 	
 	void DelayShowExtractAgainBtn()
