@@ -745,6 +745,10 @@ public class KKSmithPannel : MonoBehaviour
 			{
 				ErrSC errSC =KKProtocol.GetErrorMsg(msgCntx.cmd);
 				KKPopupWindow.ShowPopupWindow(errSC.msg);	
+				m_Progress.fillAmount=0;//将进度条置为0
+				m_onClickstratForgingBtn=true;
+				IsForgingFinish=true;
+				m_forgingState.SetActive(false);
 			}
 			else
 			{
