@@ -334,10 +334,10 @@ public class KKTeamsData  {
 
         if (num > 0)
         {
-            return true;
+            return false;
         }
 
-        return false;
+        return true;
     }
 
     public void ParseFormationInfo(TeamInfo teamInfo, string info)
@@ -381,6 +381,7 @@ public class KKTeamsData  {
                     ParseFormationInfo(m_pvpTeamInfo, teams.formations[i].info);
                     break;
                 case TeamType.E_TYPE_DEFENCE:
+                    ParseFormationInfo(m_defenceTeamInfo, teams.formations[i].info);
                     ParseFormationInfo(m_realPvpTeamInfo, teams.formations[i].info);
                     break;
                 default:
