@@ -189,7 +189,7 @@ public class KKTradeDataManager
 			}
 			else
 			{
-				return;
+				continue;
 			}
 			m_tradingItemList.Add( tradingItemList );
 		}
@@ -214,7 +214,7 @@ public class KKTradeDataManager
 			}
 			else
 			{
-				return;
+				continue;
 			}
 			m_tradingItemList.Add( tradingItemList );
 		}
