@@ -767,7 +767,7 @@ public class KKBattleEntityManager : MonoBehaviour
             {
                 succ = true;
             }
-            else if (weight < UnityEngine.Random.Range(0f, 255f))
+            else if (UnityEngine.Random.Range(0f, 255f) < weight)
             {
                 succ = true;
             }
@@ -822,7 +822,14 @@ public class KKBattleEntityManager : MonoBehaviour
 
     private void StartFirstBattle()
     {
-        ShowWaveHero(0);
+        if (m_waveHeroPoolList.Count > 0)
+        {
+            ShowWaveHero(0);
+        }
+        else
+        {
+            ShowHeroes();
+        }
         ShowNextWaveEnemies();
         DelayToSetFirstBattleData();
         _BrocastMsgToAllEntities(0, 90000, null);
@@ -996,7 +1003,11 @@ public class KKBattleEntityManager : MonoBehaviour
         m_heroEntityList.Clear();
         m_enemyEntityList.Clear();
         m_attackerPriorityQ.Clear();
+        m_characterPriorityQ.Clear();
         m_waveInfoList.Clear();
+        m_waveHeroPoolList.Clear();
+        m_waveEnemyPoolList.Clear();
+        m_playerEntityList.Clear();
     }
 
     private void CreateEnemyPoolList()
@@ -2449,7 +2460,7 @@ public class KKBattleEntityManager : MonoBehaviour
                 } 
                 if (KKBattleDataMgr.SharedInstance().IsRealPvp())
                 {
-                    if (m_staCurrHeroEntity.IsSkipThisTurn())
+                    if (null != m_staCurrHeroEntity && m_staCurrHeroEntity.IsSkipThisTurn())
                     {
                         m_staCurrHeroEntity.m_playerEntity.SetBattleCmdInfo(KKBattleActionType.USE_SKILL, -999, m_staCurrHeroEntity, null);
                         RealPvpDoActionReq(m_staCurrHeroEntity.m_playerEntity);
