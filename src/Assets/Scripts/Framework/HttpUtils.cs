@@ -26,7 +26,7 @@ public class HttpUtils {
     public static bool Urldecord(string url, Dictionary<string, string> params0)
     {
         Encoding encoding = System.Text.Encoding.UTF8;
-        string str = UrlDecode(url, encoding);
+        string str = (url == null) ? string.Empty : url;
         string[] arr = str.Split(new char[] { '&' });
         int len = ((arr == null) ? (0) : (arr.Length));
         for (int i = 0; i < len; i++)
@@ -42,7 +42,7 @@ public class HttpUtils {
             {
                 continue;
             }
-            params0.Add(arr2[0], arr2[1]);
+            params0.Add(UrlDecode(arr2[0], encoding), UrlDecode(arr2[1], encoding));
         }
         return true;
     }
