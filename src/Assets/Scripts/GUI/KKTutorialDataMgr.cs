@@ -189,7 +189,8 @@ public class KKTutorialDataMgr
             else
             {
                 // 如果不是战斗前，则根据起始界面判断
-                if (firstStep.m_actionScene == m_windowSceneDict[KKUIWindowMgr.m_staCurrWindowId])
+                int scene;
+                if (m_windowSceneDict.TryGetValue(KKUIWindowMgr.m_staCurrWindowId, out scene) && firstStep.m_actionScene == scene)
                 {
                     return true;
                 }
