@@ -435,6 +435,12 @@ public class KKLightTowerMgr : KKBaseUIMgr
                         GetTowerInfoSC sendMsg = new GetTowerInfoSC();
                         KKProtocol.PBDeserialize<GetTowerInfoSC>(sendMsg, msgCntx.cmd);
 
+                        KKSingleton<KKUISystem>.Instance.m_LightTower.lightId = sendMsg.lightId;
+                        KKSingleton<KKUISystem>.Instance.m_LightTower.remainTime = sendMsg.remainTime;
+                        KKSingleton<KKUISystem>.Instance.m_LightTower.buildingRepairSpeed = sendMsg.buildingRepairSpeed;
+
+                        InitDate();
+                        SetLightTower();
                     }
                     break;
                 }
