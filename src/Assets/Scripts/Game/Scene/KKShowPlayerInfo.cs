@@ -37,9 +37,9 @@ public class KKShowPlayerInfo : MonoBehaviour {
             showNameCtrl.ShowPlayerTitle(sculptureId);
         }
 
-        if (!m_NameDict.ContainsKey(targetId) && sculptureId == 0)
+        if ((!m_NameDict.ContainsKey(targetId) || m_NameDict[targetId] == null) && sculptureId == 0)
         {
-            m_NameDict.Add(targetId, showNameCtrl);
+            m_NameDict[targetId] = showNameCtrl;
         }
 
         showNameCtrl.Init(target, _name, targetType, isPass);
@@ -212,7 +212,7 @@ public class KKShowPlayerInfo : MonoBehaviour {
     /// <param name="targetId"></param>
     public void ShowOrHideTitleAndName(int targetId,bool isShow = true)
     {
-        if (m_NameDict.ContainsKey(targetId))
+        if (m_NameDict.ContainsKey(targetId) && m_NameDict[targetId] != null)
         {
             m_NameDict[targetId].gameObject.SetActive(isShow);
         }
