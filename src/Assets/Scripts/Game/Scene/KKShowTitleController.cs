@@ -16,6 +16,7 @@ public class KKShowTitleController : KKShowControllerBase {
     public void Init(Transform target, string titleRes)
     {
         titleSprite.spriteName = titleRes;
+        titleSprite.enabled = true;
         gameObject.SetActive(true);
         m_FollowTarget = target;
     }
