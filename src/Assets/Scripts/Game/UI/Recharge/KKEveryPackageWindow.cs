@@ -251,7 +251,7 @@ public class KKEveryPackageWindow : KKUIWindow
             {
                 return;
             }
-            for (int i = 0; i < m_oneDaySlotsParent.Length; ++i)
+            for (int i = 0; i < m_oneDaySlotsParent.Length && i < infoList.award.Count; ++i)
             {
                 var pro_slot = m_oneDaySlotsParent[i].GetComponentInChildren<KKUIItemReviewSlot>();
                 if (pro_slot != null) continue;
@@ -276,7 +276,7 @@ public class KKEveryPackageWindow : KKUIWindow
             {
                 return;
             }
-            for (int i = 0; i < m_threeDaySlotsParent.Length; ++i)
+            for (int i = 0; i < m_threeDaySlotsParent.Length && i < infoList.award.Count; ++i)
             {
                 var pro_slot = m_threeDaySlotsParent[i].GetComponentInChildren<KKUIItemReviewSlot>();
                 if (pro_slot != null) continue;
@@ -301,7 +301,7 @@ public class KKEveryPackageWindow : KKUIWindow
             {
                 return;
             }
-            for (int i = 0; i < m_fiveDaySlotsParent.Length; ++i)
+            for (int i = 0; i < m_fiveDaySlotsParent.Length && i < infoList.award.Count; ++i)
             {
                 var pro_slot = m_fiveDaySlotsParent[i].GetComponentInChildren<KKUIItemReviewSlot>();
                 if (pro_slot != null) continue;
