@@ -131,6 +131,7 @@ public class KKMiniMapMgr : MonoBehaviour
             }
             else
             {
+                Destroy(miniTexture);
                 transform.GetComponent<BoxCollider>().enabled = true;
                 nullAreaBg.gameObject.SetActive(false);
             }
