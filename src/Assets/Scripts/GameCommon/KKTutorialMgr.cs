@@ -174,9 +174,12 @@ public class KKTutorialMgr : MonoBehaviour {
         if (m_currTutorialStep.m_operationMode == (int)OperationType.E_ON_PRESS) {
             m_currColliderTarget.SendMessage("OnPress", press, SendMessageOptions.DontRequireReceiver);
 
-            UnactiveEffs();
-            
-            StartCoroutine("DoNextStep");
+            if (!press) {
+                KKUtils.DestroyGo(m_tempCloneTarget);
+                UnactiveEffs();
+                
+                StartCoroutine("DoNextStep");
+            }
         }
     }
     #endregion
@@ -675,7 +678,9 @@ public class KKTutorialMgr : MonoBehaviour {
             {
                 KKFieldStatePanel.GetInstance().FoldBtnOnClick(null);
             }
-            KKCityMainUICtrl.GetInstance().HideFoldBtn();
+            if (KKCityMainUICtrl.GetInstance() != null) {
+                KKCityMainUICtrl.GetInstance().HideFoldBtn();
+            }
             StartGuide(m_forFirstTutorialInfo);
             KKTutorialMgr.m_forFirstTutorialInfo = null;
         }
