@@ -105,7 +105,7 @@ public partial class KKCharacterEntity : BaseGameEntity
             }
         }
 
-        for (int i = 0; i < m_SMRendererArr.Length; ++i)
+        for (int i = 0; m_SMRendererArr != null && i < m_SMRendererArr.Length; ++i)
         {
             m_SMRendererArr[i].material.color = Color.white;
         }
