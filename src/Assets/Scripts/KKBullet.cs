@@ -355,6 +355,15 @@ public class KKBullet : BaseGameEntity
             info.m_shakeDelay = m_shakeDelay;
             info.m_shakeTime = m_shakeTime;
             info.m_shakePos = m_shakePos;
+            info.m_bulletSkillInfo = m_bulletSkillInfo;
+            info.m_skillId = m_skillId;
+            info.m_skillPower = m_skillPower;
+            info.m_id = m_id;
+            info.m_offsetPosList.Clear();
+            for (int i = 0; i < m_offsetPosList.Count; i++)
+            {
+                info.m_offsetPosList.Add(m_offsetPosList[i]);
+            }
             return info;
         }
 
