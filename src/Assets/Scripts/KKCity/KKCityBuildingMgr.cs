@@ -135,6 +135,10 @@ public class KKCityBuildingMgr
         {
             StartCoroutine("LerpFocusBuilding");
         }
+        else if (FinishCallBack != null)
+        {
+            FinishCallBack();
+        }
     }
 
     IEnumerator LerpFocusBuilding()
