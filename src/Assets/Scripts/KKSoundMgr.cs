@@ -447,7 +447,10 @@ public class KKSoundMgr : MonoBehaviour
 	public static void SetSoundVolume(float volume)
 	{
         if(m_self != null)
+        {
             m_self.m_seAudioSource.volume = volume;
+            m_self.m_uiAudioSource.volume = volume;
+        }
 	}
 	
 	/// <summary>
