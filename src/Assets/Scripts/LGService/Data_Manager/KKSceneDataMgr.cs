@@ -807,6 +807,7 @@ public class KKSceneDataMgr
         if (npcData.m_areaId == KKSceneMgr.Instance.areaId)
         {
             var npc = KKSceneMgr.Instance.GetNpc(npcId);
+            if (npc == null) return false;
 
             var distance = SharedInstance().CheckDistanceForPlayer(npc.transform.position);
             if (distance < (KKPlayerControllerEntity.SharedInstance().isRide ? 2 : 1.3))
