@@ -164,7 +164,7 @@ public class KKLightTempleRun : MonoBehaviour
                     Obj.transform.localPosition = new Vector3(m_UICenterOnChild[2].centeredObject.transform.localPosition.x + 260f, 0f, 0f);
                     Obj.name = "1";
                     Obj.SetActive(true);
-                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.m_ShowPetRight_Right[2] = Obj;
+                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.m_ShowPetRight_Right[1] = Obj;
                     m_UICenterOnChild[2].CenterOn(m_Tran[2].Find("1").transform);
                 }
                 else
