@@ -131,6 +131,11 @@ namespace UnityEngine
             return null;
         }
 
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
         internal Object CloneMembers()
         {
             Object copy = (Object)MemberwiseClone();

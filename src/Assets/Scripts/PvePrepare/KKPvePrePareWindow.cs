@@ -16,7 +16,7 @@ public class KKPvePrePareWindow : KKUIWindow {
 
     public static KKPvePrePareWindow GetInstance() {
         if (m_self == null) {
-            m_self = new KKPvePrePareWindow();
+            m_self = FindObjectOfType<KKPvePrePareWindow>();
         }
 
         return m_self;
