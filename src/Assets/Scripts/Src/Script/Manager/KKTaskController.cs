@@ -95,6 +95,7 @@ public class KKTaskController : KKController<KKTaskWindow, KKTaskController>
     {
         ClearRedPoint();
         taskList.ClearAll();
+        m_RewardTaskDict.Clear();
     }
     #region view interface
 
