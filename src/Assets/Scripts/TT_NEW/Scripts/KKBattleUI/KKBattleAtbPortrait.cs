@@ -327,9 +327,13 @@ public class KKBattleAtbPortraitMgr : MonoBehaviour
                 {
                     SuperBtnEvent(null);
                 }
-                else
+                else if (m_currActionEntity.IsNormalSkillReady())
                 {
                     NormalSkillBtnEvent(null);
+                }
+                else
+                {
+                    NormalAttackBtnEvent(null);
                 }
             }
         }
