@@ -163,7 +163,11 @@ public class KKWeakTutorialMgr : MonoBehaviour
 			m_currColliderTarget.SendMessage("OnPress", press, SendMessageOptions.DontRequireReceiver);
 			UnactiveEffs();
 
-			StartCoroutine("DoNextStep");
+			if (!press)
+			{
+				KKUtils.DestroyGo(m_tempCloneTarget);
+				StartCoroutine("DoNextStep");
+			}
 		}
 	}
 
