@@ -107,7 +107,8 @@ public class KKBattleAtbPortraitItem : MonoBehaviour
         Messenger.RemoveListener<KKCharacterEntity>(KKMacro.CST_ATB_ITEM_UPDATE_EFF_STATE, UpdateSkillEffState);
         Messenger.RemoveListener<bool, bool>(KKMacro.CST_HIDE_BATTLE_UI, HideEffects);
         Messenger.RemoveListener<bool, bool>(KKMacro.CST_HIDE_BATTLE_UI_AND_MAP, HideEffects);
-        if (m_eState == State.E_STATE_FINISHED || m_eState == State.E_STATE_ARRIVED)
+        if (m_eState == State.E_STATE_FINISHED || m_eState == State.E_STATE_ARRIVED
+            || m_eState == State.E_STATE_DISAPPEARING || m_eState == State.E_STATE_WAITING_BATTLE)
         {
             Messenger.Broadcast<bool, int>(KKMacro.CST_ATB_PAUSE, false, m_id);
         }
