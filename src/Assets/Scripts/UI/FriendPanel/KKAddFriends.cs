@@ -43,7 +43,7 @@ public class KKAddFriends : MonoBehaviour
 	{
 		if( m_self == null )
 		{
-			m_self = new KKAddFriends();
+			m_self = (KKAddFriends)FindObjectOfType( typeof( KKAddFriends ) );
 		}
 
 		return m_self;
