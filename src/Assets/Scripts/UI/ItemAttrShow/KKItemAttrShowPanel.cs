@@ -420,6 +420,11 @@ public class KKItemAttrShowPanel : MonoBehaviour
 
 	private void UpdateSlotItemAmount(long serId, int amount)
 	{
+		if (serId != m_currShowSlot.GetItemSerId())
+		{
+			return;
+		}
+
 		m_itemAmountLabel.text = string.Format(Localization.Get("AMOUNT_EX"), amount);
 
 		if (amount == 0)
