@@ -184,6 +184,7 @@ public class KKPlunderWindow : KKUIWindow
         }
         if (m_Progress.fillAmount > 0f)
         {
+            m_lastTime += m_remainTime - (int)leftTime;
             m_remainTime = (int)leftTime;
             StartCoroutine("StartProgress");            
         }
@@ -552,6 +553,7 @@ public class KKPlunderWindow : KKUIWindow
         {
             m_revoverTimeLabel.gameObject.SetActive(true);
             m_lastRecoverTime = Time.realtimeSinceStartup;
+            StopCoroutine("CountDownRecoverTime");
             StartCoroutine("CountDownRecoverTime");
         }
         else if (m_remainingRecoverTime == 0 && m_remainPlunderNum < m_totalPlunderTimes)
