@@ -52,6 +52,10 @@ public class KKUIBackpackUseExpPanel : MonoBehaviour
         {
             HttpMgr.HttpCmdWaitingRequest<CardUpgradeCS>(ProtocolId.E_CHARACTER_USING_EXP_POTION_1402, item);
         }
+        else
+        {
+            gameObject.SetActive(false);
+        }
     }
 
     public void Show(KKUIItemBaseItem baseItem)
