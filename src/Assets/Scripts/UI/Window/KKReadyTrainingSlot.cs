@@ -30,6 +30,9 @@ public class KKReadyTrainingSlot : KKUICharacterBaseSlot
 
     void TrainingShowOff(long serdId)
     {
-        Messenger.Broadcast<long>(KKMacro.CST_TRAININGCHARACTER_OFF, GetItemSerId());
+        if (serdId == GetItemSerId())
+        {
+            Messenger.Broadcast<long>(KKMacro.CST_TRAININGCHARACTER_OFF, serdId);
+        }
     }
 }
