@@ -23,7 +23,11 @@ public class KKBuildingMineItem : KKBuildingBaseItem
     public override void Init()
     {
         m_buildId = 10000002;
-        GameObject.Find("CollectOre").SetActive(true);
+        GameObject collectOre = GameObject.Find("CollectOre");
+        if (collectOre != null)
+        {
+            collectOre.SetActive(true);
+        }
         base.Init();
     }
 
