@@ -280,7 +280,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                 go_ShowItem.name = (i + 1).ToString();
                 go_ShowItem.SetActive(true);
                 m_ShowPetLeft_Left[i + 1] = go_ShowItem;
-                SetShowItem(1, go_ShowItem, 3);
+                SetShowItem(1, go_ShowItem, 0);
 
             }
 
@@ -300,7 +300,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                 go_ShowItem.name = (i + 1).ToString();
                 go_ShowItem.SetActive(true);
                 m_ShowPetBetween_Left[i + 1] = go_ShowItem;
-                SetShowItem(2, go_ShowItem, 3);
+                SetShowItem(2, go_ShowItem, 0);
             }
 
 
@@ -320,7 +320,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                 go_ShowItem.name = (i + 1).ToString();
                 go_ShowItem.SetActive(true);
                 m_ShowPetRight_Left[i + 1] = go_ShowItem;
-                SetShowItem(3, go_ShowItem, 3);
+                SetShowItem(3, go_ShowItem, 0);
             }
 
         }
@@ -368,7 +368,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     if (m_ItemOne == 1)
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[0].transform.Find(m_ItemNumOne.ToString()).gameObject, m_KKLightTemple.m_Tran[0]);
-                        SetShowItem(1, go_ShowItem, m_ItemOne - 1);
+                        SetShowItem(1, go_ShowItem, m_ItemNumOne - 1);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[0].centeredObject.transform.localPosition.x - 260, 0, 0);
                         go_ShowItem.name = m_ItemNumOne.ToString();
                         go_ShowItem.SetActive(true);
@@ -378,7 +378,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     else
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[0].transform.Find((m_ItemOne - 1).ToString()).gameObject, m_KKLightTemple.m_Tran[0]);
-                        SetShowItem(1, go_ShowItem, m_ItemOne - 1);
+                        SetShowItem(1, go_ShowItem, m_ItemOne - 2);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[0].centeredObject.transform.localPosition.x - 260, 0, 0);
                         go_ShowItem.name = (m_ItemOne - 1).ToString();
                         go_ShowItem.SetActive(true);
@@ -392,7 +392,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     if (m_ItemOne == m_ItemNumOne)
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[0].transform.Find("1").gameObject, m_KKLightTemple.m_Tran[0]);
-                        SetShowItem(1, go_ShowItem, m_ItemOne - 1);
+                        SetShowItem(1, go_ShowItem, 0);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[0].centeredObject.transform.localPosition.x + 260, 0, 0);
                         go_ShowItem.name = "1";
                         go_ShowItem.SetActive(true);
@@ -403,7 +403,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     {
 
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[0].transform.Find((m_ItemOne + 1).ToString()).gameObject, m_KKLightTemple.m_Tran[0]);
-                        SetShowItem(1, go_ShowItem, m_ItemOne - 1);
+                        SetShowItem(1, go_ShowItem, m_ItemOne);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[0].centeredObject.transform.localPosition.x + 260, 0, 0);
                         go_ShowItem.name = (m_ItemOne + 1).ToString();
                         go_ShowItem.SetActive(true);
