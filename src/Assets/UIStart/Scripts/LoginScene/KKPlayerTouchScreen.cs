@@ -56,7 +56,7 @@ public class KKPlayerTouchScreen : MonoBehaviour
 
     private void DoOnPressEvent(GameObject go, bool isPressDown)
     {
-        if (!m_camera.enabled)
+        if (isPressDown && !m_camera.enabled)
         {
             return;
         }
