@@ -233,7 +233,8 @@ public class KKShopMgr : KKBaseUIMgr
         {
             m_KKShop.m_SprObj.spriteName = "4";
             m_KKShop.m_BuyDiamondButton.SetActive(true);
-            m_KKShop.m_BuyOtherButton.SetActive(true);
+            m_KKShop.m_BuyGoldButton.SetActive(true);
+            m_KKShop.m_BuyOtherButton.SetActive(KKFunctionOpenDataMgr.IsFuncOpen(KKFunctionOpenDataMgr.FuncType.E_MONTH_CARD));
             m_KKShop.m_BuyPackageButton.SetActive(true);
 
             foreach (int GetT in m_ScrollViewObj.Keys)
