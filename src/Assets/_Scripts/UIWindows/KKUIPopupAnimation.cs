@@ -15,6 +15,7 @@ public class KKUIPopupAnimation : MonoBehaviour {
 	public void SetInfo(Vector3 from, Vector3 to, Callback cb) { // 乘创建前还来得及设置
 		m_scaleFrom = from;
 		m_scaleTo = to;
+		transform.localScale = m_scaleFrom;
 		m_popupFinCB = cb;
 	}
 
