@@ -102,7 +102,12 @@ public class KKBadgeDataMgr
 
     public KKBadgeConditionInfo GetLocalBadgeConditionInfo(int id)
     {
-        int unlockId=GetLocalBadgeInfo(id).m_badgeUnlockId;
+        KKBadgeInfo badgeInfo = GetLocalBadgeInfo(id);
+        if (badgeInfo == null)
+        {
+            return null;
+        }
+        int unlockId = badgeInfo.m_badgeUnlockId;
         for (int i = 0; i < m_localBadgeConditionList.Count;i++ )
         {
             if(unlockId == m_localBadgeConditionList[i].m_unLockId)
@@ -160,7 +165,7 @@ public class KKBadgeDataMgr
         {
             if (id == m_pbBadgeDataList[i].badgeId)
             {
-                if (m_pbBadgeDataList[i].progress >= conditionInfo.m_unLockArges_1)
+                if (conditionInfo != null && m_pbBadgeDataList[i].progress >= conditionInfo.m_unLockArges_1)
                 {
                     return true;
                 }
