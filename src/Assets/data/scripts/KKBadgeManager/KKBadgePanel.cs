@@ -31,6 +31,7 @@ public class KKBadgePanel : KKUIWindow
 
     void Start()
     {
+        m_self = this;
         UIEventListener.Get(m_closeBtn).onClick = CloseListen;
         UIEventListener.Get(m_collectBtn).onClick = CollectListen;
         UIEventListener.Get(m_battleBtn).onClick = BattleListen;
