@@ -492,6 +492,7 @@ public partial class KKCharacterEntity : BaseGameEntity
                 SpecialBuffFinishedProc(buffer.GetInfo().m_buffType);
                 buffer.RemoveBuffEffects();
                 GameObject.Destroy(buffer);
+                m_buffList.Remove(buffer);
                 break;
             }
         }
@@ -506,6 +507,7 @@ public partial class KKCharacterEntity : BaseGameEntity
                 SpecialBuffFinishedProc(buffer.GetInfo().m_buffType);
                 buffer.RemoveBuffEffects();
                 GameObject.Destroy(buffer);
+                m_buffList.Remove(buffer);
                 break;
             }
         }
@@ -520,6 +522,7 @@ public partial class KKCharacterEntity : BaseGameEntity
                 SpecialBuffFinishedProc(buffer.GetInfo().m_buffType);
                 buffer.RemoveBuffEffects();
                 GameObject.Destroy(buffer);
+                m_buffList.Remove(buffer);
                 break;
             }
         }
@@ -834,7 +837,23 @@ public partial class KKCharacterEntity : BaseGameEntity
     }
     public void RemoveBuffer(KKCharacterBuffer buffer)
     {
-        RemoveBuffer((KKCharacterBuffer.BuffType)buffer.GetInfo().m_buffType);
+        if (m_battleState == KKEntityBattleState.E_DEAD)
+        {
+            return;
+        }
+        var i = m_buffList.IndexOf(buffer);
+        if (i < 0)
+        {
+            return;
+        }
+        var type = (KKCharacterBuffer.BuffType)buffer.GetInfo().m_buffType;
+        if (KKCharacterBuffer.IsExceptionBuffer(type))
+        {
+            Messenger.Broadcast<KKCharacterEntity, KKCharacterBuffer.BuffType>(KKMacro.CST_BATTLE_CLEAR_SPE_EXC_DEBUFF, this, type);
+        }
+        buffer.RemoveBuffEffects();
+        GameObject.Destroy(buffer);
+        m_buffList.RemoveAt(i);
     }
 
     private void RemoveBuffer(KKCharacterBuffer.BuffType type,int id)
