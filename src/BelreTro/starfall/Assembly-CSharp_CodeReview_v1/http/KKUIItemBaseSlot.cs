@@ -374,8 +374,14 @@ public abstract class KKUIItemBaseSlot : KKUIBaseSlot
         srcSlot.m_IconSet = this.m_IconSet;
         this.m_IconSet = temp;
 
-        srcSlot.m_IconSet.transform.parent = srcSlot.transform;
-        this.m_IconSet.transform.parent = this.transform;
+        KKUIItemIconSet tempCS = srcSlot.m_itemIconSetCS;
+        srcSlot.m_itemIconSetCS = this.m_itemIconSetCS;
+        this.m_itemIconSetCS = tempCS;
+
+        if (null != srcSlot.m_IconSet)
+            srcSlot.m_IconSet.transform.parent = srcSlot.transform;
+        if (null != this.m_IconSet)
+            this.m_IconSet.transform.parent = this.transform;
     }
 
     public virtual void Clear()
