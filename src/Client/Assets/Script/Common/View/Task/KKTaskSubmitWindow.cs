@@ -83,10 +83,11 @@ public class KKTaskSubmitWindow : MonoBehaviour {
 					}
 				}
 			}
-			for (int i = 0; i < cardList.Count; i++) {
+			for (int i = cardList.Count - 1; i >= 0; i--) {
 				for (int j = 0; j < tempCardList.Count; j++) {
 					if(cardList[i].id == tempCardList[j].id) {
 						cardList.Remove(cardList[i]);
+						break;
 					}
 				}
 			}
@@ -102,10 +103,11 @@ public class KKTaskSubmitWindow : MonoBehaviour {
 					}
 				}
 			}
-			for(int x=0;x<cardList.Count;x++) {
+			for(int x=cardList.Count-1;x>=0;x--) {
 				for(int y=0;y<tempCardList.Count;y++) {
 					if(cardList[x].id == tempCardList[y].id) {
 						cardList.Remove(cardList[x]);
+						break;
 					}
 				}
 			}
