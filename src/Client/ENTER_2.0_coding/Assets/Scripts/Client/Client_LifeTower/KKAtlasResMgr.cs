@@ -45,6 +45,9 @@ public class KKAtlasResMgr
         if (1 == isFlash)
             return m_characterFlashPortraitAtlas;
 
+        if (handbookIndex > 110 * m_characterPortraitAtlasList.Count)
+            return null;
+
         if (handbookIndex <= 110)
             return m_characterPortraitAtlasList[0];
         else if (handbookIndex <= 220)
