@@ -376,13 +376,18 @@ public class KKFriendListWindow : KKUIWindow
         {
             if (m_friendPrivateChatId == m_friendList[i].GetComponent<KKFriendItem>().m_friendId)
             {
-                m_friendList.Remove(KKFriendItem.m_friendSeleteItem);
-                Destroy(KKFriendItem.m_friendSeleteItem.gameObject);
+                GameObject blackFriendItem = m_friendList[i];
+                m_friendList.Remove(blackFriendItem);
+                Destroy(blackFriendItem);
                 m_friendNum.GetComponent<UILabel>().text = m_friendList.Count + "/30";
-                m_friendList[i].transform.parent = m_wrapContent.transform;
-                m_friendList[i].transform.localScale = Vector3.one;
-                m_friendList[i].transform.localPosition = Vector3.zero;
-                m_friendList[i].transform.parent.GetComponent<UIGrid>().repositionNow = true;
+                if (i < m_friendList.Count)
+                {
+                    m_friendList[i].transform.parent = m_wrapContent.transform;
+                    m_friendList[i].transform.localScale = Vector3.one;
+                    m_friendList[i].transform.localPosition = Vector3.zero;
+                    m_friendList[i].transform.parent.GetComponent<UIGrid>().repositionNow = true;
+                }
+                break;
             }
         }
 
@@ -391,13 +396,18 @@ public class KKFriendListWindow : KKUIWindow
         {
             if (m_friendPrivateChatId == m_waitRequestItemList[i].GetComponent<KKWaitRequestItem>().m_friendId)
             {
-                m_waitRequestItemList.Remove(KKWaitRequestItem.m_CannelSeleteItem);
-                Destroy(KKWaitRequestItem.m_CannelSeleteItem);
+                GameObject blackRequestItem = m_waitRequestItemList[i];
+                m_waitRequestItemList.Remove(blackRequestItem);
+                Destroy(blackRequestItem);
                 m_waitRequestUILable.text = m_waitRequestItemList.Count + "/30";
-                m_waitRequestItemList[i].transform.parent = m_waitRequestFriendGrid.transform;
-                m_waitRequestItemList[i].transform.localPosition = Vector3.zero;
-                m_waitRequestItemList[i].transform.localScale = Vector3.one;
+                if (i < m_waitRequestItemList.Count)
+                {
+                    m_waitRequestItemList[i].transform.parent = m_waitRequestFriendGrid.transform;
+                    m_waitRequestItemList[i].transform.localPosition = Vector3.zero;
+                    m_waitRequestItemList[i].transform.localScale = Vector3.one;
+                }
                 m_waitRequestFriendGrid.GetComponent<UIGrid>().repositionNow = true;
+                break;
             }
         }
 
@@ -406,13 +416,18 @@ public class KKFriendListWindow : KKUIWindow
         {
             if (m_friendPrivateChatId == m_waitReceiveItemList[i].GetComponent<KKWaitReceiveItem>().m_friendId)
             {
-                m_waitReceiveItemList.Remove(KKWaitReceiveItem.m_staCurrSelectedItem);
-                Destroy(KKWaitReceiveItem.m_staCurrSelectedItem);
+                GameObject blackReceiveItem = m_waitReceiveItemList[i];
+                m_waitReceiveItemList.Remove(blackReceiveItem);
+                Destroy(blackReceiveItem);
                 m_waitReceiveUILable.text = m_waitReceiveItemList.Count + "/30";
-                m_waitReceiveItemList[i].transform.parent = m_waiReceiveFriendGrid.transform;
-                m_waitReceiveItemList[i].transform.localScale = Vector3.one;
-                m_waitReceiveItemList[i].transform.localPosition = Vector3.zero;
-                m_waitReceiveItemList[i].transform.parent.GetComponent<UIGrid>().repositionNow = true;
+                if (i < m_waitReceiveItemList.Count)
+                {
+                    m_waitReceiveItemList[i].transform.parent = m_waiReceiveFriendGrid.transform;
+                    m_waitReceiveItemList[i].transform.localScale = Vector3.one;
+                    m_waitReceiveItemList[i].transform.localPosition = Vector3.zero;
+                    m_waitReceiveItemList[i].transform.parent.GetComponent<UIGrid>().repositionNow = true;
+                }
+                break;
             }
         }
         m_checkFriendPanel.SetActive(false);
@@ -835,6 +850,7 @@ public class KKFriendListWindow : KKUIWindow
     private void RemoveFriendListen()
     {
         m_friendList.Remove(KKFriendItem.m_friendSeleteItem);
+        m_myFriendsData.RemoveAll(p => p.friendId == KKFriendItem.m_friendSeleteItem.GetComponent<KKFriendItem>().m_friendId);
         Destroy(KKFriendItem.m_friendSeleteItem.gameObject);
         m_friendNum.GetComponent<UILabel>().text = m_friendList.Count + "/30";
         if (m_friendList.Count > 0)
