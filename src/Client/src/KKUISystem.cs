@@ -1086,6 +1086,7 @@ public class KKUISystem : KKSingleton<KKUISystem>
 			component2.text = Tip;
 			AddTweenSprint("TweenScale", gameObject2, 0.2f);
 			UIEventListener.Get(gameObject2).onClick = OnClickCloseTip;
+			TipObj[TipObj.Count] = gameObject2;
 		}
 		if (KKMonoSingleton<KKUISystemRun>.Instance.m_bStar)
 		{
