@@ -424,6 +424,8 @@ public class KKBuildingBaseItem : MonoBehaviour
 			}
 		}
 
+		if(buildingId != m_buildId)
+			return;
 		m_buildingUpgradeId = buildingId;
 		KKLockScreenWindow.Create(1.5F);
 		this.Invoke("DelayUpdateTexture", 1F);
