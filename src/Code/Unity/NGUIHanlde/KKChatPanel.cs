@@ -378,7 +378,7 @@ public class KKChatPanel : KKUIWindow
         item.m_id = id;
         item.m_time = time;
         item.m_heroname = heroName;
-        m_priChatItemList.Add(go);
+        m_guildChatItemList.Add(go);
         item.text = text;
         int a = 0;
         for (int i = 0; i < item.m_chatLabelList.Count; i++)
