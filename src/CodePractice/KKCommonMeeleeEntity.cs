@@ -545,6 +545,7 @@ public class KKCommonMeeleeEntity : KKCharacterEntity
 			{
 				KKBullet.Info bulletInfo = new KKBullet.Info();
 				bulletInfo.SetInfo(m_normalSkillInfo.m_bulletList[i]);
+				bulletInfo.m_isPhysical = m_normalSkillInfo.IsPhysicalAttack();
 				bulletInfo.SetDamage(m_normalSkillInfo, GetCurrDamage(bulletInfo.m_isPhysical));
 				bulletInfo.m_owner = this;
 				bulletInfo.m_hitRate = GetHitRate();
@@ -1169,6 +1170,7 @@ public class KKCommonMeeleeEntity : KKCharacterEntity
 					bulletInfo.m_owner = this;
 					bulletInfo.m_targetEntity = m_targetList[j];
 					bulletInfo.m_speed = GetBulletSpeed();
+					bulletInfo.m_isPhysical = m_superSkillInfo.IsPhysicalAttack();
 					bulletInfo.SetDamage(m_superSkillInfo, GetCurrDamage(bulletInfo.m_isPhysical));
 					if (bulletInfo.m_isHitFoot)
 						bulletInfo.m_targetPos = m_targetList[j].transform.position;
@@ -1200,6 +1202,10 @@ public class KKCommonMeeleeEntity : KKCharacterEntity
 		if (bulletInfo != null)
 		{
 			bulletInfo.m_destroyCallBack = SSBulletDestroyCallBack;
+		}
+		else
+		{
+			StartCoroutine("SSAttackFinished");
 		}
 		
 		
