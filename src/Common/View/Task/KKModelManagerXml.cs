@@ -25,12 +25,12 @@ public abstract class KKModelManagerXml<T, B> where T : IKKModelXml, new () wher
 		List<T> models = new List<T>();
 		Dictionary<int, object> modelMaps = new Dictionary<int, object>();
 		int index = 0;
-		do {
+		while (childElelemnt != null) {
 			T model = LoadModel(xml, childElelemnt, index++);
 			models.Add(model);
 			modelMaps.Add(model.GetId(), model);
 			childElelemnt = childElelemnt.nextSibling;
-		} while (childElelemnt != null);
+		}
 		m_modelList = models;
 		m_modelMap = modelMaps;
 		return true;
