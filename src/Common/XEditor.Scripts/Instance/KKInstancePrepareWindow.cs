@@ -379,11 +379,12 @@ public class KKInstancePrepareWindow : MonoBehaviour
 	
 	void sweepMoreListen(GameObject go)
 	{
-		if(KKPlayer.sharedInstance().GetAp() >= (m_needApNum * m_sweepMoreNum))
+		int sweepCount = Math.Min(m_sweepMoreNum, m_sweepNum);
+		if(KKPlayer.sharedInstance().GetAp() >= (m_needApNum * sweepCount))
 		{
-			if (m_sweepMoreNum > 0)
+			if (sweepCount > 0)
 			{
-				SetSweep(m_sweepMoreNum);
+				SetSweep(sweepCount);
 			}
 			else
 			{
