@@ -277,19 +277,19 @@ public static class KKGameUtils
         {
             power = 200;
         }
-        else if (val >= 2f && val <= 5f)
+        else if (val >= 2f && val < 6f)
         {
             power = 150;
         }
-        else if (val >= 6f && val <= 12f)
+        else if (val >= 6f && val < 13f)
         {
             power = 100;
         }
-        else if (val >= 13f && val <= 21f)
+        else if (val >= 13f && val < 22f)
         {
             power = 80;
         }
-        else if (val >= 22f && val <= 42f)
+        else if (val >= 22f && val < 43f)
         {
             power = 40;
         }
@@ -360,7 +360,7 @@ public static class KKGameUtils
 		{
 			result = 90;
 		}
-		else if(i<85)
+		else if(i<95)
 		{
 			result = 110;
 		}
