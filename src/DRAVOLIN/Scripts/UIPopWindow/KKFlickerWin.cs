@@ -158,6 +158,10 @@ public class KKFlickerWin : KKUIWindow
         {
             WWW www = new WWW(path);
             yield return www;
+            if (!string.IsNullOrEmpty(www.error) || www.bytes == null || www.bytes.Length == 0)
+            {
+                yield break;
+            }
             File.WriteAllBytes(KKAppManager.GetDataPath() + localPath, www.bytes);
             TexBlock.mainTexture = www.texture;
             TexBlock.MakePixelPerfect();
