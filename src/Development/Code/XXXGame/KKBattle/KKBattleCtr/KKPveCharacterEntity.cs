@@ -515,7 +515,7 @@ public partial class KKCharacterEntity : BaseGameEntity
             UsedSkill last_usedskill = null;
             if(UsedSkillList.Count >1)
             {
-                last_usedskill = UsedSkillList[UsedSkillList.Count-1];
+                last_usedskill = UsedSkillList[UsedSkillList.Count-2];
                 tempcurrskillid = last_usedskill.UseSkillId;
             }
             if (tempcurrskillid == (int)KKSkillInfo.SkillId.E_Shavelings || tempcurrskillid == (int)KKSkillInfo.SkillId.E_ProtectDedicated || tempcurrskillid == (int)KKSkillInfo.SkillId.E_LastDefend)
