@@ -165,7 +165,12 @@ public class DownloadMgr
                 byte[] buffer = new byte[8192];
                 foreach (ZipEntry entry in zipFile)
                 {
-                    string path = directoryPath + entry.Name;
+                    string path = Path.GetFullPath(directoryPath + entry.Name);
+                    if (!path.StartsWith(Path.GetFullPath(directoryPath), StringComparison.Ordinal))
+                    {
+                        UnityEngine.Debug.LogError("unzip error: file=" + zipPath + ", invalid entry=" + entry.Name);
+                        return false;
+                    }
                     if (entry.IsDirectory)
                     {
                         Directory.CreateDirectory(path);
