@@ -389,7 +389,7 @@ public class KKCommonRangeEntity : KKCharacterEntity
                 RemoveBuffer(KKCharacterBuffer.BuffType.Freeze);
                 break;
             case 400100182://黄泉
-                if (GetElement1() != KKPMElementType.E_GHOST && GetElement1() != KKPMElementType.E_GHOST)
+                if (GetElement1() != KKPMElementType.E_GHOST && GetElement2() != KKPMElementType.E_GHOST)
                 {
                     AddBufferDynamic(1005, -1, this, 1.0f, -1);
                     AddBufferDynamic(2001, -1, this, 1.0f, 1);
