@@ -39,25 +39,25 @@ public class CGAnimationController : MonoBehaviour
     private GameObject[] secoundC_Eff_Objects_8;
     private GameObject[] secoundC_Eff_Objects_9;
 
-    private GameObject[] fc_tempEff_1;
-    private GameObject[] fc_tempEff_2;
-    private GameObject[] fc_tempEff_3;
-    private GameObject[] fc_tempEff_4;
-    private GameObject[] fc_tempEff_5;
-    private GameObject[] fc_tempEff_6;
-    private GameObject[] fc_tempEff_7;
-    private GameObject[] fc_tempEff_8;
-    private GameObject[] fc_tempEff_9;
+    private GameObject[] fc_tempEff_1 = new GameObject[0];
+    private GameObject[] fc_tempEff_2 = new GameObject[0];
+    private GameObject[] fc_tempEff_3 = new GameObject[0];
+    private GameObject[] fc_tempEff_4 = new GameObject[0];
+    private GameObject[] fc_tempEff_5 = new GameObject[0];
+    private GameObject[] fc_tempEff_6 = new GameObject[0];
+    private GameObject[] fc_tempEff_7 = new GameObject[0];
+    private GameObject[] fc_tempEff_8 = new GameObject[0];
+    private GameObject[] fc_tempEff_9 = new GameObject[0];
 
-    private GameObject[] sc_tempEff_1;
-    private GameObject[] sc_tempEff_2;
-    private GameObject[] sc_tempEff_3;
-    private GameObject[] sc_tempEff_4;
-    private GameObject[] sc_tempEff_5;
-    private GameObject[] sc_tempEff_6;
-    private GameObject[] sc_tempEff_7;
-    private GameObject[] sc_tempEff_8;
-    private GameObject[] sc_tempEff_9;
+    private GameObject[] sc_tempEff_1 = new GameObject[0];
+    private GameObject[] sc_tempEff_2 = new GameObject[0];
+    private GameObject[] sc_tempEff_3 = new GameObject[0];
+    private GameObject[] sc_tempEff_4 = new GameObject[0];
+    private GameObject[] sc_tempEff_5 = new GameObject[0];
+    private GameObject[] sc_tempEff_6 = new GameObject[0];
+    private GameObject[] sc_tempEff_7 = new GameObject[0];
+    private GameObject[] sc_tempEff_8 = new GameObject[0];
+    private GameObject[] sc_tempEff_9 = new GameObject[0];
 
     public string[] firstCEff_nodeName_1;
     public string[] firstCEff_nodeName_2;
@@ -183,6 +183,10 @@ public class CGAnimationController : MonoBehaviour
             c.transform.rotation = t.transform.rotation;
             c.transform.localScale = Vector3.one;
             c.name = c.name + "_" + Id;
+            if (Id == 1)
+                tempCharacter_1 = c;
+            else
+                tempCharacter_2 = c;
         }
     }
 
