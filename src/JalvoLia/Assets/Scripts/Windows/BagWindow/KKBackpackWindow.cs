@@ -165,7 +165,7 @@ public class KKBackpackWindow : KKUIWindow
 			if(!IsExistInSlots(pbItemlist[i].itemId))
 			{
                 LocalDataProto.KKLocalItemInfo info = KKItemDataMgr.SharedInstance().GetLocalItemInfo(pbItemlist[i].itemId);
-                if (info.m_type != 1)
+                if (info != null && info.m_type != 1)
                 {
                     KKUIBackpackSlot slot = KKUIBackpackSlot.Create(pbItemlist[i], m_slotCount, m_allItemsGrid.transform);
                     m_slotCount++;
