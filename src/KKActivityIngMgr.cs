@@ -215,12 +215,16 @@ public class KKActivityIngMgr : KKBaseUIMgr
                 {
                     foreach (int IdCard1 in m_ActivityIngXml_1.Keys)
                     {
-                        if (m_ActivityIngXml_3[IdKey].XnlDate_3 == true && IDCard + 1 == m_ActivityIngXml_1[IdCard1].XnlDate_3 && m_ActivityIngXml_1[IdCard1].XnlDate_18 == 0)
+                        if (IDCard + 1 == m_ActivityIngXml_1[IdCard1].XnlDate_3 && m_ActivityIngXml_1[IdCard1].XnlDate_18 == 0)
                         {
                             IDCard++;
+                            if (!IsActivityOpen(m_ActivityIngXml_1[IdCard1].XnlDate_1))
+                            {
+                                continue;
+                            }
                             GameObject obj_l = KKSingleton<KKUISystem>.Instance.InstantiateObject(obj, m_KKActivityIng.m_ShowScreenList).gameObject;
 
-                            obj_l.transform.localPosition = new Vector3(45, -225 - (IDCard - 1) * 100, 0);
+                            obj_l.transform.localPosition = new Vector3(45, -225 - m_DicCardIcon.Count * 100, 0);
                             obj_l.name = m_ActivityIngXml_1[IdCard1].XnlDate_1.ToString();
                             UILabel make = obj_l.transform.FindChild("Make").GetComponent<UILabel>();
                             make.text = IDCard.ToString();
@@ -264,6 +268,18 @@ public class KKActivityIngMgr : KKBaseUIMgr
             SetActivityShow(KKSingleton<KKUISystem>.Instance.m_ActivityingStyle, 1);
         }
         SetActivityRedTip();
+    }
+
+    private bool IsActivityOpen(int activityId)
+    {
+        foreach (ActivityIngXml_3 state in m_ActivityIngXml_3.Values)
+        {
+            if (state.XnlDate_1 == activityId)
+            {
+                return state.XnlDate_3;
+            }
+        }
+        return false;
     }
 
     public void SetActivityShow(int Style, int Style1)
