@@ -112,7 +112,7 @@ public class KKGuildLogsRun : MonoBehaviour
         string time_ = dtResult.ToLongTimeString().ToString();
 
         string[] yueTime = date.Split('/');
-        string midTime = string.Format(Localization.Get("ACTIVITY_TITLE_297"), yueTime[0], yueTime[1]);
+        string midTime = string.Format(Localization.Get("ACTIVITY_TITLE_297"), dtResult.ToString("MM"), dtResult.ToString("dd"));
         return midTime;
     }
 
