@@ -957,6 +957,7 @@ public class KKCharacterWindow : KKUIWindow
         if (!KKUIWindowMgr.CreateWindow(KKWindowID.E_WINDOW_ID_CHARACTER, go))
         {
             Destroy(go);
+            return;
         }
         KKCharacterWindow characterWindow = go.GetComponent<KKCharacterWindow>();
         characterWindow.CreatePveCardList(pveCardList,type);
@@ -968,6 +969,7 @@ public class KKCharacterWindow : KKUIWindow
         if (!KKUIWindowMgr.CreateWindow(KKWindowID.E_WINDOW_ID_CHARACTER, go))
         {
             Destroy(go);
+            return;
         }
         KKCharacterWindow characterWindow = go.GetComponent<KKCharacterWindow>();
         characterWindow.CreatePveCardList(pveCardList, currCard,type);
