@@ -181,6 +181,7 @@ public class TitlePanel : MonoBehaviour
                 {
                     ChooseTitleIdCS chooseTitle = new ChooseTitleIdCS();
                     KKProtocol.PBDeserialize(chooseTitle, msgCntx.cmd);
+                    ChangeUseTitle(chooseTitle);
                 }
                 break;
         }
