@@ -716,7 +716,7 @@ public partial class KKCharacterEntity : BaseGameEntity
                     bool bWin = (bool)telegram.mUserData;
                     //重置行动力系统
                     ResetAllAT();
-                    if (!bWin)
+                    if (bWin)
                     {
                         m_stateMachine.ChangeState(new KKCharacterEntity_VictoryState());
                     }
