@@ -32,6 +32,7 @@ public class KKBattleEntitySpBar : UnityEngine.MonoBehaviour {
         if (m_owner.GetFuryPercent() > 0f) {
             do {
                 m_slider.value = UnityEngine.Mathf.Lerp(m_slider.value, m_owner.GetFuryPercent(), UnityEngine.Time.deltaTime * 20f);
+                if (UnityEngine.Mathf.Approximately(m_slider.value, m_owner.GetFuryPercent())) m_slider.value = m_owner.GetFuryPercent();
                 yield return null;
             } while (m_slider.value < m_owner.GetFuryPercent());
         } else {
