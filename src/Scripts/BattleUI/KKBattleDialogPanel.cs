@@ -35,6 +35,7 @@ public class KKBattleDialogPanel : MonoBehaviour
     void OnDisable()
     {
         Messenger.RemoveListener<string>(KKMacro.CST_BATTLE_UPDATE_DIALOG, UpdateDialog);
+        m_staIsProcessing = false;
     }
 
     void OnDestroy()
@@ -73,8 +74,8 @@ public class KKBattleDialogPanel : MonoBehaviour
             {
                 if (m_isIdle)
                 {
-                    content = m_dialogList[m_dialogList.Count - 1];
-                    m_dialogList.RemoveAt(m_dialogList.Count - 1);
+                    content = m_dialogList[0];
+                    m_dialogList.RemoveAt(0);
 
                     yield return new WaitForSeconds(0.5f);
 
