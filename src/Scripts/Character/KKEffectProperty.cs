@@ -41,7 +41,7 @@ public class KKEffectProperty
 					{
 						if (effList [i].m_isPreActions == true) 
 						{
-							effList [i].m_instance.SetActive (true);
+							effList [i].m_instance.SetActive (active);
 						} else 
 						{
 							effList [i].m_instance.SetActive (false);
@@ -53,7 +53,7 @@ public class KKEffectProperty
 							effList [i].m_instance.SetActive (false);
 						} else 
 						{
-							effList [i].m_instance.SetActive (true);
+							effList [i].m_instance.SetActive (active);
 						}
 					} 
 				}
