@@ -45,7 +45,7 @@ public class KKCharacterExchangeWindow : KKUIWindow
     {
         if (m_self == null)
         {
-            m_self = new KKCharacterExchangeWindow();
+            m_self = FindObjectOfType<KKCharacterExchangeWindow>();
         }
 
         return m_self;
