@@ -147,6 +147,14 @@ public class KKCurrencyController : MonoBehaviour
     private void HidePanel(bool isHide)
     {
         gameObject.SetActive(!isHide);
+        if (isHide)
+        {
+            m_isApCountDown = false;
+        }
+        else if ((KKPlayer.sharedInstance().GetAp() < m_actionPowerCntx.m_maxAp) && (!m_isApCountDown))
+        {
+            StartCoroutine("ApCountDownProc");
+        }
     }
 
     public void ShowBuyApWindow()
@@ -481,7 +489,7 @@ public class KKCurrencyController : MonoBehaviour
                         {
                             if (left >= 1)
                             {
-                                m_actionPowerCntx.m_countDownTime = left;
+                                m_actionPowerCntx.m_countDownTime = recoverTime - left;
                             }
                             else
                             {
