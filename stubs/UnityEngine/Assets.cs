@@ -100,6 +100,11 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth)
         {
         }
+
+        // 没有显存：无资源可释放
+        public void Release()
+        {
+        }
     }
 
     public enum TextureFormat

@@ -78,6 +78,7 @@ public class KKCharacterShowPanel : MonoBehaviour
     public GameObject m_rightTakeBtn;
     public KKUIItemBaseSlot m_rightItemSlot;
     private int m_wearItemId;
+    private RenderTexture m_exportImage;
     //debuff
     public UILabel m_statusLabel;
     public UISprite m_statusSprite;
@@ -492,7 +493,17 @@ public class KKCharacterShowPanel : MonoBehaviour
 
      public void DelayShowTex(UITexture tex, Camera ShowCamera, int x, int y)
      {
+         if (m_exportImage != null)
+         {
+             if (ShowCamera.targetTexture == m_exportImage)
+             {
+                 ShowCamera.targetTexture = null;
+             }
+             m_exportImage.Release();
+             Destroy(m_exportImage);
+         }
          RenderTexture ExportImage = new RenderTexture(x, y, 32, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
+         m_exportImage = ExportImage;
          ShowCamera.targetTexture = ExportImage;
          tex.mainTexture = ExportImage;
          ShowCamera.ResetAspect();
