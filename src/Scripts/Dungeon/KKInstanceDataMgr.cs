@@ -333,11 +333,15 @@ public class KKInstanceDataMgr
         // indicate current level, second time swiping and update by data in this function.
         if (IsLevelPassed(levelInfo.m_id) == false)
         {
-            protocol.Level pbLevel = new protocol.Level();
+            protocol.Level pbLevel = GetPbLevelInfo(levelInfo.m_id);
+            if (pbLevel == null)
+            {
+                pbLevel = new protocol.Level();
+                m_pbChapterList.levels.Add(pbLevel);
+            }
             pbLevel.id = levelInfo.m_id;
             pbLevel.passed = true;
             pbLevel.star = star;
-            m_pbChapterList.levels.Add(pbLevel);
             hasAdded = true;
         }
 
@@ -360,6 +364,7 @@ public class KKInstanceDataMgr
                 pbLevel.id = levelInfo.m_nextLevelId;
                 pbLevel.passed = false;
                 pbLevel.star = 0;
+                m_pbChapterList.levels.Add(pbLevel);
             }
         }
 
