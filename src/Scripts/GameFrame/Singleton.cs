@@ -8,8 +8,8 @@ namespace TorvoNia
 	    {
 	    }
         
-        protected void OnCreate() { }
-        protected void OnRemove() { }
+        protected virtual void OnCreate() { }
+        protected virtual void OnRemove() { }
         
         protected static T GetInstance(bool create)
         {
