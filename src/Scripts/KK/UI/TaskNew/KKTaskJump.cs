@@ -235,6 +235,7 @@ class KKTaskJump
                     return true;
                 }
             case dq_06:
+            case mq_10:
                 {
                     return true;
                 }
