@@ -91,6 +91,15 @@ using UnityEngine;
 					background.GetComponent<UISprite>().SetGray();
 				}
 			}
+			else
+			{
+				this.m_taskBtn.gameObject.transform.GetComponent<BoxCollider>().enabled = true;
+				Transform background = this.m_taskBtn.gameObject.transform.Find("Background");
+				if (background != null)
+				{
+					background.GetComponent<UISprite>().ResetOriginAtlas();
+				}
+			}
 
 			if (this.m_okSprite != null) 
 			{
