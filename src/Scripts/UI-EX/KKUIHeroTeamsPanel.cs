@@ -32,7 +32,8 @@ public class KKUIHeroTeamsPanel : MonoBehaviour
 		CreateSlots(m_pveSlotsRoot, KKTeamsData.TeamType.E_TYPE_PVE);
         CreateSlots(m_pvpSlotsRoot, KKTeamsData.TeamType.E_TYPE_PVP);
 
-        //防守不创建
+        //防守同样创建
+        CreateSlots(m_defencesRoot, KKTeamsData.TeamType.E_TYPE_DEFENCE);
     }
 
     private void CreateSlots(GameObject root, KKTeamsData.TeamType teamType)
@@ -133,6 +134,7 @@ public class KKUIHeroTeamsPanel : MonoBehaviour
 
         ShowTeam(KKTeamsData.TeamType.E_TYPE_PVE);
         ShowTeam(KKTeamsData.TeamType.E_TYPE_PVP);
+        ShowTeam(KKTeamsData.TeamType.E_TYPE_DEFENCE);
 		MarkOnTeamsHero();
 
     }
