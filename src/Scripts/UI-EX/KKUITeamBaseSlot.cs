@@ -275,6 +275,10 @@ public abstract class KKUITeamBaseSlot : KKUIBaseSlot
 		srcSlot.m_IconSet = m_IconSet;
 		m_IconSet = go;
 		
+		KKUITeamIconSet cs = srcSlot.m_itemIconSetCS;
+		srcSlot.m_itemIconSetCS = m_itemIconSetCS;
+		m_itemIconSetCS = cs;
+		
 		srcSlot.m_IconSet.transform.parent = srcSlot.transform;
 		m_IconSet.transform.parent = transform;
 
@@ -532,14 +536,14 @@ public abstract class KKUITeamBaseSlot : KKUIBaseSlot
 	
 	//为了和CharacterBaseSlot共用
 	public int GetImproveLv(){
-		if(!IsEmpty()){
+		if(!IsEmpty() && m_itemData.m_pbCharacter != null){
 			return m_itemData.m_pbCharacter.strengthenLevel;
 		}
 		return 0;
 	}
 	
 	public int GetImproveCurrExp(){
-		if(!IsEmpty()){
+		if(!IsEmpty() && m_itemData.m_pbCharacter != null){
 			return m_itemData.m_pbCharacter.strengthenExp;
 		}
 		return 0;
