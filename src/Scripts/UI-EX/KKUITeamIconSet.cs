@@ -11,7 +11,7 @@ public class KKUITeamIconSet : MonoBehaviour
 
     public void SetData(KKUICharacterBaseItem item)
     {
-        UIAtlas tempIconAtlas = KKAtlasResMgr.SharedInstance().GetCharacterPortraitAtlas(item.m_localCharacter.m_isFlash, item.m_localCharacter.m_pokeIndexId);
+        UIAtlas tempIconAtlas = item.m_localCharacter != null ? KKAtlasResMgr.SharedInstance().GetCharacterPortraitAtlas(item.m_localCharacter.m_isFlash, item.m_localCharacter.m_pokeIndexId) : m_iconSprite.atlas;
         if (item.m_localCharacter != null) {
 			m_iconSprite.atlas = tempIconAtlas;
             m_iconSprite.spriteName = item.m_localCharacter.m_modelName;
