@@ -289,7 +289,7 @@ public class KKTeamsWindow : KKUIWindow {
         m_pvpTeamToggle.SetActive(false);
         m_defenceTeamToggle.SetActive(false);
         m_startBattleBtn.SetActive(true);
-        if(instanceInfo.m_type == KKInstanceType.E_NORMAL || instanceInfo.m_type == KKInstanceType.E_TYPE_DRAGON_CORRIDOR)
+        if(instanceInfo.m_type == KKInstanceType.E_NORMAL || instanceInfo.m_type == KKInstanceType.E_TYPE_DRAGON_CORRIDOR || instanceInfo.m_type == KKInstanceType.E_STAR_PALACE)
         {
 		    m_pvpTeamsPanel.SetActive(false);
 		    m_defenceTeamsPanel.SetActive(false);
@@ -391,6 +391,7 @@ public class KKTeamsWindow : KKUIWindow {
 					ErrSC error = KKNetworkProtocol.KKProtocol.GetErrorMsg(msgCntx.cmd);
 					KKPopupWindow.ShowPopupWindow(error.msg);
 					m_isClosed = false;
+					m_isGoToBattle = false;
 				} else {
 					if(m_isClosed) {
 						KKUIWindowMgr.CloseWindow(KKWindowID.E_WINDOW_ID_TEAMS);
@@ -407,6 +408,7 @@ public class KKTeamsWindow : KKUIWindow {
 				if(msgCntx.code != 0) {	// 开始战斗失败
 					ErrSC error = KKNetworkProtocol.KKProtocol.GetErrorMsg(msgCntx.cmd);
 					KKPopupWindow.ShowPopupWindow(error.msg);
+					m_isGoToBattle = false;
 				} else {
 					KKInstanceItem.GoBattle(m_currSelectedInstance);
                     KKStatisticsSdk.LevelStart(m_currSelectedInstance.m_id);
