@@ -94,13 +94,14 @@ public class KKCharacterCultivatePanel : MonoBehaviour {
             }
         }
 
-        for (int i = 0; i < characterList.Count; i++)
+        for (int i = characterList.Count - 1; i >= 0; i--)
         {
             for (int j = 0; j < rightArray.Count; j++)
             {
                 if (characterList[i].id == rightArray[j].id)
                 {
-                    characterList.Remove(characterList[i]);
+                    characterList.RemoveAt(i);
+                    break;
                 }
             }
         }
@@ -119,13 +120,14 @@ public class KKCharacterCultivatePanel : MonoBehaviour {
             }
         }
 
-        for (int i = 0; i < characterList.Count; i++)
+        for (int i = characterList.Count - 1; i >= 0; i--)
         {
             for (int j = 0; j < rightArray.Count; j++)
             {
                 if (characterList[i].id == rightArray[j].id)
                 {
-                    characterList.Remove(characterList[i]);
+                    characterList.RemoveAt(i);
+                    break;
                 }
             }
         }
@@ -148,13 +150,14 @@ public class KKCharacterCultivatePanel : MonoBehaviour {
             }
         }
 
-        for (int i = 0; i < characterList.Count; i++)
+        for (int i = characterList.Count - 1; i >= 0; i--)
         {
             for (int j = 0; j < rightArray.Count; j++)
             {
                 if (characterList[i].id == rightArray[j].id)
                 {
-                    characterList.Remove(characterList[i]);
+                    characterList.RemoveAt(i);
+                    break;
                 }
             }
         }
