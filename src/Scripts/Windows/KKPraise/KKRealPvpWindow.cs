@@ -119,7 +119,7 @@ public class KKRealPvpWindow : KKUIWindow {
     }
 
 	void DoStartMatchEvent(GameObject go) {
-        if (KKRealPvpDataMgr.SharedInstance().GetInfos().remainingChallengeTimes >= 0) {
+        if (KKRealPvpDataMgr.SharedInstance().GetInfos().remainingChallengeTimes > 0) {
 			ActiveSearchPanel(true);
             HttpMgr.HttpCmdWaitingRequest(KKNetworkProtocol.ProtocolId.E_REAL_PVP_MATCH_1901, 0);
         } else {
