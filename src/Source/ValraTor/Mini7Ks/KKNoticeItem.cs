@@ -51,6 +51,7 @@ public class KKNoticeItem : MonoBehaviour {
         }
         KKNoticesWindow.GetInstance().m_noticeList.Clear();
         KKNoticesWindow.GetInstance().m_cacheTextureList.Clear();
+        KKNoticesWindow.GetInstance().ShowNoticeItem();
 	}
 
     private IEnumerator ShowWindow()
