@@ -77,6 +77,11 @@ public class KKNoticesWindow : MonoBehaviour
                 notice.SetActive(true);
                 m_noticeList.Remove(m_noticeList[0]);
             }
+            else
+            {
+                m_noticeList.Remove(m_noticeList[0]);
+                ShowNoticeItem();
+            }
         }
         else
         {
