@@ -333,6 +333,8 @@ public class KKRealPvpShopPanel : MonoBehaviour {
                         KKProtocol.PBDeserialize(refreshPvpShopSC, msgCntx.cmd);
 
                         CleanData();
+
+                        InitItemInfo();
                     }
                     else
                     {
