@@ -66,6 +66,8 @@ public class KKUICharacterTransferPanel : MonoBehaviour {
     public GameObject m_evolutionBtnRedPoint;
     public GameObject m_evolutionToggleRedPoint;
 
+    private RenderTexture m_showRT;
+
     
 	void Awake () {
 		m_characterWindow = transform.GetComponentInParent<KKCharacterWindow>();
@@ -358,7 +360,14 @@ public class KKUICharacterTransferPanel : MonoBehaviour {
     public void DelayShowTex(UITexture tex, Camera ShowCamera, int x , int y)
     {
 		
+        if (m_showRT != null)
+        {
+            if (ShowCamera.targetTexture == m_showRT) ShowCamera.targetTexture = null;
+            m_showRT.Release();
+            Destroy(m_showRT);
+        }
         RenderTexture RT = new RenderTexture(x, y, 32, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
+        m_showRT = RT;
         ShowCamera.targetTexture = RT;
         tex.mainTexture = RT;
 		
