@@ -467,6 +467,12 @@ public class KKPrivatePvpWindow : MonoBehaviour
                 }
                 break;
             case ProtocolId.E_REAL_PVP_TEAMS_INFO_10011:
+                if (msgCntx.retCode != 0)
+                {
+                    ErrSC errSC = KKProtocol.GetErrorMsg(msgCntx.msg);
+                    KKPopupWindow.ShowPopupWindow(errSC.msg);
+                    break;
+                }
                 PVPGetBattleSC starBattleInfo = new PVPGetBattleSC();
                 KKProtocol.PBDeserialize<PVPGetBattleSC>(starBattleInfo, msgCntx.msg);
                 m_currBattleInfo = starBattleInfo;
