@@ -15,7 +15,7 @@ public class KKGoldFreeRemainTime : MonoBehaviour
     {
         if (m_self == null)
         {
-            m_self = new KKGoldFreeRemainTime();
+            m_self = new GameObject("KKGoldFreeRemainTime").AddComponent<KKGoldFreeRemainTime>();
         }
         return m_self;
     }
