@@ -279,10 +279,7 @@ public class KKInstanceDescPanel : MonoBehaviour
 		m_descLabel.text = instanceInfo.m_localLevelInfo.m_desc;
 		m_instanceName.text = instanceInfo.m_localLevelInfo.m_name;
 		m_consumeApLabel.text = instanceInfo.m_localLevelInfo.m_apCost.ToString();
-        if (instanceInfo.m_type != KKInstanceType.E_MAIN)
-        {
-            m_sweepingTenBtn.SetActive(false);
-        }
+        m_sweepingTenBtn.SetActive(instanceInfo.m_type == KKInstanceType.E_MAIN);
 		
 		KKUtils.DestroyGoList (m_enemySlotList);
 		KKUtils.DestroyGoList (m_droppingSlotList);
@@ -501,7 +498,7 @@ public class KKInstanceDescPanel : MonoBehaviour
 		{
 			KKQueryWindow.ShowQueryWindow(Localization.Get("SWEEP"), string.Format(Localization.Get("SWEEP_STAR_EXPEND"), KKSingleton<KKUIDataMgr>.Instance.m_StarLvData.m_StarAllBuyValue), Localization.Get("YES"), Localization.Get("NO"), SweepStar);
 		}
-		else
+		else if (m_starFreeTimes != 0 || m_starPayTimes != 0)
 		{
 			SweepStar();
 		}
