@@ -23,7 +23,7 @@ public class KKQuickRecoveryWindow : KKUIWindow
     {
         if (m_self == null)
         {
-            m_self = new KKQuickRecoveryWindow();
+            m_self = FindObjectOfType<KKQuickRecoveryWindow>();
         }
 
         return m_self;
