@@ -97,9 +97,12 @@ public class KKFileUtils
                 }
             }
 
-            conv[at] = data[i];
+            if (i < data.Length)
+            {
+                conv[at++] = data[i];
+            }
 
-            string dataStr = System.Text.Encoding.UTF8.GetString(conv);
+            string dataStr = System.Text.Encoding.UTF8.GetString(conv, 0, at);
 
             return dataStr;
         }
