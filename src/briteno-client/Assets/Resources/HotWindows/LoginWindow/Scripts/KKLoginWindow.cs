@@ -1469,6 +1469,12 @@ public class KKLoginWindow : MonoBehaviour
             return;
         }
 
+        if (m_registerPasswordInput.value != m_registerConfirmPwInput.value)
+        {
+            KKPopupWindow.ShowPopupWindow(Localization.Get("REGISTER_ERROR_2"));
+            return;
+        }
+
 
         RegisterCS cs = new RegisterCS();
         cs.account = m_registerUserNameInput.value;
