@@ -293,6 +293,10 @@ public class KKWorldMapWindow : KKUIWindow
 	{
 		int finalLevelId = levelId;
 		GameObject obj = KKWorldMapWindow.Create();
+		if (obj == null)
+		{
+			return null;
+		}
 		KKWorldMapWindow worldMapWindow = obj.GetComponent<KKWorldMapWindow>();
 		worldMapWindow.m_isOpenByShortcut = true;
 		if (!KKInstanceDataMgr.SharedInstance().IsLevelUnlock(levelId))
