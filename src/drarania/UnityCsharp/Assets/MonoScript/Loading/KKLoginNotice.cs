@@ -15,9 +15,14 @@ public class KKLoginNotice : MonoBehaviour {
     {
         if (m_self == null)
         {
-            m_self = new KKLoginNotice();
+            m_self = FindObjectOfType<KKLoginNotice>();
         }
         return m_self;
+    }
+
+    void Awake()
+    {
+        m_self = this;
     }
 
 	void Start () {
