@@ -722,6 +722,7 @@ public class KKAndroidSdkMgr : MonoBehaviour
 			case ProtocolId.E_SEND_PUSH_KEY_1003:
 				if (msgCntx.code != 0) // 上报推送id未成功,则定时重新上报
 				{
+					CancelInvoke("SendPushKey");
 					InvokeRepeating("SendPushKey", 10, 30);
 				}
 				else
