@@ -822,7 +822,10 @@ public class KKSceneMgr : MonoBehaviour
             player.transform.SetParent(OtherPlayerParent);
             player.tag = "OtherPlayer";
             m_ScenePlayerDict.Add(info.id, script as KKOtherControllerEntity);
-            KKMiniMapMgr.Instance.CreateMapItem(charactor.transform, KKSceneDataMgr.TargetType.OtherPlayer);
+            if (KKMiniMapMgr.Instance != null)
+            {
+                KKMiniMapMgr.Instance.CreateMapItem(charactor.transform, KKSceneDataMgr.TargetType.OtherPlayer);
+            }
             //设置位置信息
             charactor.transform.position = new Vector3(info.x, info.y, info.z);
             charactor.transform.eulerAngles = new Vector3(0, info.dir, 0);
