@@ -169,7 +169,7 @@ public class BeastCompound : MonoBehaviour
         for (int i = 0; i < forging.m_matItemList.Count; ++i)
         {
             msg = KKItemDataMgr.SharedInstance().GetPbItemInfo(forging.m_matItemList[i].m_id);
-            if (msg == null)
+            if (msg == null || msg.itemCount < forging.m_matItemList[i].m_amount)
             {
                 continue;
             }
@@ -212,7 +212,7 @@ public class BeastCompound : MonoBehaviour
         {
             GameObject.DestroyImmediate(m_compoundEffect);
         }
-        m_compoundEffect = Resources.Load("Effects/UI/PM_Eff_UIEff_PmHunterUI_ItemCombine") as GameObject;
-        NGUITools.AddChild(gameObject, m_compoundEffect);
+        GameObject effectPrefab = Resources.Load("Effects/UI/PM_Eff_UIEff_PmHunterUI_ItemCombine") as GameObject;
+        m_compoundEffect = NGUITools.AddChild(gameObject, effectPrefab);
     }
 }
