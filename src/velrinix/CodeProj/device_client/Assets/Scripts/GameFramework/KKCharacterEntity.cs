@@ -478,7 +478,7 @@ public partial class KKCharacterEntity : BaseGameEntity
 			case KKCharacterBuffer.BuffType.E_INCREASE_HIT_RATE:
 				bonus += buffList[i].GetInfo().m_buffValue;
 				break;
-			case KKCharacterBuffer.BuffType.E_INCREASE_CRITICAL_CHANCE:
+			case KKCharacterBuffer.BuffType.E_REDUCE_HIT_RATE:
 				bonus -= buffList[i].GetInfo().m_buffValue;
 				break;
 			default:
@@ -497,7 +497,7 @@ public partial class KKCharacterEntity : BaseGameEntity
 			case KKCharacterBuffer.BuffType.E_INCREASE_HIT_RATE:
 				bonus += buffList[i].m_propertyValue;
 				break;
-			case KKCharacterBuffer.BuffType.E_INCREASE_CRITICAL_CHANCE:
+			case KKCharacterBuffer.BuffType.E_REDUCE_HIT_RATE:
 				bonus -= buffList[i].m_propertyValue;
 				break;
 			default:
