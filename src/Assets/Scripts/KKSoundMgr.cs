@@ -45,7 +45,10 @@ public class KKSoundMgr : MonoBehaviour
 		
 		//环境音效音量
 		if (KKAppManager.m_soundVolumeSize != 0)
+		{
 			m_seAudioSource.volume = KKAppManager.m_soundVolumeSize;
+			m_uiAudioSource.volume = KKAppManager.m_soundVolumeSize;
+		}
 		
         if (KKAppManager.m_musicSwitch != 0)
             SetMusicMute(true);
