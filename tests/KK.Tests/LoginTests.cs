@@ -122,6 +122,24 @@ public class LoginTests
         }
     }
 
+    //注册时两次输入的密码不一致: 弹出提示, 不注册, 注册面板还在
+    [Fact]
+    public void RegisterRefusesMismatchedPasswords()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.Run("click KKLoginWindow/m_loginRegBtn");
+            game.Run("type KKLoginWindow/m_registerUserNameInput ash");
+            game.Run("type KKLoginWindow/m_registerPasswordInput abc");
+            game.Run("type KKLoginWindow/m_registerConfirmPwInput abd");
+            game.Run("click KKLoginWindow/m_registerConfirmBtn");
+            Assert.NotNull(GameSession.Existing(CST_POPUP));
+            game.Step(1.0f);
+            Assert.Null(KKLoginWindow.m_currSelectedServerInfo);
+            Assert.True(GameHost.Find("KKLoginWindow/m_registerPanel").activeSelf);
+        }
+    }
+
     //会话失效 (101): 同一账号在别处登录, 下一次心跳回 101 -> 提示 -> 确认后回到登录窗口, 可再登录
     [Fact]
     public void SessionExpiredReturnsToLoginWindowAndLogsInAgain()
