@@ -248,13 +248,14 @@ public class KKResetExchangePanel : MonoBehaviour {
 				}
 			}
 		}
-		for(int i=0;i<cardList.Count;i++)
+		for(int i=cardList.Count-1;i>=0;i--)
 		{
 			for(int j=0;j<removeCardList.Count;j++)
 			{
 				if(cardList[i].id == removeCardList[j].id)
 				{
 					cardList.Remove(cardList[i]);
+					break;
 				}
 			}
 		}
@@ -268,13 +269,14 @@ public class KKResetExchangePanel : MonoBehaviour {
 				}
 			}
 		}
-		for(int i=0;i<cardList.Count;i++)
+		for(int i=cardList.Count-1;i>=0;i--)
 		{
 			for(int j=0;j<removeCardList.Count;j++)
 			{
 				if(cardList[i].id == removeCardList[j].id)
 				{
 					cardList.Remove(cardList[i]);
+					break;
 				}
 			}
 		}
@@ -292,13 +294,14 @@ public class KKResetExchangePanel : MonoBehaviour {
 				}
 			}
 		}
-		for(int i=0;i<cardList.Count;i++)
+		for(int i=cardList.Count-1;i>=0;i--)
 		{
 			for(int j=0;j<removeCardList.Count;j++)
 			{
 				if(cardList[i].id == removeCardList[j].id)
 				{
 					cardList.Remove(cardList[i]);
+					break;
 				}
 			}
 		}
