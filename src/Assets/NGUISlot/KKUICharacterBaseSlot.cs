@@ -328,8 +328,17 @@ public class KKUICharacterBaseSlot : KKUIBaseSlot
         GameObject tmpIconSetObj = srcSlot.m_IconSet;
         srcSlot.m_IconSet = this.m_IconSet;
         this.m_IconSet = tmpIconSetObj;
-        srcSlot.m_IconSet.transform.parent = srcSlot.transform;
-        this.m_IconSet.transform.parent = this.transform;
+        KKUICharacterIconSet tmpIconSetCS = srcSlot.m_itemIconSetCS;
+        srcSlot.m_itemIconSetCS = this.m_itemIconSetCS;
+        this.m_itemIconSetCS = tmpIconSetCS;
+        if (srcSlot.m_IconSet != null)
+        {
+            srcSlot.m_IconSet.transform.parent = srcSlot.transform;
+        }
+        if (this.m_IconSet != null)
+        {
+            this.m_IconSet.transform.parent = this.transform;
+        }
     }
 
     // 清空icon
