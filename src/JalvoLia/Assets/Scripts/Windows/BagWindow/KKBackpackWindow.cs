@@ -38,7 +38,7 @@ public class KKBackpackWindow : KKUIWindow
 	public static KKBackpackWindow GetInstance()
 	{
 		if (m_self == null) {
-			m_self = new KKBackpackWindow();
+			m_self = FindObjectOfType<KKBackpackWindow>();
 		}
 		return m_self;
 	}
