@@ -50,7 +50,7 @@ public class KKEquipmentCompoundPanel : MonoBehaviour {
 	{
 		if (m_self == null)
 		{
-			m_self = new KKEquipmentCompoundPanel();
+			m_self = FindObjectOfType<KKEquipmentCompoundPanel>();
 		}
 		return m_self;
 	}
