@@ -93,7 +93,7 @@ public class KKTrainingSchoolWindow : KKUIWindow
     {
         if (m_self == null)
         {
-            m_self = new KKTrainingSchoolWindow();
+            m_self = FindObjectOfType<KKTrainingSchoolWindow>();
         }
         return m_self;
     }
