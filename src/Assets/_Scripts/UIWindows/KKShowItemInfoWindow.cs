@@ -30,7 +30,7 @@ public class KKShowItemInfoWindow : KKUIWindow {
 	public static KKShowItemInfoWindow GetInstance()
 	{		
 		if (m_self == null) {
-			m_self = new KKShowItemInfoWindow();
+			m_self = FindObjectOfType<KKShowItemInfoWindow>();
 		}
 		return m_self;
 	}
