@@ -82,7 +82,7 @@ public class KKCharacterWindow : KKUIWindow
     {
         if (m_self == null)
         {
-            m_self = new KKCharacterWindow();
+            m_self = FindObjectOfType<KKCharacterWindow>();
         }
         return m_self;
     }
