@@ -368,6 +368,25 @@ public class PetTests
         }
     }
 
+    // 阵容窗口的防守页: 防守阵容里的电光鼠显示在防守位上, 点列表里的它让它下阵
+    [Fact]
+    public void TeamsWindowDefenceTabTakesAPetOffTheDefenceTeam()
+    {
+        using (GameSession game = new GameSession())
+        {
+            EnterCity(game);
+            game.Run("click " + CST_BASTION);
+            game.WaitFor(() => GameHost.Find(CST_TEAM + "m_heroesGrid/slot001") != null, "the teams window");
+            game.Step(0.3f);
+            Assert.Equal("电光鼠", GameSession.Text(CST_TEAM + "m_heroesGrid/slot001/UICharacterIconSet(Clone)/m_nameLabel"));
+
+            game.Run("click " + CST_TEAM + "m_defenceToggle");
+            game.Run("click " + CST_TEAM + "m_heroesGrid/slot001");
+            Assert.Equal(20001L, KKTeamsData.SharedInstance().GetDefenceTeamInfo().m_cacheList[1]);
+            Assert.Equal(0L, KKTeamsData.SharedInstance().GetDefenceTeamInfo().m_cacheList[2]);
+        }
+    }
+
     // 精灵中心 (主城右侧按钮): 水泡龟放进电脑, 阵容立刻更新; 锁定后不能放生
     [Fact]
     public void ElfCenterStoresATeamPetAndALockedPetCannotBeReleased()
