@@ -228,6 +228,20 @@ public class ShopTests
         }
     }
 
+    // 商城的 VIP 特权页再点一次回到商城: 金币页按钮又出现, 能买金币
+    [Fact]
+    public void MallGoldTabComesBackAfterLeavingTheVipPages()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenMall(game);
+            game.Run("click " + CST_MALL + "Vip/VipPrivilegeButton");
+            Assert.False(GameHost.Find(CST_MALL + "Gold Button").activeSelf);
+            game.Run("click " + CST_MALL + "Vip/VipPrivilegeButton");
+            Assert.True(GameHost.Find(CST_MALL + "Gold Button").activeSelf);
+        }
+    }
+
     // 商城的月卡页: 月卡每天的钻石与福利里的月卡福利一样是 60
     [Fact]
     public void MonthCardRowShowsSixtyDiamondsADay()
