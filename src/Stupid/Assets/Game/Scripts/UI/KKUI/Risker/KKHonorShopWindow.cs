@@ -126,10 +126,7 @@ public class KKHonorShopWindow : KKUIWindow
 
         m_refreshTimesLabel.text = string.Format(Localization.Get("REFRESH_NUM"), m_remainNum);
 
-        if (instance.itmes.Count % 8 == 0)
-        {
-            count = instance.itmes.Count / 8;
-        }
+        count = (instance.itmes.Count + 7) / 8;
 
         // 创建页数节点
         for (int i = 0; i < count; ++i)
@@ -147,11 +144,11 @@ public class KKHonorShopWindow : KKUIWindow
             m_pagesNodeList.Add(pagePrefab);
         }
 
-        if (instance.itmes.Count % 8 == 0)
+        if (count > 0)
         {
             for (int j = 0; j < count; ++j)
             {
-                for (int i = 8 * j; i < 8 + (8 * j); ++i)
+                for (int i = 8 * j; i < 8 + (8 * j) && i < instance.itmes.Count; ++i)
                 {
                     GameObject itemPrefab = (GameObject)Instantiate(Resources.Load("ArenaShop/HonorItem"));
                     KKHonorShopItem honorShopItem = itemPrefab.GetComponent<KKHonorShopItem>();
