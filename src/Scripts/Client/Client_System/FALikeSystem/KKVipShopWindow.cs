@@ -144,10 +144,7 @@ public class KKVipShopWindow : KKUIWindow
 			ExpendCrystalRefresh();		
 		}
 
-		if( instance.itmes.Count % 8 == 0 )
-		{
-			count = instance.itmes.Count / 8;
-		}
+		count = (instance.itmes.Count + 7) / 8;
 
 		for( int i = 0; i < count; i++)
 		{
@@ -162,11 +159,11 @@ public class KKVipShopWindow : KKUIWindow
 			m_pagesNodeList.Add(fuck);
 		}
 
-		if( instance.itmes.Count % 8 == 0 )
+		if( count > 0 )
 		{
 			for( int i = 0; i < count; i++)
 			{
-				for( int j = 8 * i; j < 8 + 8 * i; j++ )
+				for( int j = 8 * i; j < 8 + 8 * i && j < instance.itmes.Count; j++ )
 				{
 					GameObject xItem = (GameObject)Instantiate( Resources.Load("RiskerShop/VipShopItem") );
 					KKVipShopItem VipShopItem = xItem.GetComponent<KKVipShopItem>();
