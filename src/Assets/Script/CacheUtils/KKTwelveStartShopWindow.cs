@@ -112,10 +112,7 @@ public class KKTwelveStartShopWindow : KKUIWindow
 		this.m_remainRefreshTime = instance.remainingRefreshTime;
 		base.InvokeRepeating("RemainTimeCount", 0f, 1f);
 		this.m_freeRefreshLabel.text = string.Format(Localization.Get("REFRESH_NUM"), this.m_remainRefreshNum);
-		if (instance.itmes.Count % 8 == 0)
-		{
-			this.count = instance.itmes.Count / 8;
-		}
+		this.count = (instance.itmes.Count + 7) / 8;
 		for (int i = 0; i < this.count; i++)
 		{
 			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ArenaShop/Pages"));
@@ -128,11 +125,11 @@ public class KKTwelveStartShopWindow : KKUIWindow
 			this.m_itemPageNode.repositionNow = true;
 			this.m_pagesNodeList.Add(gameObject);
 		}
-		if (instance.itmes.Count % 8 == 0)
+		if (this.count > 0)
 		{
 			for (int i = 0; i < this.count; i++)
 			{
-				for (int j = 8 * i; j < 8 + 8 * i; j++)
+				for (int j = 8 * i; j < 8 + 8 * i && j < instance.itmes.Count; j++)
 				{
 					GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("RiskerShop/TwelveStartItem"));
 					KKTwelveStartShopItem component = gameObject2.GetComponent<KKTwelveStartShopItem>();
