@@ -316,7 +316,7 @@ public class KKEnterGameUIMgr : KKBaseUIMgr
             {
                 if (goTeams[i] != "0")
                 {
-                    long unitId = int.Parse(goTeams[i]);
+                    long unitId = long.Parse(goTeams[i]);
                     Card card = KKCharacterDataMgr.SharedInstance().GetPbCard(unitId);
                     if (card != null)
                     {
@@ -624,7 +624,7 @@ public class KKEnterGameUIMgr : KKBaseUIMgr
     /// </summary>
     private void OnClickPvpList(GameObject obj)
     {
-        long cardId = int.Parse(obj.name);
+        long cardId = long.Parse(obj.name);
         List<Card> cardList = new List<Card>();
         if (KKSingleton<KKUIDataMgr>.Instance.m_GoGametype == Formationtype.FORMATION_PVP3)
         {
@@ -814,7 +814,7 @@ public class KKEnterGameUIMgr : KKBaseUIMgr
             {
                 if (i == tempNum - 1)
                 {
-                    long cardID = int.Parse(goTeams[i]);
+                    long cardID = long.Parse(goTeams[i]);
                     for (int j = 0; j < cardList.Count; j++)
                     {
                         if (cardList[j].id == cardID)
