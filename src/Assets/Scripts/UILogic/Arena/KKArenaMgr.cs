@@ -127,7 +127,7 @@ public class KKArenaMgr : KKBaseUIMgr//竞技场
         {
             if (szPvpGoTeam[j] != "0" && j == pos-1)
             {
-                long id = int.Parse(szPvpGoTeam[j]);
+                long id = long.Parse(szPvpGoTeam[j]);
                 for (int i = 0; i < _cardlist.Count; i++)
                 {
                     if (_cardlist[i].id == id)
@@ -777,7 +777,7 @@ public class KKArenaMgr : KKBaseUIMgr//竞技场
 
     private void OnClickPvpList(GameObject obj)
     {
-        long id = int.Parse(obj.name);
+        long id = long.Parse(obj.name);
         List<Card> _cardlist = KKCharacterDataMgr.SharedInstance().GetPbCharacterList();
         GameObject m_prfbCardIcon = Resources.Load("Windows/KKItemIcon") as GameObject;
         if (!obj.transform.Find("Select").gameObject.active)
