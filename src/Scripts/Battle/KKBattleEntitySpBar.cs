@@ -34,7 +34,7 @@ public class KKBattleEntitySpBar : UnityEngine.MonoBehaviour {
                 m_slider.value = UnityEngine.Mathf.Lerp(m_slider.value, m_owner.GetFuryPercent(), UnityEngine.Time.deltaTime * 20f);
                 if (UnityEngine.Mathf.Approximately(m_slider.value, m_owner.GetFuryPercent())) m_slider.value = m_owner.GetFuryPercent();
                 yield return null;
-            } while (m_slider.value < m_owner.GetFuryPercent());
+            } while (m_slider.value != m_owner.GetFuryPercent());
         } else {
             m_slider.value = 0f;
         }
