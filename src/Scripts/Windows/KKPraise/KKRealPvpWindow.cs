@@ -310,6 +310,12 @@ public class KKRealPvpWindow : KKUIWindow {
 			break;
 			
 			case KKNetworkProtocol.ProtocolId.E_REAL_PVP_TEAMS_INFO_10011 : {
+				if(msgCntx.retCode != 0) {
+					ErrSC errSC = KKNetworkProtocol.KKProtocol.GetErrorMsg(msgCntx.msg);
+					KKPopupWindow.ShowPopupWindow(errSC.msg);
+					ActiveSearchPanel(false);
+					break;
+				}
 				PVPGetBattleSC instance = new PVPGetBattleSC();
 				KKNetworkProtocol.KKProtocol.PBDeserialize<PVPGetBattleSC>(instance, msgCntx.msg);
 				ActiveSearchPanel(false);
