@@ -45,6 +45,25 @@ public class HuntTests
         }
     }
 
+    //探到的精灵在走过去时已经离开 (服务器拒绝 2022): 只提示, 闪屏结束后也不开战
+    [Fact]
+    public void PetThatLeftBeforeTheHuntingBattleIsNotFought()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenHunt(game);
+            EnterHuntArea(game);
+            game.Run("click " + CST_PANEL + "ChildRoot/PrimaryBtn");
+            game.WaitFor(() => HuntPanel.Instance.ModelHang.childCount > 0, "the detected pet");
+            game.SetPaid<protocol.SceneEnemyUpdateSC>(10001, scene => scene.enemies.Clear());
+
+            game.Run("click " + CST_PANEL + "CatchBtn");
+            game.WaitFor(() => GameSession.Text(CST_POPUP) == "精灵已经离开了", "the refused hunting battle");
+            game.Step(3f);
+            Assert.Null(KKBattleDataMgr.SharedInstance().m_currInstanceInfo);
+        }
+    }
+
     //狩猎场里: 还没探到精灵时捕捉只提示; 没有的探测器用不了; 这里的狩猎界面只能看; 带着探到的精灵离开要先确认, 离开后回到进来前的镇上
     [Fact]
     public void HuntAreaRefusesEmptyCatchAndMissingDetectorAndAsksBeforeLeavingAFoundPet()
