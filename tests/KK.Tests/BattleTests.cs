@@ -347,6 +347,20 @@ public class BattleTests
         }
     }
 
+    // 今天的实时 PVP 次数用完: 开始匹配只提示次数不足, 不去匹配
+    [Fact]
+    public void RealTimePvpMatchIsRefusedWithNoAttemptsLeft()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.SetPaid<PVPBattleSC>(10001, pvp => pvp.remainingChallengeTimes = 0);
+            OpenRealPvp(game);
+            game.Run("click " + CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn");
+            Assert.Equal(Localization.Get("PLUNDER_NUM_NOT_ENOUGH"), GameSession.Text("PopupWindow_UI Root(Clone)/m_contentLabel"));
+            Assert.True(Active(CST_UI + "RealPvpWindow(Clone)/m_startMatchBtn"));
+        }
+    }
+
     // 主城折叠按钮里的活动大厅 -> 实时对战
     private static void OpenRealPvp(GameSession game)
     {
