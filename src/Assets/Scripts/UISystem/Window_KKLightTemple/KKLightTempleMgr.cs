@@ -416,7 +416,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     if (m_ItemTwo == 1)
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[1].transform.Find(m_ItemNumTwo.ToString()).gameObject, m_KKLightTemple.m_Tran[1]);
-                        SetShowItem(2, go_ShowItem, m_ItemTwo - 1);
+                        SetShowItem(2, go_ShowItem, m_ItemNumTwo - 1);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[1].centeredObject.transform.localPosition.x - 260, 0, 0);
                         go_ShowItem.name = m_ItemNumTwo.ToString();
                         go_ShowItem.SetActive(true);
@@ -427,7 +427,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     else
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[1].transform.Find((m_ItemTwo - 1).ToString()).gameObject, m_KKLightTemple.m_Tran[1]);
-                        SetShowItem(2, go_ShowItem, m_ItemTwo - 1);
+                        SetShowItem(2, go_ShowItem, m_ItemTwo - 2);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[1].centeredObject.transform.localPosition.x - 260, 0, 0);
                         go_ShowItem.name = (m_ItemTwo - 1).ToString();
                         go_ShowItem.SetActive(true);
@@ -440,7 +440,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     if (m_ItemTwo == m_ItemNumTwo)
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[1].transform.Find("1").gameObject, m_KKLightTemple.m_Tran[1]);
-                        SetShowItem(2, go_ShowItem, m_ItemTwo - 1);
+                        SetShowItem(2, go_ShowItem, 0);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[1].centeredObject.transform.localPosition.x + 260, 0, 0);
                         go_ShowItem.name = "1";
                         go_ShowItem.SetActive(true);
@@ -450,7 +450,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     else
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[1].transform.Find((m_ItemTwo + 1).ToString()).gameObject, m_KKLightTemple.m_Tran[1]);
-                        SetShowItem(2, go_ShowItem, m_ItemTwo - 1);
+                        SetShowItem(2, go_ShowItem, m_ItemTwo);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[1].centeredObject.transform.localPosition.x + 260, 0, 0);
                         go_ShowItem.name = (m_ItemTwo + 1).ToString();
                         go_ShowItem.SetActive(true);
@@ -463,7 +463,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     if (m_ItemThree == 1)
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[2].transform.Find(m_ItemNumThree.ToString()).gameObject, m_KKLightTemple.m_Tran[2]);
-                        SetShowItem(3, go_ShowItem, m_ItemThree - 1);
+                        SetShowItem(3, go_ShowItem, m_ItemNumThree - 1);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[2].centeredObject.transform.localPosition.x - 260, 0, 0);
                         go_ShowItem.name = m_ItemNumThree.ToString();
                         go_ShowItem.SetActive(true);
@@ -474,7 +474,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     else
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[2].transform.Find((m_ItemThree - 1).ToString()).gameObject, m_KKLightTemple.m_Tran[2]);
-                        SetShowItem(3, go_ShowItem, m_ItemThree - 1);
+                        SetShowItem(3, go_ShowItem, m_ItemThree - 2);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[2].centeredObject.transform.localPosition.x - 260, 0, 0);
                         go_ShowItem.name = (m_ItemThree - 1).ToString();
                         go_ShowItem.SetActive(true);
@@ -487,7 +487,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     if (m_ItemThree == m_ItemNumThree)
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[2].transform.Find("1").gameObject, m_KKLightTemple.m_Tran[2]);
-                        SetShowItem(3, go_ShowItem, m_ItemThree - 1);
+                        SetShowItem(3, go_ShowItem, 0);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[2].centeredObject.transform.localPosition.x + 260, 0, 0);
                         go_ShowItem.name = "1";
                         go_ShowItem.SetActive(true);
@@ -497,7 +497,7 @@ public class KKLightTempleMgr : KKBaseUIMgr
                     else
                     {
                         GameObject go_ShowItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_KKLightTemple.m_Obj[2].transform.Find((m_ItemThree + 1).ToString()).gameObject, m_KKLightTemple.m_Tran[2]);
-                        SetShowItem(3, go_ShowItem, m_ItemThree - 1);
+                        SetShowItem(3, go_ShowItem, m_ItemThree);
                         go_ShowItem.transform.localPosition = new Vector3(m_KKLightTemple.m_UICenterOnChild[2].centeredObject.transform.localPosition.x + 260, 0, 0);
                         go_ShowItem.name = (m_ItemThree + 1).ToString();
                         go_ShowItem.SetActive(true);
