@@ -106,7 +106,7 @@ public class KKLightTempleRun : MonoBehaviour
                 if (ItemOne == KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.m_ItemNumOne)
                 {
                     var Obj = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_Obj[0].transform.Find("1").gameObject, m_Tran[0]);
-                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(1, Obj, ItemOne - 1);
+                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(1, Obj, 0);
                     Obj.transform.localPosition = new Vector3(m_UICenterOnChild[0].centeredObject.transform.localPosition.x + 260f, 0f, 0f);
                     Obj.name = "1";
                     Obj.SetActive(true);
@@ -116,7 +116,7 @@ public class KKLightTempleRun : MonoBehaviour
                 else
                 {
                     var Obj = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_Obj[0].transform.Find((ItemOne + 1).ToString()).gameObject, m_Tran[0]);
-                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(1, Obj, ItemOne - 1);
+                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(1, Obj, ItemOne);
                     Obj.transform.localPosition = new Vector3(m_UICenterOnChild[0].centeredObject.transform.localPosition.x + 260f, 0f, 0f);
                     Obj.name = (ItemOne + 1).ToString();
                     Obj.SetActive(true);
@@ -133,7 +133,7 @@ public class KKLightTempleRun : MonoBehaviour
                 if (ItemTwo == KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.m_ItemNumTwo)
                 {
                     var Obj = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_Obj[1].transform.Find("1").gameObject, m_Tran[1]);
-                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(2, Obj, ItemTwo - 1);
+                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(2, Obj, 0);
                     Obj.transform.localPosition = new Vector3(m_UICenterOnChild[1].centeredObject.transform.localPosition.x + 260f, 0f, 0f);
                     Obj.name = "1";
                     Obj.SetActive(true);
@@ -143,7 +143,7 @@ public class KKLightTempleRun : MonoBehaviour
                 else
                 {
                     var Obj = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_Obj[1].transform.Find((ItemTwo + 1).ToString()).gameObject, m_Tran[1]);
-                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(2, Obj, ItemTwo - 1);
+                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(2, Obj, ItemTwo);
                     Obj.transform.localPosition = new Vector3(m_UICenterOnChild[1].centeredObject.transform.localPosition.x + 260f, 0f, 0f);
                     Obj.name = (ItemTwo + 1).ToString();
                     Obj.SetActive(true);
@@ -160,7 +160,7 @@ public class KKLightTempleRun : MonoBehaviour
                 if (ItemThree == KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.m_ItemNumThree)
                 {
                     var Obj = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_Obj[2].transform.Find("1").gameObject, m_Tran[2]);
-                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(3, Obj, ItemThree - 1);
+                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(3, Obj, 0);
                     Obj.transform.localPosition = new Vector3(m_UICenterOnChild[2].centeredObject.transform.localPosition.x + 260f, 0f, 0f);
                     Obj.name = "1";
                     Obj.SetActive(true);
@@ -170,7 +170,7 @@ public class KKLightTempleRun : MonoBehaviour
                 else
                 {
                     var Obj = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_Obj[2].transform.Find((ItemThree + 1).ToString()).gameObject, m_Tran[2]);
-                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(3, Obj, ItemThree - 1);
+                    KKSingleton<KKUISystem>.Instance.m_KKLightTempleMgr.SetShowItem(3, Obj, ItemThree);
                     Obj.transform.localPosition = new Vector3(m_UICenterOnChild[2].centeredObject.transform.localPosition.x + 260f, 0f, 0f);
                     Obj.name = (ItemThree + 1).ToString();
                     Obj.SetActive(true);
