@@ -250,11 +250,15 @@ public class KKActivityIngMgr : KKBaseUIMgr
                 {
                     foreach (int IdCard1 in m_ActivityIngXml_1.Keys)
                     {
-                        if (m_ActivityIngXml_3[IdKey].XnlDate_3 == true && IDCard + 1 == m_ActivityIngXml_1[IdCard1].XnlDate_3 && m_ActivityIngXml_1[IdCard1].XnlDate_18 == 1)
+                        if (IDCard + 1 == m_ActivityIngXml_1[IdCard1].XnlDate_3 && m_ActivityIngXml_1[IdCard1].XnlDate_18 == 1)
                         {
                             IDCard++;
+                            if (!IsActivityOpen(m_ActivityIngXml_1[IdCard1].XnlDate_1))
+                            {
+                                continue;
+                            }
                             GameObject obj_l = KKSingleton<KKUISystem>.Instance.InstantiateObject(obj, m_KKActivityIng.m_ShowScreenList).gameObject;
-                            obj_l.transform.localPosition = new Vector3(45, -225 - (IDCard - 1) * 100, 0);
+                            obj_l.transform.localPosition = new Vector3(45, -225 - m_DicCardIcon.Count * 100, 0);
                             obj_l.name = m_ActivityIngXml_1[IdCard1].XnlDate_1.ToString();
                             UILabel make = obj_l.transform.FindChild("Make").GetComponent<UILabel>();
                             make.text = IDCard.ToString();
