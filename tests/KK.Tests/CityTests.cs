@@ -288,6 +288,20 @@ public class CityTests
         }
     }
 
+    //点亮后窗口马上显示点亮的光 (1182 的回复), 不必关了再开
+    [Fact]
+    public void LightTowerShowsTheLitLightAtOnce()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.EnterCity();
+            string window = CST_UI + "KKLightTower/";
+            OpenBuilding(game, "LightTowerItem");
+            game.Run("click " + window + "Light/PutButton");
+            game.WaitFor(() => GameSession.Text(window + "Light/Show/Label2") == "守护之光", "the lit light");
+        }
+    }
+
     [Fact]
     public void LightTempleExtractIsFreeOnceThenCostsGold()
     {
