@@ -569,7 +569,7 @@ public class ElfCenterMgr : KKBaseUIMgr
 
     private void OnClickPYBtn(GameObject obj)
     {
-        long tempPetId = int.Parse(obj.transform.Find("data").GetComponent<UILabel>().text);
+        long tempPetId = long.Parse(obj.transform.Find("data").GetComponent<UILabel>().text);
         if (tempPetId == 0)
         {
             KKPopupWindow.ShowPopupWindow(Localization.Get("ACTIVITY_TITLE_203"));
@@ -844,8 +844,8 @@ public class ElfCenterMgr : KKBaseUIMgr
                 {
                     if (m_DicObjOther[res] != null)
                     {
-                        long tempId = int.Parse(m_DicObjOther[res].transform.Find("data").GetComponent<UILabel>().text);
-                        long su_tempId = int.Parse(obj.transform.Find("data").GetComponent<UILabel>().text);
+                        long tempId = long.Parse(m_DicObjOther[res].transform.Find("data").GetComponent<UILabel>().text);
+                        long su_tempId = long.Parse(obj.transform.Find("data").GetComponent<UILabel>().text);
 
                         if (tempId != su_tempId)
                         {
@@ -933,7 +933,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         string temp = m_ElfCenter.m_Obj[76].transform.Find("data").GetComponent<UILabel>().text;
         if (temp != "0" && temp != string.Empty)
         {
-            long id = int.Parse(temp);
+            long id = long.Parse(temp);
             SetMyComputerBetweenUI(id);
             SetMyComputerLeftUI();
             SetMyComputerRightUI();
@@ -960,11 +960,11 @@ public class ElfCenterMgr : KKBaseUIMgr
         {
             if (m_DicCardIcon[i] != null)
             {
-                long tempId = int.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
+                long tempId = long.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
 
                 foreach (int res in m_DicObjIcon2.Keys)
                 {
-                    long su_tempId = int.Parse(m_DicObjIcon2[res].transform.Find("data").GetComponent<UILabel>().text);
+                    long su_tempId = long.Parse(m_DicObjIcon2[res].transform.Find("data").GetComponent<UILabel>().text);
 
                     if (tempId == su_tempId)
                     {
@@ -1042,7 +1042,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         {
             if (m_DicCardIcon[res] != null)
             {
-                long tempId = int.Parse(m_DicCardIcon[res].transform.Find("data").GetComponent<UILabel>().text);
+                long tempId = long.Parse(m_DicCardIcon[res].transform.Find("data").GetComponent<UILabel>().text);
 
                 protocol.CardResetCS card_reset = new protocol.CardResetCS();
                 card_reset.cardPId = tempId;
@@ -1071,7 +1071,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         {
             if (m_DicCardIcon[i] != null)
             {
-                long tempId = int.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
+                long tempId = long.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
                 protocol.CardResetCS card_reset = new protocol.CardResetCS();
                 card_reset.cardPId = tempId;
                 card_reset.type = 1;
@@ -1096,7 +1096,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         {
             if (m_DicCardIcon[i] != null)
             {
-                long tempId = int.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
+                long tempId = long.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
                 protocol.CardResetCS card_reset = new protocol.CardResetCS();
                 card_reset.cardPId = tempId;
                 card_reset.type = 2;
@@ -1122,7 +1122,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         {
             if (m_DicCardIcon[i] != null)
             {
-                long tempId = int.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
+                long tempId = long.Parse(m_DicCardIcon[i].transform.Find("data").GetComponent<UILabel>().text);
                 protocol.CardResetCS card_reset = new protocol.CardResetCS();
                 card_reset.cardPId = tempId;
                 card_reset.type = 3;
@@ -1720,7 +1720,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         string IndexNum = newString[0];
         string temp = newString.Length >= 2 ? newString[1] : "1";
 
-        long id = int.Parse(temp);
+        long id = long.Parse(temp);
         bool isOk = false;
 
         if (temp != "0")
@@ -1810,7 +1810,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         string temp1 = newString[0];
         string temp2 = newString.Length >= 2 ? newString[1] : "1";
         int itemId = int.Parse(temp1);
-        long petId = int.Parse(temp2);
+        long petId = long.Parse(temp2);
 
         StarItemId = itemId;
         StarCardId = petId;
@@ -1830,7 +1830,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         string temp1 = newString[0];
         string temp2 = newString.Length >= 2 ? newString[1] : "1";
         int itemId = int.Parse(temp1);
-        long petId = int.Parse(temp2);
+        long petId = long.Parse(temp2);
 
         StarItemId = itemId;
         StarCardId = petId;
@@ -1850,7 +1850,7 @@ public class ElfCenterMgr : KKBaseUIMgr
         string temp1 = newString[0];
         string temp2 = newString.Length >= 2 ? newString[1] : "1";
         int itemId = int.Parse(temp1);
-        long petId = int.Parse(temp2);
+        long petId = long.Parse(temp2);
 
         StarItemId = itemId;
         StarCardId = petId;
@@ -2573,7 +2573,7 @@ public class ElfCenterMgr : KKBaseUIMgr
             string temp1 = newString[0];
             string temp2 = newString.Length >= 2 ? newString[1] : "1";
 
-            long id = int.Parse(temp2);
+            long id = long.Parse(temp2);
 
             if (obj.transform.Find("ElfCenterIcon/Select").gameObject.active)
             {
@@ -2605,7 +2605,7 @@ public class ElfCenterMgr : KKBaseUIMgr
     private void OnClickRightIconButton(GameObject obj)
     {
         string strs = obj.transform.Find("data1").GetComponent<UILabel>().text;
-        long id = int.Parse(strs);
+        long id = long.Parse(strs);
 
         if (strs != "0")
         {
