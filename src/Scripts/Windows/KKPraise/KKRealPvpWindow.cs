@@ -119,7 +119,7 @@ public class KKRealPvpWindow : KKUIWindow {
     }
 
 	void DoStartMatchEvent(GameObject go) {
-        if (KKRealPvpDataMgr.SharedInstance().GetInfos().remainingChallengeTimes >= 0) {
+        if (KKRealPvpDataMgr.SharedInstance().GetInfos().remainingChallengeTimes > 0) {
 			ActiveSearchPanel(true);
             HttpMgr.HttpCmdWaitingRequest(KKNetworkProtocol.ProtocolId.E_REAL_PVP_MATCH_1901, 0);
         } else {
@@ -310,6 +310,12 @@ public class KKRealPvpWindow : KKUIWindow {
 			break;
 			
 			case KKNetworkProtocol.ProtocolId.E_REAL_PVP_TEAMS_INFO_10011 : {
+				if(msgCntx.retCode != 0) {
+					ErrSC errSC = KKNetworkProtocol.KKProtocol.GetErrorMsg(msgCntx.msg);
+					KKPopupWindow.ShowPopupWindow(errSC.msg);
+					ActiveSearchPanel(false);
+					break;
+				}
 				PVPGetBattleSC instance = new PVPGetBattleSC();
 				KKNetworkProtocol.KKProtocol.PBDeserialize<PVPGetBattleSC>(instance, msgCntx.msg);
 				ActiveSearchPanel(false);

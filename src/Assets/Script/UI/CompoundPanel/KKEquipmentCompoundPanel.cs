@@ -50,7 +50,7 @@ public class KKEquipmentCompoundPanel : MonoBehaviour {
 	{
 		if (m_self == null)
 		{
-			m_self = new KKEquipmentCompoundPanel();
+			m_self = FindObjectOfType<KKEquipmentCompoundPanel>();
 		}
 		return m_self;
 	}
@@ -115,7 +115,7 @@ public class KKEquipmentCompoundPanel : MonoBehaviour {
 					Invoke("CompoundEquipment", 2.0f);
 					Invoke("ClickCurrrEquipment", 3.5f);
 					Invoke("CompoundEquipment", 3.7f);
-					break;
+					return;
 				}
 			}
 		}

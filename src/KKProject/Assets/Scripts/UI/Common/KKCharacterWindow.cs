@@ -82,7 +82,7 @@ public class KKCharacterWindow : KKUIWindow
     {
         if (m_self == null)
         {
-            m_self = new KKCharacterWindow();
+            m_self = FindObjectOfType<KKCharacterWindow>();
         }
         return m_self;
     }
@@ -957,6 +957,7 @@ public class KKCharacterWindow : KKUIWindow
         if (!KKUIWindowMgr.CreateWindow(KKWindowID.E_WINDOW_ID_CHARACTER, go))
         {
             Destroy(go);
+            return;
         }
         KKCharacterWindow characterWindow = go.GetComponent<KKCharacterWindow>();
         characterWindow.CreatePveCardList(pveCardList,type);
@@ -968,6 +969,7 @@ public class KKCharacterWindow : KKUIWindow
         if (!KKUIWindowMgr.CreateWindow(KKWindowID.E_WINDOW_ID_CHARACTER, go))
         {
             Destroy(go);
+            return;
         }
         KKCharacterWindow characterWindow = go.GetComponent<KKCharacterWindow>();
         characterWindow.CreatePveCardList(pveCardList, currCard,type);
