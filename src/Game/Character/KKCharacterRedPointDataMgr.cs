@@ -83,8 +83,8 @@ public class KKCharacterRedPointDataMgr
         }
 
         KKCharacterDataMgr dataMgr = KKCharacterDataMgr.SharedInstance();
-        List<KKLocalCharacterUpgradeCond.ExpendItem> itemList = dataMgr.GetCharacterUpgradeExpendList(card.cardId, (int)card.quality);
-        if (itemList == null || card.level < dataMgr.GetCharacterUpgradeLv(card.cardId, (int)card.quality))
+        List<KKLocalCharacterUpgradeCond.ExpendItem> itemList = dataMgr.GetCharacterUpgradeExpendList(card.cardId, card.quality);
+        if (itemList == null || card.level < dataMgr.GetCharacterUpgradeLv(card.cardId, card.quality))
         {
             return false;
         }
