@@ -161,7 +161,7 @@ public class KKEnterGameUIMgr : KKBaseUIMgr
         Vector4 size = new Vector4(0, -18f, 760.0f, 258.0f);
         Vector3 distance = new Vector3(0, 54, 0);
 
-        KKSingleton<KKUISystem>.Instance.AddScrollView((int)1, m_KKEnterGameUI.m_Obj[2].transform, pos, size, distance, 6, (int)120, (int)110, m_DicAwardGoGameView);
+        KKSingleton<KKUISystem>.Instance.AddScrollView(1, m_KKEnterGameUI.m_Obj[2].transform, pos, size, distance, 6, 120, 110, m_DicAwardGoGameView);
 
         GameObject petSkillSlotObj = null;
         List<Card> tempCardList = new List<Card>();
@@ -287,11 +287,11 @@ public class KKEnterGameUIMgr : KKBaseUIMgr
 
         if (KKSingleton<KKUIDataMgr>.Instance.m_GoGametype == Formationtype.FORMATION_PVP3)
         {
-            KKSingleton<KKUISystem>.Instance.AddScrollView((int)1, m_KKEnterGameUI.m_Obj[2].transform, pos, size, distance, 6, (int)120, (int)120, m_DicAwardGoGameView);
+            KKSingleton<KKUISystem>.Instance.AddScrollView(1, m_KKEnterGameUI.m_Obj[2].transform, pos, size, distance, 6, 120, 120, m_DicAwardGoGameView);
         }
         else
         {
-            KKSingleton<KKUISystem>.Instance.AddScrollView((int)1, m_KKEnterGameUI.m_Obj[2].transform, pos, size, distance, 6, (int)120, (int)110, m_DicAwardGoGameView);
+            KKSingleton<KKUISystem>.Instance.AddScrollView(1, m_KKEnterGameUI.m_Obj[2].transform, pos, size, distance, 6, 120, 110, m_DicAwardGoGameView);
         }
 
         GameObject tempObj = (Resources.Load("Windows/KKItemIcon") as GameObject);
@@ -823,7 +823,7 @@ public class KKEnterGameUIMgr : KKBaseUIMgr
                             Callback tempUpUpLevel = GetBack2;
                             m_GetItemIds = tempNum;
                             tempIndex = 1;
-                            KKChooseEquipmentWindow.Create(KKChooseEquipmentWindow.EquipmentType.E_FRUIT, GetBack1, GetBack2, cardList[j], (int)1);
+                            KKChooseEquipmentWindow.Create(KKChooseEquipmentWindow.EquipmentType.E_FRUIT, GetBack1, GetBack2, cardList[j], 1);
                         }
                     }
                     break;

@@ -535,7 +535,7 @@ public class KKPlayerControllerEntity : KKControllerBase
 			{
 				StopMove();
 				Messenger.AddListener<KKProtocol.RspMsgCntx>(KKMacro.CST_NETWORK_CMD, NetworkProc);
-				HttpMgr.HttpCmdWaitingRequest<int>(ProtocolId.E_GET_TIRED_INFO_9103, (int)0);
+				HttpMgr.HttpCmdWaitingRequest<int>(ProtocolId.E_GET_TIRED_INFO_9103, 0);
 			}
 			return false;
 		}

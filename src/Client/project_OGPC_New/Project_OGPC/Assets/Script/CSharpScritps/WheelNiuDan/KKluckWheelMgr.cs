@@ -445,7 +445,7 @@ public class KKluckWheelMgr : KKBaseUIMgr {
             n += 1;
             if (KKSingleton<KKUIDataMgr>.Instance.m_TurntableInfoSC.showRank==0)
             {
-                if (n < (int)27)
+                if (n < 27)
                 {
                     m_KKluckWheelMgr.m_Label[7].text += KKSingleton<KKUIDataMgr>.Instance.m_WheelMesg[i] + "\n";
                 }
