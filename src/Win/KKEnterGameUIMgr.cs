@@ -130,7 +130,7 @@ public class KKEnterGameUIMgr : KKBaseUIMgr
             case Formationtype.FORMATION_PVP3://PVP
                 {
                     m_GoTeam = KKSingleton<KKUIDataMgr>.Instance.m_Pvp3Formation;
-                    ((Transform)m_KKEnterGameUI.m_Tran[0]).transform.localPosition = new Vector3(0, 196, 0);
+                    m_KKEnterGameUI.m_Tran[0].transform.localPosition = new Vector3(0, 196, 0);
 
                     for (int i = 4; i < 10; i++)
                     {

@@ -48,7 +48,7 @@ public class KKInstanceItem : MonoBehaviour
 		{
 			if(KKInstanceDataMgr.SharedInstance().IsLevelUnlock(m_info.m_id))
 			{
-				KKInstanceDescWindow.Create(m_info, ((KKWorldMapWindow)this.transform.root.GetComponentInChildren<KKWorldMapWindow>()).transform);
+				KKInstanceDescWindow.Create(m_info, this.transform.root.GetComponentInChildren<KKWorldMapWindow>().transform);
 			}
 			else
 			{

@@ -136,7 +136,7 @@ public class KKUICharacterSkillItem : UIDragDropItem
         {
             skillInfo = KKSkillDataMgr.SharedInstance().GetActiveSkillInfo(m_lockSkill.skillId);
         }
-        KKQueryWindow.ShowQueryWindow(skillInfo.m_name, skillInfo.m_desc, Localization.Get("CLOSE"), (string)null, (Callback)null, (Callback)null, true);
+        KKQueryWindow.ShowQueryWindow(skillInfo.m_name, skillInfo.m_desc, Localization.Get("CLOSE"), null, null, null, true);
     }
 
 	private void DoUpgrade (GameObject go)

@@ -425,7 +425,7 @@ public class KKMailboxMgr:KKBaseUIMgr
                             if (!m_DicCard.ContainsKey(card.cards[i].id))
                             {
                                 m_DicCard[card.cards[i].id] = card.cards[i];
-                                if ((Card)card.cards[i] != null)
+                                if (card.cards[i] != null)
                                 {
                                     m_PetId = card.cards[i].id;
                                     string str = KKCharacterDataMgr.SharedInstance().GetLocalCharacter(card.cards[i].id).m_name;

@@ -703,7 +703,7 @@ public partial class KKCharacterEntity : BaseGameEntity
             KKSkillInfo skill = null;
             factor = KKPMElementCntx.GetElementFactor((KKPMElementType)bullet.GetInfo().m_elementType,
                             GetElement1(),GetElement2(),
-                            (bool)IsExistBuffer(KKCharacterBuffer.BuffType.Foresight));
+                            IsExistBuffer(KKCharacterBuffer.BuffType.Foresight));
 
             if (bullet.GetInfo().m_isEffectOnly)
             {

@@ -110,7 +110,7 @@ public class KKUIWindowMgr : MonoBehaviour
                 if (m_wndStack.GetStackSize() > 0)
                 {
                     //得到栈顶窗口
-                    KKUIWindow top_wnd = (KKUIWindow)m_wndStack.GetTop();
+                    KKUIWindow top_wnd = m_wndStack.GetTop();
 					top_wnd.MsgProc((int)KKMsgID.E_MSG_ID_FOCUSOUT, null);
 					top_wnd.gameObject.SetActive(false);
                 }
@@ -178,7 +178,7 @@ public class KKUIWindowMgr : MonoBehaviour
 		{
 			if(m_wndStack.GetStackSize() > 0)
 			{
-				KKUIWindow top_wnd = (KKUIWindow)m_wndStack.GetTop();
+				KKUIWindow top_wnd = m_wndStack.GetTop();
 				m_staCurrWindowId = (KKWindowID)top_wnd.WndID;
 				top_wnd.gameObject.SetActive(true);
 				top_wnd.MsgProc((int)KKMsgID.E_MSG_ID_FOCUSIN, null);
@@ -296,7 +296,7 @@ public class KKUIWindowMgr : MonoBehaviour
         if (m_wndStack.GetStackSize() > 0)
         {
             //得到栈顶窗口
-            KKUIWindow top_wnd = (KKUIWindow)m_wndStack.GetTop();
+            KKUIWindow top_wnd = m_wndStack.GetTop();
 
             if (!hide)
             {

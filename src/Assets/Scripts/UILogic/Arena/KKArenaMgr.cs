@@ -742,7 +742,7 @@ public class KKArenaMgr : KKBaseUIMgr//竞技场
                 {
                     var_i++;
                     GameObject m_CardIcon = KKUICharacterReviewSlot.CreateByCardInfo(cardseq[j],true);
-                    GameObject prfbItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_prfbCardIcon, (Transform)m_DicAwardGoGameView[0].transform.Find("Grid")) as GameObject;
+                    GameObject prfbItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_prfbCardIcon, m_DicAwardGoGameView[0].transform.Find("Grid")) as GameObject;
                     if(hasCard<6)
                         prfbItem.transform.localPosition = new Vector3(-300f + (var_i-1)*120f, 0.0f, 0.0f);
                     prfbItem.name = cardseq[j].id.ToString();
@@ -1048,7 +1048,7 @@ public class KKArenaMgr : KKBaseUIMgr//竞技场
                 {
                 hasCard++;
                 GameObject m_CardIcon = KKUICharacterReviewSlot.CreateByCardInfo(_cardlist[i],true);
-                GameObject prfbItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_prfbCardIcon, (Transform)m_DicAwardGoGameView[0].transform.Find("Grid")) as GameObject;
+                GameObject prfbItem = KKSingleton<KKUISystem>.Instance.InstantiateObject(m_prfbCardIcon, m_DicAwardGoGameView[0].transform.Find("Grid")) as GameObject;
                 if(num<6)
                     prfbItem.transform.localPosition = new Vector3(-300f + (hasCard-1)*120f, 0.0f, 0.0f);
                 prfbItem.name = _cardlist[i].id.ToString();
