@@ -146,8 +146,7 @@ public class KKAvatarMgr {
 
     public GameObject CreateAvatarAndPlayIdle(long serId) {
         KKLocalCharacterInfo localCharInfo = KKCharacterDataMgr.SharedInstance().GetLocalCharacter(serId);
-        GameObject avatar = CreateAvatarAndPlayIdle(localCharInfo.m_modelName, localCharInfo.m_isFlash);
-        return avatar;
+        return CreateAvatarAndPlayIdle(localCharInfo.m_modelName, localCharInfo.m_isFlash);
     }
 
     public GameObject CreateAvatarAndPlayIdle(string modleName, int isFlash) {
@@ -199,8 +198,7 @@ public class KKAvatarMgr {
 
     public GameObject CreateUiAvatar(long serId) {
         KKLocalCharacterInfo localCharInfo = KKCharacterDataMgr.SharedInstance().GetLocalCharacter(serId);
-        GameObject avatar = CreateUiAvatar(localCharInfo.m_modelName, localCharInfo.m_isFlash);
-        return avatar;
+        return CreateUiAvatar(localCharInfo.m_modelName, localCharInfo.m_isFlash);
     }
 
     public GameObject CreateUiAvatar(string modelName, int isFlash) {

@@ -84,8 +84,7 @@ public class KKTaskListView : MonoBehaviour
     public KKTaskItem GetTaskItem(int index)
     {
         KKTaskItem[] item_List = m_cellGrid.GetComponentsInChildren<KKTaskItem>();
-        KKTaskItem trage = item_List[index];
-        return trage;
+        return item_List[index];
     }
 
     public T GetTaskItem<T>(int index) where T : KKTaskItem
@@ -101,8 +100,7 @@ public class KKTaskListView : MonoBehaviour
             return default(T);
         }
 
-        T trage = item_List[index];
-        return trage;
+        return item_List[index];
     }
 
     public void CleanAll()

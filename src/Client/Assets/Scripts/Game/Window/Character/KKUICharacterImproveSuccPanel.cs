@@ -187,7 +187,6 @@ public class KKUICharacterImproveSuccPanel : MonoBehaviour
         go.transform.parent = parent;
         go.transform.localPosition = pos;
         go.transform.localScale = Vector3.one;
-        KKUICharacterImproveSuccPanel ipsp = go.GetComponent<KKUICharacterImproveSuccPanel>();
-        return ipsp;
+        return go.GetComponent<KKUICharacterImproveSuccPanel>();
     }   
 }
