@@ -123,7 +123,7 @@ public class KKFieldBufferMgr
 			case (int)KKFieldBufferType.KKFieldBuffer_LightScreen:
 			case (int)KKFieldBufferType.KKFieldBuffer_Safeguard:
 			case (int)KKFieldBufferType.KKFieldBuffer_Mist:
-				buff = OurFieldBuffers.Find(p => (int)(p.FieldBufType) == (int)fieldbuffertype);
+				buff = OurFieldBuffers.Find(p => (int)(p.FieldBufType) == fieldbuffertype);
 				if (buff != null)
 				{
 					buff.ResetDuration(duration, curround);
@@ -136,7 +136,7 @@ public class KKFieldBufferMgr
 				break;
 			// 创建敌方浮空buffer
 			case (int)KKFieldBufferType.KKFieldBuffer_Spikes:
-				buff = EnemyFieldBuffers.Find(p => (int)(p.FieldBufType) == (int)fieldbuffertype);
+				buff = EnemyFieldBuffers.Find(p => (int)(p.FieldBufType) == fieldbuffertype);
 				if (buff != null)
 				{
 					buff.ResetDuration(duration, curround);
@@ -157,7 +157,7 @@ public class KKFieldBufferMgr
 			case (int)KKFieldBufferType.KKFieldBuffer_LightScreen:
 			case (int)KKFieldBufferType.KKFieldBuffer_Safeguard:
 			case (int)KKFieldBufferType.KKFieldBuffer_Mist:
-				buff = EnemyFieldBuffers.Find(p => (int)(p.FieldBufType) == (int)fieldbuffertype);
+				buff = EnemyFieldBuffers.Find(p => (int)(p.FieldBufType) == fieldbuffertype);
 				if (buff != null)
 				{
 					buff.ResetDuration(duration, curround);
@@ -170,7 +170,7 @@ public class KKFieldBufferMgr
 				break;
 			// 创建我方浮空buffer
 			case (int)KKFieldBufferType.KKFieldBuffer_Spikes:
-				buff = OurFieldBuffers.Find(p => (int)(p.FieldBufType) == (int)fieldbuffertype);
+				buff = OurFieldBuffers.Find(p => (int)(p.FieldBufType) == fieldbuffertype);
 				if (buff != null)
 				{
 					buff.ResetDuration(duration, curround);

@@ -1994,7 +1994,7 @@ public class KKCharacterDataMgr {
 		SetPetRareLabel (rare,label);
 	}
 	public static void SetPetRareLabel(int rare,UILabel label){
-		int type = (int)rare;
+		int type = rare;
 		switch (type) {
 		case (int)KKCharacterDataMgr.RareType.E_TYPE_SS:
 				label.effectColor = new Color(0.8f,0.8f,0.8f);

@@ -92,7 +92,7 @@ public class KKPlunderGoldRewardData
         {
             if (mapWin == m_rewardIncreaseRuleList[i].m_occupyMapMinCount && winStrak == m_rewardIncreaseRuleList[i].m_winStreakCount)
             {
-                return (float)m_rewardIncreaseRuleList[i].m_goldIncreasePercent;
+                return m_rewardIncreaseRuleList[i].m_goldIncreasePercent;
             }
         }
 
