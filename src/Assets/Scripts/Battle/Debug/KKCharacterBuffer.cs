@@ -13,9 +13,7 @@ public class KKCharacterBuffer : MonoBehaviour
 
 		public Info Clone()
 		{
-			Info _info = Create(this);
-
-			return _info;
+			return Create(this);
 		}
 
 		public static Info Create(KKCharacterProfBuffInfo buffData)
