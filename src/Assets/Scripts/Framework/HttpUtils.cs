@@ -84,8 +84,7 @@ public class HttpUtils {
             buffer.Append(UrlEncode(value.ToString(), encoding));
         }
 
-        string url = buffer.ToString();
-        return url;
+        return buffer.ToString();
     }
 
     static bool Is16char(char c)
