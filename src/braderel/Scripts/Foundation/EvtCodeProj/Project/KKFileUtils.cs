@@ -102,15 +102,11 @@ public class KKFileUtils
                 conv[at++] = data[i];
             }
 
-            string dataStr = System.Text.Encoding.UTF8.GetString(conv, 0, at);
-
-            return dataStr;
+            return System.Text.Encoding.UTF8.GetString(conv, 0, at);
         }
         else
         {
-            string dataStr = System.Text.Encoding.UTF8.GetString(data);
-
-            return dataStr;
+            return System.Text.Encoding.UTF8.GetString(data);
         }
     }
 
