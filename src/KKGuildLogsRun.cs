@@ -112,8 +112,7 @@ public class KKGuildLogsRun : MonoBehaviour
         string time_ = dtResult.ToLongTimeString().ToString();
 
         string[] yueTime = date.Split('/');
-        string midTime = string.Format(Localization.Get("ACTIVITY_TITLE_297"), dtResult.ToString("MM"), dtResult.ToString("dd"));
-        return midTime;
+        return string.Format(Localization.Get("ACTIVITY_TITLE_297"), dtResult.ToString("MM"), dtResult.ToString("dd"));
     }
 
     //Analysis of timestamp, take the hours
@@ -129,7 +128,6 @@ public class KKGuildLogsRun : MonoBehaviour
         string time_ = dtResult.ToLongTimeString().ToString();
 
         string[] shiTime = time_.Split(':');
-        string midTime = shiTime[0] + ":" + shiTime[1];
-        return midTime;
+        return shiTime[0] + ":" + shiTime[1];
     }
 }
