@@ -142,11 +142,9 @@ public static class KKGameUtils
     public static int RandomRange(int min, int max)
     {
         int rangeRandom = 0;
-        int remainInt = 0;
 
         rangeRandom = max - min + 1;
-        remainInt = m_gameRandom.Random(rangeRandom) + min;
-        return remainInt;
+        return m_gameRandom.Random(rangeRandom) + min;
     }
     ///
     /// 返回 [min,max]的闭合区间的小数
@@ -158,9 +156,7 @@ public static class KKGameUtils
         int temp = KKGameUtils.RandomRange(minNum, maxNum);
 
 
-        float tempFloat = temp / 100.0f;
-
-        return tempFloat;
+        return temp / 100.0f;
     }
 
     //随机数产生器，产生[0,bound)的整数
