@@ -303,9 +303,7 @@ public partial class KKCharacterEntity : BaseGameEntity
 	/// <returns>The combination skill dmg.</returns>
 	public int GetCombinationSkillDmg()
 	{
-		int combinationDmg = 0;
-
-		return combinationDmg;
+		return 0;
 	}
 
 	private int CalcDamage(float damage, bool isPhysical, bool isPenetration)
