@@ -665,14 +665,14 @@ public class KKUISystem : KKSingleton<KKUISystem>
 		}
 		if (str == "TweenColor" && obj != null)
 		{
-			TweenColor component2 = obj.GetComponent<TweenColor>();
-			UnityEngine.Object.Destroy(component2);
-			component2 = obj.AddComponent<TweenColor>();
-			component2.from = new Vector4(1f, 1f, 1f, 1f);
-			component2.to = new Vector4(1f, 1f, 1f, 0.5f);
-			component2.duration = 2f;
-			component2.style = UITweener.Style.PingPong;
-			component2.Play();
+			TweenColor component = obj.GetComponent<TweenColor>();
+			UnityEngine.Object.Destroy(component);
+			component = obj.AddComponent<TweenColor>();
+			component.from = new Vector4(1f, 1f, 1f, 1f);
+			component.to = new Vector4(1f, 1f, 1f, 0.5f);
+			component.duration = 2f;
+			component.style = UITweener.Style.PingPong;
+			component.Play();
 		}
 	}
 
