@@ -1046,12 +1046,12 @@ public class KKUISystem : KKSingleton<KKUISystem>
 		GameObject gameObject = Resources.Load("Windows/KKTip") as GameObject;
 		if (gameObject != null)
 		{
-			GameObject gameObject2 = InstantiateObject(gameObject, parentTran);
-			UILabel component = gameObject2.transform.Find("Bg1/Label").GetComponent<UILabel>();
+			GameObject tipWindow = InstantiateObject(gameObject, parentTran);
+			UILabel component = tipWindow.transform.Find("Bg1/Label").GetComponent<UILabel>();
 			component.text = m_Tip;
-			AddTweenSprint("TweenScale", gameObject2.transform.Find("Bg1").gameObject, 0.2f);
-			UIEventListener.Get(gameObject2).onClick = OnClickCloseTip;
-			UIEventListener.Get(gameObject2.transform.Find("Bg1/Tips1/YesButton").gameObject).onClick = OnClickCloseTip;
+			AddTweenSprint("TweenScale", tipWindow.transform.Find("Bg1").gameObject, 0.2f);
+			UIEventListener.Get(tipWindow).onClick = OnClickCloseTip;
+			UIEventListener.Get(tipWindow.transform.Find("Bg1/Tips1/YesButton").gameObject).onClick = OnClickCloseTip;
 			foreach (int key in TipObj.Keys)
 			{
 				if (TipObj[key] != null)
@@ -1060,7 +1060,7 @@ public class KKUISystem : KKSingleton<KKUISystem>
 				}
 			}
 			TipObj.Clear();
-			TipObj.Add(0, gameObject2);
+			TipObj.Add(0, tipWindow);
 		}
 		if (KKMonoSingleton<KKUISystemRun>.Instance.m_bStar)
 		{
@@ -1073,20 +1073,20 @@ public class KKUISystem : KKSingleton<KKUISystem>
 		GameObject gameObject = Resources.Load("Windows/KKTipNew") as GameObject;
 		if (gameObject != null)
 		{
-			GameObject gameObject2 = InstantiateObject(gameObject, parentTran);
-			UILabel component = gameObject2.transform.Find("Title").GetComponent<UILabel>();
-			UILabel component2 = gameObject2.transform.Find("Tip").GetComponent<UILabel>();
-			gameObject2.transform.Find("Bg").GetComponent<UISprite>().width = Width;
-			gameObject2.transform.Find("Bg").GetComponent<UISprite>().height = Height;
-			gameObject2.transform.Find("Tip").GetComponent<UILabel>().width = TipWidth;
+			GameObject tipWindow = InstantiateObject(gameObject, parentTran);
+			UILabel component = tipWindow.transform.Find("Title").GetComponent<UILabel>();
+			UILabel component2 = tipWindow.transform.Find("Tip").GetComponent<UILabel>();
+			tipWindow.transform.Find("Bg").GetComponent<UISprite>().width = Width;
+			tipWindow.transform.Find("Bg").GetComponent<UISprite>().height = Height;
+			tipWindow.transform.Find("Tip").GetComponent<UILabel>().width = TipWidth;
 			if (Title)
 			{
 				component.text = Localization.Get("KKDRAGONCORRIDOR_TITLE_6");
 			}
 			component2.text = Tip;
-			AddTweenSprint("TweenScale", gameObject2, 0.2f);
-			UIEventListener.Get(gameObject2).onClick = OnClickCloseTip;
-			TipObj[TipObj.Count] = gameObject2;
+			AddTweenSprint("TweenScale", tipWindow, 0.2f);
+			UIEventListener.Get(tipWindow).onClick = OnClickCloseTip;
+			TipObj[TipObj.Count] = tipWindow;
 		}
 		if (KKMonoSingleton<KKUISystemRun>.Instance.m_bStar)
 		{
@@ -1157,16 +1157,16 @@ public class KKUISystem : KKSingleton<KKUISystem>
 		{
 			gameObject = (Resources.Load("Windows/KKScrollViewY_TX") as GameObject);
 		}
-		GameObject gameObject2 = KKSingleton<KKUISystem>.Instance.InstantiateObject(gameObject, Tran);
-		gameObject2.transform.localPosition = Pos;
-		gameObject2.transform.GetComponent<UIPanel>().clipRange = Clip;
-		Transform transform = gameObject2.transform.Find("Grid").transform;
+		GameObject scrollView = KKSingleton<KKUISystem>.Instance.InstantiateObject(gameObject, Tran);
+		scrollView.transform.localPosition = Pos;
+		scrollView.transform.GetComponent<UIPanel>().clipRange = Clip;
+		Transform transform = scrollView.transform.Find("Grid").transform;
 		transform.transform.localPosition = UiGridPos;
 		UIGrid component = transform.GetComponent<UIGrid>();
 		component.maxPerLine = MaxLine;
 		component.cellWidth = Width;
 		component.cellHeight = Height;
-		DicIcon[0] = gameObject2;
+		DicIcon[0] = scrollView;
 	}
 
 	public void SetResp(int id, int Data_1, int Data_2)
