@@ -1074,16 +1074,16 @@ public class KKUISystem : KKSingleton<KKUISystem>
 		if (gameObject != null)
 		{
 			GameObject tipWindow = InstantiateObject(gameObject, parentTran);
-			UILabel component = tipWindow.transform.Find("Title").GetComponent<UILabel>();
-			UILabel component2 = tipWindow.transform.Find("Tip").GetComponent<UILabel>();
+			UILabel titleLabel = tipWindow.transform.Find("Title").GetComponent<UILabel>();
+			UILabel tipLabel = tipWindow.transform.Find("Tip").GetComponent<UILabel>();
 			tipWindow.transform.Find("Bg").GetComponent<UISprite>().width = Width;
 			tipWindow.transform.Find("Bg").GetComponent<UISprite>().height = Height;
 			tipWindow.transform.Find("Tip").GetComponent<UILabel>().width = TipWidth;
 			if (Title)
 			{
-				component.text = Localization.Get("KKDRAGONCORRIDOR_TITLE_6");
+				titleLabel.text = Localization.Get("KKDRAGONCORRIDOR_TITLE_6");
 			}
-			component2.text = Tip;
+			tipLabel.text = Tip;
 			AddTweenSprint("TweenScale", tipWindow, 0.2f);
 			UIEventListener.Get(tipWindow).onClick = OnClickCloseTip;
 			TipObj[TipObj.Count] = tipWindow;
