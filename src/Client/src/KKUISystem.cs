@@ -1801,17 +1801,17 @@ public class KKUISystem : KKSingleton<KKUISystem>
 				KKProtocol.PBDeserialize(getTrainingsSC2, msgCntx.cmd);
 				KKSingleton<KKUIDataMgr>.Instance.m_TrainingCards.Clear();
 				List<protocol.Card> pbCharacterList = KKCharacterDataMgr.SharedInstance().GetPbCharacterList();
-				for (int num10 = 0; num10 < getTrainingsSC2.items.Count; num10++)
+				for (int i = 0; i < getTrainingsSC2.items.Count; i++)
 				{
-					if (getTrainingsSC2.items[num10].petId == 0L)
+					if (getTrainingsSC2.items[i].petId == 0L)
 					{
 						continue;
 					}
-					for (int num11 = 0; num11 < pbCharacterList.Count; num11++)
+					for (int j = 0; j < pbCharacterList.Count; j++)
 					{
-						if (pbCharacterList[num11].id == getTrainingsSC2.items[num10].petId)
+						if (pbCharacterList[j].id == getTrainingsSC2.items[i].petId)
 						{
-							KKSingleton<KKUIDataMgr>.Instance.m_TrainingCards.Add(pbCharacterList[num11]);
+							KKSingleton<KKUIDataMgr>.Instance.m_TrainingCards.Add(pbCharacterList[j]);
 							break;
 						}
 					}
@@ -1851,7 +1851,7 @@ public class KKUISystem : KKSingleton<KKUISystem>
 			{
 				protocol.ApplyForAllianceListSC applyForAllianceListSC2 = new protocol.ApplyForAllianceListSC();
 				KKProtocol.PBDeserialize(applyForAllianceListSC2, msgCntx.cmd);
-				for (int num12 = 0; num12 < applyForAllianceListSC2.items.Count; num12++)
+				for (int i = 0; i < applyForAllianceListSC2.items.Count; i++)
 				{
 					m_guildRed = true;
 					break;
