@@ -190,10 +190,8 @@ public class KKTradePostWindow : KKUIWindow
 
         
         //显示交易列表
-        foreach (GameObject slotGo in m_tradeslotList) Destroy(slotGo);
-        m_tradeslotList.Clear();
-        foreach (GameObject slotGo in m_emptySlotList) Destroy(slotGo);
-        m_emptySlotList.Clear();
+        KKUtils.DestroyGoList(m_tradeslotList);
+        KKUtils.DestroyGoList(m_emptySlotList);
         ShowTradeItem();
         //交易剩余次数
         m_residueTradeNum = instance.tradeNum;
