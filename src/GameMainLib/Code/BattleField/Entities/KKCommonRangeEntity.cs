@@ -581,6 +581,7 @@ public class KKCommonRangeEntity : KKCharacterEntity
             {
                 if (currentskill.m_id == 400100177)
                 {
+                    bulletInfo = KKGameUtils.BulletClone(bulletInfo);
                     bulletInfo.m_skillPower = TempPower * (i + 1);
                 }
                 currentskill.m_bulletList.Add(bulletInfo);
