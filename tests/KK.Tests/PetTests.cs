@@ -94,6 +94,20 @@ public class PetTests
         }
     }
 
+    // 能力页的战力: 按当前精灵的六项能力算 (小火 508), 换精灵跟着换 (水泡龟 425)
+    [Fact]
+    public void AbilityPanelShowsTheShownPetsCombatPower()
+    {
+        using (GameSession game = new GameSession())
+        {
+            OpenCharacterWindow(game);
+            Assert.Equal("508", GameSession.Text(CST_WIN + "m_abilityPanel/m_powerLabel"));
+
+            game.Run("click " + CST_WIN + "m_pveCardNode/2");
+            Assert.Equal("425", GameSession.Text(CST_WIN + "m_abilityPanel/m_powerLabel"));
+        }
+    }
+
     // 能力页的属性问号: 打开属性说明图 (贴图包的 character_property.jpg), 点背景关上
     [Fact]
     public void PropertyHelpShowsItsPictureAndClosesOnTheBackground()

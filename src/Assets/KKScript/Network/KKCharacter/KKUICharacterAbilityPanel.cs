@@ -426,6 +426,7 @@ public class KKUICharacterAbilityPanel : MonoBehaviour
             ShowAttrItems(ability, m_abilityItemList, m_characterWindow.m_currCharacterData.m_localCharacter);
 
             //战力数字
+            m_currCombatPower = KKCharacterDataMgr.SharedInstance().GetPetPowerNum(m_characterWindow.m_currCharacterData.m_pbCharacter);
             m_powerLabel.text = m_currCombatPower.ToString();
 
             //描述
