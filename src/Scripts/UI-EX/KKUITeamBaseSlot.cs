@@ -279,8 +279,12 @@ public abstract class KKUITeamBaseSlot : KKUIBaseSlot
 		srcSlot.m_itemIconSetCS = m_itemIconSetCS;
 		m_itemIconSetCS = cs;
 		
-		srcSlot.m_IconSet.transform.parent = srcSlot.transform;
-		m_IconSet.transform.parent = transform;
+		if (srcSlot.m_IconSet != null) {
+			srcSlot.m_IconSet.transform.parent = srcSlot.transform;
+		}
+		if (m_IconSet != null) {
+			m_IconSet.transform.parent = transform;
+		}
 
 	}
 	
