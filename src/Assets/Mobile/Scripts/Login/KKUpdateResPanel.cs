@@ -47,9 +47,9 @@ public class KKUpdateResPanel : MonoBehaviour
 					this.m_tipLabel.text = Localization.Get("DOWNLOAD_PREPARE");
 				break;
                 case DownloadMgr.State.E_DOWNLOADING:
-                    this.m_tipLabel.text = string.Format(Localization.Get("DOWNLOAD_DOWNLOADING"), this.m_downloadMgr.mCurrDownloadInfo.mFileName, this.m_downloadMgr.mCurrDownloadInfo.mIndex, this.m_downloadMgr.mCurrDownloadInfo.mTotal);
                     if (this.m_downloadMgr.mCurrDownloadInfo != null)
                     {
+                        this.m_tipLabel.text = string.Format(Localization.Get("DOWNLOAD_DOWNLOADING"), this.m_downloadMgr.mCurrDownloadInfo.mFileName, this.m_downloadMgr.mCurrDownloadInfo.mIndex, this.m_downloadMgr.mCurrDownloadInfo.mTotal);
                         this.m_slider.value = this.m_downloadMgr.mCurrDownloadInfo.GetRecvPercent();
                         m_percentLabel.text = string.Format("{0}%", (int)(m_slider.value * 100.0f));
                         if (this.m_downloadMgr.mCurrDownloadInfo.mFileSize > 0)
