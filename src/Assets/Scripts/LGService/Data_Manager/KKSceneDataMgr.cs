@@ -833,7 +833,7 @@ public class KKSceneDataMgr
             {
                 TransmitToTargetForNpcId(npcId);
             }
-            if (playerState != PlayerState.FishingReady && playerState == PlayerState.IsFishing)
+            if (playerState == PlayerState.TaskPathfinding)
             {
                 playerState = PlayerState.Normal;
             }
