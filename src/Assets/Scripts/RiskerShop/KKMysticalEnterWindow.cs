@@ -12,6 +12,9 @@ public class KKMysticalEnterWindow : MonoBehaviour {
     // Use this for initialization
     void Start() {
         UIEventListener.Get(m_enterMysticalBtn).onClick = OpenMySticalListen;
+        remainCloseTime = (int)KKCityMainUICtrl.GetInstance().ShopLeftTime;
+        m_lastTime = Time.realtimeSinceStartup;
+        StartCoroutine("CloseRemainTime");
     }
     void OnEnable() {
         if (leftTime > 0) {
