@@ -148,6 +148,7 @@ public class KKCityMainUICtrl : MonoBehaviour
         m_adventureBtn.transform.localPosition = new Vector3(-92, 0, 0);
 
         Messenger.AddListener(KKMacro.CST_BATTLE_OPEN_SCENE, DoOpenBattleSceneEvent);
+        Messenger.AddListener(KKMacro.CST_BATTLE_CLOSE_SCENE, DoCloseBattleSceneEvent);
 
 
         m_topBtnsGrid = m_rechargeBtn.transform.parent.GetComponent<UIGrid>();
@@ -399,7 +400,6 @@ public class KKCityMainUICtrl : MonoBehaviour
         Messenger.AddListener(KKMacro.CST_UPDATE_TEAM_FORMATION, UpdateFormation);
         Messenger.AddListener(KKMacro.CST_UIWINDOW_EMPTY_BY_CLOSE, UIWindowEmpty);
         Messenger.AddListener(KKMacro.CST_UPDATE_TIRED, UpdateTired);
-        Messenger.AddListener(KKMacro.CST_BATTLE_CLOSE_SCENE, DoCloseBattleSceneEvent);
         Messenger.AddListener<KKSceneDataMgr.BuildingCategory,bool>(KKMacro.SCENE_ENTER_ROOM, EnterRoomProc);
 
         if (KKFunctionOpen.GetInstance().m_recordFunctionIdList.Count > 0 && KKUIWindowMgr.SharedInstance().IsEmpty())
