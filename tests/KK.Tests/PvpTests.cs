@@ -82,6 +82,31 @@ public class PvpTests
         }
     }
 
+    // 她接受后等待窗口关闭: 不再发出取消 (回应 5232), 已开始的切磋不被取消
+    [Fact]
+    public void WaitingWindowClosedByHerAcceptanceSendsNoCancel()
+    {
+        using (GameSession game = new GameSession())
+        {
+            int replies = 0;
+            Callback<KKNetworkProtocol.KKProtocol.RspMsgCntx> onReply = msg => replies += msg.msgType == KKNetworkProtocol.ProtocolId.E_FRIEND_FIGHT_REPLY_5232 ? 1 : 0;
+            InviteFriend(game);
+            Messenger.AddListener(KKMacro.CST_NETWORK_CMD, onReply);
+            try
+            {
+                game.WaitFor(() => GameSession.Existing(CST_PRIVATE + "m_opponentNameLabel") != null, "the accepted invitation");
+                game.WaitFor(() => GameSession.Existing(CST_WAITING.TrimEnd('/')) == null, "the waiting window to close");
+                game.Step(1f);
+                game.WaitForReplies();
+                Assert.Equal(0, replies);
+            }
+            finally
+            {
+                Messenger.RemoveListener(KKMacro.CST_NETWORK_CMD, onReply);
+            }
+        }
+    }
+
     // 小霞的邀请随心跳到达: 主界面的切磋提示摇动, 点开邀请列表, 接受后进入和她的切磋窗口
     [Fact]
     public void FriendsInvitationShakesTipsAndAcceptingOpensPrivatePvp()

@@ -26,7 +26,10 @@ public class KKFriendFightWaittingWindow : MonoBehaviour {
     private void OnDestroy()
     {
         int targetId = m_FightInfo.attackeId == m_PlayerId ? m_FightInfo.defendId : m_FightInfo.attackeId;
-        KKInteractionDataMgr.SendFriendFightReplyMessage(m_FightInfo.indexId, targetId, KKInteractionDataMgr.ReplyType.Cancel);
+        if (KKInteractionDataMgr.isRequest)
+        {
+            KKInteractionDataMgr.SendFriendFightReplyMessage(m_FightInfo.indexId, targetId, KKInteractionDataMgr.ReplyType.Cancel);
+        }
 
         m_self = null;
         m_FightInfo = null;
@@ -138,6 +141,7 @@ public class KKFriendFightWaittingWindow : MonoBehaviour {
     private void Show( FriendFightMsg fight )
     {
         m_FightInfo = fight;
+        KKInteractionDataMgr.isRequest = true;
 
         StopCoroutine("HideWindow");
         m_title.text = Localization.Get( "TIP");
