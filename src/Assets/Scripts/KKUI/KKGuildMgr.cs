@@ -995,9 +995,9 @@ public class KKGuildMgr : KKBaseUIMgr
                     }
                     else if (this.GhPlayerStyle == 3)
                     {
+                        KKSingleton<KKUIDataMgr>.Instance.m_AllianceInfo.allianceId = 0;
                         if (this.m_isGuildLast)
                         {
-                            KKSingleton<KKUIDataMgr>.Instance.m_AllianceInfo.allianceId = 0;
                             this.m_isGuildLast = false;
                         }
                         this.NowPage = 1;
